@@ -1,0 +1,26 @@
+using DSP.Protocol;
+
+namespace DSP.Models
+{ 
+    public class MSlider : ElmentBase
+    {
+        public SliderContent slider;
+        public BackgroundColor backgroundColor;
+        public TextColor textColor;
+        public ChanInfo chanInfo;
+        public MDevice device;
+
+        /// <summary>
+        /// Each member gets its own new instance, so new sliders do not start out sharing colors or
+        /// channel objects.
+        /// </summary>
+        public MSlider()
+        {
+            this.slider  = new SliderContent();
+            this.backgroundColor = new BackgroundColor();
+            this.chanInfo        = new ChanInfo();
+            this.device          = new MDevice();
+            this.textColor       = new TextColor();
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System.Windows.Controls;
+using DSP.Protocol.DataStructs;
+
+namespace DSP.Models
+{
+        /// <summary>
+        /// Button control; it adds nothing to PannelControl.
+        /// </summary>
+        public class PButton : PannelControl
+        {
+            public PButton() : base() { }
+        }
+   
+}

@@ -1,0 +1,3 @@
+using DSP.Common;
+using DSP.Config;
+using DSP.Models;

@@ -1,0 +1,39 @@
+using System;
+using System.Windows;
+
+namespace DSP.Models
+{
+    [Serializable]
+    public class PresetMenu : PannelMenu
+    {
+        public int CurrentIndex=0;
+        /// <summary>
+        /// There are 16 preset entries plus a back entry at the end. The back entry starts at 1.
+        /// </summary>
+        public byte[] ListPreset=new byte[17];
+
+        public PresetMenu()
+            : base()
+        {
+
+            Name = Application.Current.TryFindResource("main_preset").ToString();
+            MenuType = EnumMenuType.PRESET;
+            ListPreset[ListPreset.Length-1] = 1;//返回默认为1
+        }
+
+        public PresetMenu Copy()
+        {
+            PannelMenu clone = this.Clone();
+            PresetMenu p = new PresetMenu();
+            p.Name = clone.Name;
+            p.valueInfo = clone.valueInfo;
+            p.DisplayValue = clone.DisplayValue;
+            // The array is shared, so changes to ListPreset show in both the original and the
+            // copy.
+            p.ListPreset = this.ListPreset;
+            p.CurrentIndex = this.CurrentIndex;
+            return p;
+        }
+
+    }
+}

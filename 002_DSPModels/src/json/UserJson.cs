@@ -1,0 +1,172 @@
+using System.Collections.Generic;
+
+namespace DSP.Models.json
+{
+    /// <summary>
+    /// Root of a custom control panel layout: app settings plus an ordered list of pages. The
+    /// lower-case public fields carry the data as-is.
+    /// </summary>
+    public class UserJson
+    {
+        public AppInfo appInfo;
+        public List<Pages> pages;
+    }
+
+    public class AppInfo
+    {
+        public string appIcon;
+        public string appName;
+        public PageSize pageSize;
+
+    }
+
+	/// <summary>
+	/// Panel size in the same units as Frame.
+	/// </summary>
+	public class PageSize
+	{
+		public int width;
+		public int height;
+    }
+
+    public class Pages
+	{
+		public string name;
+		public int index;
+		public List<ElmentBase> uiElements;
+	}
+
+	/// <summary>
+	/// Common part of every panel element. eType tells the element kind, and subclasses add
+	/// kind-specific fields.
+	/// </summary>
+	public class ElmentBase
+	{
+		 public EnumElementType eType;
+		public string eName;
+		public Frame frame;
+	}
+
+	public class TitleElementBase : ElmentBase
+	{
+		public Title title;
+	}
+
+	public class MLabel : TitleElementBase
+	{
+		public BackgroundColor backgroundColor;
+	}
+
+	public class MButton : TitleElementBase 
+	{
+		public BackgroundColor backgroundColor;
+		public List<CMD> cmd;
+
+	}
+	public class MCheckButton : TitleElementBase
+	{
+		public BackgroundColor backgroundColor;
+		public Device device;
+	}
+	public class MImage : ElmentBase 
+	{
+		public string imageName;
+	}
+
+	public class MChan : ElmentBase 
+	{
+		public ChanInfo chanInfo;
+
+		public Device device;
+	}
+	public class MPreset : ElmentBase 
+	{
+		public PresetInfo presetInfo;
+
+		public Device device;
+	}
+
+	public class MatrixEl : ElmentBase 
+	{
+		public MatrixInfo matrixInfo;
+	}
+
+	 
+
+	/// <summary>
+	/// One command sent by a button. Device gives the target address and port for the contents.
+	/// </summary>
+	public class CMD
+	{
+		public int cmdType;
+		public int sendType;
+		public int delayTime;
+		public string contents;
+		public Device device;
+	}
+
+	/// <summary>
+	/// Position and size of an element. orderIndex gives its stacking order and cornerRadius its
+	/// rounding.
+	/// </summary>
+	public class Frame
+	{
+		public int originX;
+		public int originY;
+		public int width;
+		public int height;
+		public int orderIndex;
+		public int cornerRadius;
+	}
+
+	public class ChanInfo
+	{
+		public int dir;
+		public int chanIndex; 
+	}
+
+	public class Device
+	{
+		public string ipAddr;
+		public int port;
+	}
+	public class MatrixInfo
+	{ 
+		public string inputs;
+		public string outputs;
+	} 
+	public class PresetInfo
+	{ 
+		public string presets;
+	}
+
+	public class BackgroundColor
+	{
+		public string normal;
+		public string select;
+	}
+
+	public class Title
+	{
+		public string textValue;
+		public string fontFamily;
+		public int fontSize;
+		public bool bold;
+		public bool italic;
+		public TextColor textColor;
+
+		public TextAlignment textAlignment;
+	}
+
+	public class TextColor
+	{
+		public string normal;
+		public string selecte;
+	}
+
+	public class TextAlignment
+	{
+		public int verticalAlignment;
+		public int horizontalAlignment;
+	}
+}

@@ -1,0 +1,17 @@
+namespace DSP.Protocol
+{
+    /// <summary>
+    /// Values are explicit; POE60W is 0, so it is also the default.
+    /// </summary>
+    public enum POEDeviceType
+    {
+        /// <summary>
+        /// BAT-POE-60W
+        /// </summary>
+        POE60W = 0,
+        /// <summary>
+        /// BAT-POE-120P
+        /// </summary>
+        POE120P = 1,
+    }
+}

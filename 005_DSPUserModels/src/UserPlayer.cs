@@ -1,0 +1,28 @@
+using System;
+
+namespace DSP.User.Models
+{
+    //播放器
+    [Serializable]
+    public class UserPlayer : UserBase
+    {
+        public override object Clone()
+        {
+            // Copies only size, corner, title, colour strings and border settings. Fonts keep the
+            // defaults of a new object.
+            UserPlayer userPaly = new UserPlayer();
+            userPaly.MWidth = this.MWidth;
+            userPaly.MHeight = this.MHeight;
+            userPaly.MCorner = this.MCorner;
+            userPaly.Title = this.Title;
+
+            userPaly.ForegroundStr = this.ForegroundStr;
+            userPaly.BackgroundStr = this.BackgroundStr;
+
+            userPaly.BorderBrushStr = this.BorderBrushStr;
+            userPaly.MBorderSize = this.MBorderSize;
+
+            return userPaly;
+        }
+    }
+}

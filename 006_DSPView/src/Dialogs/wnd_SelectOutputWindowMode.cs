@@ -1,0 +1,282 @@
+using DSP.Models;
+using DSP.Theme.Controls;
+using DSP.Theme.Controls.Dialogs;
+using DSP.View.UserControls;
+using System;
+using System.CodeDom.Compiler;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+
+namespace DSP.View.Dialogs
+{
+    public class wnd_SelectOutputWindowMode : ChildWindow, global::System.Windows.Markup.IComponentConnector
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public wnd_SelectOutputWindowMode(AutoMixerCamFollowModel camFollowModel)
+        {
+            InitializeComponent();
+            this.camFollowModel = camFollowModel;
+            this.allRadioButtons = new List<MyRadioButton>
+            {
+                this.TowWndMode1,
+                this.TowWndMode2,
+                this.TowWndMode3,
+                this.TowWndMode4,
+                this.TowWndMode5,
+                this.TowWndMode6,
+                this.ThreeWndMode1,
+                this.ThreeWndMode2,
+                this.ThreeWndMode3,
+                this.ForeWndMode1
+            };
+            this.twoWindowRadioButtons = new List<MyRadioButton>
+            {
+                this.TowWndMode1,
+                this.TowWndMode2,
+                this.TowWndMode3,
+                this.TowWndMode4,
+                this.TowWndMode5,
+                this.TowWndMode6
+            };
+            this.threeWindowRadioButtons = new List<MyRadioButton>
+            {
+                this.ThreeWndMode1,
+                this.ThreeWndMode2,
+                this.ThreeWndMode3
+            };
+            this.fourWindowRadioButtons = new List<MyRadioButton>
+            {
+                this.ForeWndMode1
+            };
+            this.selectedWindowMode = this.camFollowModel.WindowMode;
+            this.InitWindowModeSelection();
+            this.RegisterRadioButtonEvents();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void InitWindowModeSelection()
+        {
+            if (this.camFollowModel.WindowNum == window_num_t.Two_Window)
+            {
+                this.TowWndModeGrid.Visibility = Visibility.Visible;
+                this.ThreeWndModeGrid.Visibility = Visibility.Collapsed;
+                this.ForeWndModeGrid.Visibility = Visibility.Collapsed;
+                foreach (MyRadioButton myRadioButton in this.twoWindowRadioButtons)
+                {
+                    WindowModePreview windowModePreview = (myRadioButton.Content as Border).Child as WindowModePreview;
+                    if (windowModePreview.Mode == (int)this.camFollowModel.WindowMode)
+                    {
+                        myRadioButton.IsChecked = new bool?(true);
+                    }
+                }
+            }
+            else if (this.camFollowModel.WindowNum == window_num_t.Three_Window)
+            {
+                this.TowWndModeGrid.Visibility = Visibility.Collapsed;
+                this.ThreeWndModeGrid.Visibility = Visibility.Visible;
+                this.ForeWndModeGrid.Visibility = Visibility.Collapsed;
+                foreach (MyRadioButton myRadioButton2 in this.threeWindowRadioButtons)
+                {
+                    WindowModePreview windowModePreview2 = (myRadioButton2.Content as Border).Child as WindowModePreview;
+                    if (windowModePreview2.Mode == (int)this.camFollowModel.WindowMode)
+                    {
+                        myRadioButton2.IsChecked = new bool?(true);
+                    }
+                }
+            }
+            else if (this.camFollowModel.WindowNum == window_num_t.Four_Window)
+            {
+                this.TowWndModeGrid.Visibility = Visibility.Collapsed;
+                this.ThreeWndModeGrid.Visibility = Visibility.Collapsed;
+                this.ForeWndModeGrid.Visibility = Visibility.Visible;
+                foreach (MyRadioButton myRadioButton3 in this.fourWindowRadioButtons)
+                {
+                    WindowModePreview windowModePreview3 = (myRadioButton3.Content as Border).Child as WindowModePreview;
+                    if (windowModePreview3.Mode == (int)this.camFollowModel.WindowMode)
+                    {
+                        myRadioButton3.IsChecked = new bool?(true);
+                    }
+                }
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void RegisterRadioButtonEvents()
+        {
+            foreach (MyRadioButton myRadioButton in this.allRadioButtons)
+            {
+                myRadioButton.Checked += this.RadioButton_Checked;
+                myRadioButton.Click += this.RadioButton_Click;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void RadioButton_Click(object sender, RoutedEventArgs e)
+        {
+            ToggleSwitch toggleSwitch = sender as ToggleSwitch;
+            if (toggleSwitch != null && toggleSwitch.IsChecked.GetValueOrDefault())
+            {
+                e.Handled = true;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void RadioButton_Checked(object sender, RoutedEventArgs e)
+        {
+            MyRadioButton myRadioButton = sender as MyRadioButton;
+            foreach (MyRadioButton myRadioButton2 in this.allRadioButtons)
+            {
+                if (myRadioButton2 != myRadioButton)
+                {
+                    myRadioButton2.IsChecked = new bool?(false);
+                }
+                else
+                {
+                    WindowModePreview windowModePreview = (myRadioButton2.Content as Border).Child as WindowModePreview;
+                    this.selectedWindowMode = (window_mode_t)windowModePreview.Mode;
+                    this.selectedPathData = windowModePreview.Data;
+                }
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void btnOk_Click(object sender, RoutedEventArgs e)
+        {
+            this.camFollowModel.PathData = this.selectedPathData;
+            this.camFollowModel.WindowMode = this.selectedWindowMode;
+            this.camFollowModel.FixedWindow = 0;
+            this.camFollowModel.FixedWindowVedioSource = VedioSources.HDMI_1;
+            this.Close();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+        [DebuggerNonUserCode]
+        public void InitializeComponent()
+        {
+            if (this._contentLoaded)
+            {
+                return;
+            }
+            this._contentLoaded = true;
+            Uri resourceLocator = new Uri("/DSP.Theme;component/controls/dialogs/wnd_selectoutputwindowmode.xaml", UriKind.Relative);
+            Application.LoadComponent(this, resourceLocator);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        [DebuggerNonUserCode]
+        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+        internal Delegate _CreateDelegate(Type delegateType, string handler)
+        {
+            return global::System.Delegate.CreateDelegate(delegateType, this, handler);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+        [DebuggerNonUserCode]
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        void global::System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
+        {
+            switch (connectionId)
+            {
+                case 1:
+                    this.TowWndModeGrid = (Grid)target;
+                    return;
+                case 2:
+                    this.TowWndMode1 = (MyRadioButton)target;
+                    return;
+                case 3:
+                    this.TowWndMode2 = (MyRadioButton)target;
+                    return;
+                case 4:
+                    this.TowWndMode3 = (MyRadioButton)target;
+                    return;
+                case 5:
+                    this.TowWndMode4 = (MyRadioButton)target;
+                    return;
+                case 6:
+                    this.TowWndMode5 = (MyRadioButton)target;
+                    return;
+                case 7:
+                    this.TowWndMode6 = (MyRadioButton)target;
+                    return;
+                case 8:
+                    this.ThreeWndModeGrid = (Grid)target;
+                    return;
+                case 9:
+                    this.ThreeWndMode1 = (MyRadioButton)target;
+                    return;
+                case 10:
+                    this.ThreeWndMode2 = (MyRadioButton)target;
+                    return;
+                case 11:
+                    this.ThreeWndMode3 = (MyRadioButton)target;
+                    return;
+                case 12:
+                    this.ForeWndModeGrid = (Grid)target;
+                    return;
+                case 13:
+                    this.ForeWndMode1 = (MyRadioButton)target;
+                    return;
+                case 14:
+                    this.btnOk = (CornerButton)target;
+                    this.btnOk.Click += this.btnOk_Click;
+                    return;
+                default:
+                    this._contentLoaded = true;
+                    return;
+            }
+        }
+
+        private List<MyRadioButton> allRadioButtons;
+
+        private List<MyRadioButton> twoWindowRadioButtons;
+
+        private List<MyRadioButton> threeWindowRadioButtons;
+
+        private List<MyRadioButton> fourWindowRadioButtons;
+
+        private window_num_t windowNum;
+
+        private window_mode_t selectedWindowMode;
+
+        private AutoMixerCamFollowModel camFollowModel;
+
+        private Geometry selectedPathData;
+
+        internal Grid TowWndModeGrid;
+
+        internal MyRadioButton TowWndMode1;
+
+        internal MyRadioButton TowWndMode2;
+
+        internal MyRadioButton TowWndMode3;
+
+        internal MyRadioButton TowWndMode4;
+
+        internal MyRadioButton TowWndMode5;
+
+        internal MyRadioButton TowWndMode6;
+
+        internal Grid ThreeWndModeGrid;
+
+        internal MyRadioButton ThreeWndMode1;
+
+        internal MyRadioButton ThreeWndMode2;
+
+        internal MyRadioButton ThreeWndMode3;
+
+        internal Grid ForeWndModeGrid;
+
+        internal MyRadioButton ForeWndMode1;
+
+        internal CornerButton btnOk;
+
+        private bool _contentLoaded;
+    }
+}

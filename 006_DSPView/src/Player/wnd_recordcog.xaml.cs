@@ -1,0 +1,76 @@
+using System;
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+using System.Windows;
+using System.Windows.Controls;
+using DSP.Common;
+using DSP.Config;
+using DSP.Models;
+using DSP.Theme.Controls;
+
+namespace DSP.View.Player
+{
+	public partial class wnd_recordcog : Window
+	{
+		private Recorder recoder;
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public wnd_recordcog(Recorder recoder)
+		{
+			this.InitializeComponent();
+			this.recoder = recoder;
+			this.InitSoundDevice();
+			this.BindData();
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void InitSoundDevice()
+		{
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void BindData()
+		{
+			// Edits go to a clone, so Cancel leaves the shared recorder unchanged. Changes are
+			// copied back only in btn_ok_Click.
+			Recorder rec = recoder.Clone();
+			this.DataContext = rec;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void btn_cancel_Click(object sender, RoutedEventArgs e)
+		{
+			this.Close();
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void btn_ok_Click(object sender, RoutedEventArgs e)
+		{
+			if (this.DataContext == null)
+			{
+				return;
+			}
+			recoder.SetData(this.DataContext as Recorder);
+			SaveConfig();
+			this.Close();
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void SaveConfig()
+		{
+			try
+			{
+				// This writes the recorder alone to the same Config.dsp that the player window
+				// writes the player to. The last save replaces the whole file.
+				string fileName = Process.GetCurrentProcess().MainModule.FileName;
+				string directoryName = System.IO.Path.GetDirectoryName(fileName);
+				string path = System.IO.Path.Combine(directoryName, "Config.dsp");
+				string jsonString = JsonHelper.GetJsonString(recoder);
+				System.IO.File.WriteAllText(path, jsonString);
+			}
+			catch (Exception)
+			{
+			}
+		}
+	}
+}

@@ -1,0 +1,26 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Forms;
+
+using DSP.Config;
+using DSP.Common;
+using DSP.Protocol.DataStructs;
+using DSP.Models;
+using DSP.Theme.Controls.Modal;
+using StructV2 = DSP.Protocol.DataStructs_64D;
+using StructV3 = DSP.Protocol.DataStructs_44DA;
+using StructEx1_12P = DSP.Protocol.DataStructs_12P;
+
+namespace DSP.View.UserControls
+{
+    /// <summary>
+    /// us_led.xaml 的交互逻辑
+    /// </summary>
+    public partial class us_led
+    {
+        public us_led()
+        {
+            InitializeComponent();
+        }
+    }
+}

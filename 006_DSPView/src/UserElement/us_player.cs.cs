@@ -1,0 +1,16 @@
+using DSP.Theme.Controls;
+using DSP.Theme.Resources;
+
+namespace DSP.View.UserElement
+{
+    public partial class us_player : DragBaseElement
+    {
+        /// <summary>
+        /// Player widget; dragging comes from the base element.
+        /// </summary>
+        public us_player()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using DSP.Models;
+using DSP.Protocol.DataStructs;
+
+namespace DSP.ViewModels
+{
+    using SimpleMvvmToolkit;
+    public class InDelayViewModel
+    {
+        public static InDelay DelayModel
+        {
+            // Read each time the property is accessed, so it follows the current input channel. A
+            // negative index falls back to channel 0.
+            get { return (InDelay)ParamManager.DspParamDic["InDelay"][ParamManager.CurrentInputChanIndex>=0?ParamManager.CurrentInputChanIndex:0]; }
+        }
+        public InDelayViewModel()
+        {      
+        }
+    }
+}
