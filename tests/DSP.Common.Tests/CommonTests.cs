@@ -1,7 +1,7 @@
 using JALRENOR.Common;
 using Xunit;
 
-namespace DSP.Tests
+namespace DSP.Common.Tests
 {
     public class CommonTests
     {
