@@ -68,6 +68,11 @@ namespace DSP.Config
                 return ext;
             }
         }
+
+        /// <summary>
+        /// 用户界面配置工程文件后缀名
+        /// </summary>
+        public static string UserFileExt = "ui";
         #endregion
         #region 读取默认参数文件
         /// <summary>
@@ -557,6 +562,16 @@ namespace DSP.Config
             get
             {
                 return Path.Combine(ProgressPath, @"Config\VerConfig.xml");
+            }
+        }
+        /// <summary>
+        /// 界面设计模板文件路径
+        /// </summary>
+        public static string TemplateConfigFileName
+        {
+            get
+            {
+                return Path.Combine(ProgressPath, @"Config\TemplateConfig.json");
             }
         }
         /// <summary>

@@ -17,5 +17,14 @@ namespace DSP.Config
         GAIN = 6,
         CHAN = 7,
         PRESET = 8,
+        IMAGE = 9,
+        ROUTE = 10,
+        TEXTBOX = 11,
+        SLIDER = 12,
+        BUTTON_MUTE = 13,
+        BORDER = 14,
+        GROUP = 15,
+        PLAYER = 16,
+        RECORDER = 17,
     }
 }
