@@ -32,6 +32,18 @@ namespace DSP.Protocol
         }
 
         /// <summary>
+        /// 搜索面板：NCP搜索请求以广播发到面板端口
+        /// </summary>
+        public static void SearchPannel()
+        {
+            MsgData m = new MsgData();
+            m.port = UDPCollection.PannelPortDes;
+            m.messageType = MsgType.MSG_NCP_PANNEL_REQ;
+            m.subtype = (byte)NCPSubMSgType.NCP_DEVICE_SEARCH_REQ;
+            UDPCollection.CommonUDP.BroadcastSend(m.ToBytes(), m.port);
+        }
+
+        /// <summary>
         /// 获取硬件信息
         /// </summary>
         /// <param name="ip"></param>
@@ -50,14 +62,14 @@ namespace DSP.Protocol
             // Pan/tilt movement and stop both send the camera control structure under the same PTZ
             // message; only the subtype chosen by the caller differs.
             byte[] data = camctrl.ToBytes();
-            sendDataToDevice(demoip, MsgType.MSG_PTZ, (byte)subMsg, ip, data, string.Empty);
+            sendDataToDevice(demoip, MsgType.MSG_CTR_CAM_REQ, (byte)subMsg, ip, data, string.Empty);
         }
 
         //云台停止
         public static void StopCtlPTZ(IPAddress demoip, IPAddress ip, Enum_PTZCMDType msgType, DataStructs_VoiceTrack.tag_camctrl camctrl)
         {
             byte[] data = camctrl.ToBytes();
-            sendDataToDevice(demoip, MsgType.MSG_PTZ, (byte)msgType, ip, data, string.Empty);
+            sendDataToDevice(demoip, MsgType.MSG_CTR_CAM_REQ, (byte)msgType, ip, data, string.Empty);
         }
 
         //播音管理记录信息
@@ -65,20 +77,26 @@ namespace DSP.Protocol
         {
             // One packet of a split upload. This overload drops silently if the local address has
             // no UDP helper, and a null local address throws in the dictionary lookup.
-            sendDataToDevice(demoip, MsgType.MSG_VOICE_TRACK, 0, ip, data, totalNum, packIndex, 0, string.Empty);
+            sendDataToDevice(demoip, MsgType.MSG_SAVE_CAM_CONFIG_REQ, 0, ip, data, totalNum, packIndex, 0, string.Empty);
+        }
+
+        //摄像跟踪(ATS)配置分包上传，用上传报文，子类型UPLOAD_ATS
+        public static void SetAtsCmd(IPAddress demoip, IPAddress ip, byte[] data, int totalNum, int packIndex, string tag)
+        {
+            sendDataToDevice(demoip, MsgType.MSG_UPLOADSENCE, (byte)upload_t.UPLOAD_ATS, ip, data, totalNum, packIndex, 0, tag);
         }
 
         //播音管理
         public static void LoadVoiceTrack(IPAddress demoip, IPAddress ip)
         {
-            sendDataToDevice(demoip, MsgType.MSG_VOICE_TRACK_LOAD, 0, ip, null, string.Empty);
+            sendDataToDevice(demoip, MsgType.MSG_GET_CAM_CONFIG_REQ, 0, ip, null, string.Empty);
         }
 
         //播音管理
         public static void SendCameraCmd(IPAddress demoip, IPAddress ip, DataStructs_VoiceTrack.tag_cameracmd cmd)
         {
             byte[] data = cmd.ToBytes();
-            sendDataToDevice(demoip, MsgType.MSG_VOICE_TRACK_CAMERA, 0, ip, data, string.Empty);
+            sendDataToDevice(demoip, MsgType.MSG_SEND_CAM_CMD_REQ, 0, ip, data, string.Empty);
         }
 
         //预置位设置
@@ -87,7 +105,7 @@ namespace DSP.Protocol
             // Presets use the same PTZ message as movement, so the preset action is carried only
             // in the subtype.
             byte[] data = camctrl.ToBytes();
-            sendDataToDevice(demoip, MsgType.MSG_PTZ, (byte)msgType, ip, data, string.Empty);
+            sendDataToDevice(demoip, MsgType.MSG_CTR_CAM_REQ, (byte)msgType, ip, data, string.Empty);
         }
 
         #endregion
@@ -97,7 +115,7 @@ namespace DSP.Protocol
         {
             // Sends a request for all parameters. When the tag is not empty the request still goes
             // over UDP, because this overload never uses the serial port.
-            sendDataToDevice(demoip, MsgType.MSG_GETALL, 0, ip, null, tag);
+            sendDataToDevice(demoip, MsgType.MSG_GET_DEVPARAM, 0, ip, null, tag);
         }
 
         //设置设备下线
@@ -110,19 +128,19 @@ namespace DSP.Protocol
         public static void MixerAll(IPAddress demoip, IPAddress ip, byte[] data, string tag)
         {
             // Sends the whole mixer block in one message with subtype 0.
-            sendDataToDevice(demoip, MsgType.MSG_SETMIXERALL, 0, ip, data, tag);
+            sendDataToDevice(demoip, MsgType.MSG_MIXER_QUICK_SET_REQ, 0, ip, data, tag);
         }
 
         //设置设备信息
         public static void SetDeviceInfo(IPAddress demoip, IPAddress ip, byte[] data, string tag)
         {
-            sendDataToDevice(demoip, MsgType.MSG_SETDEVINFO, 0, ip, data, tag);
+            sendDataToDevice(demoip, MsgType.MSG_SET_DEVINFO, 0, ip, data, tag);
         }
 
         //设置设备Config
         public static void SetDeviceConfig(IPAddress demoip, IPAddress ip, byte[] data, string tag)
         {
-            sendDataToDevice(demoip, MsgType.MSG_CONFIG_SET_DEVCONFIG, 0, ip, data, tag);
+            sendDataToDevice(demoip, MsgType.MSG_ALL_DEV__CONFIG_REQ, 0, ip, data, tag);
         }
 
         //设置设备信息
@@ -130,12 +148,12 @@ namespace DSP.Protocol
         {
             // Same message as SetDeviceInfo, but the config subtype is placed in the subtype byte
             // instead of 0.
-            sendDataToDevice(demoip, MsgType.MSG_SETDEVINFO, (byte)e, ip, data, tag);
+            sendDataToDevice(demoip, MsgType.MSG_SET_DEVINFO, (byte)e, ip, data, tag);
         }
 
         public static void SetDevLock(IPAddress demoip, IPAddress ip, byte[] data, string tag)
         {
-            sendDataToDevice(demoip, MsgType.MSG_DEVLOCK, 0, ip, data, tag);
+            sendDataToDevice(demoip, MsgType.MSG_DEV_LOCK_REQ, 0, ip, data, tag);
         }
 
         public static void MixerFast(IPAddress demoip, IPAddress ip, byte[] data, string tag)
@@ -146,7 +164,7 @@ namespace DSP.Protocol
         //增加用户
         public static void AdminAdd(IPAddress demoip, IPAddress ip, byte[] data, string tag)
         {
-            sendDataToDevice(demoip, MsgType.MSG_SETUSERS, 0, ip, data, tag);
+            sendDataToDevice(demoip, MsgType.MSG_USER_CONFIG_REQ, 0, ip, data, tag);
         }
 
         //修改用户
@@ -154,13 +172,13 @@ namespace DSP.Protocol
         {
             // User add, edit and delete share one message type. The subtype selects the action: 0
             // is add, 4 is edit, 2 is delete.
-            sendDataToDevice(demoip, MsgType.MSG_SETUSERS, 4, ip, data, tag);
+            sendDataToDevice(demoip, MsgType.MSG_USER_CONFIG_REQ, 4, ip, data, tag);
         }
 
         //删除用户
         public static void AdminDel(IPAddress demoip, IPAddress ip, byte[] data, string tag)
         {
-            sendDataToDevice(demoip, MsgType.MSG_SETUSERS, 2, ip, data, tag);
+            sendDataToDevice(demoip, MsgType.MSG_USER_CONFIG_REQ, 2, ip, data, tag);
         }
 
         /// <summary>
@@ -187,7 +205,7 @@ namespace DSP.Protocol
         public static void ResetToDefaults(IPAddress demoip, IPAddress ip, byte[] data, string tag)
         {
             //复位(触发不同类型复位)
-            sendDataToDevice(demoip, MsgType.MSG_RESET, data[0], ip, data, tag);
+            sendDataToDevice(demoip, MsgType.MSG_DEV_DEFAULT_REQ, data[0], ip, data, tag);
         }
 
         public static void LoginDefaultUser(IPAddress demoip, IPAddress ip, EnumDeviceType DeviceType)
@@ -215,7 +233,7 @@ namespace DSP.Protocol
         public static void Login(IPAddress demoip, IPAddress ip, string userName, string pwd)
         {
             byte[] data = new DataStructs.tag_users() { username = userName, passwd = pwd }.ToBytes();
-            sendDataToDevice(demoip, MsgType.MSG_USER_LOGIN, 0, ip, data, string.Empty);
+            sendDataToDevice(demoip, MsgType.MSG_LOGIN, 0, ip, data, string.Empty);
         }
         /// <summary>
         /// 登录账户,重载
@@ -226,7 +244,7 @@ namespace DSP.Protocol
         public static void Login(IPAddress demoip, IPAddress ip, DataStructs.tag_users user)
         {
             byte[] data = user.ToBytes();
-            sendDataToDevice(demoip, MsgType.MSG_USER_LOGIN, 0, ip, data, string.Empty);
+            sendDataToDevice(demoip, MsgType.MSG_LOGIN, 0, ip, data, string.Empty);
         }
 
         /// <summary>
@@ -327,7 +345,7 @@ namespace DSP.Protocol
         public static void SetDspParam(IPAddress demoip, IPAddress ip, byte[] data, string tag)
         {
 
-            sendDataToDevice(demoip, MsgType.MSG_READDSP, 0, ip, data, tag);
+            sendDataToDevice(demoip, MsgType.MSG_SET_DEVPARAM, 0, ip, data, tag);
         }
 
 
@@ -337,19 +355,19 @@ namespace DSP.Protocol
 
             // Level reporting is switched by a 4-byte int payload: 1 turns it on and 0 turns it
             // off.
-            sendDataToDevice(demoip, MsgType.MSG_SET_LEVELNOTIFY, 0, ip, DataConvert.IntToBytes((int)1), tag);
+            sendDataToDevice(demoip, MsgType.MSG_START_LEVEL, 0, ip, DataConvert.IntToBytes((int)1), tag);
         }
         //关闭电平上报
         public static void CloseLevelNotify(IPAddress demoip, IPAddress ip, string tag)
         {
 
-            sendDataToDevice(demoip, MsgType.MSG_SET_LEVELNOTIFY, 0, ip, DataConvert.IntToBytes((int)0), tag);
+            sendDataToDevice(demoip, MsgType.MSG_START_LEVEL, 0, ip, DataConvert.IntToBytes((int)0), tag);
         }
 
         //DSP上传矩阵等数据
         public static void StartDspSourceNotify(IPAddress demoip, IPAddress ip, string tag)
         {
-            sendDataToDevice(demoip, MsgType.MSG_SET_DSPNOTIFY, 0, ip, null, tag);
+            sendDataToDevice(demoip, MsgType.MSG_DSP_USAGE_REQ, 0, ip, null, tag);
         }
 
 
@@ -357,19 +375,19 @@ namespace DSP.Protocol
         public static void LoadSence(IPAddress demoip, IPAddress ip, int index, string tag)
         {
             // The scene index goes out as a 4-byte int payload. SaveSence uses the same layout.
-            sendDataToDevice(demoip, MsgType.MSG_READSCENE, 0, ip, DataConvert.IntToBytes(index), tag);
+            sendDataToDevice(demoip, MsgType.MSG_LOADSENCE, 0, ip, DataConvert.IntToBytes(index), tag);
         }
 
         //重启设备
         public static void RebootDevice(IPAddress demoip, IPAddress ip, string tag)
         {
-            sendDataToDevice(demoip, MsgType.MSG_REBOOT, 0, ip, null, tag);
+            sendDataToDevice(demoip, MsgType.MSG_DEV_REBOOT_REQ, 0, ip, null, tag);
         }
 
         //保存情景
         public static void SaveSence(IPAddress demoip, IPAddress ip, int index, string tag)
         {
-            sendDataToDevice(demoip, MsgType.MSG_SAVESCENE, 0, ip, DataConvert.IntToBytes(index), tag);
+            sendDataToDevice(demoip, MsgType.MSG_SAVESENCE, 0, ip, DataConvert.IntToBytes(index), tag);
         }
 
         //上传情景
@@ -377,13 +395,13 @@ namespace DSP.Protocol
         {
             // senceIndex is a byte, so overload resolution sends it in the reverse field, not in
             // msgId.
-            sendDataToDevice(demoip, MsgType.MSG_UPLOADSCENE, 0, ip, datas, totalNum, packIndex, senceIndex, tag);
+            sendDataToDevice(demoip, MsgType.MSG_UPLOADSENCE, 0, ip, datas, totalNum, packIndex, senceIndex, tag);
         }
         public static void UploadSenceToBackUpDevice(IPAddress demoip, IPAddress ip, byte[] datas, int totalNum, int packIndex, byte senceIndex, string tag)
         {
             // The final true directs the packet to the backup UDP socket when one exists. It takes
             // effect only when the tag is empty.
-            sendDataToDevice(demoip, MsgType.MSG_UPLOADSCENE, 0, ip, datas, totalNum, packIndex, senceIndex, tag, true);
+            sendDataToDevice(demoip, MsgType.MSG_UPLOADSENCE, 0, ip, datas, totalNum, packIndex, senceIndex, tag, true);
         }
 
         /// <summary>
@@ -391,13 +409,13 @@ namespace DSP.Protocol
         /// </summary>
         public static void UploadAllSence(IPAddress demoip, IPAddress ip, byte[] datas, int totalNum, int packIndex, byte senceIndex, string tag)
         {
-            sendDataToDevice(demoip, MsgType.MSG_MUL_UPLOADSECNE, 0, ip, datas, totalNum, packIndex, senceIndex, tag);
+            sendDataToDevice(demoip, MsgType.MSG_ALL_SCENE_LOAD_REQ, 0, ip, datas, totalNum, packIndex, senceIndex, tag);
         }
 
         //设备升级
         public static void UploadDevUpgradeFile(IPAddress demoip, IPAddress ip, byte[] datas, int totalNum, int packIndex, string tag)
         {
-            sendDataToDevice(demoip, MsgType.MSG_UPLOADDEV, 0, ip, datas, totalNum, packIndex, 0, tag);
+            sendDataToDevice(demoip, MsgType.MSG_DEV_UPGRATE_REQ, 0, ip, datas, totalNum, packIndex, 0, tag);
         }
 
         /// <summary>
@@ -481,26 +499,26 @@ namespace DSP.Protocol
                 source_channel_index = (short)sourceIndex,
                 dest_channel_index = (short)desIndex
             }.ToBytes();
-            sendDataToDevice(demoip, MsgType.MSG_COPY, 0, ip, data, tag);
+            sendDataToDevice(demoip, MsgType.MSG_CHANNEL_COPY_REQ, 0, ip, data, tag);
         }
 
         public static void SetGroup(IPAddress demoip, IPAddress ip, object group, string tag)
         {
             // group is typed as object, so ToBytes here resolves to an extension method on object.
             byte[] data = group.ToBytes();
-            sendDataToDevice(demoip, MsgType.MSG_SET_GROUP_AUX, 0, ip, data, tag);
+            sendDataToDevice(demoip, MsgType.MSG_DEV_SET_GROUP_REQ, 0, ip, data, tag);
         }
 
         public static void SetDanteSetting(IPAddress demoip, IPAddress ip, DataStructs.danteSetting dts, CommonSetOrGet cg)
         {
             byte[] data = dts.ToBytes();
             // The set-or-get choice is sent as the subtype; the structure is sent either way.
-            sendDataToDevice(demoip, MsgType.MSG_DANTE_SET, (byte)cg, ip, data, string.Empty);
+            sendDataToDevice(demoip, MsgType.MSG_DANTESETTING_REQ, (byte)cg, ip, data, string.Empty);
         }
         public static void SetDanteSetting(IPAddress demoip, IPAddress ip, DataStructs.danteSetRedundancy ds, CommonSetOrGet cg)
         {
             byte[] data = ds.ToBytes();
-            sendDataToDevice(demoip, MsgType.MSG_DANTE_SET_REDUNDANCY, (byte)cg, ip, data, string.Empty);
+            sendDataToDevice(demoip, MsgType.MSG_DANTESETREDUNDANCY_REQ, (byte)cg, ip, data, string.Empty);
         }
         /// <summary>
         /// 设置DSP运行记录级别
@@ -512,13 +530,13 @@ namespace DSP.Protocol
         public static void SetDepLogLevel(IPAddress demoip, IPAddress ip, DataStructs.dep_log_msg_data ds, CommonSetOrGet cg)
         {
             byte[] data = ds.ToBytes();
-            sendDataToDevice(demoip, MsgType.MSG_DSP_LOG_WRITE_LEVEL, (byte)cg, ip, data, string.Empty);
+            sendDataToDevice(demoip, MsgType.MSG_DEP_LOG_LEVEL_REQ, (byte)cg, ip, data, string.Empty);
         }
 
         //获取用户
         public static void ObtainUserDev(IPAddress demoip, IPAddress ip, byte[] data, string tag)
         {
-            sendDataToDevice(demoip, MsgType.MSG_GET_USER_DEVICE, 0, ip, null, string.Empty);
+            sendDataToDevice(demoip, MsgType.MSG_DEV_GET_USER_REQ, 0, ip, null, string.Empty);
         }
         /// <summary>
         /// 获取运行记录
@@ -527,7 +545,7 @@ namespace DSP.Protocol
         /// <param name="ip"></param>
         public static void GetLogInformation(IPAddress demoip, IPAddress ip)
         {
-            sendDataToDevice(demoip, MsgType.MSG_DSP_LOG_READ_MAX_MSGID, 0, ip, null, string.Empty);
+            sendDataToDevice(demoip, MsgType.MSG_LOG_REQ, 0, ip, null, string.Empty);
         }
         /// <summary>
         /// 获取运行记录
@@ -537,7 +555,7 @@ namespace DSP.Protocol
         public static void GetLogData(IPAddress demoip, IPAddress ip, int msgId)
         {
             // Subtype 2 with packet counters of zero; msgId selects the log entry to read.
-            sendDataToDevice(demoip, MsgType.MSG_DSP_LOG_READ, 2, ip, null, 0, 0, msgId, string.Empty);
+            sendDataToDevice(demoip, MsgType.MSG_LOG_REQ, 2, ip, null, 0, 0, msgId, string.Empty);
         }
 
         /// <summary>
@@ -547,7 +565,7 @@ namespace DSP.Protocol
         /// <param name="ip"></param>
         public static void DisConnect(IPAddress demoip, IPAddress ip, string tag)
         {
-            sendDataToDevice(demoip, MsgType.MSG_USER_LOGOUT, 0, ip, null, tag);
+            sendDataToDevice(demoip, MsgType.MSG_DISCONNECT, 0, ip, null, tag);
         }
 
         /// <summary>

@@ -37,6 +37,14 @@ namespace DSP.Protocol
         /// </summary>
         public static event EventHandler<NetEventArgs> QuickIPSetted;
         /// <summary>
+        /// 搜索到面板，obj为tag_pannel
+        /// </summary>
+        public static event EventHandler<NetEventArgs> PannelGetted;
+        /// <summary>
+        /// 按IP段过滤设备，obj为IPAddress[]
+        /// </summary>
+        public static event EventHandler<NetEventArgs> DeviceIpFilter;
+        /// <summary>
         /// 通用提示信息处理
         /// </summary>
         public static event EventHandler<MessageEventArgs> MsgNotifyed;
@@ -92,12 +100,67 @@ namespace DSP.Protocol
         public static event EventHandler<NetEventArgs> DeleteButtonRCPCmd;
 
         /// <summary>
+        /// 设计器画布被点击
+        /// </summary>
+        public static event EventHandler<NetEventArgs> CanvasMouseDown;
+
+        /// <summary>
+        /// 显示控件的属性面板，sender为属性面板控件
+        /// </summary>
+        public static event EventHandler<NetEventArgs> ControlPropertyShow;
+
+        /// <summary>
+        /// 选中手机模板，obj为模板
+        /// </summary>
+        public static event EventHandler<NetEventArgs> MobileTemplateSelected;
+
+        /// <summary>
+        /// 删除、编辑本地设计模板，obj为模板
+        /// </summary>
+        public static event EventHandler<NetEventArgs> LocalDesignerTemplateDelete;
+        public static event EventHandler<NetEventArgs> LocalDesignerTemplateEdit;
+
+        /// <summary>
+        /// 重新搜索设备列表
+        /// </summary>
+        public static event EventHandler<NetEventArgs> RefreshDeviceList;
+
+        public static void NotifyCanvasMouseDown()
+        {
+            EventHelper.RaiseNetEvent(CanvasMouseDown, null, new NetEventArgs());
+        }
+        public static void NotifyControlPropertyShow(object propertyControl)
+        {
+            EventHelper.RaiseNetEvent(ControlPropertyShow, propertyControl, new NetEventArgs());
+        }
+        public static void NotifyMobileTemplateSelected(object template)
+        {
+            EventHelper.RaiseNetEvent(MobileTemplateSelected, null, new NetEventArgs { obj = template });
+        }
+        public static void NotifyLocalDesignerTemplateDelete(object template)
+        {
+            EventHelper.RaiseNetEvent(LocalDesignerTemplateDelete, null, new NetEventArgs { obj = template });
+        }
+        public static void NotifyLocalDesignerTemplateEdit(object template)
+        {
+            EventHelper.RaiseNetEvent(LocalDesignerTemplateEdit, null, new NetEventArgs { obj = template });
+        }
+        public static void NotifyRefreshDeviceList()
+        {
+            EventHelper.RaiseNetEvent(RefreshDeviceList, null, new NetEventArgs());
+        }
+
+        /// <summary>
         /// 设备登录处理完成事件
         /// </summary>
         public static void NotifyDevLogined(NetEventArgs args)
         {
             EventHelper.RaiseNetEvent(DevLogined, null, args);
             
+        }
+        public static void DealDeviceIpFilter(NetEventArgs args)
+        {
+            EventHelper.RaiseNetEvent(DeviceIpFilter, null, args);
         }
         public static void NotifySetGroup(NetEventArgs args)
         {
@@ -348,6 +411,7 @@ namespace DSP.Protocol
                 NetEventArgs e = new NetEventArgs(msgData);
                
                 e.tag = netData.Tag;
+                e.port = netData.IP.Port;
                 switch ((MsgType)msgData.messageType)
                 {
                     case MsgType.MSG_GET_DEVINFO_RES://设备响应的信息
@@ -370,6 +434,17 @@ namespace DSP.Protocol
                     case MsgType.MSG_QUICK_SET_IP_RES:
                         e.obj = DataPack.ToStruct<DataStructs.tag_ip>(msgData.data);
                         EventHelper.RaiseNetEvent(QuickIPSetted, null, e);
+                        break;
+                    case MsgType.MSG_NCP_PANNEL_RES:
+                        if (msgData.subtype == (byte)NCPSubMSgType.NCP_DEVICE_SEARCH_RES)
+                        {
+                            e.obj = DataPack.ToStruct(msgData.data, typeof(DataStructs.tag_pannel));
+                            EventHelper.RaiseNetEvent(PannelGetted, null, e);
+                        }
+                        else
+                        {
+                            MsgManager.ProcPannel(msgData, e);
+                        }
                         break;
                 }
             }

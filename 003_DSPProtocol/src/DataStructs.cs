@@ -203,7 +203,7 @@ namespace DSP.Protocol
             public byte dhcp;
             public byte pad0;
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
-            public byte[] pad1;
+            public byte[] mc10_ip;              //吸顶麦克风(MC10)的IP，原为4字节预留
             /// <summary>
             /// Two serial port settings of four bytes each, one byte per parameter.
             /// </summary>
@@ -438,6 +438,22 @@ namespace DSP.Protocol
             public Int16 ratio;
             public Int16 attack;
             public Int16 release;
+            public Int16 splitFreq;         //分频点
+            public comp_attr highComp;      //高频段
+            public comp_attr lowComp;       //低频段
+        }
+
+        /// <summary>
+        /// 分频压缩器的一个频段
+        /// </summary>
+        public struct comp_attr
+        {
+            public Int16 gain;
+            public Int16 soft;
+            public Int16 threshold;
+            public Int16 ratio;
+            public Int16 attack;
+            public Int16 release;
         }
 
         public struct tag_delay
@@ -482,6 +498,8 @@ namespace DSP.Protocol
             public Int16 ratio;
             public Int16 attack;
             public Int16 release;
+            public Int16 attack_threshold;  //启动门限
+            public Int16 release_threshold; //释放门限
         }
 
 
@@ -1587,6 +1605,102 @@ namespace DSP.Protocol
         };
 
         /// <summary>
+        /// 单个参数的下发命令：模块号、参数号，后面是集合参数的通道号和值，各2字节
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential, Pack = 2)]
+        public struct cmd_data
+        {
+            public Int16 dspIndex;             //模块号
+            public Int16 compileIndex;         //参数号
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
+            public Int16[] values;             //通道号...值
+            public cmd_data(int dspIndex, int compileIndex, int flag, int[] data)
+            {
+                this.dspIndex = (Int16)dspIndex;
+                this.compileIndex = (Int16)compileIndex;
+                values = new Int16[4];
+                for (int i = 0; i < data.Length && i < values.Length; i++)
+                {
+                    values[i] = (Int16)data[i];
+                }
+            }
+        };
+
+        #region 摄像跟踪(ATS)
+        /// <summary>
+        /// 摄像跟踪的状态
+        /// </summary>
+        public struct follow_state_t
+        {
+        };
+
+        /// <summary>
+        /// 视频输出设置
+        /// </summary>
+        public struct tag_video_setting
+        {
+            public Byte mode;              //输出模式
+            public Byte window_num;        //窗口数
+            public Byte window_mode;       //窗口模式
+            public Byte fixed_window;      //固定窗口
+            public Byte fixed_source;      //固定窗口的视频源
+        };
+
+        /// <summary>
+        /// 一个通道(或多人发言)切换时发给摄像机的命令
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential, Pack = 1)]
+        public struct tag_AtsCmdDetalInfo
+        {
+            public Byte active;            //是否启用
+            public Byte source;            //视频源
+            public Byte cmdType;           //命令方式 RS232/RS485/网络
+            public UInt16 port;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
+            public Byte[] ipAdress;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 32)]
+            public Byte[] cmd;             //命令内容
+            public UInt16 cmd_length;      //命令的有效字节数
+        };
+
+        /// <summary>
+        /// 摄像跟踪全部设置，crc为crc字段置0时整个结构的crc32
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential, Pack = 1)]
+        public struct tag_AtsModel
+        {
+            public UInt16 magic;
+            public UInt32 crc;
+            public Byte enable;
+            public UInt16 holding;             //保持时间
+            public UInt16 anti_shake;          //防抖
+            public UInt16 ch_toggle;           //通道切换时间
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
+            public UInt16[] mult_toggle;       //多人发言 高/中/低 切换时间
+            public UInt16 mult_anti_shake;
+            public UInt16 none_anti_shake;
+            public Int16 usb_threshold;
+            public Int16 far_threshold;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 2)]
+            public UInt16[] far_ch_mask;       //远端音源通道，每通道一位
+            public tag_video_setting video;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 2 * 16 + 2)]
+            public tag_AtsCmdDetalInfo[] cmdInfo;       //16*2个通道及USB、远端
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
+            public tag_AtsCmdDetalInfo[] multSpeakInfo; //多人发言
+        };
+
+        /// <summary>
+        /// 带会议(摄像跟踪)部分的参数
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential, Pack = 1)]
+        public struct tag_setup_includMeeting
+        {
+            public tag_AtsModel meetingPart;
+        };
+        #endregion
+
+        /// <summary>
         /// Full setup image. Pack = 1 removes alignment gaps between these top-level fields, so the
         /// header is exactly 2 + 1 + 1 + 2 + 2 + 4 = 12 bytes. Nested structs keep their own
         /// packing.
@@ -2292,6 +2406,77 @@ namespace DSP.Protocol
         {
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = DataStructs.MAX_DANTE_NAME)]
             public byte[] name;
+        }
+
+        /// <summary>
+        /// 麦克风的15个预设名称
+        /// </summary>
+        public struct presetNames
+        {
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 15)]
+            public presetName[] names;
+        }
+
+        /// <summary>
+        /// 麦克风EQ的一段
+        /// </summary>
+        public struct poeEq_attr
+        {
+            public Int16 bypass;
+            public Int16 qtype;
+            public Int16 gain;
+            public Int16 freq;
+            public Int16 q;
+        }
+
+        /// <summary>
+        /// 麦克风EQ，12段
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential, Pack = 4)]
+        public struct tag_poeeq
+        {
+            public Int16 bypassall;          //整体bypass
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = DataStructs.MAX_EQ_SECTION)]
+            public poeEq_attr[] eqAttr;     //eq段属性
+            public tag_poeeq(int flag)
+            {
+                bypassall = 0;
+                eqAttr = new poeEq_attr[DataStructs.MAX_EQ_SECTION];
+            }
+        }
+
+        /// <summary>
+        /// 麦克风幻象电源
+        /// </summary>
+        public struct nmcPower
+        {
+            public byte phant;
+        }
+
+        /// <summary>
+        /// Dante麦克风列表中的一台设备
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential, Pack = 4)]
+        public struct nmc_devAttr
+        {
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = DataStructs.MAX_DANTE_NAME)]
+            public string name;
+            public UInt32 ipaddr;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = DataStructs.MAX_DANTE_NAME)]
+            public string version;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = DataStructs.MAX_DANTE_NAME)]
+            public string version1;
+            public Int32 type;
+        }
+
+        /// <summary>
+        /// Dante麦克风列表，设备数量另行给出
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential, Pack = 4)]
+        public struct nmc_devInfo
+        {
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = DataStructs.MAX_MEDIA_DEVICES)]
+            public nmc_devAttr[] eqAttr;
         }
 
         #endregion

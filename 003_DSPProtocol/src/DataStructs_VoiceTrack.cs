@@ -109,7 +109,7 @@ namespace DSP.Protocol
         public struct tag_camctrl
         {
             /// <summary>
-            /// Six bytes plus 2 pad make this 8 bytes.
+            /// Six bytes plus 2 pad, then the 4-byte address and the port: 14 bytes.
             /// </summary>
             public Byte nserial;
             public Byte ptzaddr;
@@ -119,6 +119,9 @@ namespace DSP.Protocol
             public Byte opttype;// 0 goto preset,1 set preset 
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 2)]
             public Byte[] pad;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
+            public Byte[] ipaddr;  // 网络摄像机地址(nserial 4、5)
+            public UInt16 port;
             public tag_camctrl(int flag)
             {
                 nserial = 0;
@@ -128,6 +131,8 @@ namespace DSP.Protocol
                 preset = 0;
                 opttype = 0;
                 pad = new Byte[2];
+                ipaddr = new Byte[4];
+                port = 0;
             }
         }
         /* camera control structure */

@@ -184,6 +184,15 @@ namespace DSP.Protocol
 
 
     #region 公共枚举
+    /// <summary>
+    /// 设置/获取的结果，Dante设置类返回的子类型
+    /// </summary>
+    public enum OperateResult
+    {
+        mSUCCESS,
+        mTIMEOUT,
+        mFAILED
+    }
     public enum LogSubType :int
     {
         LOG_GET = 0x00,//获取日志

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
-using DataStructs;
+using static DSP.Protocol.DataStructs;
 using System.Windows.Threading;
 using System.Net;
 using System.Threading.Tasks;
@@ -16,7 +16,7 @@ namespace DSP.Protocol
     /// AddDataToList1, decoded in Process on the dispatcher thread, and turned into events. The
     /// Raise and Notify methods raise events directly on the caller's thread.
     /// </summary>
-    public class MsgManager
+    public partial class MsgManager
     {
         public Dispatcher M_Dispatcher;
         private object _lockerMsgList = new object();
@@ -117,6 +117,9 @@ namespace DSP.Protocol
         public event EventHandler<NetEventArgs> VoiceTrackGetted;
         public event EventHandler<NetEventArgs> VoiceTrackGetting;
         public event EventHandler<NetEventArgs> VoiceTrackSetRES;
+        public event EventHandler<NetEventArgs> AtsCmdSetting;
+        public event EventHandler<ClearModuleEventArgs> ClearInputModule;
+        public event EventHandler<ClearModuleEventArgs> ClearOutputModule;
 
         //登陆、设置权限
         public event EventHandler<NetEventArgs> DevLogined;
@@ -374,6 +377,18 @@ namespace DSP.Protocol
         public void NotifyClearAllInputModule()
         {
             EventHelper.RaiseNetEvent(ClearAllInputModule, null, null);
+        }
+
+        //清除某输入通道的模块
+        public void NotifyClearInputModule(ClearModuleEventArgs args)
+        {
+            EventHelper.RaiseNetEvent(ClearInputModule, null, args);
+        }
+
+        //清除某输出通道的模块
+        public void NotifyClearOutputModule(ClearModuleEventArgs args)
+        {
+            EventHelper.RaiseNetEvent(ClearOutputModule, null, args);
         }
 
         public void NotifyModuleEditCancled()
@@ -728,6 +743,15 @@ namespace DSP.Protocol
                         break;
 
                     case MsgType.MSG_UPLOADSENCE_RES:
+                        // 摄像跟踪(ATS)配置也用上传报文，子类型为UPLOAD_ATS；tag为包号，tag2为总包数
+                        if (data.subtype == (byte)upload_t.UPLOAD_ATS)
+                        {
+                            arg.tag = data.packIndex;
+                            arg.tag2 = data.totalNum;
+                            arg.obj = data.data;
+                            EventHelper.RaiseNetEvent(AtsCmdSetting, null, arg);
+                            break;
+                        }
                         // Any pack before the last one is treated as a request to resend from
                         // packIndex. For example, with totalNum 5, packIndex 0 to 3 raise
                         // SenceReupload and packIndex 4 raises LeadingInSence with the result.
@@ -784,6 +808,10 @@ namespace DSP.Protocol
                                 EventHelper.RaiseNetEvent(ProcParamExporting, null, (NetEventArgs)(result2.resultObj));
                                 break;
                         }
+                        break;
+
+                    case MsgType.MSG_DANTE_RES:
+                        ProcDante(data, arg);
                         break;
 
                     case MsgType.MSG_DEV_SET_GROUP_RES:

@@ -13,5 +13,9 @@ namespace DSP.Protocol
         /// BAT-POE-120P
         /// </summary>
         POE120P = 1,
+        /// <summary>
+        /// 未识别的设备
+        /// </summary>
+        Unknown = -1,
     }
 }

@@ -104,7 +104,8 @@ namespace DSP.Protocol
                 // Turns off the UDP connection-reset report, so an ICMP port-unreachable does not
                 // fail later receives on this socket.
                 uint SIO_UDP_CONNRESET = IOC_IN | IOC_VENDOR | 12;
-                UDPClient.Client.IOControl((int)SIO_UDP_CONNRESET, new byte[] { Convert.ToByte(false) }, null);
+                if (Environment.OSVersion.Platform == PlatformID.Win32NT)  //此控制码只有Windows支持
+                    UDPClient.Client.IOControl((int)SIO_UDP_CONNRESET, new byte[] { Convert.ToByte(false) }, null);
                 UDPClient.Client.Blocking = false;
                 List<object> paramList = new List<object>();
                 paramList.Add(sourceIP);
@@ -208,6 +209,12 @@ namespace DSP.Protocol
 
         //目标端口，默认为 6001
         public static int DefaultPortDes = 6001;
+
+        //面板端口
+        public static int PannelPortDes = 50000;
+
+        //广播地址，测试时可指向本机
+        public static IPAddress BroadcastAddr = IPAddress.Broadcast;
 
         //IO控制码：当 code 参数为 SIO_UDP_CONNRESET 时，如果传入true值，
         //则 sock 对象在接收UDP数据包时，

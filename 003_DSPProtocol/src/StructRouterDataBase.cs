@@ -230,6 +230,7 @@ namespace DSP.Protocol
         public object tag2 { get; set; }
         public object obj { get; set; }
         public strCode result { get; set; }
+        public int port { get; set; }   //回复来自的端口
         public NetEventArgs(MsgData packData)
         {
             IP = packData.IP;

@@ -24,13 +24,6 @@ namespace DSP.Protocol
         public static List<MultiNetIpDic> multiNetIpList = new List<MultiNetIpDic>();
         public static List<IPAddress> CanUsedIPList = new List<IPAddress>();
 
-        public class MultiNetIpDic
-        {
-            public string mac;
-            public IPAddress ip;
-            public int sourceIndex;
-        }
-
         //发送多播组地址
         public static IPAddress SendMulticastGroupAddr = IPAddress.Parse("239.0.0.188");//239.0.0.188
         //接收多播组地址
@@ -204,7 +197,8 @@ namespace DSP.Protocol
                 const uint SIO_UDP_CONNRESET = IOC_IN | IOC_VENDOR | 12;
 		        // The unchecked cast is needed because the code is above int.MaxValue. The
 		        // one-byte buffer holds 0, which turns the reset reporting off.
-		        udp.Client.IOControl(unchecked((int)SIO_UDP_CONNRESET), new byte[] { Convert.ToByte(false) }, null);
+		        if (Environment.OSVersion.Platform == PlatformID.Win32NT)  //此控制码只有Windows支持
+		            udp.Client.IOControl(unchecked((int)SIO_UDP_CONNRESET), new byte[] { Convert.ToByte(false) }, null);
                 udp.Client.Blocking = false;
 
                 List<Object> list = new List<object>();
@@ -229,7 +223,8 @@ namespace DSP.Protocol
                 UdpClient udp = new UdpClient(new IPEndPoint(sourceIP, _levelPort));
                 //#define SIO_UDP_CONNRESET _WSAIOW(IOC_VENDOR,12)
                 const uint SIO_UDP_CONNRESET = IOC_IN | IOC_VENDOR | 12;
-                udp.Client.IOControl(unchecked((int)SIO_UDP_CONNRESET), new byte[] { Convert.ToByte(false) }, null);
+                if (Environment.OSVersion.Platform == PlatformID.Win32NT)  //此控制码只有Windows支持
+                    udp.Client.IOControl(unchecked((int)SIO_UDP_CONNRESET), new byte[] { Convert.ToByte(false) }, null);
                 udp.Client.Blocking = false;
 
                 List<Object> list = new List<object>();
@@ -266,7 +261,8 @@ namespace DSP.Protocol
                 udp.Client.ReceiveTimeout = 5000;
 
                 const uint SIO_UDP_CONNRESET = IOC_IN | IOC_VENDOR | 12;
-                udp.Client.IOControl(unchecked((int)SIO_UDP_CONNRESET), new byte[] { Convert.ToByte(false) }, null);
+                if (Environment.OSVersion.Platform == PlatformID.Win32NT)  //此控制码只有Windows支持
+                    udp.Client.IOControl(unchecked((int)SIO_UDP_CONNRESET), new byte[] { Convert.ToByte(false) }, null);
 
                 udp.BeginReceive(new AsyncCallback(UdpRecvFunc), sourceIndex);
 
@@ -497,18 +493,6 @@ namespace DSP.Protocol
             return true;
         }
 
-        private class UnicastClient
-        {
-            public IPAddress ip;
-            public IPEndPoint endPoint;
-            public UdpClient udp;
-            /// <summary>
-            /// 添加特殊类型的端口用于特殊ip的收发
-            /// 节点搜索在原有的port+2的基础上还要发送port+3，port+4的
-            /// </summary>
-            public int sourceIndex = 0;
-        }
-
 		/// <summary>
 		/// Unicast event function.
 		/// </summary>
@@ -543,20 +527,20 @@ namespace DSP.Protocol
                     udp.BeginReceive(new AsyncCallback(UdpRecvFunc), list);
                     if (data.Length > 8)
                     {
-                        // Packets longer than 8 bytes with 0xaa at offset 8 go to the second list.
-                        // Everything else, including short packets, goes to the first.
+                        // The static helper has no per-device manager, so level packets (0xaa at
+                        // offset 8) and all others go to the one CommonMsgManager list.
                         if (data[8] == 0xaa)
                         {
-                            MsgManager.AddDataToList2(groupep, ref data, mclient.sourceIndex, "");
+                            CommonMsgManager.AddDataToList1(groupep, ref data, mclient.sourceIndex, "");
                         }
                         else
                         {
-                            MsgManager.AddDataToList1(groupep, ref data, mclient.sourceIndex, "");
+                            CommonMsgManager.AddDataToList1(groupep, ref data, mclient.sourceIndex, "");
                         }
                     }
                     else
                     {
-                        MsgManager.AddDataToList1(groupep, ref data, mclient.sourceIndex, "");
+                        CommonMsgManager.AddDataToList1(groupep, ref data, mclient.sourceIndex, "");
                     }
                 }
                 catch (Exception)
@@ -587,7 +571,7 @@ namespace DSP.Protocol
                     // 0.
                     if (groupep.Port == 6002)
                     {
-                        MsgManager.AddDataToList1(groupep, ref data, 0, "");
+                        CommonMsgManager.AddDataToList1(groupep, ref data, 0, "");
                     }
                 }
                 catch (Exception)

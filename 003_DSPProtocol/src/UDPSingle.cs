@@ -101,7 +101,8 @@ namespace DSP.Protocol
                 // a reset error after an ICMP port-unreachable. Without it, one unreachable device
                 // would end the receive loop.
                 uint SIO_UDP_CONNRESET = UDPCollection.IOC_IN | UDPCollection.IOC_VENDOR | 12;
-                udp.Client.IOControl((int)SIO_UDP_CONNRESET, new byte[] { Convert.ToByte(false) }, null);
+                if (Environment.OSVersion.Platform == PlatformID.Win32NT)  //此控制码只有Windows支持
+                    udp.Client.IOControl((int)SIO_UDP_CONNRESET, new byte[] { Convert.ToByte(false) }, null);
 
                 udp.Client.Blocking = false;
 
@@ -306,7 +307,7 @@ namespace DSP.Protocol
                 // A reply on a socket created for broadcast or multicast shows that the local
                 // address can reach devices, so the address is added to CanUsedIPList for later
                 // unicast fallback.
-                if (desIP.Address.Equals(IPAddress.Broadcast) || desIP.Address.Equals(UDPCollection.SendMulticastGroupAddr))
+                if (desIP.Address.Equals(UDPCollection.BroadcastAddr) || desIP.Address.Equals(UDPCollection.SendMulticastGroupAddr))
                 {
                     //检测广播返回，本机IP 
                     if (sourceIP != null && !UDPCollection.CanUsedIPList.Contains(sourceIP))
@@ -339,10 +340,11 @@ namespace DSP.Protocol
 
                     switch (msgData.messageType)
                     {
-                        // Device-info and quick-set-IP replies go to the shared CommonMsgManager,
+                        // Device-info, quick-set-IP and panel replies go to the shared CommonMsgManager,
                         // because they can arrive before any per-device manager exists.
                         case MsgType.MSG_GET_DEVINFO_RES:
                         case MsgType.MSG_QUICK_SET_IP_RES:
+                        case MsgType.MSG_NCP_PANNEL_RES:
                             CommonMsgManager.AddDataToList1(retIp, ref getData, unicastClient.sourceIndex, string.Empty);
                             break;
                         // Pulse frames go to a separate list, 2, from the one used for ordinary
@@ -380,7 +382,7 @@ namespace DSP.Protocol
         {
             // The port argument is also passed as sourceIndex, which UdpSendForSearch does not
             // read.
-            UdpSendForSearch(new IPEndPoint(IPAddress.Broadcast, port), ref data, data.Length, port);
+            UdpSendForSearch(new IPEndPoint(UDPCollection.BroadcastAddr, port), ref data, data.Length, port);
         }
 
         public bool UdpSendForSearch(IPEndPoint addr, ref byte[] sendData, int length, int sourceIndex)

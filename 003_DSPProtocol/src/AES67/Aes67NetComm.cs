@@ -291,49 +291,49 @@ namespace DSP.Protocol.AES67
         /// 0 preset id, followed by 32 zero bytes of padding. The shorts come from
         /// DataConvert.ShortToBytes, while the reader decodes them high byte first.
         /// </summary>
-        public static List<byte> MicParamToBytes(DataStructs.tag_setup micParam)
+        public static List<byte> MicParamToBytes(DataStructs_NMC.tag_setup micParam)
         {
             var data = new List<byte> { 0 };
             data.AddRange(new byte[32]);
             data.AddRange(DataConvert.ShortToBytes(micParam.input.inputAttr[0].mingain));
             data.AddRange(DataConvert.ShortToBytes(micParam.input.inputAttr[0].maxgain));
             data.AddRange(DataConvert.ShortToBytes(micParam.input.inputAttr[0].gain));
-            data.Add(micParam.input.inputAttr[0].phant);
-            data.Add(micParam.input.inputAttr[0].sensitivity);
-            data.Add(micParam.input.inputAttr[0].phase);
-            data.Add(micParam.input.inputAttr[0].mute);
+            data.Add((byte)micParam.input.inputAttr[0].phant);
+            data.Add((byte)micParam.input.inputAttr[0].sensitivity);
+            data.Add((byte)micParam.input.inputAttr[0].phase);
+            data.Add((byte)micParam.input.inputAttr[0].mute);
 
-            data.Add(micParam.xOver.highpass.bypass);
-            data.Add(micParam.xOver.highpass.type);
+            data.Add((byte)micParam.xOver.highpass.bypass);
+            data.Add((byte)micParam.xOver.highpass.type);
             data.AddRange(DataConvert.ShortToBytes(micParam.xOver.highpass.gain));
             data.AddRange(DataConvert.ShortToBytes(micParam.xOver.highpass.freq));
-            data.Add(micParam.xOver.highpass.taps);
+            data.Add((byte)micParam.xOver.highpass.taps);
 
-            data.Add(micParam.xOver.lowpass.bypass);
-            data.Add(micParam.xOver.lowpass.type);
+            data.Add((byte)micParam.xOver.lowpass.bypass);
+            data.Add((byte)micParam.xOver.lowpass.type);
             data.AddRange(DataConvert.ShortToBytes(micParam.xOver.lowpass.gain));
             data.AddRange(DataConvert.ShortToBytes(micParam.xOver.lowpass.freq));
-            data.Add(micParam.xOver.lowpass.taps);
+            data.Add((byte)micParam.xOver.lowpass.taps);
 
-            data.Add(micParam.eq.bypassall);
+            data.Add((byte)micParam.eq.bypassall);
             // Each of the 12 EQ bands takes 8 bytes (2 single bytes and 3 shorts), so the bands
             // occupy bytes 58 to 153.
             for (int i = 0; i < 12; i++)
             {
                 var eqAttr = micParam.eq.eqAttr[i];
-                data.Add(eqAttr.bypass);
-                data.Add(eqAttr.qtype);
+                data.Add((byte)eqAttr.bypass);
+                data.Add((byte)eqAttr.qtype);
                 data.AddRange(DataConvert.ShortToBytes(eqAttr.gain));
                 data.AddRange(DataConvert.ShortToBytes(eqAttr.freq));
                 data.AddRange(DataConvert.ShortToBytes(eqAttr.q));
             }
 
-            data.Add(micParam.comp.bypass);
+            data.Add((byte)micParam.comp.bypass);
             data.AddRange(DataConvert.ShortToBytes(micParam.comp.splitFreq));
 
             var highComp = micParam.comp.highComp;
             data.AddRange(DataConvert.ShortToBytes(highComp.gain));
-            data.Add(highComp.soft);
+            data.Add((byte)highComp.soft);
             data.AddRange(DataConvert.ShortToBytes(highComp.threshold));
             data.AddRange(DataConvert.ShortToBytes(highComp.ratio));
             data.AddRange(DataConvert.ShortToBytes(highComp.attack));
@@ -341,13 +341,13 @@ namespace DSP.Protocol.AES67
 
             var lowComp = micParam.comp.lowComp;
             data.AddRange(DataConvert.ShortToBytes(lowComp.gain));
-            data.Add(lowComp.soft);
+            data.Add((byte)lowComp.soft);
             data.AddRange(DataConvert.ShortToBytes(lowComp.threshold));
             data.AddRange(DataConvert.ShortToBytes(lowComp.ratio));
             data.AddRange(DataConvert.ShortToBytes(lowComp.attack));
             data.AddRange(DataConvert.ShortToBytes(lowComp.release));
 
-            data.Add(micParam.feedback.bypass);
+            data.Add((byte)micParam.feedback.bypass);
             data.AddRange(DataConvert.ShortToBytes(micParam.feedback.panic_threshold));
             data.AddRange(DataConvert.ShortToBytes(micParam.feedback.flt_depth));
             data.AddRange(DataConvert.ShortToBytes(micParam.feedback.fb_threshold));
@@ -358,7 +358,7 @@ namespace DSP.Protocol.AES67
             for (int i = 0; i < 8; i++)
             {
                 var fgroup = micParam.feedback.fltGroup[i];
-                data.Add(fgroup.type);
+                data.Add((byte)fgroup.type);
                 data.AddRange(DataConvert.ShortToBytes(fgroup.gain));
                 data.AddRange(DataConvert.ShortToBytes(fgroup.fc));
             }
@@ -370,9 +370,9 @@ namespace DSP.Protocol.AES67
         /// Expects at least 195 bytes; a shorter array throws IndexOutOfRangeException. Bytes 1 to
         /// 32 are skipped. Shorts are read big-endian, so 0x01 0x2C gives 300.
         /// </summary>
-        public static DataStructs.tag_setup BytesToMicParam(byte[] msgVec)
+        public static DataStructs_NMC.tag_setup BytesToMicParam(byte[] msgVec)
         {
-            var micParam = new DataStructs.tag_setup(0);
+            var micParam = new DataStructs_NMC.tag_setup(0);
             micParam.PresetId = msgVec[0];
             micParam.input.inputAttr[0].mingain = (short)((msgVec[33] << 8) | msgVec[34]);
             micParam.input.inputAttr[0].maxgain = (short)((msgVec[35] << 8) | msgVec[36]);
