@@ -1,11 +1,8 @@
 using DSP.Common;
 using DSP.Config;
-using DSP.Config.Configuration;
-using DSP.Config.Settings;
 using DSP.Protocol;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using SimpleMvvmToolkit.ModelGen;
-using SimpleRunTimeCompiler;
 using System;
 using System.Runtime.InteropServices;
 using tag_3a_4aec = DSP.Protocol.DataStructs_4aec.tag_3a;

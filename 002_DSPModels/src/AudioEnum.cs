@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 using DSP.Common;
 using DSP.Config;
-using DSP.Config.Configuration;
 using System.Windows;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 
 
 namespace DSP.Models

@@ -1,8 +1,6 @@
 using DSP.Common;
-using DSP.Config.Configuration;
 using DSP.Protocol;
-using DSP.Protocol.DataStructs;
-using SimpleRunTimeCompiler;
+using static DSP.Protocol.DataStructs;
 using System;
 using System.Runtime.InteropServices;
 using tag_automixer_4aec = DSP.Protocol.DataStructs_4aec.tag_automixer;

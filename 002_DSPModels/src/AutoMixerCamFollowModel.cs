@@ -5,11 +5,11 @@ using System.Net;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Media;
-using DSP.Audio;
+using NAudio;
 using DSP.Common;
 using DSP.Config;
 using DSP.Protocol;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using SimpleMvvmToolkit;
 
 namespace DSP.Models
@@ -73,7 +73,6 @@ namespace DSP.Models
         }
         public event EventHandler InputSourceChangeEvent;
         public event EventHandler OutputSourceChangeEvent;
-        public event EventHandler ShouItemNumChangeEvent;
         #region 视讯
         Dictionary<window_num_t, Dictionary<window_mode_t, System.Windows.Media.Geometry>> mWindowModeGeometry = new Dictionary<window_num_t, Dictionary<window_mode_t, Geometry>>
         {
@@ -162,20 +161,6 @@ namespace DSP.Models
         #endregion
 
 
-        private int shouItemNum = 8;
-        public int ShouItemNum
-        {
-            get { return shouItemNum; }
-            set
-            {
-                if (value != shouItemNum)
-                {
-                    shouItemNum = value;
-                    NotifyPropertyChanged("ShouItemNum");
-                    ShouItemNumChangeEvent(this, System.EventArgs.Empty);
-                }
-            }
-        }
         public override bool IsModelSelected
         {
             get
@@ -511,7 +496,7 @@ namespace DSP.Models
                                 {
                                     FillParams(usrSetting);
                                     MessageEventArgs arg = new MessageEventArgs();
-                                    arg.messageType = EnumMessageType.Tip;
+                                    arg.messageType = EnumMessageType.INFO;
                                     arg.buttonStyle = EnumButtonStyle.OK;
                                     string msg = Application.Current.TryFindResource("AtsSaveSucc").ToString();
                                     arg.msg = msg;
@@ -788,7 +773,7 @@ namespace DSP.Models
                 MessageEventArgs arg = new MessageEventArgs();
                 arg.msg = Application.Current.TryFindResource("tip_uploadAtsFail").ToString();
                 arg.buttonStyle = EnumButtonStyle.OK;
-                arg.messageType = EnumMessageType.Warning;
+                arg.messageType = EnumMessageType.WARNING;
                 HelperCollection.DicMsgManager[ip].MsgNotify(arg);
                 return null;
             }
@@ -884,7 +869,7 @@ namespace DSP.Models
                 MessageEventArgs arg = new MessageEventArgs();
                 arg.msg = Application.Current.TryFindResource("tip_uploadAtsFail").ToString();
                 arg.buttonStyle = EnumButtonStyle.OK;
-                arg.messageType = EnumMessageType.Warning;
+                arg.messageType = EnumMessageType.WARNING;
                 HelperCollection.DicMsgManager[ip].MsgNotify(arg);
                 return;
             }
@@ -926,10 +911,10 @@ namespace DSP.Models
                     usrBuf = new byte[MaxPackLen];
                     Array.ConstrainedCopy(byteData, packIndex * MaxPackLen, usrBuf, 0, MaxPackLen);
                 }
-                IPAddress ip = DevManager.CurrentDemo.DemoIP;
-                if (DevManager.Demos[ip].Device != null)
+                IPAddress demoip = DevManager.CurrentDemo.DemoIP;
+                if (DevManager.Demos[demoip].Device != null)
                 {
-                    CmdManager.SetAtsCmd(ip, DevManager.Demos[ip].Device.IPAddr, usrBuf, totalPack, packIndex, string.Empty);
+                    CmdManager.SetAtsCmd(demoip, DevManager.Demos[demoip].Device.IPAddr, usrBuf, totalPack, packIndex, string.Empty);
                     // The flag is set only after the send call, and only when a device object
                     // exists.
                     sendByCurrentClient = true;

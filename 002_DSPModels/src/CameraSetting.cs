@@ -2,7 +2,7 @@ using System;
 using System.Net;
 using System.ComponentModel;
 using DSP.Protocol;
-using DSP.Protocol.DataStructs_VoiceTrack;
+using static DSP.Protocol.DataStructs_VoiceTrack;
 
 namespace DSP.Models
 {
@@ -141,7 +141,7 @@ namespace DSP.Models
                 // "tip_inputError" message, and the method returns null, so callers must handle
                 // null.
                 MessageEventArgs arg = new MessageEventArgs();
-                arg.messageType = EnumMessageType.Error;
+                arg.messageType = EnumMessageType.ERROR;
                 arg.msg = System.Windows.Application.Current.TryFindResource("tip_inputError").ToString();
                 CommonMsgManager.MsgNotify(arg);
             }

@@ -1,10 +1,8 @@
 using DSP.Common;
 using DSP.Config;
-using DSP.Config.Configuration;
 using DSP.Protocol;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using SimpleMvvmToolkit.ModelGen;
-using SimpleRunTimeCompiler;
 using System;
 using System.ComponentModel;
 using flt_group_4aec = DSP.Protocol.DataStructs_4aec.flt_group;
@@ -250,6 +248,7 @@ namespace DSP.Models
                 case EnumDeviceType.ADMT101_V2:
                 case EnumDeviceType.ADMT101_2AEC:
                 case EnumDeviceType.ADMT101_ASP:
+                case EnumDeviceType.TYPE_nmc:
                     // gain is written in raw hundredths, taken from N_Gain.
                     flt_group group = new flt_group();
                     group.gain = N_Gain.Value;
@@ -282,6 +281,7 @@ namespace DSP.Models
                 case Config.EnumDeviceType.ADMT101_ASP:
                 case Config.EnumDeviceType.ADMT101_2AEC:
                 case Config.EnumDeviceType.ADMT101_V2:
+                case Config.EnumDeviceType.TYPE_nmc:
                     {
                         flt_group fltGroup = (flt_group)Aud_struct;
                         if (fltGroup.type == 1)

@@ -1,11 +1,10 @@
 using System;
 using System.ComponentModel;
 using DSP.Config;
-using DSP.Config.DeviceFunc.ChanConfig;
 using DSP.Protocol;
 using System.Windows;
 using DSP.Common;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 
 namespace DSP.Models
 {

@@ -4,10 +4,10 @@ namespace DSP.Models
     using DSP.Config;
     using DSP.Models;
     using DSP.Protocol;
-    using DSP.Protocol.DataStructs;
-    using DSP.Protocol.DataStructs_4aec;
-    using DSP.Protocol.DataStructs_44DA;
-    using DSP.Protocol.DataStructs_64D;
+    using static DSP.Protocol.DataStructs;
+    using static DSP.Protocol.DataStructs_4aec;
+    using static DSP.Protocol.DataStructs_44DA;
+    using static DSP.Protocol.DataStructs_64D;
     using SimpleMvvmToolkit;
     using System;
     using System.Linq;

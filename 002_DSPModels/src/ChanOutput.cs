@@ -1,7 +1,6 @@
 using DSP.Common;
 using DSP.Config;
 using DSP.Protocol;
-using DSP.UserManage;
 using SimpleMvvmToolkit;
 using System;
 using System.Net.Sockets;
@@ -10,15 +9,13 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
 using System.Globalization;
-using DSP.Protocol.DataStructs;
-using DSP.Protocol.DataStructs_4aec;
+using static DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs_4aec;
 using System.Net.NetworkInformation;
-using DSP.Audio;
-using DSP.Log;
-using DSP.Protocol.DataStructs_64D;
-using DSP.Config.DeviceConfigCollection;
+using NAudio;
+using static DSP.Protocol.DataStructs_64D;
 using System.ComponentModel;
-using DSP.Protocol.DataStructs_44DA;
+using static DSP.Protocol.DataStructs_44DA;
 
 namespace DSP.Models
 {
@@ -668,7 +665,7 @@ namespace DSP.Models
                 {
                     // Source and target are both 0-based ChanIndex values; Copy carries ChanIndex
                     // so the source index is known here.
-                    CmdManager.PasteChannelData(DevIP, DevManager.Demos[this.DevIP].Device.IPAddr, 1, tempOutputData.ChanIndex, this.ChanIndex);
+                    CmdManager.PasteChannelData(DevIP, DevManager.Demos[this.DevIP].Device.IPAddr, 1, tempOutputData.ChanIndex, this.ChanIndex, string.Empty);
                 }
 
                 ParamManagerCollection.DicParamManager[this.DevIP].IsSendToDevice = true;

@@ -1,4 +1,4 @@
-using DSP.Audio;
+using NAudio;
 
 namespace DSP.Models
 {

@@ -1,5 +1,4 @@
 using DSP.Config;
-using DSP.Protocol.Utility;
 using DSP.Protocol;
 using SimpleMvvmToolkit;
 using System;

@@ -5,6 +5,7 @@ using System.ComponentModel;
 using SimpleMvvmToolkit;
 using DSP.Protocol;
 using DSP.Common;
+using JALRENOR.Protocol;
 using System.Xml.Serialization;
 
 namespace DSP.Models

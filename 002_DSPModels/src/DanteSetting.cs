@@ -6,7 +6,7 @@ using System.Net;
 using System.Windows;
 using DSP.Common;
 using DSP.Protocol;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 
 namespace DSP.Models
 {
@@ -66,7 +66,7 @@ namespace DSP.Models
         {
             if (e.obj is dep_log_msg_data tempObjType)
             {
-                switch (e.tag)
+                switch ((OperateResult)(byte)e.tag)
                 {
                     case OperateResult.mSUCCESS:
                     case OperateResult.mTIMEOUT:
@@ -87,7 +87,7 @@ namespace DSP.Models
         {
             if (e.obj is danteSetRedundancy tempObjType)
             {
-                switch (e.tag)
+                switch ((OperateResult)(byte)e.tag)
                 {
                     case OperateResult.mSUCCESS:
                     case OperateResult.mTIMEOUT:
@@ -109,7 +109,7 @@ namespace DSP.Models
             // timeout is ignored.
             if (e.obj is danteSetting tempObjType)
             {
-                switch (e.tag)
+                switch ((OperateResult)(byte)e.tag)
                 {
                     case OperateResult.mSUCCESS:
                         mDanteSetting = tempObjType;
@@ -118,7 +118,7 @@ namespace DSP.Models
                         SetDanteSetting(tempObjType);
                         //UI界面向设备获取当前冗余模式
                         CmdManager.SetDanteSetting(mIpAddress, DevManager.Demos[mIpAddress].Device.IPAddr,
-                            new danteSetRedundancy(), CommonSetOrGet.setting);
+                            new danteSetRedundancy(), CommonSetOrGet.Get);
                         break;
                     case OperateResult.mTIMEOUT:
                     case OperateResult.mFAILED:

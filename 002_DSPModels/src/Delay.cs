@@ -1,5 +1,5 @@
 using System;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using tag_delay_4aec = DSP.Protocol.DataStructs_4aec.tag_delay;
 using tag_delay_44da = DSP.Protocol.DataStructs_44DA.tag_delay;
 using tag_delay_64d = DSP.Protocol.DataStructs_64D.tag_delay;

@@ -23,6 +23,9 @@ namespace DSP.Models
                 NotifyPropertyChanged("Width");
             }
         }
+        public int Band;
+        public int ChnnIndex;
+        public int Dir;
 
         /// <summary>
         /// N_Bypass holds the "Active" switch and Bypass is its inverse. Bypass false means
@@ -198,7 +201,7 @@ namespace DSP.Models
         }
 
         [Compile(StructFieldIndex = 6, ObjectFileName_En = "Filter Type", ObjectFileName = "滤波器类型", ObjectFileName_Tw = "濾波器類型")]
-        public NotifyValue<short> N_EQType = new NotifyValue<short>(((short)Enum_EQType.PEQ));
+        public NotifyValue<short> N_EQType = new NotifyValue<short>(((short)Enum_EQType.eq_peaking_eq));
         public Enum_EQType EQType
         {
             get { return (Enum_EQType)N_EQType.Value; }

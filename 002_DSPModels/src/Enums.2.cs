@@ -17,6 +17,13 @@ namespace DSP.Models
         PHASE  //相位
     }
 
+    public enum Enum_CMDType
+    {
+        UDP,
+        RS232,
+        RS485
+    }
+
     /// <summary>
     /// 字符编码类型
     /// </summary>

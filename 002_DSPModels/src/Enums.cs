@@ -104,6 +104,8 @@ namespace DSP.Models
     {
         BACKGROUND,	//背景笔刷
         FOREGROUND,	//前端笔刷
+        BORDERBRUSH,	//边框笔刷
+        CHECKEDFOREGROUND,	//选中时的前端笔刷
     }
 
     public enum Enum_PCM
@@ -339,5 +341,15 @@ namespace DSP.Models
         /// 林奇威兹滤波器
         /// </summary>
         LINKWITZ_RILEY
+    }
+
+    /// <summary>
+    /// 播放/录音的音轨类型
+    /// </summary>
+    public enum Enum_TrackType
+    {
+        MONOLFET,
+        MONORIGHT,
+        STEREO_NORMAL
     }
 }

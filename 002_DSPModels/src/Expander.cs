@@ -1,5 +1,5 @@
 using DSP.Config;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using tag_expander_44da = DSP.Protocol.DataStructs_44DA.tag_expander;
 using tag_expander_4aec = DSP.Protocol.DataStructs_4aec.tag_expander;
 using tag_expander_64d = DSP.Protocol.DataStructs_64D.tag_expander;

@@ -1,4 +1,5 @@
 using DSP.Protocol;
+using DSP.Models.json;
 
 namespace DSP.Models
 {

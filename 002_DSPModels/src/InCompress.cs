@@ -1,6 +1,6 @@
 using DSP.Config;
 using DSP.Protocol;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using SimpleMvvmToolkit;
 using System;
 
@@ -514,7 +514,7 @@ namespace DSP.Models
 
         private void sendMsg()
         {
-            if (DevManager.CurrentDevice != null && ParamManager.IsSendToDevice)
+            if (NMCDevManager.CurrentDevice != null && ParamManager.IsSendToNMCDevice)
             {
             }
         }

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text;
 using System.Xml.Serialization;
 using DSP.Protocol;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using SimpleMvvmToolkit;
 using DSP.Config;
 using DSP.Common;
@@ -86,7 +86,7 @@ namespace DSP.Models
                     qType = value;
                     switch (value)
                     {
-                        case EnumQType.Oct:
+                        case EnumQType.OCT:
                             foreach (var section in EQSections)
                             {
                                 section.QVisible = System.Windows.Visibility.Visible;
@@ -178,7 +178,7 @@ namespace DSP.Models
                 eq.N_Q.Min = 2;
                 eq.N_Q.Max = 5000;
                 eq.N_Q.Value = 2;
-                eq.N_EQType.Value = (Int32)Enum_EQType.EQ_RBJ;
+                eq.N_EQType.Value = (Int32)Enum_EQType.eq_peaking_eq;
                 EQSections.Add(eq);
             }
             // Runs on each rebuild, so the handler is added again every time the section count is
@@ -290,7 +290,7 @@ namespace DSP.Models
                         {
                             // A pasted feedback notch always becomes an RBJ filter, whatever type
                             // the band had before.
-                            EQSections[index].EQType = Enum_EQType.EQ_RBJ;
+                            EQSections[index].EQType = Enum_EQType.eq_peaking_eq;
                             EQSections[index].Freq = s.FC;
                             EQSections[index].Gain = s.Gain;
                             // The AFC bandwidth is scaled down by 100 into octaves, so a Bw of 33

@@ -1,6 +1,6 @@
 using DSP.Config;
 using DSP.Protocol;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using SimpleMvvmToolkit;
 using System;
 

@@ -1,7 +1,7 @@
 using DSP.Common;
 using DSP.Config;
 using DSP.Protocol;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using SimpleMvvmToolkit;
 using System.Net;
 

@@ -1,12 +1,9 @@
 using DSP.Config;
 using DSP.Protocol;
-using DSP.Protocol.DataStructs;
-using DSP.Protocol.DataStructs_44DA;
-using DSP.Protocol.DataStructs_4aec;
-using DSP.Protocol.DataStructs_64D;
-using DSP.Protocol.FormAudioData;
-using DSP.Protocol.Parser;
-using DSP.Protocol.Utility;
+using static DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs_44DA;
+using static DSP.Protocol.DataStructs_4aec;
+using static DSP.Protocol.DataStructs_64D;
 using SimpleMvvmToolkit;
 using System;
 using System.Collections.ObjectModel;
@@ -226,6 +223,18 @@ namespace DSP.Models
                         inputplus.inputAttr[i].channelID = (short)i;
                     }
                     return inputplus;
+                case EnumDeviceType.TYPE_nmc:
+                    // NMC麦克风只有一个通道，参数为增益范围、增益、幻象、灵敏度、相位与静音
+                    DSP.Protocol.DataStructs.tag_input nmcInput = new DSP.Protocol.DataStructs.tag_input(0);
+                    ChanInput mic = chanInputList[0];
+                    nmcInput.inputAttr[0].mingain = (short)mic.N_MinGain.Value;
+                    nmcInput.inputAttr[0].maxgain = (short)mic.N_MaxGain.Value;
+                    nmcInput.inputAttr[0].gain = (short)mic.N_Gain.Value;
+                    nmcInput.inputAttr[0].phant = (short)(mic.Phant ? 1 : 0);
+                    nmcInput.inputAttr[0].sensitivity = mic.N_Sensitivity.Value;
+                    nmcInput.inputAttr[0].phase = (short)(mic.Phase ? 1 : 0);
+                    nmcInput.inputAttr[0].mute = (short)(mic.Mute ? 1 : 0);
+                    return nmcInput;
             }
             return null;
         }
@@ -271,6 +280,17 @@ namespace DSP.Models
                         chanInputList[i].FillParams(input64d.inputAttr[i]);
                     }
                     break;
+                case EnumDeviceType.TYPE_nmc:
+                    DSP.Protocol.DataStructs.input_attr micAttr = ((DSP.Protocol.DataStructs.tag_input)Aud_struct).inputAttr[0];
+                    chanInputList[0].MinGain = micAttr.mingain / 100f;
+                    chanInputList[0].MaxGain = micAttr.maxgain / 100f;
+                    chanInputList[0].Gain = micAttr.gain / 100f;
+                    chanInputList[0].Phant = micAttr.phant == 1;
+                    chanInputList[0].Sensitivity = micAttr.sensitivity;
+                    chanInputList[0].Phase = micAttr.phase == 1;
+                    chanInputList[0].Mute = micAttr.mute == 1;
+                    // NMC设备没有自动混音跟踪
+                    return;
             }
             // This runs for every model, even when no channel was updated.
             if (ParamManagerCollection.DicParamManager[DevIP].automixerFollowModel.Input != this)

@@ -1,5 +1,5 @@
 using DSP.Config;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using tag_limit_4aec = DSP.Protocol.DataStructs_4aec.tag_limit;
 using tag_limit_44da = DSP.Protocol.DataStructs_44DA.tag_limit;
 using tag_limit_64d = DSP.Protocol.DataStructs_64D.tag_limit;

@@ -1,4 +1,6 @@
 using DSP.Protocol;
+using DSP.Models.json;
+using MDevice = DSP.Models.json.Device;
 
 namespace DSP.Models
 {

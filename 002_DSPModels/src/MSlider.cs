@@ -1,4 +1,6 @@
 using DSP.Protocol;
+using DSP.Models.json;
+using MDevice = DSP.Models.json.Device;
 
 namespace DSP.Models
 { 
@@ -22,5 +24,12 @@ namespace DSP.Models
             this.device          = new MDevice();
             this.textColor       = new TextColor();
         }
+    }
+
+    /// <summary>
+    /// 滑块元素的内容（布局文件中的 slider 节点）
+    /// </summary>
+    public class SliderContent
+    {
     }
 }

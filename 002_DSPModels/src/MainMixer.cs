@@ -5,7 +5,7 @@ using System.Net;
 using DSP.Config;
 using DSP.Protocol;
 using DSP.Common;
-using DSP.Audio;
+using NAudio;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using DSP.Config;
 using DSP.Protocol;
-using DSP.Protocol.DataStructs_VoiceTrack;
+using static DSP.Protocol.DataStructs_VoiceTrack;
 using DSP.Common;
 
 namespace DSP.Models

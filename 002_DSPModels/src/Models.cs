@@ -5,12 +5,9 @@ using System.ComponentModel;
 using System.Net;
 using System.Web.Script.Serialization;
 using System.Windows;
-using DSP.Audio.Share;
-using DSP.Audio.Wave;
-using DSP.Common.Doc;
+using NAudio.Wave;
 using DSP.Config;
 using DSP.Protocol;
-using DSP.Protocol.Share;
 
 namespace DSP.Models
 {

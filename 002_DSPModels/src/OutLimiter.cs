@@ -1,7 +1,7 @@
 namespace DSP.Models
 {
     using DSP.Protocol;
-    using DSP.Protocol.DataStructs;
+    using static DSP.Protocol.DataStructs;
     using SimpleMvvmToolkit;
     using System.ComponentModel;
 

@@ -33,4 +33,30 @@ namespace DSP.Models
             set { if (visible != value) { visible = value; NotifyPropertyChanged(m => m.Visible); } }
         }
     }
+
+    /// <summary>
+    /// 输入通道
+    /// </summary>
+    public class InputParamPreviewModel : OutputParamPreviewModel
+    {
+    }
+
+    /// <summary>
+    /// 通道选择条中的一个通道
+    /// </summary>
+    public class ChanelsModel : OutputParamPreviewModel
+    {
+        private string chanName;
+        public string ChanName
+        {
+            get { return chanName; }
+            set { if (chanName != value) { chanName = value; NotifyPropertyChanged("ChanName"); } }
+        }
+        private bool isSelected;
+        public bool IsSelected
+        {
+            get { return isSelected; }
+            set { if (isSelected != value) { isSelected = value; NotifyPropertyChanged("IsSelected"); } }
+        }
+    }
 }

@@ -4,12 +4,12 @@ using System.Windows;
 
 using SimpleMvvmToolkit;
 using DSP.Protocol;
-using DSP.Audio;
+using NAudio;
 using System.ComponentModel;
-using DSP.Protocol.DataStructs;
-using DSP.Protocol.DataStructs_64D;
-using DSP.Protocol.DataStructs_44DA;
-using DSP.Protocol.DataStructs_4aec;
+using static DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs_64D;
+using static DSP.Protocol.DataStructs_44DA;
+using static DSP.Protocol.DataStructs_4aec;
 
 namespace DSP.Models
 {

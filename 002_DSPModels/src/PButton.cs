@@ -1,5 +1,5 @@
 using System.Windows.Controls;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 
 namespace DSP.Models
 {

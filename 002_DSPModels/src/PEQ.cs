@@ -236,7 +236,7 @@ namespace DSP.Models
                 eq.N_Q.Max = 5000;
                 // Q 0.71 is about 1.89 octaves.
                 eq.Q = 0.71f;
-                eq.N_EQType.Value = (short)Enum_EQType.PEQ;
+                eq.N_EQType.Value = (short)Enum_EQType.eq_peaking_eq;
                 eq.DeviceType = DeviceType;
                 // Set last, since the Freq and Q assignments above force Bypass true.
                 eq.Bypass = false;
@@ -297,7 +297,7 @@ namespace DSP.Models
                 eq.Freq = freqs[i];
                 eq.Gain = 0;
                 eq.Q = 0.71f;
-                eq.N_EQType.Value = (short)Enum_EQType.PEQ;
+                eq.N_EQType.Value = (short)Enum_EQType.eq_peaking_eq;
                 eq.DeviceType = DeviceType;
                 eq.Bypass = false;
             }
@@ -493,7 +493,7 @@ namespace DSP.Models
                             {
                                 // Unlike the PEQ branch, Bypass is not set afterwards, so it ends
                                 // as the change handlers leave it.
-                                EQSections[index].EQType = Enum_EQType.PEQ;
+                                EQSections[index].EQType = Enum_EQType.eq_peaking_eq;
                                 EQSections[index].Freq = item.FC;
                                 EQSections[index].Gain = item.Gain;
                                 // Bw / 100 becomes OCT: 33 gives 0.33 octaves and Q ≈ 4.36. If OCT

@@ -7,8 +7,8 @@ using System.Xml.Serialization;
 using SimpleMvvmToolkit;
 using System.ComponentModel;
 using DSP.Protocol;
-using DSP.Protocol.DataStructs;
-using DSP.Audio;
+using static DSP.Protocol.DataStructs;
+using NAudio;
 using DSP.Common;
 using System.Text;
 
@@ -344,11 +344,11 @@ namespace DSP.Models
         /// </summary>
         private void CheckIsInSubNet()
         {
-            for (int i = 0; i < UDPHelper.IPList.Count; i += 3)
+            for (int i = 0; i < UDPCollection.IPList.Count; i += 3)
             {
-                string ip = ((IPAddress)UDPHelper.IPList[i]).ToString();
-                string locakMask = ((IPAddress)UDPHelper.IPList[i + 1]).ToString();
-                string ifaceName = UDPHelper.IPList[i + 2].ToString();
+                string ip = ((IPAddress)UDPCollection.IPList[i]).ToString();
+                string locakMask = ((IPAddress)UDPCollection.IPList[i + 1]).ToString();
+                string ifaceName = UDPCollection.IPList[i + 2].ToString();
 
                 if (Netmask != null && Lib.CompIPSameNat(IPAddr.ToString(), Netmask.ToString(), ip, locakMask) == 0)
                 {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
 
 namespace DSP.Models
 {
@@ -27,5 +28,16 @@ namespace DSP.Models
             ListDevice = new List<ShortDevice>();
             ListLine = new List<Line>();
         }
+    }
+
+    /// <summary>
+    /// 面板文件中的设备元素：设备地址及其在画布上的位置
+    /// </summary>
+    [Serializable]
+    public class ShortDevice
+    {
+        public IPAddress IPAddr { get; set; }
+        public double PLeft { get; set; }
+        public double PTop { get; set; }
     }
 }

@@ -1,4 +1,4 @@
-using DSP.Audio;
+using NAudio;
 using DSP.Common;
 using DSP.Config;
 using DSP.Protocol;
@@ -202,7 +202,7 @@ namespace DSP.Models
                     args[1] = _demoip;
                     // Each parameter class needs a public InitParam taking (EnumDeviceType,
                     // IPAddress), invoked by reflection.
-                    MethodInfo objinit = dspassembly.GetType(objName).GetMethod("InitParam");
+                    MethodInfo objinit = dspassembly.GetType(objName).GetMethod("InitParam", new Type[] { typeof(object), typeof(object) });
                     objinit.Invoke(value, args);
                     // Filter and section counts depend on the module variant and are set after
                     // InitParam; variants not listed keep what InitParam left.
@@ -319,7 +319,7 @@ namespace DSP.Models
                             }
                             else
                             {
-                                if (mdlparam.DspType != EnumDspType.MainMixer &&
+                                if (mdlparam.DspType != EnumDspType.MAINMIXER &&
                                     mdlparam.DspType != EnumDspType.MIXER &&
                                     mdlparam.DspType != EnumDspType.MIXERDA)
                                 {
@@ -588,7 +588,7 @@ namespace DSP.Models
                 paramList[0] = str;
 
                 MsgData msgData = new MsgData();
-                msgData.messageType = MsgType.Cmd_Dsp;
+                msgData.messageType = MsgType.MSG_SET_DEVPARAM;
                 if (cmdBytes != null)
                 {
                     msgData.data = cmdData.ToBytes();

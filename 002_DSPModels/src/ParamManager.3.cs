@@ -1,11 +1,12 @@
 using System.Collections.Generic;
 using DSP.Common;
 using DSP.Protocol;
+using static DSP.Protocol.DataStructs;
 using System.Linq;
 using System.Net;
 using System;
 using System.ComponentModel;
-using DSP.Audio;
+using NAudio;
 using DSP.Config;
 
 namespace DSP.Models
@@ -41,11 +42,11 @@ namespace DSP.Models
                     case EnumDspType.AEC:
                     case EnumDspType.ANS:
                     case EnumDspType.AGC:
-                    case EnumDspType.Delay:
+                    case EnumDspType.DELAY:
                     case EnumDspType.DC:
                     case EnumDspType.Extern:
                     case EnumDspType.FIR:
-                    case EnumDspType.Ducker:
+                    case EnumDspType.DUCKER:
                         return;
                 }
                 int compileIndex = DataConvert.BytesToInt(data, 2, 2);
@@ -57,9 +58,9 @@ namespace DSP.Models
                 {
                     switch ((AFCPara)compileIndex)
                     {
-                        case AFCPara.Gain:
-                        case AFCPara.Q:
-                        case AFCPara.Bypass:
+                        case AFCPara.FB_FLT_GAIN:
+                        case AFCPara.FB_FLT_Q:
+                        case AFCPara.FB_BYPASS:
                             return;
                     }
                 }

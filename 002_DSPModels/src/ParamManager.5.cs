@@ -1,4 +1,4 @@
-using DSP.Audio;
+using NAudio;
 using DSP.Common;
 using DSP.Config;
 using DSP.Protocol;
@@ -8,7 +8,7 @@ using System.Linq;
 using System.IO.Ports;
  
  
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using System.Runtime.InteropServices;
 
 using System.Web.Script.Serialization;
@@ -78,7 +78,7 @@ namespace DSP.Models
                             #region Auto mixer
                             // Both automixer types land here, so the preset can retype a module
                             // either way.
-                            case EnumDspType.AutoMixer:
+                            case EnumDspType.AUTOMIXER:
                             case EnumDspType.AutoMixer_Gating:
                                 moduleTemp.Tag = "自动混音"; moduleTemp.TagEn = "AutoMixer"; moduleTemp.TagTw = "自動混音";
                                 // Only these two preset types retype the module and set
@@ -88,7 +88,7 @@ namespace DSP.Models
                                 switch ((eproc_type)tagParams.automixer.type)
                                 {
                                     case eproc_type.PROC_AUTOMIXER:
-                                        moduleTemp.DspType = EnumDspType.AutoMixer;
+                                        moduleTemp.DspType = EnumDspType.AUTOMIXER;
                                         DSPParamConfigCollection.DicDSPParamConfig[_demoip].IsSharingAm = true;
                                         break;
                                     case eproc_type.PROC_GATING_AUTOMIXER:
@@ -144,7 +144,7 @@ namespace DSP.Models
                             #endregion
 
                             #region AEC selector
-                            case EnumDspType.AECSelector:
+                            case EnumDspType.AECSELECTOR:
                                 moduleTemp.Tag = "回声消除矩阵"; moduleTemp.TagEn = "AEC Matrix"; moduleTemp.TagTw = "回聲消除矩陣";
                                 initModule(moduleTemp, _demoip, -1, deviceType);
                                 DspParamDic[moduleTemp.DspIndex].FillParams(tagParams.aec_selector);
@@ -170,7 +170,7 @@ namespace DSP.Models
                             #endregion
 
                             #region ANS_selector
-                            case EnumDspType.ANSSelector:
+                            case EnumDspType.ANSSELECTOR:
                                 moduleTemp.Tag = "噪声抑制矩阵"; moduleTemp.TagEn = "ANS Matrix"; moduleTemp.TagTw = "噪音抑制矩陣";
                                 initModule(moduleTemp, _demoip, -1, deviceType);
                                 DspParamDic[moduleTemp.DspIndex].FillParams(tagParams.ans_selector);
@@ -178,7 +178,7 @@ namespace DSP.Models
                             #endregion
 
                             #region 音频情况
-                            case EnumDspType.SystemSetting:
+                            case EnumDspType.SYSTEMSETTING:
                                 moduleTemp.InputType = "系统";
                                 moduleTemp.InputTypeEn = "System";
                                 moduleTemp.InputTypeTw = "系統";
@@ -309,13 +309,13 @@ namespace DSP.Models
                                     switch (eta_e.nsection)
                                     {
                                         case 5:
-                                            dspt11.DspType = EnumDspType.PEQ5;
+                                            dspt11.DspType = EnumDspType.PEQ_5;
                                             break;
                                         case 8:
-                                            dspt11.DspType = EnumDspType.PEQ8;
+                                            dspt11.DspType = EnumDspType.PEQ_8;
                                             break;
                                         case 12:
-                                            dspt11.DspType = EnumDspType.PEQ12;
+                                            dspt11.DspType = EnumDspType.PEQ_12;
                                             break;
                                     }
 
@@ -332,7 +332,7 @@ namespace DSP.Models
                                 case eproc_type.PROC_COMPRESS:
                                     byte[] com_i11 = new byte[Marshal.SizeOf(typeof(tag_compress))];
                                     Array.ConstrainedCopy(common_in1, 0, com_i11, 0, com_i11.Length);
-                                    dspt11.DspType = EnumDspType.Compress;
+                                    dspt11.DspType = EnumDspType.COMPRESS;
                                     dspt11.DspIndex = dspIndexIn1;
                                     ListRow.Add(dspt11);
                                     dspt11.Tag = "压缩器"; dspt11.TagEn = "COMP."; dspt11.TagTw = "壓縮器";
@@ -354,7 +354,7 @@ namespace DSP.Models
                                 case eproc_type.PROC_EXPANDER:
                                     byte[] fra_i11 = new byte[Marshal.SizeOf(typeof(tag_expander))];
                                     Array.ConstrainedCopy(common_in1, 0, fra_i11, 0, fra_i11.Length);
-                                    dspt11.DspType = EnumDspType.Expander;
+                                    dspt11.DspType = EnumDspType.EXPANDER;
                                     dspt11.DspIndex = dspIndexIn1;
                                     ListRow.Add(dspt11);
                                     dspt11.Tag = "扩展器"; dspt11.TagEn = "EXP"; dspt11.TagTw = "擴展器";
@@ -431,7 +431,7 @@ namespace DSP.Models
                                 case eproc_type.PROC_DUCKER:
                                     byte[] ducker_i11 = new byte[Marshal.SizeOf(typeof(tag_ducker))];
                                     Array.ConstrainedCopy(common_in1, 0, ducker_i11, 0, ducker_i11.Length);
-                                    dspt11.DspType = EnumDspType.Ducker;
+                                    dspt11.DspType = EnumDspType.DUCKER;
                                     dspt11.DspIndex = dspIndexIn1;
                                     ListRow.Add(dspt11);
                                     dspt11.Tag = "闪避器"; dspt11.TagEn = "Ducker"; dspt11.TagTw = "閃避器";
@@ -453,7 +453,7 @@ namespace DSP.Models
                                 case eproc_type.PROC_GATING:
                                     byte[] gate_i11 = new byte[Marshal.SizeOf(typeof(tag_gate))];
                                     Array.ConstrainedCopy(common_in1, 0, gate_i11, 0, gate_i11.Length);
-                                    dspt11.DspType = EnumDspType.Gate;
+                                    dspt11.DspType = EnumDspType.GATE;
                                     dspt11.DspIndex = dspIndexIn1;
                                     ListRow.Add(dspt11);
                                     dspt11.Tag = "门限"; dspt11.TagEn = "Gate"; dspt11.TagTw = "門限器";
@@ -504,13 +504,13 @@ namespace DSP.Models
                                     switch (geq_in11.nsection)
                                     {
                                         case 10:
-                                            dspt11.DspType = EnumDspType.GEQ10;
+                                            dspt11.DspType = EnumDspType.GEQ_10;
                                             break;
                                         case 15:
-                                            dspt11.DspType = EnumDspType.GEQ15;
+                                            dspt11.DspType = EnumDspType.GEQ_15;
                                             break;
                                         case 31:
-                                            dspt11.DspType = EnumDspType.GEQ31;
+                                            dspt11.DspType = EnumDspType.GEQ_31;
                                             break;
                                     }
                                     dspt11.DspIndex = dspIndexIn1;
@@ -523,7 +523,7 @@ namespace DSP.Models
                                 case eproc_type.PROC_DELAY:
                                     byte[] delay_i11 = new byte[Marshal.SizeOf(typeof(tag_delay))];
                                     Array.ConstrainedCopy(common_in1, 0, delay_i11, 0, delay_i11.Length);
-                                    dspt11.DspType = EnumDspType.Delay;
+                                    dspt11.DspType = EnumDspType.DELAY;
                                     dspt11.DspIndex = dspIndexIn1;
                                     dspt11.Tag = "延时器"; dspt11.TagEn = "Delay"; dspt11.TagTw = "延時器";
                                     ListRow.Add(dspt11);
@@ -556,13 +556,13 @@ namespace DSP.Models
                                     switch (eta_e.nsection)
                                     {
                                         case 5:
-                                            dspt12.DspType = EnumDspType.PEQ5;
+                                            dspt12.DspType = EnumDspType.PEQ_5;
                                             break;
                                         case 8:
-                                            dspt12.DspType = EnumDspType.PEQ8;
+                                            dspt12.DspType = EnumDspType.PEQ_8;
                                             break;
                                         case 12:
-                                            dspt12.DspType = EnumDspType.PEQ12;
+                                            dspt12.DspType = EnumDspType.PEQ_12;
                                             break;
                                     }
 
@@ -575,7 +575,7 @@ namespace DSP.Models
                                 case eproc_type.PROC_COMPRESS:
                                     byte[] com_i12 = new byte[Marshal.SizeOf(typeof(tag_compress))];
                                     Array.ConstrainedCopy(common_in2, 0, com_i12, 0, com_i12.Length);
-                                    dspt12.DspType = EnumDspType.Compress;
+                                    dspt12.DspType = EnumDspType.COMPRESS;
                                     dspt12.DspIndex = dspIndexIn2;
                                     ListRow.Add(dspt12);
                                     dspt12.Tag = "压缩器"; dspt12.TagEn = "COMP."; dspt12.TagTw = "壓縮器";
@@ -594,7 +594,7 @@ namespace DSP.Models
                                 case eproc_type.PROC_EXPANDER:
                                     byte[] fra_i12 = new byte[Marshal.SizeOf(typeof(tag_expander))];
                                     Array.ConstrainedCopy(common_in2, 0, fra_i12, 0, fra_i12.Length);
-                                    dspt12.DspType = EnumDspType.Expander;
+                                    dspt12.DspType = EnumDspType.EXPANDER;
                                     dspt12.DspIndex = dspIndexIn2;
                                     ListRow.Add(dspt12);
                                     dspt12.Tag = "扩展器"; dspt12.TagEn = "EXP"; dspt12.TagTw = "擴展器";
@@ -662,7 +662,7 @@ namespace DSP.Models
                                 case eproc_type.PROC_DUCKER:
                                     byte[] ducker_i12 = new byte[Marshal.SizeOf(typeof(tag_ducker))];
                                     Array.ConstrainedCopy(common_in2, 0, ducker_i12, 0, ducker_i12.Length);
-                                    dspt12.DspType = EnumDspType.Ducker;
+                                    dspt12.DspType = EnumDspType.DUCKER;
                                     dspt12.DspIndex = dspIndexIn2;
                                     ListRow.Add(dspt12);
                                     dspt12.Tag = "闪避器"; dspt12.TagEn = "Ducker"; dspt12.TagTw = "閃避器";
@@ -681,7 +681,7 @@ namespace DSP.Models
                                 case eproc_type.PROC_GATING:
                                     byte[] gate_i12 = new byte[Marshal.SizeOf(typeof(tag_gate))];
                                     Array.ConstrainedCopy(common_in2, 0, gate_i12, 0, gate_i12.Length);
-                                    dspt12.DspType = EnumDspType.Gate;
+                                    dspt12.DspType = EnumDspType.GATE;
                                     dspt12.DspIndex = dspIndexIn2;
                                     ListRow.Add(dspt12);
                                     dspt12.Tag = "门限"; dspt12.TagEn = "Gate"; dspt12.TagTw = "門限器";
@@ -724,13 +724,13 @@ namespace DSP.Models
                                     switch (geq_in12.nsection)
                                     {
                                         case 10:
-                                            dspt12.DspType = EnumDspType.GEQ10;
+                                            dspt12.DspType = EnumDspType.GEQ_10;
                                             break;
                                         case 15:
-                                            dspt12.DspType = EnumDspType.GEQ15;
+                                            dspt12.DspType = EnumDspType.GEQ_15;
                                             break;
                                         case 31:
-                                            dspt12.DspType = EnumDspType.GEQ31;
+                                            dspt12.DspType = EnumDspType.GEQ_31;
                                             break;
                                     }
                                     dspt12.DspIndex = dspIndexIn2;
@@ -742,7 +742,7 @@ namespace DSP.Models
                                 case eproc_type.PROC_DELAY:
                                     byte[] delay_i12 = new byte[Marshal.SizeOf(typeof(tag_delay))];
                                     Array.ConstrainedCopy(common_in2, 0, delay_i12, 0, delay_i12.Length);
-                                    dspt12.DspType = EnumDspType.Delay;
+                                    dspt12.DspType = EnumDspType.DELAY;
                                     dspt12.DspIndex = dspIndexIn2;
                                     dspt12.Tag = "延时器"; dspt12.TagEn = "Delay"; dspt12.TagTw = "延時器";
                                     ListRow.Add(dspt12);
@@ -770,13 +770,13 @@ namespace DSP.Models
                                     switch (eta_e.nsection)
                                     {
                                         case 5:
-                                            dspt13.DspType = EnumDspType.PEQ5;
+                                            dspt13.DspType = EnumDspType.PEQ_5;
                                             break;
                                         case 8:
-                                            dspt13.DspType = EnumDspType.PEQ8;
+                                            dspt13.DspType = EnumDspType.PEQ_8;
                                             break;
                                         case 12:
-                                            dspt13.DspType = EnumDspType.PEQ12;
+                                            dspt13.DspType = EnumDspType.PEQ_12;
                                             break;
                                     }
                                     dspt13.DspIndex = dspIndexIn3;
@@ -788,7 +788,7 @@ namespace DSP.Models
                                 case eproc_type.PROC_COMPRESS:
                                     byte[] com_i13 = new byte[Marshal.SizeOf(typeof(tag_compress))];
                                     Array.ConstrainedCopy(common_in3, 0, com_i13, 0, com_i13.Length);
-                                    dspt13.DspType = EnumDspType.Compress;
+                                    dspt13.DspType = EnumDspType.COMPRESS;
                                     dspt13.DspIndex = dspIndexIn3;
                                     ListRow.Add(dspt13);
                                     dspt13.Tag = "压缩器"; dspt13.TagEn = "COMP."; dspt13.TagTw = "壓縮器";
@@ -807,7 +807,7 @@ namespace DSP.Models
                                 case eproc_type.PROC_EXPANDER:
                                     byte[] fra_i13 = new byte[Marshal.SizeOf(typeof(tag_expander))];
                                     Array.ConstrainedCopy(common_in3, 0, fra_i13, 0, fra_i13.Length);
-                                    dspt13.DspType = EnumDspType.Expander;
+                                    dspt13.DspType = EnumDspType.EXPANDER;
                                     dspt13.DspIndex = dspIndexIn3;
                                     ListRow.Add(dspt13);
                                     dspt13.Tag = "扩展器"; dspt13.TagEn = "EXP"; dspt13.TagTw = "擴展器";
@@ -876,7 +876,7 @@ namespace DSP.Models
                                 case eproc_type.PROC_DUCKER:
                                     byte[] ducker_i13 = new byte[Marshal.SizeOf(typeof(tag_ducker))];
                                     Array.ConstrainedCopy(common_in3, 0, ducker_i13, 0, ducker_i13.Length);
-                                    dspt13.DspType = EnumDspType.Ducker;
+                                    dspt13.DspType = EnumDspType.DUCKER;
                                     dspt13.DspIndex = dspIndexIn3;
                                     ListRow.Add(dspt13);
                                     dspt13.Tag = "闪避器"; dspt13.TagEn = "Ducker"; dspt13.TagTw = "閃避器";
@@ -895,7 +895,7 @@ namespace DSP.Models
                                 case eproc_type.PROC_GATING:
                                     byte[] gate_i13 = new byte[Marshal.SizeOf(typeof(tag_gate))];
                                     Array.ConstrainedCopy(common_in3, 0, gate_i13, 0, gate_i13.Length);
-                                    dspt13.DspType = EnumDspType.Gate;
+                                    dspt13.DspType = EnumDspType.GATE;
                                     dspt13.DspIndex = dspIndexIn3;
                                     ListRow.Add(dspt13);
                                     dspt13.Tag = "门限"; dspt13.TagEn = "Gate"; dspt13.TagTw = "門限器";
@@ -938,13 +938,13 @@ namespace DSP.Models
                                     switch (geq_in13.nsection)
                                     {
                                         case 10:
-                                            dspt13.DspType = EnumDspType.GEQ10;
+                                            dspt13.DspType = EnumDspType.GEQ_10;
                                             break;
                                         case 15:
-                                            dspt13.DspType = EnumDspType.GEQ15;
+                                            dspt13.DspType = EnumDspType.GEQ_15;
                                             break;
                                         case 31:
-                                            dspt13.DspType = EnumDspType.GEQ31;
+                                            dspt13.DspType = EnumDspType.GEQ_31;
                                             break;
                                     }
                                     dspt13.DspIndex = dspIndexIn3;
@@ -957,7 +957,7 @@ namespace DSP.Models
                                 case eproc_type.PROC_DELAY:
                                     byte[] delay_i13 = new byte[Marshal.SizeOf(typeof(tag_delay))];
                                     Array.ConstrainedCopy(common_in3, 0, delay_i13, 0, delay_i13.Length);
-                                    dspt13.DspType = EnumDspType.Delay;
+                                    dspt13.DspType = EnumDspType.DELAY;
                                     dspt13.DspIndex = dspIndexIn3;
                                     dspt13.Tag = "延时器"; dspt13.TagEn = "Delay"; dspt13.TagTw = "延時器";
                                     ListRow.Add(dspt13);
@@ -985,13 +985,13 @@ namespace DSP.Models
                                     switch (eta_e.nsection)
                                     {
                                         case 5:
-                                            dspt14.DspType = EnumDspType.PEQ5;
+                                            dspt14.DspType = EnumDspType.PEQ_5;
                                             break;
                                         case 8:
-                                            dspt14.DspType = EnumDspType.PEQ8;
+                                            dspt14.DspType = EnumDspType.PEQ_8;
                                             break;
                                         case 12:
-                                            dspt14.DspType = EnumDspType.PEQ12;
+                                            dspt14.DspType = EnumDspType.PEQ_12;
                                             break;
                                     }
                                     dspt14.DspIndex = dspIndexIn4;
@@ -1003,7 +1003,7 @@ namespace DSP.Models
                                 case eproc_type.PROC_COMPRESS:
                                     byte[] com_i14 = new byte[Marshal.SizeOf(typeof(tag_compress))];
                                     Array.ConstrainedCopy(common_in4, 0, com_i14, 0, com_i14.Length);
-                                    dspt14.DspType = EnumDspType.Compress;
+                                    dspt14.DspType = EnumDspType.COMPRESS;
                                     dspt14.DspIndex = dspIndexIn4;
                                     ListRow.Add(dspt14);
                                     dspt14.Tag = "压缩器"; dspt14.TagEn = "COMP.";
@@ -1022,7 +1022,7 @@ namespace DSP.Models
                                 case eproc_type.PROC_EXPANDER:
                                     byte[] fra_i14 = new byte[Marshal.SizeOf(typeof(tag_expander))];
                                     Array.ConstrainedCopy(common_in4, 0, fra_i14, 0, fra_i14.Length);
-                                    dspt14.DspType = EnumDspType.Expander;
+                                    dspt14.DspType = EnumDspType.EXPANDER;
                                     dspt14.DspIndex = dspIndexIn4;
                                     ListRow.Add(dspt14);
                                     dspt14.Tag = "扩展器"; dspt14.TagEn = "EXP"; dspt14.TagTw = "擴展器";
@@ -1091,7 +1091,7 @@ namespace DSP.Models
                                 case eproc_type.PROC_DUCKER:
                                     byte[] ducker_i14 = new byte[Marshal.SizeOf(typeof(tag_ducker))];
                                     Array.ConstrainedCopy(common_in4, 0, ducker_i14, 0, ducker_i14.Length);
-                                    dspt14.DspType = EnumDspType.Ducker;
+                                    dspt14.DspType = EnumDspType.DUCKER;
                                     dspt14.DspIndex = dspIndexIn4;
                                     ListRow.Add(dspt14);
                                     dspt14.Tag = "闪避器"; dspt14.TagEn = "Ducker"; dspt14.TagTw = "閃避器";
@@ -1109,7 +1109,7 @@ namespace DSP.Models
                                 case eproc_type.PROC_GATING:
                                     byte[] gate_i14 = new byte[Marshal.SizeOf(typeof(tag_gate))];
                                     Array.ConstrainedCopy(common_in4, 0, gate_i14, 0, gate_i14.Length);
-                                    dspt14.DspType = EnumDspType.Gate;
+                                    dspt14.DspType = EnumDspType.GATE;
                                     dspt14.DspIndex = dspIndexIn4;
                                     ListRow.Add(dspt14);
                                     dspt14.Tag = "门限"; dspt14.TagEn = "Gate"; dspt14.TagTw = "門限器";
@@ -1152,13 +1152,13 @@ namespace DSP.Models
                                     switch (geq_in14.nsection)
                                     {
                                         case 10:
-                                            dspt14.DspType = EnumDspType.GEQ10;
+                                            dspt14.DspType = EnumDspType.GEQ_10;
                                             break;
                                         case 15:
-                                            dspt14.DspType = EnumDspType.GEQ15;
+                                            dspt14.DspType = EnumDspType.GEQ_15;
                                             break;
                                         case 31:
-                                            dspt14.DspType = EnumDspType.GEQ31;
+                                            dspt14.DspType = EnumDspType.GEQ_31;
                                             break;
                                     }
                                     dspt14.DspIndex = dspIndexIn4;
@@ -1171,7 +1171,7 @@ namespace DSP.Models
                                 case eproc_type.PROC_DELAY:
                                     byte[] delay_i14 = new byte[Marshal.SizeOf(typeof(tag_delay))];
                                     Array.ConstrainedCopy(common_in4, 0, delay_i14, 0, delay_i14.Length);
-                                    dspt14.DspType = EnumDspType.Delay;
+                                    dspt14.DspType = EnumDspType.DELAY;
                                     dspt14.DspIndex = dspIndexIn4;
                                     dspt14.Tag = "延时器"; dspt14.TagEn = "Delay"; dspt14.TagTw = "延時器";
                                     ListRow.Add(dspt14);
@@ -1199,13 +1199,13 @@ namespace DSP.Models
                                     switch (eta_e.nsection)
                                     {
                                         case 5:
-                                            dspt15.DspType = EnumDspType.PEQ5;
+                                            dspt15.DspType = EnumDspType.PEQ_5;
                                             break;
                                         case 8:
-                                            dspt15.DspType = EnumDspType.PEQ8;
+                                            dspt15.DspType = EnumDspType.PEQ_8;
                                             break;
                                         case 12:
-                                            dspt15.DspType = EnumDspType.PEQ12;
+                                            dspt15.DspType = EnumDspType.PEQ_12;
                                             break;
                                     }
 
@@ -1218,7 +1218,7 @@ namespace DSP.Models
                                 case eproc_type.PROC_COMPRESS:
                                     byte[] com_i15 = new byte[Marshal.SizeOf(typeof(tag_compress))];
                                     Array.ConstrainedCopy(common_in5, 0, com_i15, 0, com_i15.Length);
-                                    dspt15.DspType = EnumDspType.Compress;
+                                    dspt15.DspType = EnumDspType.COMPRESS;
                                     dspt15.DspIndex = dspIndexIn5;
                                     ListRow.Add(dspt15);
                                     dspt15.Tag = "压缩器"; dspt15.TagEn = "COMP."; dspt15.TagTw = "壓縮器";
@@ -1237,7 +1237,7 @@ namespace DSP.Models
                                 case eproc_type.PROC_EXPANDER:
                                     byte[] fra_i15 = new byte[Marshal.SizeOf(typeof(tag_expander))];
                                     Array.ConstrainedCopy(common_in5, 0, fra_i15, 0, fra_i15.Length);
-                                    dspt15.DspType = EnumDspType.Expander;
+                                    dspt15.DspType = EnumDspType.EXPANDER;
                                     dspt15.DspIndex = dspIndexIn5;
                                     ListRow.Add(dspt15);
                                     dspt15.Tag = "扩展器"; dspt15.TagEn = "EXP"; dspt15.TagTw = "擴展器";
@@ -1306,7 +1306,7 @@ namespace DSP.Models
                                 case eproc_type.PROC_DUCKER:
                                     byte[] ducker_i15 = new byte[Marshal.SizeOf(typeof(tag_ducker))];
                                     Array.ConstrainedCopy(common_in5, 0, ducker_i15, 0, ducker_i15.Length);
-                                    dspt15.DspType = EnumDspType.Ducker;
+                                    dspt15.DspType = EnumDspType.DUCKER;
                                     dspt15.DspIndex = dspIndexIn5;
                                     ListRow.Add(dspt15);
                                     dspt15.Tag = "闪避器"; dspt15.TagEn = "Ducker"; dspt15.TagTw = "閃避器";
@@ -1324,7 +1324,7 @@ namespace DSP.Models
                                 case eproc_type.PROC_GATING:
                                     byte[] gate_i15 = new byte[Marshal.SizeOf(typeof(tag_gate))];
                                     Array.ConstrainedCopy(common_in5, 0, gate_i15, 0, gate_i15.Length);
-                                    dspt15.DspType = EnumDspType.Gate;
+                                    dspt15.DspType = EnumDspType.GATE;
                                     dspt15.DspIndex = dspIndexIn5;
                                     ListRow.Add(dspt15);
                                     dspt15.Tag = "门限"; dspt15.TagEn = "Gate"; dspt15.TagTw = "門限器";
@@ -1367,13 +1367,13 @@ namespace DSP.Models
                                     switch (geq_in15.nsection)
                                     {
                                         case 10:
-                                            dspt15.DspType = EnumDspType.GEQ10;
+                                            dspt15.DspType = EnumDspType.GEQ_10;
                                             break;
                                         case 15:
-                                            dspt15.DspType = EnumDspType.GEQ15;
+                                            dspt15.DspType = EnumDspType.GEQ_15;
                                             break;
                                         case 31:
-                                            dspt15.DspType = EnumDspType.GEQ31;
+                                            dspt15.DspType = EnumDspType.GEQ_31;
                                             break;
                                     }
                                     dspt15.DspIndex = dspIndexIn5;
@@ -1386,7 +1386,7 @@ namespace DSP.Models
                                 case eproc_type.PROC_DELAY:
                                     byte[] delay_i15 = new byte[Marshal.SizeOf(typeof(tag_delay))];
                                     Array.ConstrainedCopy(common_in5, 0, delay_i15, 0, delay_i15.Length);
-                                    dspt15.DspType = EnumDspType.Delay;
+                                    dspt15.DspType = EnumDspType.DELAY;
                                     dspt15.DspIndex = dspIndexIn5;
                                     dspt15.Tag = "延时器"; dspt15.TagEn = "Delay"; dspt15.TagTw = "延時器";
                                     ListRow.Add(dspt15);
@@ -1514,13 +1514,13 @@ namespace DSP.Models
                                 switch (eta_e.nsection)
                                 {
                                     case 5:
-                                        dspt21.DspType = EnumDspType.PEQ5;
+                                        dspt21.DspType = EnumDspType.PEQ_5;
                                         break;
                                     case 8:
-                                        dspt21.DspType = EnumDspType.PEQ8;
+                                        dspt21.DspType = EnumDspType.PEQ_8;
                                         break;
                                     case 12:
-                                        dspt21.DspType = EnumDspType.PEQ12;
+                                        dspt21.DspType = EnumDspType.PEQ_12;
                                         break;
                                 }
 
@@ -1533,7 +1533,7 @@ namespace DSP.Models
                             case eproc_type.PROC_DELAY:
                                 byte[] delay_i21 = new byte[Marshal.SizeOf(typeof(tag_delay))];
                                 Array.ConstrainedCopy(common_out1, 0, delay_i21, 0, delay_i21.Length);
-                                dspt21.DspType = EnumDspType.Delay;
+                                dspt21.DspType = EnumDspType.DELAY;
                                 dspt21.DspIndex = dspIndex1;
                                 dspt21.Tag = "延时器"; dspt21.TagEn = "Delay"; dspt21.TagTw = "延時器";
                                 ListRow.Add(dspt21);
@@ -1569,13 +1569,13 @@ namespace DSP.Models
                                 switch (geq_in21.nsection)
                                 {
                                     case 10:
-                                        dspt21.DspType = EnumDspType.GEQ10;
+                                        dspt21.DspType = EnumDspType.GEQ_10;
                                         break;
                                     case 15:
-                                        dspt21.DspType = EnumDspType.GEQ15;
+                                        dspt21.DspType = EnumDspType.GEQ_15;
                                         break;
                                     case 31:
-                                        dspt21.DspType = EnumDspType.GEQ31;
+                                        dspt21.DspType = EnumDspType.GEQ_31;
                                         break;
                                 }
                                 dspt21.DspIndex = dspIndex1;
@@ -1624,13 +1624,13 @@ namespace DSP.Models
                                 switch (eta_e.nsection)
                                 {
                                     case 5:
-                                        dspt22.DspType = EnumDspType.PEQ5;
+                                        dspt22.DspType = EnumDspType.PEQ_5;
                                         break;
                                     case 8:
-                                        dspt22.DspType = EnumDspType.PEQ8;
+                                        dspt22.DspType = EnumDspType.PEQ_8;
                                         break;
                                     case 12:
-                                        dspt22.DspType = EnumDspType.PEQ12;
+                                        dspt22.DspType = EnumDspType.PEQ_12;
                                         break;
                                 }
                                 dspt22.DspIndex = dspIndex2;
@@ -1642,7 +1642,7 @@ namespace DSP.Models
                             case eproc_type.PROC_DELAY:
                                 byte[] delay_i22 = new byte[Marshal.SizeOf(typeof(tag_delay))];
                                 Array.ConstrainedCopy(common_out2, 0, delay_i22, 0, delay_i22.Length);
-                                dspt22.DspType = EnumDspType.Delay;
+                                dspt22.DspType = EnumDspType.DELAY;
                                 dspt22.DspIndex = dspIndex2;
                                 dspt22.Tag = "延时器"; dspt22.TagEn = "Delay"; dspt22.TagTw = "延時器";
                                 ListRow.Add(dspt22);
@@ -1676,13 +1676,13 @@ namespace DSP.Models
                                 switch (geq_in22.nsection)
                                 {
                                     case 10:
-                                        dspt22.DspType = EnumDspType.GEQ10;
+                                        dspt22.DspType = EnumDspType.GEQ_10;
                                         break;
                                     case 15:
-                                        dspt22.DspType = EnumDspType.GEQ15;
+                                        dspt22.DspType = EnumDspType.GEQ_15;
                                         break;
                                     case 31:
-                                        dspt22.DspType = EnumDspType.GEQ31;
+                                        dspt22.DspType = EnumDspType.GEQ_31;
                                         break;
                                 }
                                 dspt22.DspIndex = dspIndex2;
@@ -1729,13 +1729,13 @@ namespace DSP.Models
                                 switch (eta_e.nsection)
                                 {
                                     case 5:
-                                        dspt23.DspType = EnumDspType.PEQ5;
+                                        dspt23.DspType = EnumDspType.PEQ_5;
                                         break;
                                     case 8:
-                                        dspt23.DspType = EnumDspType.PEQ8;
+                                        dspt23.DspType = EnumDspType.PEQ_8;
                                         break;
                                     case 12:
-                                        dspt23.DspType = EnumDspType.PEQ12;
+                                        dspt23.DspType = EnumDspType.PEQ_12;
                                         break;
                                 }
                                 dspt23.DspIndex = dspIndex3;
@@ -1747,7 +1747,7 @@ namespace DSP.Models
                             case eproc_type.PROC_DELAY:
                                 byte[] delay_i23 = new byte[Marshal.SizeOf(typeof(tag_delay))];
                                 Array.ConstrainedCopy(common_out3, 0, delay_i23, 0, delay_i23.Length);
-                                dspt23.DspType = EnumDspType.Delay;
+                                dspt23.DspType = EnumDspType.DELAY;
                                 dspt23.DspIndex = dspIndex3;
                                 dspt23.Tag = "延时器"; dspt23.TagEn = "Delay"; dspt23.TagTw = "延時器";
                                 ListRow.Add(dspt23);
@@ -1781,13 +1781,13 @@ namespace DSP.Models
                                 switch (geq_in23.nsection)
                                 {
                                     case 10:
-                                        dspt23.DspType = EnumDspType.GEQ10;
+                                        dspt23.DspType = EnumDspType.GEQ_10;
                                         break;
                                     case 15:
-                                        dspt23.DspType = EnumDspType.GEQ15;
+                                        dspt23.DspType = EnumDspType.GEQ_15;
                                         break;
                                     case 31:
-                                        dspt23.DspType = EnumDspType.GEQ31;
+                                        dspt23.DspType = EnumDspType.GEQ_31;
                                         break;
                                 }
                                 dspt23.DspIndex = dspIndex3;
@@ -1836,13 +1836,13 @@ namespace DSP.Models
                                 switch (eta_e.nsection)
                                 {
                                     case 5:
-                                        dspt24.DspType = EnumDspType.PEQ5;
+                                        dspt24.DspType = EnumDspType.PEQ_5;
                                         break;
                                     case 8:
-                                        dspt24.DspType = EnumDspType.PEQ8;
+                                        dspt24.DspType = EnumDspType.PEQ_8;
                                         break;
                                     case 12:
-                                        dspt24.DspType = EnumDspType.PEQ12;
+                                        dspt24.DspType = EnumDspType.PEQ_12;
                                         break;
                                 }
                                 dspt24.DspIndex = dspIndex4;
@@ -1854,7 +1854,7 @@ namespace DSP.Models
                             case eproc_type.PROC_DELAY:
                                 byte[] delay_i24 = new byte[Marshal.SizeOf(typeof(tag_delay))];
                                 Array.ConstrainedCopy(common_out4, 0, delay_i24, 0, delay_i24.Length);
-                                dspt24.DspType = EnumDspType.Delay;
+                                dspt24.DspType = EnumDspType.DELAY;
                                 dspt24.DspIndex = dspIndex4;
                                 dspt24.Tag = "延时器"; dspt24.TagEn = "Delay"; dspt24.TagTw = "延時器";
                                 ListRow.Add(dspt24);
@@ -1888,13 +1888,13 @@ namespace DSP.Models
                                 switch (geq_in24.nsection)
                                 {
                                     case 10:
-                                        dspt24.DspType = EnumDspType.GEQ10;
+                                        dspt24.DspType = EnumDspType.GEQ_10;
                                         break;
                                     case 15:
-                                        dspt24.DspType = EnumDspType.GEQ15;
+                                        dspt24.DspType = EnumDspType.GEQ_15;
                                         break;
                                     case 31:
-                                        dspt24.DspType = EnumDspType.GEQ31;
+                                        dspt24.DspType = EnumDspType.GEQ_31;
                                         break;
                                 }
                                 dspt24.DspIndex = dspIndex4;
@@ -2124,8 +2124,8 @@ namespace DSP.Models
                     // message with a close button and stops. Dictionaries and lists keep whatever
                     // was built before the throw.
                     MessageEventArgs msg = new MessageEventArgs();
-                    msg.messageType = EnumMessageType.QuestionResponse;
-                    msg.buttonStyle = EnumButtonStyle.Close;
+                    msg.messageType = EnumMessageType.QUESTION;
+                    msg.buttonStyle = EnumButtonStyle.OK;
                     msg.msg = "预设参数错误";
                     HelperCollection.DicMsgManager[_demoip].MsgNotify(msg);
                     // This return does not skip the finally block, so observers are still

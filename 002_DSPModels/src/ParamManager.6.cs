@@ -1,4 +1,4 @@
-using DSP.Audio;
+using NAudio;
 using DSP.Common;
 using DSP.Config;
 using DSP.Protocol;
@@ -525,13 +525,13 @@ namespace DSP.Models
                                 switch (in1_geq_tag.nsection)
                                 {
                                     case 10:
-                                        in1_eq.DspType = EnumDspType.GEQ10;
+                                        in1_eq.DspType = EnumDspType.GEQ_10;
                                         break;
                                     case 15:
-                                        in1_eq.DspType = EnumDspType.GEQ15;
+                                        in1_eq.DspType = EnumDspType.GEQ_15;
                                         break;
                                     case 31:
-                                        in1_eq.DspType = EnumDspType.GEQ31;
+                                        in1_eq.DspType = EnumDspType.GEQ_31;
                                         break;
                                     default:
                                         break;
@@ -752,13 +752,13 @@ namespace DSP.Models
                                 switch (in2_geq_tag.nsection)
                                 {
                                     case 10:
-                                        in2_eq.DspType = EnumDspType.GEQ10;
+                                        in2_eq.DspType = EnumDspType.GEQ_10;
                                         break;
                                     case 15:
-                                        in2_eq.DspType = EnumDspType.GEQ15;
+                                        in2_eq.DspType = EnumDspType.GEQ_15;
                                         break;
                                     case 31:
-                                        in2_eq.DspType = EnumDspType.GEQ31;
+                                        in2_eq.DspType = EnumDspType.GEQ_31;
                                         break;
                                     default:
                                         break;
@@ -975,13 +975,13 @@ namespace DSP.Models
                                 switch (in3_geq_tag.nsection)
                                 {
                                     case 10:
-                                        in3_eq.DspType = EnumDspType.GEQ10;
+                                        in3_eq.DspType = EnumDspType.GEQ_10;
                                         break;
                                     case 15:
-                                        in3_eq.DspType = EnumDspType.GEQ15;
+                                        in3_eq.DspType = EnumDspType.GEQ_15;
                                         break;
                                     case 31:
-                                        in3_eq.DspType = EnumDspType.GEQ31;
+                                        in3_eq.DspType = EnumDspType.GEQ_31;
                                         break;
                                     default:
                                         break;
@@ -1197,13 +1197,13 @@ namespace DSP.Models
                                 switch (in4_geq_tag.nsection)
                                 {
                                     case 10:
-                                        in4_eq.DspType = EnumDspType.GEQ10;
+                                        in4_eq.DspType = EnumDspType.GEQ_10;
                                         break;
                                     case 15:
-                                        in4_eq.DspType = EnumDspType.GEQ15;
+                                        in4_eq.DspType = EnumDspType.GEQ_15;
                                         break;
                                     case 31:
-                                        in4_eq.DspType = EnumDspType.GEQ31;
+                                        in4_eq.DspType = EnumDspType.GEQ_31;
                                         break;
                                 }
                                 in4_eq.DspIndex = index4;
@@ -1418,13 +1418,13 @@ namespace DSP.Models
                                 switch (in5_geq_tag.nsection)
                                 {
                                     case 10:
-                                        in5_eq.DspType = EnumDspType.GEQ10;
+                                        in5_eq.DspType = EnumDspType.GEQ_10;
                                         break;
                                     case 15:
-                                        in5_eq.DspType = EnumDspType.GEQ15;
+                                        in5_eq.DspType = EnumDspType.GEQ_15;
                                         break;
                                     case 31:
-                                        in5_eq.DspType = EnumDspType.GEQ31;
+                                        in5_eq.DspType = EnumDspType.GEQ_31;
                                         break;
                                 }
                                 in5_eq.DspIndex = index5;
@@ -1632,13 +1632,13 @@ namespace DSP.Models
                             switch (out1_geq_tag.nsection)
                             {
                                 case 10:
-                                    out1_eq.DspType = EnumDspType.GEQ10;
+                                    out1_eq.DspType = EnumDspType.GEQ_10;
                                     break;
                                 case 15:
-                                    out1_eq.DspType = EnumDspType.GEQ15;
+                                    out1_eq.DspType = EnumDspType.GEQ_15;
                                     break;
                                 case 31:
-                                    out1_eq.DspType = EnumDspType.GEQ31;
+                                    out1_eq.DspType = EnumDspType.GEQ_31;
                                     break;
                                 default:
                                     break;
@@ -1738,13 +1738,13 @@ namespace DSP.Models
                             switch (out2_geq_tag.nsection)
                             {
                                 case 10:
-                                    out2_eq.DspType = EnumDspType.GEQ10;
+                                    out2_eq.DspType = EnumDspType.GEQ_10;
                                     break;
                                 case 15:
-                                    out2_eq.DspType = EnumDspType.GEQ15;
+                                    out2_eq.DspType = EnumDspType.GEQ_15;
                                     break;
                                 case 31:
-                                    out2_eq.DspType = EnumDspType.GEQ31;
+                                    out2_eq.DspType = EnumDspType.GEQ_31;
                                     break;
                             }
                             out2_eq.DspIndex = index2;
@@ -1841,13 +1841,13 @@ namespace DSP.Models
                             switch (out3_geq_tag.nsection)
                             {
                                 case 10:
-                                    out3_eq.DspType = EnumDspType.GEQ10;
+                                    out3_eq.DspType = EnumDspType.GEQ_10;
                                     break;
                                 case 15:
-                                    out3_eq.DspType = EnumDspType.GEQ15;
+                                    out3_eq.DspType = EnumDspType.GEQ_15;
                                     break;
                                 case 31:
-                                    out3_eq.DspType = EnumDspType.GEQ31;
+                                    out3_eq.DspType = EnumDspType.GEQ_31;
                                     break;
                             }
                             out3_eq.DspIndex = index3;
@@ -1944,13 +1944,13 @@ namespace DSP.Models
                             switch (out4_geq_tag.nsection)
                             {
                                 case 10:
-                                    out4_eq.DspType = EnumDspType.GEQ10;
+                                    out4_eq.DspType = EnumDspType.GEQ_10;
                                     break;
                                 case 15:
-                                    out4_eq.DspType = EnumDspType.GEQ15;
+                                    out4_eq.DspType = EnumDspType.GEQ_15;
                                     break;
                                 case 31:
-                                    out4_eq.DspType = EnumDspType.GEQ31;
+                                    out4_eq.DspType = EnumDspType.GEQ_31;
                                     break;
                             }
                             out4_eq.DspIndex = index4;
@@ -2204,8 +2204,8 @@ namespace DSP.Models
                 // throws. Input channel failures are caught earlier and never get here. The
                 // warning goes to the message manager registered for this address.
                 MessageEventArgs e = new MessageEventArgs();
-                e.messageType = EnumMessageType.WARN_OK_MSG;
-                e.buttonStyle = EnumButtonStyle.WARNING;
+                e.messageType = EnumMessageType.WARNING;
+                e.buttonStyle = EnumButtonStyle.OK;
                 e.msg = "预设参数错误";
                 HelperCollection.DicMsgManager[_demoip].MsgNotify(e);
             }

@@ -1,6 +1,5 @@
-using DSP.Audio;
+using NAudio;
 using DSP.Models;
-using DSP.Models.Audio;
 using DSP.Protocol;
 using System;
 using System.Collections.Generic;
@@ -55,10 +54,10 @@ namespace DSP.Models
         /// </summary>
         public static void UpdateBackupParamDic()
         {
-            // Clearing first drops keys no longer in ParamManager.DspParamDic, so the backup holds
+            // Clearing first drops keys no longer in ParamManager.NMCDspParamDic, so the backup holds
             // exactly the current keys.
             DspParamBackupDic.Clear();
-            foreach (KeyValuePair<string, List<BaseParam>> kp in ParamManager.DspParamDic)
+            foreach (KeyValuePair<string, List<BaseParam>> kp in ParamManager.NMCDspParamDic)
             {
                 // Each entry is a new list holding the result of Clone for every parameter, rather
                 // than the live list.

@@ -1,7 +1,7 @@
 namespace DSP.Models
 {
     using DSP.Protocol;
-    using DSP.Protocol.DataStructs;
+    using static DSP.Protocol.DataStructs;
     using SimpleMvvmToolkit;
     using System;
     using System.Collections.Generic;
@@ -415,7 +415,7 @@ namespace DSP.Models
                             this.EQSections[num].Freq = chanAfc.FC;
                             this.EQSections[num].Gain = chanAfc.Gain;
                             this.EQSections[num].OCT = afc.Bw / 100f;
-                            this.EQSections[num].EQType = Enum_EQType.Bell;
+                            this.EQSections[num].EQType = Enum_EQType.eq_peaking_eq;
                         }
                         num++;
                     }

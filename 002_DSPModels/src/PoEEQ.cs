@@ -144,7 +144,7 @@ namespace DSP.Models
                 tSection.N_Q.Max = 5000;
                 // Default Q is 71, inside the 2..5000 range set just above.
                 tSection.N_Q.Value = 71f;
-                tSection.N_EQType.Value = (short)Enum_FilterType.eq;
+                tSection.N_EQType.Value = (short)Enum_EQType.eq_peaking_eq;
 
                 EQSections.Add(tSection);
             }

@@ -1,6 +1,5 @@
-using DSP.Audio.AudioEngine;
-using DSP.Audio.CoreAudioApi;
-using DSP.Audio.Wave;
+using NAudio.CoreAudioApi;
+using NAudio.Wave;
 using DSP.Common;
 using DSP.Config;
 using System;
@@ -212,7 +211,7 @@ namespace DSP.Models
                     // TrackType as it was.
                     if (value)
                     {
-                        TrackType = Enum_TrackType.Left;
+                        TrackType = Enum_TrackType.MONOLFET;
                     }
                     NotifyPropertyChanged("LeftPan");
                 }
@@ -231,7 +230,7 @@ namespace DSP.Models
                     rightPan = value;
                     if (value)
                     {
-                        TrackType = Enum_TrackType.Right;
+                        TrackType = Enum_TrackType.MONORIGHT;
 
                     }
                     NotifyPropertyChanged("RightPan");
@@ -251,7 +250,7 @@ namespace DSP.Models
                     stereoPan = value;
                     if (value)
                     {
-                        TrackType = Enum_TrackType.StereoTracks;
+                        TrackType = Enum_TrackType.STEREO_NORMAL;
                     }
                     NotifyPropertyChanged("StereoPan");
                 }
@@ -344,17 +343,17 @@ namespace DSP.Models
                     // setters are not re-entered.
                     switch (value)
                     {
-                        case Enum_TrackType.Left:
+                        case Enum_TrackType.MONOLFET:
                             leftPan = true;
                             rightPan = false;
                             stereoPan = false;
                             break;
-                        case Enum_TrackType.Right:
+                        case Enum_TrackType.MONORIGHT:
                             rightPan = true;
                             leftPan = false;
                             stereoPan = false;
                             break;
-                        case Enum_TrackType.StereoTracks:
+                        case Enum_TrackType.STEREO_NORMAL:
                             stereoPan = true;
                             rightPan = false;
                             leftPan = false;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using DSP.Audio;
+using NAudio;
 
 namespace DSP.Models
 {

@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using SimpleMvvmToolkit;
 using DSP.Protocol;
-using DSP.Protocol.DataStructs_VoiceTrack;
+using static DSP.Protocol.DataStructs_VoiceTrack;
 
 namespace DSP.Models
 {

@@ -1,8 +1,6 @@
 using System;
-using DSP.Protocol.Function;
 using SimpleMvvmToolkit;
-using DSP.Protocol.CommunicationInterface;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using System.ComponentModel;
 using System.Windows.Controls;
 
@@ -315,6 +313,7 @@ namespace DSP.Models
                 case Config.EnumDeviceType.AmpTwo_4ch:
                 case Config.EnumDeviceType.AmpTwo_8ch:
                 case Config.EnumDeviceType.AmpTwo_2ch:
+                case Config.EnumDeviceType.TYPE_nmc:
                     {
                         tag_crossover param = new tag_crossover();
                         // On the wire, bypass 1 means the filter is active and 0 means bypassed,
@@ -393,6 +392,7 @@ namespace DSP.Models
                 case Config.EnumDeviceType.AmpTwo_4ch:
                 case Config.EnumDeviceType.AmpTwo_8ch:
                 case Config.EnumDeviceType.AmpTwo_2ch:
+                case Config.EnumDeviceType.TYPE_nmc:
                     {
                         tag_crossover param = (tag_crossover)Aud_struct;
                         HighFilterType = param.highpass.type;

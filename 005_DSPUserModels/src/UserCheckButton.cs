@@ -379,27 +379,27 @@ namespace DSP.User.Models
             set
             {
                 inputType = value;
-                // Input shows neither channel index. Output shows only the input index, and Gross
-                // only the output index. InOut shows both indexes and hides the control type. Any
+                // INPUT shows neither channel index. OUTPUT shows only the input index, and SYSTEM
+                // only the output index. MATRIX shows both indexes and hides the control type. Any
                 // other value leaves all three visibilities unchanged.
                 switch (value)
                 {
-                    case EnumInputType.Input:
+                    case EnumInputType.INPUT:
                         ChanIndexVisible_In = Visibility.Collapsed;
                         ChanIndexVisible_Out = Visibility.Collapsed;
                         ControlTypeVisible = Visibility.Visible;
                         break;
-                    case EnumInputType.Output:
+                    case EnumInputType.OUTPUT:
                         ChanIndexVisible_In = Visibility.Visible;
                         ChanIndexVisible_Out = Visibility.Collapsed;
                         ControlTypeVisible = Visibility.Visible;
                         break;
-                    case EnumInputType.Gross:
+                    case EnumInputType.SYSTEM:
                         ChanIndexVisible_In = Visibility.Collapsed;
                         ChanIndexVisible_Out = Visibility.Visible;
                         ControlTypeVisible = Visibility.Visible;
                         break;
-                    case EnumInputType.InOut:
+                    case EnumInputType.MATRIX:
                         ChanIndexVisible_In = Visibility.Visible;
                         ChanIndexVisible_Out = Visibility.Visible;
                         ControlTypeVisible = Visibility.Collapsed;

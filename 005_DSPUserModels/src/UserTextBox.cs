@@ -57,26 +57,4 @@ namespace DSP.User.Models
 		HINTERVAL,
 		VINTERVAL
 	}
-	//Window element type enumeration
-	public enum Enum_ElementType
-	{
-		PANNEL,
-		DEVICE,
-		LABEL,
-		BUTTON,
-		CHECKBUTTON,
-		LEVEL,
-		GAIN,
-		CHAN,
-		PRESET,
-		IMAGE,
-		ROUTE,
-		TEXTBOX,
-		SLIDER,
-		BUTTON_MUTE,
-		BORDER,
-		GROUP,
-		PLAYER,
-		RECORDER
-	}
 }

@@ -1,5 +1,4 @@
 using DSP.Theme.Controls;
-using DSP.Theme.Resources;
 using System;
 using System.Windows;
 

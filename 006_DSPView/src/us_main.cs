@@ -4,7 +4,7 @@ namespace DSP.View
     using DSP.Config;
     using DSP.Models;
     using DSP.Protocol;
-    using DSP.Protocol.DataStructs;
+    using static DSP.Protocol.DataStructs;
     using DSP.Theme.Controls;
     using DSP.Theme.Controls.Dialogs;
 
@@ -495,7 +495,7 @@ namespace DSP.View
             MessageEventArgs args = new MessageEventArgs();
             // On success the login refresh and OK notice run on the UI thread. The error notice is
             // sent directly from the calling thread.
-            if (e.result == strCode.OK)// 返回正确
+            if (e.result == strCode.Complete)// 返回正确
             {
 
                 this.Dispatcher.BeginInvoke(new Action(() =>
@@ -622,7 +622,7 @@ namespace DSP.View
                 {             
                     return;
                 }
-                if (e.result == strCode.OK)//返回正确
+                if (e.result == strCode.Complete)//返回正确
                 {
                     device.HostDemo(this._demoip);
 
@@ -697,7 +697,7 @@ namespace DSP.View
                 // this one response is skipped.
                 if (Reset_Times == 0)
                 {
-                    HelperCollection.DicMsgManager[_demoip].StopMultiPackProcess(MsgType.ROLE);
+                    HelperCollection.DicMsgManager[_demoip].StopMultiPackProcess(MsgType.MSG_ROLE_REVERSAL_REQ);
                     this._mainViewModels.IsCanChangeSence = false;
                     // Scene changes stay disabled until the parameter fetch finishes or times out;
                     // getSceneOutTimeClosure re-enables them.
@@ -1327,7 +1327,7 @@ namespace DSP.View
                     int afcSection = 8;
                     switch (previewParam.dspType)
                     {
-                        case EnumDspType.INPUT_SOURCE:
+                        case EnumDspType.INPUTSOURCE:
                             if (this.inputSource == null)
                             {
                                 this.inputSource = new InputSource(_demoip);

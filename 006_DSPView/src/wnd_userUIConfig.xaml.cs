@@ -17,7 +17,7 @@ using DSP.Common;
 using DSP.View.UserElement;
 using DSP.Protocol;
 using System.Net;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using System.ComponentModel;
 using DSP.Config;
 using DSP.View.Dialogs;
@@ -29,6 +29,7 @@ using System.Windows.Markup;
 using Newtonsoft.Json;
 using System.Configuration;
 using DSP.Theme;
+using DeviceUITemplate = JALRENOR.Theme.Controls.DeviceUITemplate;
 
 namespace DSP.View
 {
@@ -78,11 +79,11 @@ namespace DSP.View
 
                 switch (ConfigHelper.PackageInfoData.defaultLanguage)
                 {
-                    case Config.Enum_Language.english:
+                    case Config.Enum_Language.EN:
                         SetLanguage(enum_laguageType.ENGLISH);
 
                         break;
-                    case Config.Enum_Language.TraditionalChinese:
+                    case Config.Enum_Language.TW:
                         SetLanguage(enum_laguageType.TRADITIONALCHINESE);
                         break;
                     default:
@@ -412,13 +413,13 @@ namespace DSP.View
 
         }
 
-        private Theme.Controls.DeviceUITemplate GetSelectedContent(TabItemExt item)
+        private DeviceUITemplate GetSelectedContent(TabItemExt item)
         {
             if (item == null)
             {
                 return null;
             }
-            Theme.Controls.DeviceUITemplate container = (item.Content as ScrollViewer).Content as DeviceUITemplate;
+            DeviceUITemplate container = (item.Content as ScrollViewer).Content as DeviceUITemplate;
             return container;
         }
 
@@ -658,7 +659,7 @@ namespace DSP.View
                                 pan.ReDoEnable.PropertyChanged += ReDoEnable_PropertyChanged;
 
                                 tabitem.Content = viewBox;
-                                Theme.Controls.DeviceUITemplate temp = new Theme.Controls.DeviceUITemplate();
+                                DeviceUITemplate temp = new DeviceUITemplate();
                                 temp.Content = pan;
                                 viewBox.Content = temp;
                                 tab_pages.Items.Add(tabitem);
@@ -1894,7 +1895,7 @@ namespace DSP.View
                 if (tab_pages.SelectedItem != null)
                 {
 
-                    Theme.Controls.DeviceUITemplate container = GetSelectedContent(tab_pages.SelectedItem as TabItemExt);
+                    DeviceUITemplate container = GetSelectedContent(tab_pages.SelectedItem as TabItemExt);
                     cbox_viewbox.SelectedValue = container.ZoomData;
                 }
                 else
@@ -2157,7 +2158,7 @@ namespace DSP.View
 
                 if (!(bool)lockObject)
                 {
-                    Theme.Controls.DeviceUITemplate container = GetSelectedContent(tab_pages.SelectedItem as TabItemExt);
+                    DeviceUITemplate container = GetSelectedContent(tab_pages.SelectedItem as TabItemExt);
                     if (container != null)
                     {
                         int selectValue = int.Parse(cbox_viewbox.SelectedValue.ToString());

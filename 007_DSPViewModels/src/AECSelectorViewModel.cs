@@ -1,7 +1,6 @@
 using DSP.Common;
 using DSP.Models;
 using DSP.User.Models;
-using DSP.User.Services;
 using System.Net;
 
 namespace DSP.ViewModels

@@ -1,7 +1,7 @@
 using DSP.Common;
 using DSP.Models;
 using DSP.Protocol;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 
 using SimpleMvvmToolkit;
 using System;
@@ -102,7 +102,7 @@ namespace DSP.ViewModels
             PopupWindow popupWindow = new PopupWindow();
             popupWindow.IsAutoClose = true;
             popupWindow.AutoCloseTime = 3;
-            popupWindow.ShowMessage("命令设置成功", EnumMessageType.Successful);
+            popupWindow.ShowMessage("命令设置成功", EnumMessageType.OK);
         }
         #region 保存数据
         /// <summary>

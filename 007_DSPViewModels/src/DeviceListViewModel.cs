@@ -5,7 +5,7 @@ using DSP.Models;
 using System.Collections.ObjectModel;
 using DSP.Common;
 using DSP.Protocol;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using DSP.Config;
 using System.Windows;
 using System.Net;

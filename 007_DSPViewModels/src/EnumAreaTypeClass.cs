@@ -18,14 +18,14 @@ namespace DSP.ViewModels
         {
             AreaTypeDic = new Dictionary<AreaType, string>()
             {
-                    {AreaType.area1,"Area1"},
-                    {AreaType.area2,"Area2"},
-                    {AreaType.area3,"Area3"},
-                    {AreaType.area4,"Area4"},
-                    {AreaType.area5,"Area5"},
-                    {AreaType.area6,"Area6"},
-                    {AreaType.area7,"Area7"},
-                    {AreaType.area8,"Area8"}
+                    {AreaType.AREA1,"Area1"},
+                    {AreaType.AREA2,"Area2"},
+                    {AreaType.AREA3,"Area3"},
+                    {AreaType.AREA4,"Area4"},
+                    {AreaType.AREA5,"Area5"},
+                    {AreaType.AREA6,"Area6"},
+                    {AreaType.AREA7,"Area7"},
+                    {AreaType.AREA8,"Area8"}
                    };
         }
     }

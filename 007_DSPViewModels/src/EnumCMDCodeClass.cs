@@ -22,7 +22,7 @@ namespace DSP.ViewModels
             // old instance keep stale labels; call again after resources change.
             CMDCodeList = new Dictionary<EnumCode, string>
             {
-                { EnumCode.Hex, Application.Current.TryFindResource("Hex").ToString() },
+                { EnumCode.HEX, Application.Current.TryFindResource("Hex").ToString() },
                 { EnumCode.ASCII, "ASCII" },                
             };
         }

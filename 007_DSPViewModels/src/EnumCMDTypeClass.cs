@@ -1,14 +1,8 @@
 using System.Collections.Generic;
+using DSP.Models;
 
 namespace DSP.ViewModels
 {
-    public enum Enum_CMDType
-    {
-        UDP,
-        RS232,
-        RS485
-    }
-
     public class EnumCMDTypeClass
     {
         public static Dictionary<Enum_CMDType, string> CMDTypeList { get; private set; }

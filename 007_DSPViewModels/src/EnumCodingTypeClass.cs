@@ -18,8 +18,8 @@ namespace DSP.ViewModels
         static void Init()
         {
             CodingTypeDic = new Dictionary<CodingType, string>();
-            CodingTypeDic.Add(CodingType.HEX, "Hex");
-            CodingTypeDic.Add(CodingType.ASCII, "Ascii");
+            CodingTypeDic.Add(CodingType.Hex, "Hex");
+            CodingTypeDic.Add(CodingType.Ascii, "Ascii");
         }
     }
 }

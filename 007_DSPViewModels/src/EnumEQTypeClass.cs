@@ -16,11 +16,11 @@ namespace DSP.ViewModels
         {
             StringEQTypeDic = new Dictionary<Enum_EQType, string>()
                 {
-                {Enum_EQType.Param, "Parametric"},
-                {Enum_EQType.LowShelf, "Lowshelf"},
-                {Enum_EQType.HighShelf, "Highshelf"},
-                {Enum_EQType.LowPass, "Low pass"},
-                {Enum_EQType.HighPass, "High pass"}
+                {Enum_EQType.eq_peaking_eq, "Parametric"},
+                {Enum_EQType.eq_lowshelf, "Lowshelf"},
+                {Enum_EQType.eq_highshelf, "Highshelf"},
+                {Enum_EQType.eq_lpf, "Low pass"},
+                {Enum_EQType.eq_hpf, "High pass"}
                 };
         }
        

@@ -17,9 +17,9 @@ namespace DSP.ViewModels
         static void Init()
         {
             CodingTypeDic = new Dictionary<CodingType, string>();
-            CodingTypeDic.Add(CodingType.HEX, "Hex");
-            CodingTypeDic.Add(CodingType.ASCII, "Ascii");
-            CodingTypeDic.Add(CodingType.Ai_Speech, "AiSpeech");
+            CodingTypeDic.Add(CodingType.Hex, "Hex");
+            CodingTypeDic.Add(CodingType.Ascii, "Ascii");
+            CodingTypeDic.Add(CodingType.AiSpeech, "AiSpeech");
         }
     }
 }

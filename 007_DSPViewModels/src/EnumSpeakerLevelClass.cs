@@ -28,12 +28,12 @@ namespace DSP.ViewModels
 
             switch (ConfigHelper.PackageInfoData.defaultLanguage)
             {
-                case Enum_Language.English:
+                case Enum_Language.EN:
                     SpeakerLevelDic.Add(SpeakerLevel.High, "High");
                     SpeakerLevelDic.Add(SpeakerLevel.Mid, "Mid");
                     SpeakerLevelDic.Add(SpeakerLevel.Low, "Low");
                     break;
-                case Enum_Language.ChineseTraditional:
+                case Enum_Language.TW:
                     SpeakerLevelDic.Add(SpeakerLevel.High, "高");
                     SpeakerLevelDic.Add(SpeakerLevel.Mid, "中");
                     SpeakerLevelDic.Add(SpeakerLevel.Low, "低");

@@ -23,17 +23,17 @@ namespace DSP.ViewModels
             TransportDic = new Dictionary<TransType, string>();
             switch (ConfigHelper.PackageInfoData.defaultLanguage)
             {
-                case Enum_Language.English:
-                    TransportDic.Add(TransType.TRANS_TYPE_ACTIVE_SERVER, "Response");
-                    TransportDic.Add(TransType.TRANS_TYPE_ACTIVE_CLIENT, "Request");
+                case Enum_Language.EN:
+                    TransportDic.Add(TransType.Response, "Response");
+                    TransportDic.Add(TransType.Request, "Request");
                     break;
-                case Enum_Language.ChineseTraditional:
-                    TransportDic.Add(TransType.TRANS_TYPE_ACTIVE_SERVER, "主動上報");
-                    TransportDic.Add(TransType.TRANS_TYPE_ACTIVE_CLIENT, "主動請求");
+                case Enum_Language.TW:
+                    TransportDic.Add(TransType.Response, "主動上報");
+                    TransportDic.Add(TransType.Request, "主動請求");
                     break;
                 default:
-                    TransportDic.Add(TransType.TRANS_TYPE_ACTIVE_SERVER, "主动上报");
-                    TransportDic.Add(TransType.TRANS_TYPE_ACTIVE_CLIENT, "主动请求");
+                    TransportDic.Add(TransType.Response, "主动上报");
+                    TransportDic.Add(TransType.Request, "主动请求");
                     break;
             }
         }

@@ -15,17 +15,17 @@ namespace DSP.ViewModels
             // Display text only; what value each enum member carries on the wire lives in the
             // model enum. These labels must match each member's name.
             StringBaudRateDic = new Dictionary<Enum_BaudRate, string> { 
-                { Enum_BaudRate._2400, "2400"}, 
-                { Enum_BaudRate._4800, "4800"}, 
-                { Enum_BaudRate._9600, "9600"}, 
-                { Enum_BaudRate._11400, "11400"}, 
-                { Enum_BaudRate._19200, "19200"}, 
-                { Enum_BaudRate._38400, "38400"}, 
-                { Enum_BaudRate._56000, "56000"}, 
-                { Enum_BaudRate._57600, "57600"}, 
-                { Enum_BaudRate._115200, "115200"}, 
-                { Enum_BaudRate._128000, "128000"}, 
-                { Enum_BaudRate._256000, "256000"}
+                { Enum_BaudRate.BAUDRATE_2400, "2400"}, 
+                { Enum_BaudRate.BAUDRATE_4800, "4800"}, 
+                { Enum_BaudRate.BAUDRATE_9600, "9600"}, 
+                { Enum_BaudRate.BAUDRATE_11400, "11400"}, 
+                { Enum_BaudRate.BAUDRATE_19200, "19200"}, 
+                { Enum_BaudRate.BAUDRATE_38400, "38400"}, 
+                { Enum_BaudRate.BAUDRATE_56000, "56000"}, 
+                { Enum_BaudRate.BAUDRATE_57600, "57600"}, 
+                { Enum_BaudRate.BAUDRATE_115200, "115200"}, 
+                { Enum_BaudRate.BAUDRATE_128000, "128000"}, 
+                { Enum_BaudRate.BAUDRATE_256000, "256000"}
             }; 
         }
     }
@@ -36,8 +36,8 @@ namespace DSP.ViewModels
         {
             // Only 8 and 9 data bits are offered.
             StringDataBitDic = new Dictionary<Enum_DataBit, string> { 
-                { Enum_DataBit._8, "8"}, 
-                { Enum_DataBit._9, "9"}
+                { Enum_DataBit.DATABIT_8, "8"}, 
+                { Enum_DataBit.DATABIT_9, "9"}
             }; 
         }
     }
@@ -49,10 +49,10 @@ namespace DSP.ViewModels
             // Four stop-bit choices; 0.5 and 1.5 map to their own enum members rather than numeric
             // values.
             StringStopBitDic = new Dictionary<Enum_StopBit, string> { 
-                { Enum_StopBit._0point5, "0.5"}, 
-                { Enum_StopBit._1, "1"}, 
-                { Enum_StopBit._1point5, "1.5"}, 
-                { Enum_StopBit._2, "2"}
+                { Enum_StopBit.STOPBIT_ZORO_HALF, "0.5"}, 
+                { Enum_StopBit.STOPBIT_ONE, "1"}, 
+                { Enum_StopBit.STOPBIT_ONE_HALF, "1.5"}, 
+                { Enum_StopBit.STOPBIT_TWO, "2"}
             }; 
         }
     }
@@ -63,9 +63,9 @@ namespace DSP.ViewModels
         {
             // Parity labels are fixed English text, not looked up from resources.
             StringCheckBitDic = new Dictionary<Enum_CheckBit, string> { 
-                { Enum_CheckBit.None, "None"}, 
-                { Enum_CheckBit.Even, "Even"}, 
-                { Enum_CheckBit.Odd, "Odd"}
+                { Enum_CheckBit.CHECKBIT_NONE, "None"}, 
+                { Enum_CheckBit.CHECKBIT_EVEN, "Even"}, 
+                { Enum_CheckBit.CHECKBIT_ODD, "Odd"}
             }; 
         }
     }

@@ -26,17 +26,17 @@ namespace DSP.ViewModels
 
             switch (ConfigHelper.PackageInfoData.defaultLanguage)
             {
-                case Enum_Language.English:
+                case Enum_Language.EN:
                     PIPVedioModeDic.Clear();
-                    PIPVedioModeDic.Add(window_num_t.WINDOW_NUM_2, "Two Window");
-                    PIPVedioModeDic.Add(window_num_t.WINDOW_NUM_3, "Three Window");
-                    PIPVedioModeDic.Add(window_num_t.WINDOW_NUM_4, "Four Window");
+                    PIPVedioModeDic.Add(window_num_t.Two_Window, "Two Window");
+                    PIPVedioModeDic.Add(window_num_t.Three_Window, "Three Window");
+                    PIPVedioModeDic.Add(window_num_t.Four_Window, "Four Window");
                     break;
-                case Enum_Language.ChineseSimplified:
+                case Enum_Language.CN:
                     PIPVedioModeDic.Clear();
-                    PIPVedioModeDic.Add(window_num_t.WINDOW_NUM_2, "二画面");
-                    PIPVedioModeDic.Add(window_num_t.WINDOW_NUM_3, "三画面");
-                    PIPVedioModeDic.Add(window_num_t.WINDOW_NUM_4, "四画面");
+                    PIPVedioModeDic.Add(window_num_t.Two_Window, "二画面");
+                    PIPVedioModeDic.Add(window_num_t.Three_Window, "三画面");
+                    PIPVedioModeDic.Add(window_num_t.Four_Window, "四画面");
                     break;
             }
         }
@@ -71,20 +71,20 @@ namespace DSP.ViewModels
             VedioSourcesDic = new Dictionary<VedioSources, VedioSourceItem>();
             switch (ConfigHelper.PackageInfoData.defaultLanguage)
             {
-                case Enum_Language.English:
+                case Enum_Language.EN:
                     VedioSourcesDic.Add(VedioSources.None, new VedioSourceItem() { Name = "None", Enable = true });
                     break;
-                case Enum_Language.ChineseTraditional:
+                case Enum_Language.TW:
                     VedioSourcesDic.Add(VedioSources.None, new VedioSourceItem() { Name = "無", Enable = true });
                     break;
                 default:
                     VedioSourcesDic.Add(VedioSources.None, new VedioSourceItem() { Name = "无", Enable = true });
                     break;
             }
-            VedioSourcesDic.Add(VedioSources.HDMI1, new VedioSourceItem() { Name = "HDMI1", Enable = true });
-            VedioSourcesDic.Add(VedioSources.HDMI2, new VedioSourceItem() { Name = "HDMI2", Enable = true });
-            VedioSourcesDic.Add(VedioSources.HDMI3, new VedioSourceItem() { Name = "HDMI3", Enable = true });
-            VedioSourcesDic.Add(VedioSources.HDMI4, new VedioSourceItem() { Name = "HDMI4", Enable = true });
+            VedioSourcesDic.Add(VedioSources.HDMI_1, new VedioSourceItem() { Name = "HDMI1", Enable = true });
+            VedioSourcesDic.Add(VedioSources.HDMI_2, new VedioSourceItem() { Name = "HDMI2", Enable = true });
+            VedioSourcesDic.Add(VedioSources.HDMI_3, new VedioSourceItem() { Name = "HDMI3", Enable = true });
+            VedioSourcesDic.Add(VedioSources.HDMI_4, new VedioSourceItem() { Name = "HDMI4", Enable = true });
         }
 
         /// <summary>
@@ -168,10 +168,10 @@ namespace DSP.ViewModels
         static void Init()
         {
             VedioSourcesDic = new Dictionary<VedioSources, string>();
-            VedioSourcesDic.Add(VedioSources.HDMI1, "HDMI1");
-            VedioSourcesDic.Add(VedioSources.HDMI2, "HDMI2");
-            VedioSourcesDic.Add(VedioSources.HDMI3, "HDMI3");
-            VedioSourcesDic.Add(VedioSources.HDMI4, "HDMI4");
+            VedioSourcesDic.Add(VedioSources.HDMI_1, "HDMI1");
+            VedioSourcesDic.Add(VedioSources.HDMI_2, "HDMI2");
+            VedioSourcesDic.Add(VedioSources.HDMI_3, "HDMI3");
+            VedioSourcesDic.Add(VedioSources.HDMI_4, "HDMI4");
         }
     }
 }

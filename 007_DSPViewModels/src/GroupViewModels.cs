@@ -1,4 +1,3 @@
-using DSP.ViewModels.Commands;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,5 @@
 using DSP.Models;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 
 namespace DSP.ViewModels
 {
@@ -10,7 +10,7 @@ namespace DSP.ViewModels
         {
             // Read each time the property is accessed, so it follows the current input channel. A
             // negative index falls back to channel 0.
-            get { return (InDelay)ParamManager.DspParamDic["InDelay"][ParamManager.CurrentInputChanIndex>=0?ParamManager.CurrentInputChanIndex:0]; }
+            get { return (InDelay)ParamManager.NMCDspParamDic["InDelay"][ParamManagerCollection.CurrentParamManager.CurrentInputChanIndex>=0?ParamManagerCollection.CurrentParamManager.CurrentInputChanIndex:0]; }
         }
         public InDelayViewModel()
         {      

@@ -1,5 +1,5 @@
 using DSP.Models;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 
 namespace DSP.ViewModels
 {
@@ -10,6 +10,6 @@ namespace DSP.ViewModels
         /// Reads the crossover for the current input channel once, when the view model is built.
         /// Later changes of channel do not update it.
         /// </summary>
-        public InXOver XOverModel = (InXOver)ParamManager.DspParamDic["InXOver"][ParamManager.CurrentInputChanIndex];       
+        public InXOver XOverModel = (InXOver)ParamManager.NMCDspParamDic["InXOver"][ParamManagerCollection.CurrentParamManager.CurrentInputChanIndex];       
     }
 }

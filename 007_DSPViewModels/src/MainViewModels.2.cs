@@ -2,11 +2,10 @@ using DSP.Common;
 using DSP.Config;
 using DSP.Models;
 using DSP.Protocol;
-using DSP.Protocol.DataStructs;
-using DSP.Protocol.DataStructs_44DA;
-using DSP.Protocol.DataStructs_4aec;
-using DSP.Protocol.DataStructs_64D;
-using DSP.Themes;
+using static DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs_44DA;
+using static DSP.Protocol.DataStructs_4aec;
+using static DSP.Protocol.DataStructs_64D;
 using DSP.User;
 using System;
 using System.Collections.Generic;
@@ -120,7 +119,7 @@ namespace DSP.ViewModels
                         // derive it from the input/output pair, and other blocks use a third tag.
                         // This assumes DspParamDic contains tag1; any lookup failure is swallowed
                         // by the catch below.
-                        if (ParamManagerCollection.DicParamManager[this._demoip].DspParamDic[tag1].DspType == EnumDspType.AutoMixer
+                        if (ParamManagerCollection.DicParamManager[this._demoip].DspParamDic[tag1].DspType == EnumDspType.AUTOMIXER
                           || ParamManagerCollection.DicParamManager[this._demoip].DspParamDic[tag1].DspType == EnumDspType.AutoGateMixer)
                         {
                             int inIndex = DataConvert.BytesToInt(data, 4, 1);
@@ -318,20 +317,7 @@ namespace DSP.ViewModels
                         return;
                     switch (dMeter.ptype)
                     {
-                        // The vu_* meter types are received but not shown.
-                        case eproc_type.vu_input:
-                            break;
-                        case eproc_type.vu_output:
-                            break;
-                        case eproc_type.vu_expander:
-                            break;
-                        case eproc_type.vu_aec:
-                            break;
-                        case eproc_type.vu_ns:
-                            break;
-                        case eproc_type.vu_equalizer:
-                            break;
-                        case eproc_type.input:
+                        case eproc_type.PROC_INPUT:
                             {
                                 InputSource input = (InputSource)ParamManagerCollection.DicParamManager[this._demoip].DspParamDic[dMeter.dspIndex];
 
@@ -339,7 +325,7 @@ namespace DSP.ViewModels
                                     input.ChanInputList[j].Level = (float)(short)DataConvert.BytesToInt(parammanager.TotalLevelData, dMeter.offset + j * 2, 2);
                             }
                             break;
-                        case eproc_type.expander:
+                        case eproc_type.PROC_EXPANDER:
                             {
                                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                                 {
@@ -350,7 +336,7 @@ namespace DSP.ViewModels
                                 }));
                             }
                             break;
-                        case eproc_type.ducker:
+                        case eproc_type.PROC_DUCKER:
                             {
                                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                                 {
@@ -360,7 +346,7 @@ namespace DSP.ViewModels
 
                             }
                             break;
-                        case eproc_type.spl:
+                        case eproc_type.PROC_CONTINUNOUS_SPL:
                             {
                                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                                 {
@@ -373,7 +359,7 @@ namespace DSP.ViewModels
                                 }));
                             }
                             break;
-                        case eproc_type.gate:
+                        case eproc_type.PROC_GATING:
                             {
                                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                                 {
@@ -382,7 +368,7 @@ namespace DSP.ViewModels
                                 }));
                             }
                             break;
-                        case eproc_type.compress:
+                        case eproc_type.PROC_COMPRESS:
                             {
                                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                                 {
@@ -395,7 +381,7 @@ namespace DSP.ViewModels
                                 }));
                             }
                             break;
-                        case eproc_type.agc:
+                        case eproc_type.PROC_AGC:
                             {
                                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                                 {
@@ -405,7 +391,7 @@ namespace DSP.ViewModels
                                 }));
                             }
                             break;
-                        case eproc_type.afc:
+                        case eproc_type.PROC_FEEDBACK:
                             {
                                 try
                                 {
@@ -436,7 +422,7 @@ namespace DSP.ViewModels
                                 }
                             }
                             break;
-                        case eproc_type.mixer:
+                        case eproc_type.PROC_AUTOMIXER:
                             {
                                 AutoMixer outputSource = (AutoMixer)ParamManagerCollection.DicParamManager[this._demoip].DspParamDic[dMeter.dspIndex];
                                 // A null block is skipped. The cast itself still throws if the
@@ -446,7 +432,7 @@ namespace DSP.ViewModels
                                 {
                                     switch (outputSource.AMType)
                                     {
-                                        case eproc_type.mixer:
+                                        case eproc_type.PROC_AUTOMIXER:
                                             SharingMixer output = outputSource.AmData as SharingMixer;
                                             if (output != null)
                                             {
@@ -469,7 +455,7 @@ namespace DSP.ViewModels
                                                 }
                                             }
                                             break;
-                                        case eproc_type.gate_mixer:
+                                        case eproc_type.PROC_GATING_AUTOMIXER:
                                             GateMixer output1 = outputSource.AmData as GateMixer;
                                             if (output1 != null)
                                             {
@@ -484,7 +470,7 @@ namespace DSP.ViewModels
                                 }
                             }
                             break;
-                        case eproc_type.limiter:
+                        case eproc_type.PROC_LIMIT:
                             {
                                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                                 {
@@ -497,7 +483,7 @@ namespace DSP.ViewModels
                             }
 
                             break;
-                        case eproc_type.output:
+                        case eproc_type.PROC_OUTPUT:
                             OutputSource output2 = (OutputSource)ParamManagerCollection.DicParamManager[this._demoip].DspParamDic[dMeter.dspIndex];
 
                             // Output channels use the same 2-byte layout as inputs, sized by
@@ -658,7 +644,7 @@ namespace DSP.ViewModels
                 msg1.isAutoClose = false;
                 msg1.msg = Application.Current.TryFindResource("tip_invalidPreset").ToString();
                 msg1.buttonStyle = EnumButtonStyle.OK;
-                msg1.messageType = EnumMessageType.Info;
+                msg1.messageType = EnumMessageType.INFO;
                 HelperCollection.DicMsgManager[this._demoip].MsgNotify(msg1);
             }
             finally

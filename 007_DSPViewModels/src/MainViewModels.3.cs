@@ -1,6 +1,6 @@
 using System;
 using DSP.Models;
-using DSP.Protocol.DataStructs_64D;
+using static DSP.Protocol.DataStructs_64D;
 using SimpleMvvmToolkit;
 using SimpleMvvmToolkit.ModelExtensions;
 using DSP.Config;
@@ -9,10 +9,10 @@ using System.Runtime.InteropServices;
 using System.IO;
 using DSP.Protocol;
 using DSP.Common;
-using DSP.Protocol.DataStructs;
-using DSP.Protocol.DataStructs_44DA;
-using DSP.Protocol.DataStructs_4aec;
-using DSP.Protocol.DataStructs_normal;
+using static DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs_44DA;
+using static DSP.Protocol.DataStructs_4aec;
+using static DSP.Protocol.DataStructs_normal;
 using DataStructs = DSP.Protocol.DataStructs;
 using DataStructs_44DA = DSP.Protocol.DataStructs_44DA;
 using DataStructs_4aec = DSP.Protocol.DataStructs_4aec;
@@ -68,8 +68,8 @@ namespace DSP.ViewModels
                 {
                         HelperCollection.DicMsgManager[_demoip].MsgNotify(new MessageEventArgs()
                         {
-                            messageType = EnumMessageType.Error,
-                            buttonStyle = EnumButtonStyle.Yes,
+                            messageType = EnumMessageType.ERROR,
+                            buttonStyle = EnumButtonStyle.OK,
                             msg = Application.Current.TryFindResource("tip_errorExtension").ToString()
                         });
                 }
@@ -140,8 +140,8 @@ namespace DSP.ViewModels
                         HelperCollection.DicMsgManager[_demoip].
                                        MsgNotify(new MessageEventArgs()
                                                      {
-                                                         messageType = EnumMessageType.Error,
-                                                         buttonStyle = EnumButtonStyle.Yes,
+                                                         messageType = EnumMessageType.ERROR,
+                                                         buttonStyle = EnumButtonStyle.OK,
                                                          msg = err.Message
                                                      });
                     }

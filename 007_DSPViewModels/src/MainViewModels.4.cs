@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using SimpleMvvmToolkit;
 using DSP.Config;
 using DSP.Models;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using DSP.Common;
 using DSP.User;
 using System.Windows.Interop;
@@ -61,7 +61,7 @@ namespace DSP.ViewModels
                 {
                     // Both automixer variants share one record slot. The concrete mixer algorithm
                     // is chosen by AMType, not by the module kind.
-                    case EnumDspType.Automixer:
+                    case EnumDspType.AUTOMIXER:
                     case EnumDspType.LittleAutomixer:
                             // The "as" cast yields null when the stored parameter object is not an
                             // AutoMixer. In that case the automixer slot keeps its initial content
@@ -84,7 +84,7 @@ namespace DSP.ViewModels
                             // zeroed, while type still records that AMType.
                             switch (am.AMType)
                             {
-                                case eproc_type.sharing_audiomixer:
+                                case eproc_type.PROC_AUTOMIXER:
                                     // The mixer structure is turned into raw bytes and copied to
                                     // the start of am. ConstrainedCopy throws if the packed
                                     // structure is longer than am, and it leaves the rest of am
@@ -92,7 +92,7 @@ namespace DSP.ViewModels
                                     byte[] am_bytes = DataPack.ToBytes((am.AmData as SharingMixer).FillAudioStruct());
                                     Array.ConstrainedCopy(am_bytes, 0, tag_setup_return.automixer.am, 0, am_bytes.Length);
                                     break;
-                                case eproc_type.gate_audiomixer:
+                                case eproc_type.PROC_GATING_AUTOMIXER:
                                     // This works the same way as the sharing mixer. If AmData is
                                     // not a GateMixer, the "as" cast gives null and calling
                                     // FillAudioStruct on it throws. Nothing in this loop catches
@@ -118,14 +118,14 @@ namespace DSP.ViewModels
                             break;
                         #endregion
                     #region mainMixer
-                    case EnumDspType.MainMixer:
+                    case EnumDspType.MAINMIXER:
                       // The main mixer goes into its own field and is kept apart from the
                       // automixer block.
                       tag_setup_return.mainmixer = (tag_mixer)(ParamManagerCollection.DicParamManager[_demoip].DspParamDic[dsp.DspIndex].FillAudioStruct());
                       break;
                     #endregion
                     #region systemSet
-                    case EnumDspType.SystemSetting:
+                    case EnumDspType.SYSTEMSETTING:
                       tag_setup_return.systemSetting = (tag_systemSetting)ParamManagerCollection.DicParamManager[_demoip].DspParamDic[dsp.DspIndex].FillAudioStruct();
                       break;
                     #endregion
@@ -210,7 +210,7 @@ namespace DSP.ViewModels
                                             // the rest of the input pass.
                                             Array.ConstrainedCopy(exp_bytes, 0, tag_setup_return.in1[index].common, 0, exp_bytes.Length);
                                             tag_setup_return.in1[index].proc_type =
-                                                (ushort)eproc_type.expander;
+                                                (ushort)eproc_type.PROC_EXPANDER;
                                             break;
                                         }
                                     case 1:
@@ -218,7 +218,7 @@ namespace DSP.ViewModels
                                             tag_setup_return.in2[index] = new tag_module(0);
                                             Array.ConstrainedCopy(exp_bytes, 0, tag_setup_return.in2[index].common, 0, exp_bytes.Length);
                                             tag_setup_return.in2[index].proc_type =
-                                                (ushort)eproc_type.expander;
+                                                (ushort)eproc_type.PROC_EXPANDER;
                                             break;
                                         }
                                     case 2:
@@ -226,7 +226,7 @@ namespace DSP.ViewModels
                                             tag_setup_return.in3[index] = new tag_module(0);
                                             Array.ConstrainedCopy(exp_bytes, 0, tag_setup_return.in3[index].common, 0, exp_bytes.Length);
                                             tag_setup_return.in3[index].proc_type =
-                                                (ushort)eproc_type.expander;
+                                                (ushort)eproc_type.PROC_EXPANDER;
                                             break;
                                         }
                                     case 3:
@@ -234,7 +234,7 @@ namespace DSP.ViewModels
                                             tag_setup_return.in4[index] = new tag_module(0);
                                             Array.ConstrainedCopy(exp_bytes, 0, tag_setup_return.in4[index].common, 0, exp_bytes.Length);
                                             tag_setup_return.in4[index].proc_type =
-                                                (ushort)eproc_type.expander;
+                                                (ushort)eproc_type.PROC_EXPANDER;
                                             break;
                                         }
                                     case 4:
@@ -242,7 +242,7 @@ namespace DSP.ViewModels
                                             tag_setup_return.in5[index] = new tag_module(0);
                                             Array.ConstrainedCopy(exp_bytes, 0, tag_setup_return.in5[index].common, 0, exp_bytes.Length);
                                             tag_setup_return.in5[index].proc_type =
-                                                (ushort)eproc_type.expander;
+                                                (ushort)eproc_type.PROC_EXPANDER;
                                             break;
                                         }
                                     // i never reaches this case, because the loop breaks once i is
@@ -267,42 +267,42 @@ namespace DSP.ViewModels
                                         tag_setup_return.in1[index] = new tag_module(0);
                                         Array.ConstrainedCopy(comp_bytes, 0, tag_setup_return.in1[index].common, 0, comp_bytes.Length);
                                         tag_setup_return.in1[index].proc_type =
-                                            (ushort)eproc_type.compress;
+                                            (ushort)eproc_type.PROC_COMPRESS;
                                         break;
                                     case 1:
                                         comp_bytes = DataPack.ToBytes(comp);
                                         tag_setup_return.in2[index] = new tag_module(0);
                                         Array.ConstrainedCopy(comp_bytes, 0, tag_setup_return.in2[index].common, 0, comp_bytes.Length);
                                         tag_setup_return.in2[index].proc_type =
-                                            (ushort)eproc_type.compress;
+                                            (ushort)eproc_type.PROC_COMPRESS;
                                         break;
                                     case 2:
                                         comp_bytes = DataPack.ToBytes(comp);
                                         tag_setup_return.in3[index] = new tag_module(0);
                                         Array.ConstrainedCopy(comp_bytes, 0, tag_setup_return.in3[index].common, 0, comp_bytes.Length);
                                         tag_setup_return.in3[index].proc_type =
-                                            (ushort)eproc_type.compress;
+                                            (ushort)eproc_type.PROC_COMPRESS;
                                         break;
                                     case 3:
                                         comp_bytes = DataPack.ToBytes(comp);
                                         tag_setup_return.in4[index] = new tag_module(0);
                                         Array.ConstrainedCopy(comp_bytes, 0, tag_setup_return.in4[index].common, 0, comp_bytes.Length);
                                         tag_setup_return.in4[index].proc_type =
-                                            (ushort)eproc_type.compress;
+                                            (ushort)eproc_type.PROC_COMPRESS;
                                         break;
                                     case 4:
                                         comp_bytes = DataPack.ToBytes(comp);
                                         tag_setup_return.in5[index] = new tag_module(0);
                                         Array.ConstrainedCopy(comp_bytes, 0, tag_setup_return.in5[index].common, 0, comp_bytes.Length);
                                         tag_setup_return.in5[index].proc_type =
-                                            (ushort)eproc_type.compress;
+                                            (ushort)eproc_type.PROC_COMPRESS;
                                         break;
                                     default: break;
                                 }
                                 break;
                             #endregion
                             #region ducker
-                            case EnumDspType.Ducker:
+                            case EnumDspType.DUCKER:
                                 tag_ducker ducker = (tag_ducker)DSP.Models.ParamManagerCollection.DicParamManager[_demoip].DspParamDic[dsp.DspIndex].FillAudioStruct();
                                 switch (i)
                                 {
@@ -311,44 +311,44 @@ namespace DSP.ViewModels
                                         tag_setup_return.in1[index] = new tag_module(0);
                                         Array.ConstrainedCopy(ducker_bytes, 0, tag_setup_return.in1[index].common, 0, ducker_bytes.Length);
                                         tag_setup_return.in1[index].proc_type =
-                                            (ushort)eproc_type.ducker;
+                                            (ushort)eproc_type.PROC_DUCKER;
                                         break;
                                     case 1:
                                         ducker_bytes = DataPack.ToBytes(ducker);
                                         tag_setup_return.in2[index] = new tag_module(0);
                                         Array.ConstrainedCopy(ducker_bytes, 0, tag_setup_return.in2[index].common, 0, ducker_bytes.Length);
                                         tag_setup_return.in2[index].proc_type =
-                                            (ushort)eproc_type.ducker;
+                                            (ushort)eproc_type.PROC_DUCKER;
                                         break;
                                     case 2:
                                         ducker_bytes = DataPack.ToBytes(ducker);
                                         tag_setup_return.in3[index] = new tag_module(0);
                                         Array.ConstrainedCopy(ducker_bytes, 0, tag_setup_return.in3[index].common, 0, ducker_bytes.Length);
                                         tag_setup_return.in3[index].proc_type =
-                                            (ushort)eproc_type.ducker;
+                                            (ushort)eproc_type.PROC_DUCKER;
                                         break;
                                     case 3:
                                         ducker_bytes = DataPack.ToBytes(ducker);
                                         tag_setup_return.in4[index] = new tag_module(0);
                                         Array.ConstrainedCopy(ducker_bytes, 0, tag_setup_return.in4[index].common, 0, ducker_bytes.Length);
-                                        tag_setup_return.in4[index].proc_type = (ushort)eproc_type.ducker;
+                                        tag_setup_return.in4[index].proc_type = (ushort)eproc_type.PROC_DUCKER;
                                         break;
                                     case 4:
                                         ducker_bytes = DataPack.ToBytes(ducker);
                                         tag_setup_return.in5[index] = new tag_module(0);
                                         Array.ConstrainedCopy(ducker_bytes, 0, tag_setup_return.in5[index].common, 0, ducker_bytes.Length);
                                         tag_setup_return.in5[index].proc_type =
-                                            (ushort)eproc_type.ducker;
+                                            (ushort)eproc_type.PROC_DUCKER;
                                         break;
                                     default: break;
                                 }
                                 break;
                             #endregion
                             #region gate
-                            // The gate module is tagged eproc_type.ns rather than with a
+                            // The gate module is tagged eproc_type.PROC_ANS rather than with a
                             // gate-named value. The unit is told to read these bytes as that
                             // processing type.
-                            case EnumDspType.Gate:
+                            case EnumDspType.GATE:
                                 tag_gate gate = (tag_gate)DSP.Models.ParamManagerCollection.DicParamManager[_demoip].DspParamDic[dsp.DspIndex].FillAudioStruct();
                                 switch (i)
                                 {
@@ -357,35 +357,35 @@ namespace DSP.ViewModels
                                         tag_setup_return.in1[index] = new tag_module(0);
                                         Array.ConstrainedCopy(gate_bytes, 0, tag_setup_return.in1[index].common, 0, gate_bytes.Length);
                                         tag_setup_return.in1[index].proc_type =
-                                            (ushort)eproc_type.ns;
+                                            (ushort)eproc_type.PROC_ANS;
                                         break;
                                     case 1:
                                         gate_bytes = DataPack.ToBytes(gate);
                                         tag_setup_return.in2[index] = new tag_module(0);
                                         Array.ConstrainedCopy(gate_bytes, 0, tag_setup_return.in2[index].common, 0, gate_bytes.Length);
                                         tag_setup_return.in2[index].proc_type =
-                                            (ushort)eproc_type.ns;
+                                            (ushort)eproc_type.PROC_ANS;
                                         break;
                                     case 2:
                                         gate_bytes = DataPack.ToBytes(gate);
                                         tag_setup_return.in3[index] = new tag_module(0);
                                         Array.ConstrainedCopy(gate_bytes, 0, tag_setup_return.in3[index].common, 0, gate_bytes.Length);
                                         tag_setup_return.in3[index].proc_type =
-                                            (ushort)eproc_type.ns;
+                                            (ushort)eproc_type.PROC_ANS;
                                         break;
                                     case 3:
                                         gate_bytes = DataPack.ToBytes(gate);
                                         tag_setup_return.in4[index] = new tag_module(0);
                                         Array.ConstrainedCopy(gate_bytes, 0, tag_setup_return.in4[index].common, 0, gate_bytes.Length);
                                         tag_setup_return.in4[index].proc_type =
-                                            (ushort)eproc_type.ns;
+                                            (ushort)eproc_type.PROC_ANS;
                                         break;
                                     case 4:
                                         gate_bytes = DataPack.ToBytes(gate);
                                         tag_setup_return.in5[index] = new tag_module(0);
                                         Array.ConstrainedCopy(gate_bytes, 0, tag_setup_return.in5[index].common, 0, gate_bytes.Length);
                                         tag_setup_return.in5[index].proc_type =
-                                            (ushort)eproc_type.ns;
+                                            (ushort)eproc_type.PROC_ANS;
                                         break;
                                     default: break;
                                 }
@@ -401,41 +401,41 @@ namespace DSP.ViewModels
                                         tag_setup_return.in1[index] = new tag_module(0);
                                         Array.ConstrainedCopy(spl_bytes, 0, tag_setup_return.in1[index].common, 0, spl_bytes.Length);
                                         tag_setup_return.in1[index].proc_type =
-                                            (ushort)eproc_type.spl;
+                                            (ushort)eproc_type.PROC_CONTINUNOUS_SPL;
                                         break;
                                     case 1:
                                         spl_bytes = DataPack.ToBytes(spl);
                                         tag_setup_return.in2[index] = new tag_module(0);
                                         Array.ConstrainedCopy(spl_bytes, 0, tag_setup_return.in2[index].common, 0, spl_bytes.Length);
                                         tag_setup_return.in2[index].proc_type =
-                                            (ushort)eproc_type.spl;
+                                            (ushort)eproc_type.PROC_CONTINUNOUS_SPL;
                                         break;
                                     case 2:
                                         spl_bytes = DataPack.ToBytes(spl);
                                         tag_setup_return.in3[index] = new tag_module(0);
                                         Array.ConstrainedCopy(spl_bytes, 0, tag_setup_return.in3[index].common, 0, spl_bytes.Length);
                                         tag_setup_return.in3[index].proc_type =
-                                            (ushort)eproc_type.spl;
+                                            (ushort)eproc_type.PROC_CONTINUNOUS_SPL;
                                         break;
                                     case 3:
                                         spl_bytes = DataPack.ToBytes(spl);
                                         tag_setup_return.in4[index] = new tag_module(0);
                                         Array.ConstrainedCopy(spl_bytes, 0, tag_setup_return.in4[index].common, 0, spl_bytes.Length);
                                         tag_setup_return.in4[index].proc_type =
-                                            (ushort)eproc_type.spl;
+                                            (ushort)eproc_type.PROC_CONTINUNOUS_SPL;
                                         break;
                                     case 4:
                                         spl_bytes = DataPack.ToBytes(spl);
                                         tag_setup_return.in5[index] = new tag_module(0);
                                         Array.ConstrainedCopy(spl_bytes, 0, tag_setup_return.in5[index].common, 0, spl_bytes.Length);
-                                        tag_setup_return.in5[index].proc_type = (ushort)eproc_type.spl;
+                                        tag_setup_return.in5[index].proc_type = (ushort)eproc_type.PROC_CONTINUNOUS_SPL;
                                         break;
                                     default: break;
                                 }
                                 break;
                             #endregion
                             #region agc
-                            case EnumDspType.Agc:
+                            case EnumDspType.AGC:
                                 tag_agc agc = (tag_agc)DSP.Models.ParamManagerCollection.DicParamManager[_demoip].DspParamDic[dsp.DspIndex].FillAudioStruct();
                                 switch (i)
                                 {
@@ -444,35 +444,35 @@ namespace DSP.ViewModels
                                         tag_setup_return.in1[index] = new tag_module(0);
                                         Array.ConstrainedCopy(agc_bytes, 0, tag_setup_return.in1[index].common, 0, agc_bytes.Length);
                                         tag_setup_return.in1[index].proc_type =
-                                            (ushort)eproc_type.agc;
+                                            (ushort)eproc_type.PROC_AGC;
                                         break;
                                     case 1:
                                         agc_bytes = DataPack.ToBytes(agc);
                                         tag_setup_return.in2[index] = new tag_module(0);
                                         Array.ConstrainedCopy(agc_bytes, 0, tag_setup_return.in2[index].common, 0, agc_bytes.Length);
                                         tag_setup_return.in2[index].proc_type =
-                                            (ushort)eproc_type.agc;
+                                            (ushort)eproc_type.PROC_AGC;
                                         break;
                                     case 2:
                                         agc_bytes = DataPack.ToBytes(agc);
                                         tag_setup_return.in3[index] = new tag_module(0);
                                         Array.ConstrainedCopy(agc_bytes, 0, tag_setup_return.in3[index].common, 0, agc_bytes.Length);
                                         tag_setup_return.in3[index].proc_type =
-                                            (ushort)eproc_type.agc;
+                                            (ushort)eproc_type.PROC_AGC;
                                         break;
                                     case 3:
                                         agc_bytes = DataPack.ToBytes(agc);
                                         tag_setup_return.in4[index] = new tag_module(0);
                                         Array.ConstrainedCopy(agc_bytes, 0, tag_setup_return.in4[index].common, 0, agc_bytes.Length);
                                         tag_setup_return.in4[index].proc_type =
-                                            (ushort)eproc_type.agc;
+                                            (ushort)eproc_type.PROC_AGC;
                                         break;
                                     case 4:
                                         agc_bytes = DataPack.ToBytes(agc);
                                         tag_setup_return.in5[index] = new tag_module(0);
                                         Array.ConstrainedCopy(agc_bytes, 0, tag_setup_return.in5[index].common, 0, agc_bytes.Length);
                                         tag_setup_return.in5[index].proc_type =
-                                            (ushort)eproc_type.agc;
+                                            (ushort)eproc_type.PROC_AGC;
                                         break;
                                     default: break;
                                 }
@@ -492,35 +492,35 @@ namespace DSP.ViewModels
                                         tag_setup_return.in1[index] = new tag_module(0);
                                         Array.ConstrainedCopy(eq_bytes, 0, tag_setup_return.in1[index].common, 0, eq_bytes.Length);
                                         tag_setup_return.in1[index].proc_type =
-                                            (ushort)eproc_type.peq;
+                                            (ushort)eproc_type.PROC_EQ;
                                         break;
                                     case 1:
                                         eq_bytes = DataPack.ToBytes(eq);
                                         tag_setup_return.in2[index] = new tag_module(0);
                                         Array.ConstrainedCopy(eq_bytes, 0, tag_setup_return.in2[index].common, 0, eq_bytes.Length);
                                         tag_setup_return.in2[index].proc_type =
-                                            (ushort)eproc_type.peq;
+                                            (ushort)eproc_type.PROC_EQ;
                                         break;
                                     case 2:
                                         eq_bytes = DataPack.ToBytes(eq);
                                         tag_setup_return.in3[index] = new tag_module(0);
                                         Array.ConstrainedCopy(eq_bytes, 0, tag_setup_return.in3[index].common, 0, eq_bytes.Length);
                                         tag_setup_return.in3[index].proc_type =
-                                            (ushort)eproc_type.peq;
+                                            (ushort)eproc_type.PROC_EQ;
                                         break;
                                     case 3:
                                         eq_bytes = DataPack.ToBytes(eq);
                                         tag_setup_return.in4[index] = new tag_module(0);
                                         Array.ConstrainedCopy(eq_bytes, 0, tag_setup_return.in4[index].common, 0, eq_bytes.Length);
                                         tag_setup_return.in4[index].proc_type =
-                                            (ushort)eproc_type.peq;
+                                            (ushort)eproc_type.PROC_EQ;
                                         break;
                                     case 4:
                                         eq_bytes = DataPack.ToBytes(eq);
                                         tag_setup_return.in5[index] = new tag_module(0);
                                         Array.ConstrainedCopy(eq_bytes, 0, tag_setup_return.in5[index].common, 0, eq_bytes.Length);
                                         tag_setup_return.in5[index].proc_type =
-                                            (ushort)eproc_type.peq;
+                                            (ushort)eproc_type.PROC_EQ;
                                         break;
                                     default: break;
                                 }
@@ -540,35 +540,35 @@ namespace DSP.ViewModels
                                         tag_setup_return.in1[index] = new tag_module(0);
                                         Array.ConstrainedCopy(eq_bytes, 0, tag_setup_return.in1[index].common, 0, eq_bytes.Length);
                                         tag_setup_return.in1[index].proc_type =
-                                            (ushort)eproc_type.geq;
+                                            (ushort)eproc_type.PROC_GEQ;
                                         break;
                                     case 1:
                                         eq_bytes = DataPack.ToBytes(geq);
                                         tag_setup_return.in2[index] = new tag_module(0);
                                         Array.ConstrainedCopy(eq_bytes, 0, tag_setup_return.in2[index].common, 0, eq_bytes.Length);
                                         tag_setup_return.in2[index].proc_type =
-                                            (ushort)eproc_type.geq;
+                                            (ushort)eproc_type.PROC_GEQ;
                                         break;
                                     case 2:
                                         eq_bytes = DataPack.ToBytes(geq);
                                         tag_setup_return.in3[index] = new tag_module(0);
                                         Array.ConstrainedCopy(eq_bytes, 0, tag_setup_return.in3[index].common, 0, eq_bytes.Length);
                                         tag_setup_return.in3[index].proc_type =
-                                            (ushort)eproc_type.geq;
+                                            (ushort)eproc_type.PROC_GEQ;
                                         break;
                                     case 3:
                                         eq_bytes = DataPack.ToBytes(geq);
                                         tag_setup_return.in4[index] = new tag_module(0);
                                         Array.ConstrainedCopy(eq_bytes, 0, tag_setup_return.in4[index].common, 0, eq_bytes.Length);
                                         tag_setup_return.in4[index].proc_type =
-                                            (ushort)eproc_type.geq;
+                                            (ushort)eproc_type.PROC_GEQ;
                                         break;
                                     case 4:
                                         eq_bytes = DataPack.ToBytes(geq);
                                         tag_setup_return.in5[index] = new tag_module(0);
                                         Array.ConstrainedCopy(eq_bytes, 0, tag_setup_return.in5[index].common, 0, eq_bytes.Length);
                                         tag_setup_return.in5[index].proc_type =
-                                            (ushort)eproc_type.geq;
+                                            (ushort)eproc_type.PROC_GEQ;
                                         break;
                                     default: break;
                                 }
@@ -589,35 +589,35 @@ namespace DSP.ViewModels
                                         tag_setup_return.in1[index] = new tag_module(0);
                                         Array.ConstrainedCopy(feedback_bytes, 0, tag_setup_return.in1[index].common, 0, feedback_bytes.Length);
                                         tag_setup_return.in1[index].proc_type =
-                                            (ushort)eproc_type.feedbackSuppress;
+                                            (ushort)eproc_type.PROC_FEEDBACK;
                                         break;
                                     case 1:
                                         feedback_bytes = DataPack.ToBytes(feedback);
                                         tag_setup_return.in2[index] = new tag_module(0);
                                         Array.ConstrainedCopy(feedback_bytes, 0, tag_setup_return.in2[index].common, 0, feedback_bytes.Length);
                                         tag_setup_return.in2[index].proc_type =
-                                            (ushort)eproc_type.feedbackSuppress;
+                                            (ushort)eproc_type.PROC_FEEDBACK;
                                         break;
                                     case 2:
                                         feedback_bytes = DataPack.ToBytes(feedback);
                                         tag_setup_return.in3[index] = new tag_module(0);
                                         Array.ConstrainedCopy(feedback_bytes, 0, tag_setup_return.in3[index].common, 0, feedback_bytes.Length);
                                         tag_setup_return.in3[index].proc_type =
-                                            (ushort)eproc_type.feedbackSuppress;
+                                            (ushort)eproc_type.PROC_FEEDBACK;
                                         break;
                                     case 3:
                                         feedback_bytes = DataPack.ToBytes(feedback);
                                         tag_setup_return.in4[index] = new tag_module(0);
                                         Array.ConstrainedCopy(feedback_bytes, 0, tag_setup_return.in4[index].common, 0, feedback_bytes.Length);
                                         tag_setup_return.in4[index].proc_type =
-                                            (ushort)eproc_type.feedbackSuppress;
+                                            (ushort)eproc_type.PROC_FEEDBACK;
                                         break;
                                     case 4:
                                         feedback_bytes = DataPack.ToBytes(feedback);
                                         tag_setup_return.in5[index] = new tag_module(0);
                                         Array.ConstrainedCopy(feedback_bytes, 0, tag_setup_return.in5[index].common, 0, feedback_bytes.Length);
                                         tag_setup_return.in5[index].proc_type =
-                                            (ushort)eproc_type.feedbackSuppress;
+                                            (ushort)eproc_type.PROC_FEEDBACK;
                                         break;
                                     default: break;
                                 }
@@ -626,7 +626,7 @@ namespace DSP.ViewModels
                             #region delay
                             // Delay is the only module kind that can sit in both input and output
                             // chains using the same tag_delay layout and delay tag.
-                            case EnumDspType.Delay:
+                            case EnumDspType.DELAY:
                                 tag_delay delay = (tag_delay)DSP.Models.ParamManagerCollection.DicParamManager[_demoip].DspParamDic[dsp.DspIndex].FillAudioStruct();
                                 switch (i)
                                 {
@@ -635,35 +635,35 @@ namespace DSP.ViewModels
                                         tag_setup_return.in1[index] = new tag_module(0);
                                         Array.ConstrainedCopy(delay_bytes, 0, tag_setup_return.in1[index].common, 0, delay_bytes.Length);
                                         tag_setup_return.in1[index].proc_type =
-                                            (ushort)eproc_type.delay;
+                                            (ushort)eproc_type.PROC_DELAY;
                                         break;
                                     case 1:
                                         delay_bytes = DataPack.ToBytes(delay);
                                         tag_setup_return.in2[index] = new tag_module(0);
                                         Array.ConstrainedCopy(delay_bytes, 0, tag_setup_return.in2[index].common, 0, delay_bytes.Length);
                                         tag_setup_return.in2[index].proc_type =
-                                            (ushort)eproc_type.delay;
+                                            (ushort)eproc_type.PROC_DELAY;
                                         break;
                                     case 2:
                                         delay_bytes = DataPack.ToBytes(delay);
                                         tag_setup_return.in3[index] = new tag_module(0);
                                         Array.ConstrainedCopy(delay_bytes, 0, tag_setup_return.in3[index].common, 0, delay_bytes.Length);
                                         tag_setup_return.in3[index].proc_type =
-                                            (ushort)eproc_type.delay;
+                                            (ushort)eproc_type.PROC_DELAY;
                                         break;
                                     case 3:
                                         delay_bytes = DataPack.ToBytes(delay);
                                         tag_setup_return.in4[index] = new tag_module(0);
                                         Array.ConstrainedCopy(delay_bytes, 0, tag_setup_return.in4[index].common, 0, delay_bytes.Length);
                                         tag_setup_return.in4[index].proc_type =
-                                            (ushort)eproc_type.delay;
+                                            (ushort)eproc_type.PROC_DELAY;
                                         break;
                                     case 4:
                                         delay_bytes = DataPack.ToBytes(delay);
                                         tag_setup_return.in5[index] = new tag_module(0);
                                         Array.ConstrainedCopy(delay_bytes, 0, tag_setup_return.in5[index].common, 0, delay_bytes.Length);
                                         tag_setup_return.in5[index].proc_type =
-                                            (ushort)eproc_type.delay;
+                                            (ushort)eproc_type.PROC_DELAY;
                                         break;
                                     default: break;
                                 }
@@ -680,27 +680,27 @@ namespace DSP.ViewModels
                                         // the constructor left it.
                                         tag_setup_return.in1[index] = new tag_module(0);
                                         tag_setup_return.in1[index].proc_type =
-                                            (ushort)eproc_type.none;
+                                            (ushort)eproc_type.PROC_NULL;
                                         break;
                                     case 1:
                                         tag_setup_return.in2[index] = new tag_module(0);
                                         tag_setup_return.in2[index].proc_type =
-                                            (ushort)eproc_type.none;
+                                            (ushort)eproc_type.PROC_NULL;
                                         break;
                                     case 2:
                                         tag_setup_return.in3[index] = new tag_module(0);
                                         tag_setup_return.in3[index].proc_type =
-                                            (ushort)eproc_type.none;
+                                            (ushort)eproc_type.PROC_NULL;
                                         break;
                                     case 3:
                                         tag_setup_return.in4[index] = new tag_module(0);
                                         tag_setup_return.in4[index].proc_type =
-                                            (ushort)eproc_type.none;
+                                            (ushort)eproc_type.PROC_NULL;
                                         break;
                                     case 4:
                                         tag_setup_return.in5[index] = new tag_module(0);
                                         tag_setup_return.in5[index].proc_type =
-                                            (ushort)eproc_type.none;
+                                            (ushort)eproc_type.PROC_NULL;
                                         break;
                                     default: break;
                                 }
@@ -762,32 +762,32 @@ namespace DSP.ViewModels
                                         // below.
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out1[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out1[index].proc_type =
-                                            (ushort)eproc_type.peq;
+                                            (ushort)eproc_type.PROC_EQ;
                                         break;
                                     case 1:
                                         tag_setup_return.out2[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out2[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out2[index].proc_type =
-                                            (ushort)eproc_type.peq;
+                                            (ushort)eproc_type.PROC_EQ;
                                         break;
                                     case 2:
                                         tag_setup_return.out3[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out3[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out3[index].proc_type =
-                                            (ushort)eproc_type.peq;
+                                            (ushort)eproc_type.PROC_EQ;
                                         break;
                                     case 3:
                                         tag_setup_return.out4[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out4[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out4[index].proc_type =
-                                            (ushort)eproc_type.peq;
+                                            (ushort)eproc_type.PROC_EQ;
                                         break;
                                     default: break;
                                 }
                                 break;
                             #endregion
                             #region delay
-                            case EnumDspType.Delay:
+                            case EnumDspType.DELAY:
                                 tag_delay out_delay = (tag_delay)DSP.Models.ParamManagerCollection.DicParamManager[_demoip].DspParamDic[dsp.DspIndex].FillAudioStruct();
                                 OutPara_bytes = DataPack.ToBytes(out_delay);
                                 switch (i)
@@ -796,25 +796,25 @@ namespace DSP.ViewModels
                                         tag_setup_return.out1[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out1[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out1[index].proc_type =
-                                            (ushort)eproc_type.delay;
+                                            (ushort)eproc_type.PROC_DELAY;
                                         break;
                                     case 1:
                                         tag_setup_return.out2[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out2[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out2[index].proc_type =
-                                            (ushort)eproc_type.delay;
+                                            (ushort)eproc_type.PROC_DELAY;
                                         break;
                                     case 2:
                                         tag_setup_return.out3[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out3[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out3[index].proc_type =
-                                            (ushort)eproc_type.delay;
+                                            (ushort)eproc_type.PROC_DELAY;
                                         break;
                                     case 3:
                                         tag_setup_return.out4[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out4[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out4[index].proc_type =
-                                            (ushort)eproc_type.delay;
+                                            (ushort)eproc_type.PROC_DELAY;
                                         break;
                                     default: break;
                                 }
@@ -833,25 +833,25 @@ namespace DSP.ViewModels
                                         tag_setup_return.out1[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out1[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out1[index].proc_type =
-                                            (ushort)eproc_type.crossover;
+                                            (ushort)eproc_type.PROC_CROSSOVER;
                                         break;
                                     case 1:
                                         tag_setup_return.out2[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out2[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out2[index].proc_type =
-                                            (ushort)eproc_type.crossover;
+                                            (ushort)eproc_type.PROC_CROSSOVER;
                                         break;
                                     case 2:
                                         tag_setup_return.out3[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out3[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out3[index].proc_type =
-                                            (ushort)eproc_type.crossover;
+                                            (ushort)eproc_type.PROC_CROSSOVER;
                                         break;
                                     case 3:
                                         tag_setup_return.out4[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out4[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out4[index].proc_type =
-                                            (ushort)eproc_type.crossover;
+                                            (ushort)eproc_type.PROC_CROSSOVER;
                                         break;
                                     default: break;
                                 }
@@ -869,25 +869,25 @@ namespace DSP.ViewModels
                                         tag_setup_return.out1[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out1[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out1[index].proc_type =
-                                            (ushort)eproc_type.limit;
+                                            (ushort)eproc_type.PROC_LIMIT;
                                         break;
                                     case 1:
                                         tag_setup_return.out2[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out2[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out2[index].proc_type =
-                                            (ushort)eproc_type.limit;
+                                            (ushort)eproc_type.PROC_LIMIT;
                                         break;
                                     case 2:
                                         tag_setup_return.out3[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out3[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out3[index].proc_type =
-                                            (ushort)eproc_type.limit;
+                                            (ushort)eproc_type.PROC_LIMIT;
                                         break;
                                     case 3:
                                         tag_setup_return.out4[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out4[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out4[index].proc_type =
-                                            (ushort)eproc_type.limit;
+                                            (ushort)eproc_type.PROC_LIMIT;
                                         break;
                                     default: break;
                                 }
@@ -907,25 +907,25 @@ namespace DSP.ViewModels
                                         tag_setup_return.out1[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out1[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out1[index].proc_type =
-                                            (ushort)eproc_type.geq;
+                                            (ushort)eproc_type.PROC_GEQ;
                                         break;
                                     case 1:
                                         tag_setup_return.out2[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out2[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out2[index].proc_type =
-                                            (ushort)eproc_type.geq;
+                                            (ushort)eproc_type.PROC_GEQ;
                                         break;
                                     case 2:
                                         tag_setup_return.out3[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out3[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out3[index].proc_type =
-                                            (ushort)eproc_type.geq;
+                                            (ushort)eproc_type.PROC_GEQ;
                                         break;
                                     case 3:
                                         tag_setup_return.out4[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out4[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out4[index].proc_type =
-                                            (ushort)eproc_type.geq;
+                                            (ushort)eproc_type.PROC_GEQ;
                                         break;
                                     default: break;
                                 }
@@ -940,22 +940,22 @@ namespace DSP.ViewModels
                                     case 0:
                                         tag_setup_return.out1[index] = new tag_module(0);
                                         tag_setup_return.out1[index].proc_type =
-                                            (ushort)eproc_type.none;
+                                            (ushort)eproc_type.PROC_NULL;
                                         break;
                                     case 1:
                                         tag_setup_return.out2[index] = new tag_module(0);
                                         tag_setup_return.out2[index].proc_type =
-                                            (ushort)eproc_type.none;
+                                            (ushort)eproc_type.PROC_NULL;
                                         break;
                                     case 2:
                                         tag_setup_return.out3[index] = new tag_module(0);
                                         tag_setup_return.out3[index].proc_type =
-                                            (ushort)eproc_type.none;
+                                            (ushort)eproc_type.PROC_NULL;
                                         break;
                                     case 3:
                                         tag_setup_return.out4[index] = new tag_module(0);
                                         tag_setup_return.out4[index].proc_type =
-                                            (ushort)eproc_type.none;
+                                            (ushort)eproc_type.PROC_NULL;
                                         break;
                                     default: break;
                                 }

@@ -55,7 +55,7 @@ namespace DSP.ViewModels
                                     temp.automixer.type = (ushort)automixe.AMType;
                                     switch (automixe.AMType)
                                     {
-                                        case eproc_type.EPROC_SHARINGMIXING:
+                                        case eproc_type.PROC_AUTOMIXER:
                                             {
                                                 // AmData must actually be a SharingMixer when AMType
                                                 // says sharing. Otherwise the "as" gives null, the
@@ -68,7 +68,7 @@ namespace DSP.ViewModels
                                                 Array.ConstrainedCopy(da, 0, temp.automixer.am, 0, da.Length);
                                             }
                                             break;
-                                        case eproc_type.EPROC_GATINGMIXER:
+                                        case eproc_type.PROC_GATING_AUTOMIXER:
                                             {
                                                 // Same rule as the sharing case: AmData must be a
                                                 // GateMixer whenever AMType is the gating type.

@@ -599,8 +599,8 @@ namespace DSP.ViewModels
             {
                 MessageEventArgs msg = new MessageEventArgs();
                 msg.msg = Application.Current.TryFindResource("tip_validPresetData").ToString();
-                msg.buttonStyle = EnumButtonStyle.OKOnly;
-                msg.messageType = EnumMessageType.Warning;
+                msg.buttonStyle = EnumButtonStyle.OK;
+                msg.messageType = EnumMessageType.WARNING;
                 HelperCollection.DicMsgManager[_demoip].MsgNotify(msg);
             }
         }

@@ -8,7 +8,7 @@ using DSP.Common;
 using DSP.Config;
 using DSP.Models;
 using DSP.Protocol;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using SimpleMvvmToolkit;
 using System.Linq;
 using DataStructs_4aec = DSP.Protocol.DataStructs_4aec;
@@ -48,7 +48,7 @@ namespace DSP.ViewModels
                 {
                     msg = Application.Current.TryFindResource("tip_uploadPresetFail").ToString(),
                     buttonStyle = EnumButtonStyle.OK,
-                    messageType = EnumMessageType.Error
+                    messageType = EnumMessageType.ERROR
                 };
                 HelperCollection.DicMsgManager[_demoip].MsgNotify(args);
             }
@@ -250,7 +250,7 @@ namespace DSP.ViewModels
                     {
                         HelperCollection.DicMsgManager[_demoip].MsgNotify(new MessageEventArgs
                         {
-                            messageType = EnumMessageType.Error,
+                            messageType = EnumMessageType.ERROR,
                             buttonStyle = EnumButtonStyle.OK,
                             msg = Application.Current.TryFindResource("tip_errorExtension").ToString()
                         });
@@ -288,7 +288,7 @@ namespace DSP.ViewModels
 
                         HelperCollection.DicMsgManager[_demoip].MsgNotify(new MessageEventArgs
                         {
-                            messageType = EnumMessageType.Error,
+                            messageType = EnumMessageType.ERROR,
                             buttonStyle = EnumButtonStyle.OK,
                             msg = ex.Message
                         });
@@ -324,7 +324,7 @@ namespace DSP.ViewModels
             {
                 HelperCollection.DicMsgManager[_demoip].MsgNotify(new MessageEventArgs
                 {
-                    messageType = EnumMessageType.Error,
+                    messageType = EnumMessageType.ERROR,
                     buttonStyle = EnumButtonStyle.OK,
                     msg = ex.Message
                 });
@@ -334,7 +334,7 @@ namespace DSP.ViewModels
             MyConvert.Module = false;
             HelperCollection.DicMsgManager[_demoip].MsgNotify(new MessageEventArgs
             {
-                messageType = EnumMessageType.Info,
+                messageType = EnumMessageType.INFO,
                 buttonStyle = EnumButtonStyle.OK,
                 msg = Application.Current.TryFindResource("export_tip").ToString()
             });
@@ -407,7 +407,7 @@ namespace DSP.ViewModels
 
                 HelperCollection.DicMsgManager[_demoip].MsgNotify(new MessageEventArgs
                 {
-                    messageType = EnumMessageType.Error,
+                    messageType = EnumMessageType.ERROR,
                     buttonStyle = EnumButtonStyle.OK,
                     msg = ex.Message
                 });
@@ -493,7 +493,7 @@ namespace DSP.ViewModels
                 MessageEventArgs args = new MessageEventArgs();
                 args.msg = ex.Message;
                 args.buttonStyle = EnumButtonStyle.OK;
-                args.messageType = EnumMessageType.Error;
+                args.messageType = EnumMessageType.ERROR;
                 HelperCollection.DicMsgManager[_demoip].MsgNotify(args);
                 return false;
             }
@@ -543,7 +543,7 @@ namespace DSP.ViewModels
                 MessageEventArgs args = new MessageEventArgs();
                 args.msg = Application.Current.TryFindResource("tip_validPresetData").ToString();
                 args.buttonStyle = EnumButtonStyle.OK;
-                args.messageType = EnumMessageType.Error;
+                args.messageType = EnumMessageType.ERROR;
                 HelperCollection.DicMsgManager[_demoip].MsgNotify(args);
                 return;
             }

@@ -4,7 +4,7 @@ using System.Windows;
 using System.Collections.Generic;
 using DSP.Common;
 using System.Windows.Controls;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using System.IO;
 using System;
 using System.Timers;
@@ -93,7 +93,7 @@ namespace DSP.ViewModels
                 Protocol.MessageEventArgs args = new Protocol.MessageEventArgs();
                 args.msg = e.Message;
                 args.buttonStyle = Protocol.EnumButtonStyle.OK;
-                args.messageType = Protocol.EnumMessageType.Error;
+                args.messageType = Protocol.EnumMessageType.ERROR;
                 Protocol.HelperCollection.DicMsgManager[_demoip].MsgNotify(args);
             }
         }
@@ -146,7 +146,7 @@ namespace DSP.ViewModels
                 Protocol.MessageEventArgs msgArgs = new Protocol.MessageEventArgs();
                 msgArgs.msg = Application.Current.TryFindResource("tip_validPresetData").ToString();
                 msgArgs.buttonStyle = Protocol.EnumButtonStyle.OK;
-                msgArgs.messageType = Protocol.EnumMessageType.Error;
+                msgArgs.messageType = Protocol.EnumMessageType.ERROR;
                 Protocol.HelperCollection.DicMsgManager[_demoip].MsgNotify(msgArgs);
                 return;
             }
@@ -239,7 +239,7 @@ namespace DSP.ViewModels
             Protocol.strCode resultCode = e.result;
             switch (resultCode)
             {
-                case Protocol.strCode.str_success:
+                case Protocol.strCode.Success:
                     try
                     {
                         _uploadDevUpgradeTimer.Stop();
@@ -257,7 +257,7 @@ namespace DSP.ViewModels
                             string msg = Application.Current.TryFindResource("tip_upgraded").ToString();
                             msgArgs.msg = msg;
                             msgArgs.buttonStyle = Protocol.EnumButtonStyle.OK;
-                            msgArgs.messageType = Protocol.EnumMessageType.Main;
+                            msgArgs.messageType = Protocol.EnumMessageType.OK;
                             Protocol.HelperCollection.DicMsgManager[_demoip].MsgNotify(msgArgs);
                         }
                         else
@@ -271,7 +271,7 @@ namespace DSP.ViewModels
                         string msg = Application.Current.TryFindResource("tip_uploadFileFailed").ToString();
                         msgArgs.msg = msg;
                         msgArgs.buttonStyle = Protocol.EnumButtonStyle.OK;
-                        msgArgs.messageType = Protocol.EnumMessageType.Error;
+                        msgArgs.messageType = Protocol.EnumMessageType.ERROR;
                         Protocol.HelperCollection.DicMsgManager[_demoip].MsgNotify(msgArgs);
                     }
                     
@@ -284,7 +284,7 @@ namespace DSP.ViewModels
                     string msg1 = Application.Current.TryFindResource("tip_fileCheckFailed").ToString();
                     msgArgs1.msg = msg1;
                     msgArgs1.buttonStyle = Protocol.EnumButtonStyle.OK;
-                    msgArgs1.messageType = Protocol.EnumMessageType.Error;
+                    msgArgs1.messageType = Protocol.EnumMessageType.ERROR;
                     Protocol.HelperCollection.DicMsgManager[_demoip].MsgNotify(msgArgs1);
                     DevUpgradeVisibility = Visibility.Hidden;
                     break;
@@ -320,7 +320,7 @@ namespace DSP.ViewModels
                         string msg = Application.Current.TryFindResource("tip_invalidUpgradePackage").ToString();
                         args.msg = msg;
                         args.buttonStyle = Protocol.EnumButtonStyle.OK;
-                        args.messageType = Protocol.EnumMessageType.Error;
+                        args.messageType = Protocol.EnumMessageType.ERROR;
                         Protocol.HelperCollection.DicMsgManager[_demoip].MsgNotify(args);
                         return;
                     }
@@ -344,7 +344,7 @@ namespace DSP.ViewModels
                 Protocol.MessageEventArgs args = new Protocol.MessageEventArgs();
                 args.msg = e.Message;
                 args.buttonStyle = Protocol.EnumButtonStyle.OK;
-                args.messageType = Protocol.EnumMessageType.Error;
+                args.messageType = Protocol.EnumMessageType.ERROR;
                 Protocol.HelperCollection.DicMsgManager[_demoip].MsgNotify(args);
             }
         }

@@ -10,14 +10,13 @@ using DSP.Models;
 using System.Configuration;
 using System.IO;
 using DSP.User;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using DSP.Config;
 using System.Windows.Threading;
 using System.Net.NetworkInformation;
 using System.Threading;
 using System.Windows.Forms;
 using System.Net;
-using DSP.Share;
 
 namespace DSP.ViewModels
 {
@@ -388,7 +387,7 @@ namespace DSP.ViewModels
                 // always generated for display. The preset number shown is value + 1, so scene 0
                 // appears as preset 1.
                 MsgData msgData = new MsgData();
-                msgData.messageType = MsgType.CMDRecallPreset;
+                msgData.messageType = MsgType.MSG_LOADSENCE;
                 msgData.data = DataConvert.IntToBytes(value);
                 byte[] buffer = msgData.ToCmdBytes();
                 string[] strTemp = { System.Windows.Application.Current.TryFindResource("loadPreset").ToString(), (value + 1).ToString(), DataConvert.BytesToHex(buffer) };
@@ -738,7 +737,7 @@ namespace DSP.ViewModels
             try
             {
                 //修改Group之后，重新读取设备的Group表，通知界面重新加载Group
-                if (e.result == strCode.eSuccess)
+                if (e.result == strCode.Complete)
                 {
                     switch (_deviceType)
                     {
@@ -804,14 +803,14 @@ namespace DSP.ViewModels
                             // Any parameter download still running for the previous scene is
                             // stopped before a new GetParam is sent, so packets from the two
                             // scenes are not mixed.
-                            HelperCollection.DicMsgManager[_demoip].StopMultiPackProcess(MsgType.CMDGetParam);
+                            HelperCollection.DicMsgManager[_demoip].StopMultiPackProcess(MsgType.MSG_GET_DEVPARAM);
                             // Scene changes stay disabled while the parameters for the new scene
                             // are loading. Nothing in this method turns them back on.
                             IsCanChangeSence = false;
                             CmdManager.GetParam(_demoip, DevManager.Demos[_demoip].Device.IPAddr, string.Empty);
                             // The timeout timer is started after the request has been sent, and
                             // the progress bar is shown from 0.
-                            HelperCollection.DicMsgManager[_demoip].StartParamTimeoutTimer(_demoip, DevManager.Demos[_demoip].Device.IPAddr, MsgType.CMDGetParam);
+                            HelperCollection.DicMsgManager[_demoip].StartParamTimeoutTimer(_demoip, DevManager.Demos[_demoip].Device.IPAddr, MsgType.MSG_GET_DEVPARAM);
                             ProcParamLoadingProgress = 0;
                             ProcParamLoadingVisibility = Visibility.Visible;
                         }

@@ -1,5 +1,5 @@
 using DSP.Models;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 
 namespace DSP.ViewModels
 {
@@ -9,6 +9,6 @@ namespace DSP.ViewModels
         /// <summary>
         /// Always uses the first mixer entry. It is captured once, when the view model is built.
         /// </summary>
-        public Mixer MixerModel = (Mixer)ParamManager.DspParamDic["Mixer"][0];
+        public MainMixer MixerModel = (MainMixer)ParamManager.NMCDspParamDic["Mixer"][0];
     }
 }

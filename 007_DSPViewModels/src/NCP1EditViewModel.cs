@@ -25,7 +25,7 @@ namespace DSP.ViewModels
             // The event handler rebuilds all three lists in the current language. Because the
             // event is reached through the type, the subscription keeps this instance referenced
             // for as long as that event lives.
-            MsgManager.LanguageChanged += new EventHandler<NetEventArgs>(MsgManager_LanguageChanged);
+            CommonMsgManager.LanguageChanged += new EventHandler<NetEventArgs>(MsgManager_LanguageChanged);
         }
 
        
@@ -93,7 +93,7 @@ namespace DSP.ViewModels
             ListGainMenu.Clear();
             // Entries appear in the dictionary's enumeration order. Entries whose valueType is
             // null are skipped.
-            List<NotifyValueInfo> listGain = ParamManager.NotifyValueDic.Values.Where(
+            List<NotifyValueInfo> listGain = ParamManagerCollection.CurrentParamManager.NotifyValueDic.Values.Where(
                  c => c.FieldInfo.valueType != null &&
                  c.FieldInfo.valueType.Equals("gain")).ToList();
             foreach (var item in listGain)
@@ -108,10 +108,10 @@ namespace DSP.ViewModels
                         Title = menuTitle,
                         valueInfo = item,
                         ST_Title = menuTitle,
-                        MenuType = EnumMenuType.gain
+                        MenuType = EnumMenuType.GAIN
                     });
                 }
-                else if (item.FieldInfo.ItemIndexs[0] < DSPParamConfig.TOTALINPUTNUM)
+                else if (item.FieldInfo.ItemIndexs[0] < DSPParamConfigCollection.DicDSPParamConfig[ParamManagerCollection.CurrentParamManager._demoip].TOTALINPUTNUM)
                 {
                     // Channel numbers are 1-based, so ItemIndexs[0] = 2 gives "<type> <channel>3
                     // <gain>". Language 0 uses InputType, and any other language uses InputTypeEn.
@@ -125,7 +125,7 @@ namespace DSP.ViewModels
                         Title = menuTitle,
                         valueInfo = item,
                         ST_Title = ST_Title,
-                        MenuType = EnumMenuType.gain
+                        MenuType = EnumMenuType.GAIN
                     });
                 }
             }
@@ -134,7 +134,7 @@ namespace DSP.ViewModels
         private void loadMuteParamValues()
         {
             ListMuteMenu.Clear();
-            List<NotifyValueInfo> listMute = ParamManager.NotifyValueDic.Values.Where(
+            List<NotifyValueInfo> listMute = ParamManagerCollection.CurrentParamManager.NotifyValueDic.Values.Where(
                  c => c.FieldInfo.valueType != null &&
                  c.FieldInfo.valueType.Equals("mute")).ToList();
             foreach (var item in listMute)
@@ -150,10 +150,10 @@ namespace DSP.ViewModels
                         Title = menuTitle,
                         valueInfo = item,
                         ST_Title = menuTitle,
-                        MenuType = EnumMenuType.mute
+                        MenuType = EnumMenuType.MUTE
                     });
                 }
-                else if (item.FieldInfo.ItemIndexs[0] < DSPParamConfig.TOTALINPUTNUM)
+                else if (item.FieldInfo.ItemIndexs[0] < DSPParamConfigCollection.DicDSPParamConfig[ParamManagerCollection.CurrentParamManager._demoip].TOTALINPUTNUM)
                 {
                     var menuTitle = (CommData.CurrentLanguage == 0 ? item.Param.InputType : item.Param.InputTypeEn) + " " +
                         Application.Current.TryFindResource("channel").ToString() + (item.FieldInfo.ItemIndexs[0] + 1).ToString()
@@ -164,7 +164,7 @@ namespace DSP.ViewModels
                         Title = menuTitle,
                         valueInfo = item,
                         ST_Title = ST_Title,
-                        MenuType = EnumMenuType.mute
+                        MenuType = EnumMenuType.MUTE
                     });
                 }
             }
@@ -185,7 +185,7 @@ namespace DSP.ViewModels
                         Title = presetText + " " + i.ToString(),
                         ST_Title = presetText + " " + i.ToString(),
                         tag = i,
-                        MenuType = EnumMenuType.preset
+                        MenuType = EnumMenuType.PRESET
                     });
             }
         }

@@ -1,5 +1,5 @@
 using DSP.Models;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 
 namespace DSP.ViewModels
 {
@@ -10,7 +10,7 @@ namespace DSP.ViewModels
         {
             // Read each time the property is accessed, so it follows the current output channel. A
             // negative index falls back to channel 0.
-            get { return (OutDelay)ParamManager.DspParamDic["OutDelay"][ParamManager.CurrentOutputChanIndex>=0?ParamManager.CurrentOutputChanIndex:0]; }
+            get { return (OutDelay)ParamManager.NMCDspParamDic["OutDelay"][ParamManagerCollection.CurrentParamManager.CurrentOutputChanIndex>=0?ParamManagerCollection.CurrentParamManager.CurrentOutputChanIndex:0]; }
         }
         public OutDelayViewModel()
         {      

@@ -7,7 +7,7 @@ using System.Net;
 using DSP.Protocol;
 using DSP.Common;
 using DSP.Models;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using DSP.Config;
 
 
@@ -173,15 +173,15 @@ namespace DSP.ViewModels
 					// dropped from the copy.
 					switch( menu.MenuType )
 					{
-						case EnumMenuType.Gain:
+						case EnumMenuType.GAIN:
 							GainMenu gm = menu as GainMenu;
 							CopyedMenuData.Add( (PannelMenu)gm.Copy());
 							break;
-						case EnumMenuType.Mute:
+						case EnumMenuType.MUTE:
 							MuteMenu mm = menu as MuteMenu;
 							CopyedMenuData.Add( (PannelMenu)mm.Copy());
 							break;
-						case EnumMenuType.Preset:
+						case EnumMenuType.PRESET:
 							PresetMenu pm = menu as PresetMenu;
 							CopyedMenuData.Add( (PannelMenu)pm.Copy());
 							break;
@@ -218,15 +218,15 @@ namespace DSP.ViewModels
 					{
 						switch( menu.MenuType )
 						{
-							case EnumMenuType.Gain:
+							case EnumMenuType.GAIN:
 								GainMenu gm = menu as GainMenu;
 								menudata.Add( (PannelMenu)gm.Copy());
 								break;
-							case EnumMenuType.Mute:
+							case EnumMenuType.MUTE:
 								MuteMenu mm = menu as MuteMenu;
 								menudata.Add( (PannelMenu)mm.Copy());
 								break;
-							case EnumMenuType.Preset:
+							case EnumMenuType.PRESET:
 								PresetMenu pm = menu as PresetMenu;
 								menudata.Add( (PannelMenu)pm.Copy());
 								break;
@@ -332,9 +332,9 @@ namespace DSP.ViewModels
                     // upload failure.
                     MessageEventArgs msg = new MessageEventArgs();
                     msg.msg = "上传面板配置失败";
-                    msg.buttonStyle = EnumButtonStyle.Ok;
-                    msg.messageType = EnumMessageType.Error;
-                    MsgManager.MsgNotify(msg);
+                    msg.buttonStyle = EnumButtonStyle.OK;
+                    msg.messageType = EnumMessageType.ERROR;
+                    CommonMsgManager.MsgNotify(msg);
                 }
             }
 
@@ -469,9 +469,9 @@ namespace DSP.ViewModels
             {
                 MessageEventArgs msg = new MessageEventArgs();
                 msg.msg = ex.Message;
-                msg.buttonStyle = EnumButtonStyle.Ok;
-                msg.messageType = EnumMessageType.Error;
-                MsgManager.MsgNotify(msg);
+                msg.buttonStyle = EnumButtonStyle.OK;
+                msg.messageType = EnumMessageType.ERROR;
+                CommonMsgManager.MsgNotify(msg);
             }
         }
 

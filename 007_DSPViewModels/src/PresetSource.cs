@@ -1,19 +1,9 @@
 using System.Collections.Generic;
 using SimpleMvvmToolkit;
-using DSP.Protocol.Action;
-using DSP.Protocol.Device;
-using DSP.Protocol.Action.ActionInfo;
 using DSP.Protocol;
-using DSP.Config.Device.Now;
-using DSP.Config.Device;
-using DSP.Config.Device.Now.Common;
 using DSP.Common;
-using DSP.Common.Strings;
-using DSP.Common.Message;
-using DSP.Protocol.Action.Modules;
 using System.Windows.Forms;
 using DSP.User;
-using DSP.Common.Widgets.Popup;
 
 namespace DSP.ViewModels
 {

@@ -3,7 +3,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Text;
 
-namespace JALRENOR.DAL
+namespace DSP.DAL
 {
     /// <summary>
     /// 设备表

@@ -32,11 +32,15 @@ namespace DSP.View.AES67
         private bool startSendAndReceiveProcess;
         private bool startAES67SendProcess;
         public IPAddress IPAddress;
+        /// <summary>
+        /// 设备上线信息的组播地址（测试时指向本机）
+        /// </summary>
+        public static IPAddress MultiIpAddress = IPAddress.Parse("239.0.99.99");
                
         [MethodImpl(MethodImplOptions.NoInlining)]
         public CommUDP(IPAddress iPAddress)
         {
-            this.multiIp = IPAddress.Parse("239.0.99.99");
+            this.multiIp = MultiIpAddress;
             this.port = 9996;
             recvRunning = false;
             startSendAndReceiveProcess = false;

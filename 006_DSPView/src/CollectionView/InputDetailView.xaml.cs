@@ -232,7 +232,7 @@ namespace DSP.View.CollectionView
                 // After this method, the button and the page at the same position belong together.
                 this.grid_menu.Children.Clear();
                 this.ListRadioBtns.Clear();
-                this.CreateRadioButton(EnumDspType.INPUT_SOURCE, 0);
+                this.CreateRadioButton(EnumDspType.INPUTSOURCE, 0);
                 // Slot 0 is taken by the input source, so the first module goes to slot 1. For
                 // example, if the modules are gate, PEQ and compressor, they land in slots 1, 2
                 // and 3, and the buttons get the same positions.
@@ -526,7 +526,7 @@ namespace DSP.View.CollectionView
 
             foreach (var item in this.ListRadioBtns)
             {
-                if ((EnumDspType)item.Tag == EnumDspType.INPUT_SOURCE)
+                if ((EnumDspType)item.Tag == EnumDspType.INPUTSOURCE)
                 {
 
                 }
@@ -640,7 +640,7 @@ namespace DSP.View.CollectionView
 
             switch (type)
             {
-                case EnumDspType.INPUT_SOURCE:
+                case EnumDspType.INPUTSOURCE:
                     myRadioButton.Content = this.inputSourceContent;
                     // The input source has no on/off state, so its switch indicator is hidden.
                     myRadioButton.IsSwitchOnVisibility = Visibility.Collapsed;
@@ -786,7 +786,7 @@ namespace DSP.View.CollectionView
                     int index = 0;
                     switch (paramType)
                     {
-                        case EnumDspType.INPUT_SOURCE:
+                        case EnumDspType.INPUTSOURCE:
                             // IndexOf returns -1 for a page that was never created.
                             index = _inputDetailViewModel.InputDetailViewList.IndexOf(sourceVM);
                             break;

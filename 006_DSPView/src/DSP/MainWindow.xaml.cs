@@ -18,7 +18,8 @@ using DSP.Config;
 using DSP.Models;
 using DSP.Protocol;
 using DSP.Protocol.AES67;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
+using tag_setup = DSP.Protocol.DataStructs_NMC.tag_setup;
 using DSP.ViewModels;
 using DSP.View.AES67;
 using DSP.View.AES67.Models;
@@ -143,7 +144,7 @@ namespace DSP
                     return;
                 }
 
-                if (ConfigHelper.PackageInfoData.defaultLanguage == Enum_Language.English)
+                if (ConfigHelper.PackageInfoData.defaultLanguage == Enum_Language.EN)
                 {
                     SetLanguage(enum_laguageType.ENGLISH);
                 }
@@ -200,7 +201,7 @@ namespace DSP
         private void RegisterMsg()
         {
             MsgManager.NMCSaveSetted += OnNMCSaveSetted;
-            MsgManager.MsgNotifyed += OnMsgNotifyed;
+            CommonMsgManager.MsgNotifyed += OnMsgNotifyed;
             MsgManager.ModuleChanged += OnModuleChanged;
             MsgManager.UpgradeTimeOut += OnUpgradeTimeOut;
             MsgManager.DeviceListChanged += OnDeviceListChanged;
@@ -419,7 +420,7 @@ namespace DSP
             }
             catch (Exception ex)
             {
-                MsgManager.MsgNotify(new MessageEventArgs() { messageType = EnumMessageType.ERROR, autoCloseTime = 1, buttonStyle = EnumButtonStyle.OK, msg = "SelectNetWorkCard：" + ex.Message });
+                CommonMsgManager.MsgNotify(new MessageEventArgs() { messageType = EnumMessageType.ERROR, autoCloseTime = 1, buttonStyle = EnumButtonStyle.OK, msg = "SelectNetWorkCard：" + ex.Message });
             }
         }
 
@@ -1479,7 +1480,7 @@ namespace DSP
                     e.msg = System.Windows.Application.Current.TryFindResource("ToOtaErrorMessage").ToString();
                     e.buttonStyle = EnumButtonStyle.OK;
                     e.messageType = EnumMessageType.ERROR;
-                    MsgManager.MsgNotify(e);
+                    CommonMsgManager.MsgNotify(e);
 
                     return;
                 }
@@ -1503,7 +1504,7 @@ namespace DSP
             catch (Exception ex)
             {
                 MessageEventArgs msge = new MessageEventArgs() { msg = ex.Message, buttonStyle = EnumButtonStyle.OK, messageType = EnumMessageType.ERROR };
-                MsgManager.MsgNotify(msge);
+                CommonMsgManager.MsgNotify(msge);
                 this.gridMask_main.Visibility = Visibility.Hidden;
                 this.viewModel.ProcParamUpgradeVisibility = Visibility.Hidden;
                 this.viewModel.ProcParamUpgradeProgress = 0;
@@ -2289,7 +2290,7 @@ namespace DSP
                 e1.msg = System.Windows.Application.Current.TryFindResource("OpenFileFail").ToString();
                 e1.buttonStyle = EnumButtonStyle.OK;
                 e1.messageType = EnumMessageType.ERROR;
-                MsgManager.MsgNotify(e1);
+                CommonMsgManager.MsgNotify(e1);
             }
         }
 

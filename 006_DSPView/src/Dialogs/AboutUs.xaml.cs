@@ -42,7 +42,7 @@ public partial class AboutUs
 		}
 		switch (ConfigHelper.PackageInfoData.defaultLanguage)
 		{
-		case Enum_Language.Chinese:
+		case Enum_Language.CN:
 			if (string.IsNullOrEmpty(ConfigHelper.PackageInfoData.companyInfo.hotline_cn))
 			{
 				wpanel_hotline.Visibility = Visibility.Collapsed;
@@ -68,7 +68,7 @@ public partial class AboutUs
 				label_website.Content = ConfigHelper.PackageInfoData.companyInfo.website_cn;
 			}
 			break;
-		case Enum_Language.English:
+		case Enum_Language.EN:
 			if (string.IsNullOrEmpty(ConfigHelper.PackageInfoData.companyInfo.hotlien_en))
 			{
 				wpanel_hotline.Visibility = Visibility.Collapsed;

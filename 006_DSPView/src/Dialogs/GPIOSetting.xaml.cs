@@ -11,7 +11,7 @@ using DSP.Theme.Controls;
 using DSP.Theme.Controls.Dialogs;
 using DSP.ViewModels;
 using DSP.Protocol;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using System.Windows.Forms;
 using DSP.Models;
 using System.IO;
@@ -92,7 +92,7 @@ namespace DSP.View.Dialogs
             string text;
             switch(e.result)
             {
-                case strCode.OK:
+                case strCode.Complete:
                     {
                         text = TryFindResource("Txt_Set_Success").ToString();
                         window.ShowMessage(text, EnumButtonStyle.OK, EnumMessageType.OK);

@@ -12,23 +12,13 @@ using DSP.Config;
 
 namespace DSP.View.Dialogs
 {
-    public class GroupSetting : ChildWindow, IComponentConnector
+    public partial class GroupSetting : ChildWindow
     {
         private Timer timer_WaitMsg;
         private us_group us_groupInput;
         private us_group us_groupOutput;
         private IPAddress devIpAddress;
         private EnumDeviceType deviceType;
-        internal Theme.Controls.CornerButton btn_ok;
-        internal Theme.Controls.CornerButton btn_clear;
-        internal Theme.Controls.CornerButton btn_cancel;
-        internal TabItem tabitem_input;
-        internal ScrollViewer scroll_input;
-        internal TabItem tabitem_output;
-        internal ScrollViewer scroll_output;
-        internal Grid gridMask;
-        internal Theme.Controls.MetroProgressBar IsIndeterminatePB;
-        private bool _contentLoaded;
 
         public GroupSetting(IPAddress devIp, EnumDeviceType deviceType)
         {
@@ -165,7 +155,7 @@ namespace DSP.View.Dialogs
                 childWindow.Owner = this;
                 switch (e.result)
                 {
-                    case strCode.Res_OK:
+                    case strCode.Complete:
                         childWindow.ShowMessage(this.TryFindResource("Setting_OK").ToString(), EnumButtonStyle.OK, EnumMessageType.OK);
                         break;
                     default:
@@ -182,71 +172,6 @@ namespace DSP.View.Dialogs
                 this.gridMask.Visibility = Visibility.Collapsed;
                 this.IsIndeterminatePB.IsIndeterminate = false;
                 this.Close();
-            }
-        }
-
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        public void InitializeComponent()
-        {
-            if (this._contentLoaded)
-            {
-                return;
-            }
-            this._contentLoaded = true;
-            Uri resourceLocator = new Uri("/DSP.View;component/dialogs/groupsetting.xaml", UriKind.Relative);
-            Application.LoadComponent(this, resourceLocator);
-        }
-
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-        void IComponentConnector.Connect(int connectionId, object target)
-        {
-            switch (connectionId)
-            {
-                case 1:
-                    this.btn_ok = (Theme.Controls.CornerButton)target;
-                    this.btn_ok.Click += new RoutedEventHandler(this.btn_ok_Click);
-                    break;
-
-                case 2:
-                    this.btn_clear = (Theme.Controls.CornerButton)target;
-                    this.btn_clear.Click += new RoutedEventHandler(this.btn_clear_Click);
-                    break;
-
-                case 3:
-                    this.btn_cancel = (Theme.Controls.CornerButton)target;
-                    this.btn_cancel.Click += new RoutedEventHandler(this.btn_cancel_Click);
-                    break;
-
-                case 4:
-                    this.tabitem_input = (TabItem)target;
-                    break;
-
-                case 5:
-                    this.scroll_input = (ScrollViewer)target;
-                    break;
-
-                case 6:
-                    this.tabitem_output = (TabItem)target;
-                    break;
-
-                case 7:
-                    this.scroll_output = (ScrollViewer)target;
-                    break;
-
-                case 8:
-                    this.gridMask = (Grid)target;
-                    break;
-
-                case 9:
-                    this.IsIndeterminatePB = (Theme.Controls.MetroProgressBar)target;
-                    break;
-
-                default:
-                    this._contentLoaded = true;
-                    break;
             }
         }
 

@@ -2,7 +2,7 @@ using DSP.Common;
 using DSP.Config;
 using DSP.Models;
 using DSP.Protocol;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using System;
 using System.Net;
 using System.Text;
@@ -129,7 +129,7 @@ public partial class PresetDialogBox : ChildWindow
 			base.DialogResult = false;
 			break;
 		}
-		case strCode.E_OK:
+		case strCode.Complete:
 		{
 			byte[] array = new byte[4];
 			Array.ConstrainedCopy((byte[])e.obj, 0, array, 0, 4);

@@ -9,7 +9,7 @@ using DSP.Common;
 using DSP.Config;
 using DSP.Models;
 using DSP.Protocol;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using DSP.Theme.Controls;
 using DSP.Theme.Controls.Dialogs;
 
@@ -142,7 +142,7 @@ namespace DSP.View.Dialogs
             popWindow.Owner = this;
             switch (e.result)
             {
-                case strCode.RES_OK:
+                case strCode.Complete:
                     byte[] bData = new byte[4];
                     Array.ConstrainedCopy((byte[])e.obj, 0, bData, 0, 4);
                     //处理完成刷新视图

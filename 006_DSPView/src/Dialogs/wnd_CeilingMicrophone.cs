@@ -2,7 +2,7 @@ using DSP.Common;
 using DSP.Config;
 using DSP.Models;
 using DSP.Protocol;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using DSP.Theme.Controls.Dialogs;
 using System;
 using System.Threading.Tasks;
@@ -51,7 +51,7 @@ namespace DSP.View.Dialogs
             pop.Owner = this;
             switch (e.result)
             {
-                case strCode.ra_SAVEDFILE:
+                case strCode.Complete:
                     byte[] index = new byte[4];
                     Array.ConstrainedCopy((byte[])e.obj, 0, index, 0, 4);
                     // The edited clone replaces the stored device only after the device reports

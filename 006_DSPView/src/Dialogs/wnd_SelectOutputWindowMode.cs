@@ -14,7 +14,7 @@ using System.Windows.Media;
 
 namespace DSP.View.Dialogs
 {
-    public class wnd_SelectOutputWindowMode : ChildWindow, global::System.Windows.Markup.IComponentConnector
+    public partial class wnd_SelectOutputWindowMode : ChildWindow
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public wnd_SelectOutputWindowMode(AutoMixerCamFollowModel camFollowModel)
@@ -155,82 +155,11 @@ namespace DSP.View.Dialogs
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        [DebuggerNonUserCode]
-        public void InitializeComponent()
-        {
-            if (this._contentLoaded)
-            {
-                return;
-            }
-            this._contentLoaded = true;
-            Uri resourceLocator = new Uri("/DSP.Theme;component/controls/dialogs/wnd_selectoutputwindowmode.xaml", UriKind.Relative);
-            Application.LoadComponent(this, resourceLocator);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
         [DebuggerNonUserCode]
         [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
         internal Delegate _CreateDelegate(Type delegateType, string handler)
         {
             return global::System.Delegate.CreateDelegate(delegateType, this, handler);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        [DebuggerNonUserCode]
-        [EditorBrowsable(EditorBrowsableState.Never)]
-        void global::System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-        {
-            switch (connectionId)
-            {
-                case 1:
-                    this.TowWndModeGrid = (Grid)target;
-                    return;
-                case 2:
-                    this.TowWndMode1 = (MyRadioButton)target;
-                    return;
-                case 3:
-                    this.TowWndMode2 = (MyRadioButton)target;
-                    return;
-                case 4:
-                    this.TowWndMode3 = (MyRadioButton)target;
-                    return;
-                case 5:
-                    this.TowWndMode4 = (MyRadioButton)target;
-                    return;
-                case 6:
-                    this.TowWndMode5 = (MyRadioButton)target;
-                    return;
-                case 7:
-                    this.TowWndMode6 = (MyRadioButton)target;
-                    return;
-                case 8:
-                    this.ThreeWndModeGrid = (Grid)target;
-                    return;
-                case 9:
-                    this.ThreeWndMode1 = (MyRadioButton)target;
-                    return;
-                case 10:
-                    this.ThreeWndMode2 = (MyRadioButton)target;
-                    return;
-                case 11:
-                    this.ThreeWndMode3 = (MyRadioButton)target;
-                    return;
-                case 12:
-                    this.ForeWndModeGrid = (Grid)target;
-                    return;
-                case 13:
-                    this.ForeWndMode1 = (MyRadioButton)target;
-                    return;
-                case 14:
-                    this.btnOk = (CornerButton)target;
-                    this.btnOk.Click += this.btnOk_Click;
-                    return;
-                default:
-                    this._contentLoaded = true;
-                    return;
-            }
         }
 
         private List<MyRadioButton> allRadioButtons;
@@ -248,35 +177,5 @@ namespace DSP.View.Dialogs
         private AutoMixerCamFollowModel camFollowModel;
 
         private Geometry selectedPathData;
-
-        internal Grid TowWndModeGrid;
-
-        internal MyRadioButton TowWndMode1;
-
-        internal MyRadioButton TowWndMode2;
-
-        internal MyRadioButton TowWndMode3;
-
-        internal MyRadioButton TowWndMode4;
-
-        internal MyRadioButton TowWndMode5;
-
-        internal MyRadioButton TowWndMode6;
-
-        internal Grid ThreeWndModeGrid;
-
-        internal MyRadioButton ThreeWndMode1;
-
-        internal MyRadioButton ThreeWndMode2;
-
-        internal MyRadioButton ThreeWndMode3;
-
-        internal Grid ForeWndModeGrid;
-
-        internal MyRadioButton ForeWndMode1;
-
-        internal CornerButton btnOk;
-
-        private bool _contentLoaded;
     }
 }

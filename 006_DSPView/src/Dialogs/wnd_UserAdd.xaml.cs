@@ -1,7 +1,7 @@
 using DSP.Common;
 using DSP.Models;
 using DSP.Protocol;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using DSP.Theme.Controls.Dialogs;
 using System;
 using System.Diagnostics.CodeAnalysis;

@@ -2,7 +2,7 @@ using System.ComponentModel;
 using DSP.Common;
 using DSP.Common.Languages;
 using DSP.Protocol;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using DSP.Theme.Controls;
 using DSP.Theme.Controls.Dialogs;
 using DSP.View.Dialogs;

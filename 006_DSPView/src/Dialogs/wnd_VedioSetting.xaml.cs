@@ -6,13 +6,14 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Threading;
 using DSP.Protocol;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using DSP.Common;
 using System.Timers;
 using System.Net;
 using DSP.Models;
 using DSP.Theme.Controls;
 using DSP.Theme.Controls.Dialogs;
+using VideoResolutionRadioButton = JALRENOR.Theme.Controls.VideoResolutionRadioButton;
 
 namespace DSP.View.Dialogs
 {
@@ -105,7 +106,7 @@ namespace DSP.View.Dialogs
             messageDlg.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterScreen;
             switch (des.result)
             {
-                case strCode.OK:
+                case strCode.Complete:
                     // The stored resolution changes only when the device reports OK, using the
                     // value captured at click time.
                     this._Device.VideoDpi = this._current_dpi;

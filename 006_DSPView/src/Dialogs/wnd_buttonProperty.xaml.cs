@@ -90,7 +90,7 @@ namespace DSP.View.Dialogs
         private void RegisterEvents()
         {
 
-            DSP.Protocol.MsgManager.DeleteButtonPropertyCmd += new System.EventHandler<DSP.Protocol.NetEventArgs>(OnDeleteButtonPropertyCmd);
+            DSP.Protocol.CommonMsgManager.DeleteButtonPropertyCmd += new System.EventHandler<DSP.Protocol.NetEventArgs>(OnDeleteButtonPropertyCmd);
 
         }
 

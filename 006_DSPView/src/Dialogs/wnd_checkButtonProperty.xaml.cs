@@ -49,7 +49,7 @@ namespace DSP.View.Dialogs
         {
             // The message handler removes a command from the list of whichever tab is selected at
             // that moment.
-            MsgManager.DeleteButtonPropertyCmd += new EventHandler<NetEventArgs>(MsgManager_DeleteButtonPropertyCmd);
+            CommonMsgManager.DeleteButtonPropertyCmd += new EventHandler<NetEventArgs>(MsgManager_DeleteButtonPropertyCmd);
         }
 
         void MsgManager_DeleteButtonPropertyCmd(object sender, NetEventArgs e)

@@ -1,5 +1,5 @@
 using DSP.Protocol;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using DSP.Theme.Controls;
 using DSP.Theme.Controls.Dialogs;
 using DSP.View.UserControls;

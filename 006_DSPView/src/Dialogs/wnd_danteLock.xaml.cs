@@ -9,7 +9,7 @@ using System.Timers;
 
 using DSP.Models;
 using DSP.Models.PacketApi;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 
 
 namespace DSP.View.Dialogs

@@ -15,7 +15,7 @@ namespace DSP.View.Dialogs
     using DSP.ViewModels;
     using DSP.Models;
     using DSP.Protocol;
-    using DSP.Protocol.DataStructs;
+    using static DSP.Protocol.DataStructs;
     using DSP.Config;
     using DSP.Common;
     using DSP.Theme.Controls.Dialogs;

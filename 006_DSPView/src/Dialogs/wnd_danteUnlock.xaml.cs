@@ -5,7 +5,7 @@ using DSP.Theme.Controls;
 using DSP.Theme.Controls.Dialogs;
 
 using DSP.Protocol;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using DSP.Models;
 using DSP.Models.PacketApi;
 

@@ -91,7 +91,7 @@ namespace DSP.View.Dialogs
                 msgEvent.msg = ex.Message;
                 msgEvent.buttonStyle = EnumButtonStyle.OK;
                 msgEvent.messageType = EnumMessageType.ERROR;
-                MsgManager.MsgNotify(msgEvent);
+                CommonMsgManager.MsgNotify(msgEvent);
             }
 
         }

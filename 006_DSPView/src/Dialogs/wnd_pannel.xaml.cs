@@ -10,7 +10,7 @@ using System.Windows.Input;
 using System.Windows.Shapes;
 using System.Net;
 using DSP.Protocol;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using DSP.Theme.Controls;
 using DSP.Common;
 using DSP.View.UserControls.RCP;
@@ -71,7 +71,7 @@ namespace DSP.View.Dialogs
 		private void Init()
 		{
 			this.Loaded += new RoutedEventHandler(wnd_pannel_Loaded);
-			MsgManager.PannelGetted += new EventHandler<NetEventArgs>(MsgManager_PannelGetted);
+			CommonMsgManager.PannelGetted += new EventHandler<NetEventArgs>(MsgManager_PannelGetted);
 			MsgManager.PannelIPSetted += new EventHandler<NetEventArgs>(MsgManager_PannelIPSetted);
 		}
 
@@ -81,7 +81,7 @@ namespace DSP.View.Dialogs
 		private void Uninit()
 		{
 			this.Loaded -= new RoutedEventHandler(wnd_pannel_Loaded);
-			MsgManager.PannelGetted -= new EventHandler<NetEventArgs>(MsgManager_PannelGetted);
+			CommonMsgManager.PannelGetted -= new EventHandler<NetEventArgs>(MsgManager_PannelGetted);
 			MsgManager.PannelIPSetted -= new EventHandler<NetEventArgs>(MsgManager_PannelIPSetted);
 		}
 
@@ -1429,7 +1429,7 @@ namespace DSP.View.Dialogs
 			{
 				if (System.IO.Path.GetExtension(save.FileName) != ".panj")
 				{
-					MsgManager.MsgNotify(new MessageEventArgs()
+					CommonMsgManager.MsgNotify(new MessageEventArgs()
 					{
 						messageType = EnumMessageType.ERROR,
 						buttonStyle = EnumButtonStyle.OK,
@@ -1493,7 +1493,7 @@ namespace DSP.View.Dialogs
 				}
 				catch (Exception ee)
 				{
-					MsgManager.MsgNotify(new MessageEventArgs()
+					CommonMsgManager.MsgNotify(new MessageEventArgs()
 					{
 						messageType = EnumMessageType.ERROR,
 						buttonStyle = EnumButtonStyle.OK,
@@ -1635,7 +1635,7 @@ namespace DSP.View.Dialogs
 				messageInfo.msg = base.TryFindResource("_PannelFileError").ToString();
 				messageInfo.buttonStyle = EnumButtonStyle.OK;
 				messageInfo.messageType = EnumMessageType.ERROR;
-				MsgManager.MsgNotify(messageInfo);
+				CommonMsgManager.MsgNotify(messageInfo);
 			}
 		}
 

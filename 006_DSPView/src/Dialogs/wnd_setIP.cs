@@ -1,7 +1,7 @@
 using DSP.Common;
 using DSP.Models;
 using DSP.Protocol;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using DSP.Theme.Controls;
 using DSP.Theme.Controls.Dialogs;
 using System;
@@ -16,7 +16,7 @@ using System.Timers;
 
 namespace DSP.View.Dialogs
 {
-    public class wnd_SetIP : ChildWindow, global::System.Windows.Markup.IComponentConnector
+    public partial class wnd_SetIP : ChildWindow
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public wnd_SetIP(Device device)
@@ -66,7 +66,7 @@ namespace DSP.View.Dialogs
                         PopupWindow popupWindow = new PopupWindow();
                         popupWindow.Owner = this;
                         strCode result = c.result;
-                        if (result != strCode.STR_CODE_RSP_OK)
+                        if (result != strCode.Complete)
                         {
                             string errorText = this.TryFindResource("Set_IP_Fail").ToString();
                             popupWindow.ShowMessage(errorText, EnumButtonStyle.OK, EnumMessageType.ERROR);
@@ -159,54 +159,6 @@ namespace DSP.View.Dialogs
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        [DebuggerNonUserCode]
-        public void InitializeComponent()
-        {
-            if (this._contentLoaded)
-            {
-                return;
-            }
-            this._contentLoaded = true;
-            Uri resourceLocator = new Uri("/DSP.Theme;component/controls/dialogs/wnd_setipwindow.xaml", UriKind.Relative);
-            Application.LoadComponent(this, resourceLocator);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        [EditorBrowsable(EditorBrowsableState.Never)]
-        [DebuggerNonUserCode]
-        void global::System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-        {
-            switch (connectionId)
-            {
-                case 1:
-                    this.btn_ok = (CornerButton)target;
-                    this.btn_ok.Click += this.btn_ok_Click;
-                    return;
-                case 2:
-                    this.btn_cancel = (CornerButton)target;
-                    this.btn_cancel.Click += this.btn_cancel_Click;
-                    return;
-                case 3:
-                    this.tBox_ip = (TextBox)target;
-                    return;
-                case 4:
-                    this.tBox_netmask = (TextBox)target;
-                    return;
-                case 5:
-                    this.gridMask = (Grid)target;
-                    return;
-                case 6:
-                    this.IsIndeterminatePB = (MetroProgressBar)target;
-                    return;
-                default:
-                    this._contentLoaded = true;
-                    return;
-            }
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void HideMask()
         {
             this.gridMask.Visibility = Visibility.Hidden;
@@ -219,19 +171,5 @@ namespace DSP.View.Dialogs
         private Device device;
 
         private string ipString = string.Empty;
-
-        internal CornerButton btn_ok;
-
-        internal CornerButton btn_cancel;
-
-        internal TextBox tBox_ip;
-
-        internal TextBox tBox_netmask;
-
-        internal Grid gridMask;
-
-        internal MetroProgressBar IsIndeterminatePB;
-
-        private bool _contentLoaded;
     }
 }

@@ -93,7 +93,7 @@ namespace DSP.View.Dialogs
                     var ret = System.IO.Path.GetExtension(saveFileDialog.FileName);
                     if (ret != ".mux")
                     {
-                        MsgManager.MsgNotify(new Protocol.MessageEventArgs()
+                        CommonMsgManager.MsgNotify(new Protocol.MessageEventArgs()
                                 {
                                     messageType = EnumMessageType.ERROR,
                                     buttonStyle = EnumButtonStyle.OK,
@@ -108,7 +108,7 @@ namespace DSP.View.Dialogs
                     }
                     catch (Exception ex)
                     {
-                        MsgManager.MsgNotify(new Protocol.MessageEventArgs()
+                        CommonMsgManager.MsgNotify(new Protocol.MessageEventArgs()
                                     {
                                         messageType = EnumMessageType.ERROR,
                                         buttonStyle = EnumButtonStyle.OK,

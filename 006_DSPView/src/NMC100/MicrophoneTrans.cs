@@ -4,10 +4,11 @@ using System.Net;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Text;
+using DSP.Common;
 using DSP.Models;
 using DSP.Protocol;
 using DSP.Protocol.AES67;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs_NMC;
 using DSP.View.AES67;
 
 namespace DSP.View.NMC100
@@ -968,6 +969,41 @@ namespace DSP.View.NMC100
             }
         }
 
+        /// <summary>
+        /// 让厂商库重新上报 Dante 设备列表；Digisyn 设备自己组播上线信息，无需请求。
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void RefreshDanteDevices(IntPtr pInstance, DeviceCoreType dType)
+        {
+            switch (dType)
+            {
+                case DeviceCoreType.Dante:
+                    NMCApiHelper.RefreshDanteDevices(pInstance);
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// 只下发一个模块（model 为模块类别）的参数；Digisyn 为第 16 组第 17 条命令，首字节为模块类别。
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void SetPresetModel(IntPtr pInstance, string pDevName, object modelParam, ConfigEnum model, DeviceCoreType dType)
+        {
+            if (!IsSerialMode())
+                return;
+            byte[] data = DataPack.ToBytes(modelParam);
+            switch (dType)
+            {
+                case DeviceCoreType.Dante:
+                    NMCApiHelper.SetPresetModel(pInstance, pDevName, (int)model, data, data.Length);
+                    break;
+                case DeviceCoreType.Digisyn:
+                    byte[] send = new byte[] { (byte)model }.Concat(data).ToArray();
+                    CommUDP.SetPackToQueue(Aes67NetComm.DataPacket(send, send.Length, (byte)16, (byte)17));
+                    break;
+            }
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void GetConfig(IntPtr pInstance, string pDevName, int presetId, DeviceCoreType dType)
         {
@@ -1044,7 +1080,7 @@ namespace DSP.View.NMC100
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool IsSerialMode()
         {
-            return ParamManager.IsSendToDevice;
+            return ParamManager.IsSendToNMCDevice;
         }
     }
 }

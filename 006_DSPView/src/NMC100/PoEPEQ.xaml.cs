@@ -177,13 +177,13 @@ namespace DSP.View.NMC100
         {
             if (this.IsCanPaste)
             {
-                InEQViewModel.POE60EQModel.Paste(ParamManager.ClipboardList[0]);
+                InEQViewModel.POE60EQModel.Paste(ParamManagerCollection.ClipboardList[0]);
                 this.UpdateNSectionView();
 
                 // The pasted settings go to the device in one preset message, not band by band. A
                 // failure while sending is swallowed, so the view can show pasted values that the
                 // device did not receive.
-                if ((object) ParamManager.ClipboardList[0] is PoE60EQ poe60EQ)
+                if ((object) ParamManagerCollection.ClipboardList[0] is PoE60EQ poe60EQ)
                 {
                     var paramValue = poe60EQ.FillAudioStruct();
                     try
@@ -203,16 +203,16 @@ namespace DSP.View.NMC100
         {
             // The clipboard holds one entry. Copy replaces it, and paste and the menu check read
             // only index 0.
-            ParamManager.ClipboardList.Clear();
-            ParamManager.ClipboardList.Add(InEQViewModel.POE60EQModel.Copy());
+            ParamManagerCollection.ClipboardList.Clear();
+            ParamManagerCollection.ClipboardList.Add(InEQViewModel.POE60EQModel.Copy());
         }
 
         private void OnMenuShowed(object sender, RoutedEventArgs e)
         {
             // Paste is offered only when the clipboard entry is a PoE60EQ, so copied settings from
             // other blocks cannot be pasted here.
-            this.IsCanPaste = ParamManager.ClipboardList.Count > 0
-                              && (object) ParamManager.ClipboardList[0] is PoE60EQ;
+            this.IsCanPaste = ParamManagerCollection.ClipboardList.Count > 0
+                              && (object) ParamManagerCollection.ClipboardList[0] is PoE60EQ;
         }
 
         #endregion
@@ -328,7 +328,7 @@ namespace DSP.View.NMC100
                 {
                     var b = sender as CornerToogleButton;
                     var model
-                        = (PoE60EQ) ParamManager.DspParamDic[EnumHelper.EnumToString(ParamType.POE60EQ)][0];
+                        = (PoE60EQ) ParamManager.NMCDspParamDic["MYEQ"][0];
                     model.BypassAll = !b.IsChecked.Value;
                     model.NotifyPropertyChanged("BypassAll");
                 }
@@ -356,8 +356,6 @@ namespace DSP.View.NMC100
 
         private void BindingEvent()
         {
-            ParamManager.OutputNameChanged += this.OnOutputNameChanged;
-            ParamManager.CurrentInputChanChanged += this.OnCurrentInputChanChanged;
             MsgManager.TopParamSetted += this.OnTopParamSetted;
 
             this.eqDiagram.IsParamChanged += this.OnEQChanged;
@@ -372,7 +370,7 @@ namespace DSP.View.NMC100
         private void OnTopParamSetted(object sender, NetEventArgs e)
         {
             var poeModel
-                = (PoE60EQ) ParamManager.DspParamDic[EnumHelper.EnumToString(ParamType.POE60EQ)][0];
+                = (PoE60EQ) ParamManager.NMCDspParamDic["MYEQ"][0];
 
             // 需要将此代码同步发送给 UI 对象，如果不发送线程同步调用
             Action syncUpdateBypass = () =>
@@ -394,7 +392,7 @@ namespace DSP.View.NMC100
             var cmd = e.Cmd;
             var userData = e.MsgVec;
 
-            var model = (PoE60EQ) ParamManager.DspParamDic[EnumHelper.EnumToString(ParamType.POE60EQ)][0];
+            var model = (PoE60EQ) ParamManager.NMCDspParamDic["MYEQ"][0];
             // Unknown command codes throw here, inside a device callback.
             switch ((EqEnum) cmd)
                 {

@@ -1,7 +1,7 @@
 using DSP.Models;
 using DSP.ViewModels;
 using DSP.Protocol;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using DSP.Common;
 
 namespace DSP.View.POE60W

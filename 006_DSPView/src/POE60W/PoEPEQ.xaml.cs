@@ -6,7 +6,7 @@ using System.Windows.Media;
 using DSP.Models;
 using DSP.ViewModels;
 using DSP.Protocol;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using DSP.Common;
 using DSP.Theme.Controls;
 
@@ -103,8 +103,6 @@ namespace DSP.View.POE60W
 
         private void Init()
         {
-            ParamManager.OutputNameChanged += new EventHandler<EventArgs>(ParamManager_OutputNameChanged);
-            ParamManager.CurrentInputChanChanged += new EventHandler<EventArgs>(ParamManager_CurrentInputChanChanged);
             eqDiagram.IsParamChanged += new RoutedEventHandler(eqDiagram_IsParamChanged);
             eqDiagram.IsParamCompleted += new RoutedEventHandler(eqDiagram_IsParamCompleted);
             MenuShowed += new RoutedEventHandler(PoEPEQ_MenuShowed);
@@ -117,11 +115,11 @@ namespace DSP.View.POE60W
             // Paste checks the clipboard again instead of trusting the menu state, because the
             // clipboard may have changed after the menu was shown. Both PoE60EQ and AFC entries
             // are accepted.
-            IsCanPaste = ParamManager.ClipboardList.Count > 0 &&
-                (ParamManager.ClipboardList[0] is PoE60EQ || ParamManager.ClipboardList[0] is AFC);
+            IsCanPaste = ParamManagerCollection.ClipboardList.Count > 0 &&
+                (ParamManagerCollection.ClipboardList[0] is PoE60EQ || ParamManagerCollection.ClipboardList[0] is AFC);
             if (IsCanPaste)
             {
-                InEQViewModel.POE60EQModel.Paste(ParamManager.ClipboardList[0]);
+                InEQViewModel.POE60EQModel.Paste(ParamManagerCollection.ClipboardList[0]);
                 SetParamDetail();
             }
         }
@@ -129,14 +127,14 @@ namespace DSP.View.POE60W
         void PoEPEQ_Copyed(object sender, RoutedEventArgs e)
         {
             // The clipboard holds at most one entry from this page. Paste only reads index 0.
-            ParamManager.ClipboardList.Clear();
-            ParamManager.ClipboardList.Add(InEQViewModel.POE60EQModel.Copy());
+            ParamManagerCollection.ClipboardList.Clear();
+            ParamManagerCollection.ClipboardList.Add(InEQViewModel.POE60EQModel.Copy());
         }
 
         void PoEPEQ_MenuShowed(object sender, RoutedEventArgs e)
         {
-            IsCanPaste = ParamManager.ClipboardList.Count > 0 &&
-                (ParamManager.ClipboardList[0] is PoE60EQ || ParamManager.ClipboardList[0] is AFC);
+            IsCanPaste = ParamManagerCollection.ClipboardList.Count > 0 &&
+                (ParamManagerCollection.ClipboardList[0] is PoE60EQ || ParamManagerCollection.ClipboardList[0] is AFC);
         }
 
 

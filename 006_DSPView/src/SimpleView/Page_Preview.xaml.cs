@@ -515,7 +515,7 @@ namespace DSP.View.SimpleView
 
                         // The broadcast multi-pack transfer is stopped, and scene changes are
                         // blocked in the view model, before the new parameter request is sent.
-                        HelperCollection.DicMsgManager[mSelfDevIp].StopMultiPackProcess(MsgType.GET_PARAM_BROADCAST);
+                        HelperCollection.DicMsgManager[mSelfDevIp].StopMultiPackProcess(MsgType.MSG_GET_DEVPARAM);
                         _mainViewModels.IsCanChangeSence = false;
                         CmdManager.GetParam(mSelfDevIp, DevManager.Demos[mSelfDevIp].Device.IPAddr, string.Empty);
                         DevManager.Demos[mSelfDevIp].Device.IsOnline = Visibility.Visible;

@@ -186,7 +186,7 @@ namespace DSP.View.SimpleView {
         /// onDemand is set, Checked and Unchecked do not write back to the model.
         /// </summary>
         void Preview_MainMixer_MainMixered(object sender, NetEventArgs e) {
-            if (e.result != strCode.OK)
+            if (e.result != strCode.Complete)
                 return;
 
             this.Dispatcher.BeginInvoke(new Action(() => {

@@ -18,7 +18,7 @@ namespace DSP.View.UserControls {
     using DSP.Models;
     using DSP.ViewModels;
     using DSP.Protocol;
-    using DSP.Protocol.DataStructs;
+    using static DSP.Protocol.DataStructs;
 
     /// <summary>
     /// dante_routing.xaml 的交互逻辑

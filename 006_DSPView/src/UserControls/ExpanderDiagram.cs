@@ -8,7 +8,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using DSP.Theme.Controls;
-using DSP.Common.Utility;
 using System.ComponentModel;
 
 namespace DSP.View.UserControls

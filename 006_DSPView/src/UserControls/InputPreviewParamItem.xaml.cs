@@ -163,7 +163,7 @@ namespace DSP.View.UserControls
                 us_prevAGC.Tag = EnumDspType.AGC;
                 grid_main.Children.Add(us_prevAGC);
 
-                us_prevAFC.Tag = EnumDspType.AFC8;
+                us_prevAFC.Tag = EnumDspType.AFC_8;
                 grid_main.Children.Add(us_prevAFC);
             }
             else
@@ -177,13 +177,13 @@ namespace DSP.View.UserControls
             if (deviceType == EnumDeviceType.DSP1060 || deviceType == EnumDeviceType.DSP8000 ||
                 deviceType == EnumDeviceType.DSP8132 || deviceType == EnumDeviceType.DSP8132_4FDM8116)
             {
-                us_prevGate.Tag = EnumDspType.Gate;
+                us_prevGate.Tag = EnumDspType.GATE;
                 grid_main.Children.Add(us_prevGate);
                 us_prevSPL.Tag = EnumDspType.SPL;
                 grid_main.Children.Add(us_prevSPL);
-                us_prevDucker.Tag = EnumDspType.Ducker;
+                us_prevDucker.Tag = EnumDspType.DUCKER;
                 grid_main.Children.Add(us_prevDucker);
-                us_prevGEQ.Tag = EnumDspType.GEQ31;
+                us_prevGEQ.Tag = EnumDspType.GEQ_31;
                 grid_main.Children.Add(us_prevGEQ);
                 us_prevDelay.Tag = EnumDspType.AudioDelay;
                 grid_main.Children.Add(us_prevDelay);
@@ -386,9 +386,9 @@ namespace DSP.View.UserControls
                                 us_prevAGC.PreviewMouseUp -= us_OnPreviewMouseUp;
                                 us_prevAGC.PreviewMouseUp += us_OnPreviewMouseUp;
                                 break;
-                            case EnumDspType.AFC8:
-                            case EnumDspType.AFC12:
-                            case EnumDspType.AFC16:
+                            case EnumDspType.AFC_8:
+                            case EnumDspType.AFC_12:
+                            case EnumDspType.AFC_16:
                                 us_prevAFC.DevIP = devIP;
                                 us_prevAFC.DspIndex = listDspModel[i].DspIndex;
                                 indexDspType = listControl.IndexOf(us_prevAFC);
@@ -398,13 +398,13 @@ namespace DSP.View.UserControls
                                 }
                                 switch (listDspModel[i].DspType)
                                 {
-                                    case EnumDspType.AFC8:
+                                    case EnumDspType.AFC_8:
                                         us_prevAFC.FilterNum = 8;
                                         break;
-                                    case EnumDspType.AFC12:
+                                    case EnumDspType.AFC_12:
                                         us_prevAFC.FilterNum = 12;
                                         break;
-                                    case EnumDspType.AFC16:
+                                    case EnumDspType.AFC_16:
                                         us_prevAFC.FilterNum = 16;
                                         break;
                                 }
@@ -414,9 +414,9 @@ namespace DSP.View.UserControls
                                 us_prevAFC.PreviewMouseUp -= us_OnPreviewMouseUp;
                                 us_prevAFC.PreviewMouseUp += us_OnPreviewMouseUp;
                                 break;
-                            case EnumDspType.GEQ10:
-                            case EnumDspType.GEQ15:
-                            case EnumDspType.GEQ31:
+                            case EnumDspType.GEQ_10:
+                            case EnumDspType.GEQ_15:
+                            case EnumDspType.GEQ_31:
                                 us_prevGEQ.DevIP = devIP;
                                 us_prevGEQ.DspIndex = listDspModel[i].DspIndex;
                                 indexDspType = listControl.IndexOf(us_prevGEQ);
@@ -426,13 +426,13 @@ namespace DSP.View.UserControls
                                 }
                                 switch (listDspModel[i].DspType)
                                 {
-                                    case EnumDspType.GEQ10:
+                                    case EnumDspType.GEQ_10:
                                         us_prevGEQ.NSection = 10;
                                         break;
-                                    case EnumDspType.GEQ15:
+                                    case EnumDspType.GEQ_15:
                                         us_prevGEQ.NSection = 15;
                                         break;
-                                    case EnumDspType.GEQ31:
+                                    case EnumDspType.GEQ_31:
                                         us_prevGEQ.NSection = 31;
                                         break;
                                 }
@@ -442,7 +442,7 @@ namespace DSP.View.UserControls
                                 us_prevGEQ.PreviewMouseUp -= us_OnPreviewMouseUp;
                                 us_prevGEQ.PreviewMouseUp += us_OnPreviewMouseUp;
                                 break;
-                            case EnumDspType.Ducker:
+                            case EnumDspType.DUCKER:
                                 us_prevDucker.DevIP = devIP;
                                 us_prevDucker.DspIndex = listDspModel[i].DspIndex;
                                 indexDspType = listControl.IndexOf(us_prevDucker);
@@ -456,7 +456,7 @@ namespace DSP.View.UserControls
                                 us_prevDucker.PreviewMouseUp -= us_OnPreviewMouseUp;
                                 us_prevDucker.PreviewMouseUp += us_OnPreviewMouseUp;
                                 break;
-                            case EnumDspType.Gate:
+                            case EnumDspType.GATE:
                                 us_prevGate.DevIP = devIP;
                                 us_prevGate.DspIndex = listDspModel[i].DspIndex;
                                 indexDspType = listControl.IndexOf(us_prevGate);
@@ -708,25 +708,25 @@ namespace DSP.View.UserControls
                         case EnumDspType.AGC:
                             menuItem_agc.Visibility = Visibility.Collapsed;
                             break;
-                        case EnumDspType.AFC8:
-                        case EnumDspType.AFC12:
-                        case EnumDspType.AFC16:
+                        case EnumDspType.AFC_8:
+                        case EnumDspType.AFC_12:
+                        case EnumDspType.AFC_16:
                             menuItem_afc8.Visibility = Visibility.Collapsed;
                             menuItem_afc12.Visibility = Visibility.Collapsed;
                             menuItem_afc16.Visibility = Visibility.Collapsed;
                             break;
-                        case EnumDspType.Ducker:
+                        case EnumDspType.DUCKER:
                             menuItem_ducker.Visibility = Visibility.Collapsed;
                             break;
                         case EnumDspType.SPL:
                             menuItem_spl.Visibility = Visibility.Collapsed;
                             break;
-                        case EnumDspType.Gate:
+                        case EnumDspType.GATE:
                             menuItem_gate.Visibility = Visibility.Collapsed;
                             break;
-                        case EnumDspType.GEQ10:
-                        case EnumDspType.GEQ15:
-                        case EnumDspType.GEQ31:
+                        case EnumDspType.GEQ_10:
+                        case EnumDspType.GEQ_15:
+                        case EnumDspType.GEQ_31:
                             menuItem_geq10.Visibility = Visibility.Collapsed;
                             menuItem_geq15.Visibility = Visibility.Collapsed;
                             menuItem_geq31.Visibility = Visibility.Collapsed;
@@ -753,27 +753,27 @@ namespace DSP.View.UserControls
                         menuItem_peq8.Visibility = Visibility.Visible;
                         menuItem_peq5.Visibility = Visibility.Visible;
                         break;
-                    case EnumDspType.AFC8:
+                    case EnumDspType.AFC_8:
                         menuItem_afc16.Visibility = Visibility.Visible;
                         menuItem_afc12.Visibility = Visibility.Visible;
                         break;
-                    case EnumDspType.AFC12:
+                    case EnumDspType.AFC_12:
                         menuItem_afc16.Visibility = Visibility.Visible;
                         menuItem_afc8.Visibility = Visibility.Visible;
                         break;
-                    case EnumDspType.AFC16:
+                    case EnumDspType.AFC_16:
                         menuItem_afc8.Visibility = Visibility.Visible;
                         menuItem_afc12.Visibility = Visibility.Visible;
                         break;
-                    case EnumDspType.GEQ10:
+                    case EnumDspType.GEQ_10:
                         menuItem_geq15.Visibility = Visibility.Visible;
                         menuItem_geq31.Visibility = Visibility.Visible;
                         break;
-                    case EnumDspType.GEQ15:
+                    case EnumDspType.GEQ_15:
                         menuItem_geq10.Visibility = Visibility.Visible;
                         menuItem_geq31.Visibility = Visibility.Visible;
                         break;
-                    case EnumDspType.GEQ31:
+                    case EnumDspType.GEQ_31:
                         menuItem_geq15.Visibility = Visibility.Visible;
                         menuItem_geq10.Visibility = Visibility.Visible;
                         break;
@@ -867,17 +867,17 @@ namespace DSP.View.UserControls
 
         private void menuItem_geq10_Click(object sender, RoutedEventArgs e)
         {
-            RemoveDspModule(rowIndex, EnumDspType.GEQ10);
+            RemoveDspModule(rowIndex, EnumDspType.GEQ_10);
         }
 
         private void menuItem_geq15_Click(object sender, RoutedEventArgs e)
         {
-            RemoveDspModule(rowIndex, EnumDspType.GEQ15);
+            RemoveDspModule(rowIndex, EnumDspType.GEQ_15);
         }
 
         private void menuItem_geq31_Click(object sender, RoutedEventArgs e)
         {
-            RemoveDspModule(rowIndex, EnumDspType.GEQ31);
+            RemoveDspModule(rowIndex, EnumDspType.GEQ_31);
         }
 
         private void menuItem_agc_Click(object sender, RoutedEventArgs e)
@@ -887,12 +887,12 @@ namespace DSP.View.UserControls
 
         private void menuItem_ducker_Click(object sender, RoutedEventArgs e)
         {
-            RemoveDspModule(rowIndex, EnumDspType.Ducker);
+            RemoveDspModule(rowIndex, EnumDspType.DUCKER);
         }
 
         private void menuItem_gate_Click(object sender, RoutedEventArgs e)
         {
-            RemoveDspModule(rowIndex, EnumDspType.Gate);
+            RemoveDspModule(rowIndex, EnumDspType.GATE);
         }
 
         private void menuItem_spl_Click(object sender, RoutedEventArgs e)
@@ -902,17 +902,17 @@ namespace DSP.View.UserControls
 
         private void menuItem_afc8_Click(object sender, RoutedEventArgs e)
         {
-            RemoveDspModule(rowIndex, EnumDspType.AFC8);
+            RemoveDspModule(rowIndex, EnumDspType.AFC_8);
         }
 
         private void menuItem_afc12_Click(object sender, RoutedEventArgs e)
         {
-            RemoveDspModule(rowIndex, EnumDspType.AFC12);
+            RemoveDspModule(rowIndex, EnumDspType.AFC_12);
         }
 
         private void menuItem_afc16_Click(object sender, RoutedEventArgs e)
         {
-            RemoveDspModule(rowIndex, EnumDspType.AFC16);
+            RemoveDspModule(rowIndex, EnumDspType.AFC_16);
         }
 
         private void menuItem_delay_Click(object sender, RoutedEventArgs e)
@@ -1111,9 +1111,9 @@ namespace DSP.View.UserControls
                         newctl.PreviewMouseUp += us_OnPreviewMouseUp;
                         break;
                     }
-                case EnumDspType.GEQ10:
-                case EnumDspType.GEQ15:
-                case EnumDspType.GEQ31:
+                case EnumDspType.GEQ_10:
+                case EnumDspType.GEQ_15:
+                case EnumDspType.GEQ_31:
                     {
                         us_preview_geq newctl = new us_preview_geq();
                         if (tempo == null)
@@ -1126,15 +1126,15 @@ namespace DSP.View.UserControls
                             newctl = tempo as us_preview_geq;
                             switch (type)
                             {
-                                case EnumDspType.GEQ10:
+                                case EnumDspType.GEQ_10:
                                     setRowIndex = 10;
                                     newctl.NSection = 10;
                                     break;
-                                case EnumDspType.GEQ15:
+                                case EnumDspType.GEQ_15:
                                     setRowIndex = 15;
                                     newctl.NSection = 15;
                                     break;
-                                case EnumDspType.GEQ31:
+                                case EnumDspType.GEQ_31:
                                     setRowIndex = 31;
                                     newctl.NSection = 31;
                                     break;
@@ -1197,9 +1197,9 @@ namespace DSP.View.UserControls
                         newctl.PreviewMouseUp += us_OnPreviewMouseUp;
                         break;
                     }
-                case EnumDspType.AFC8:
-                case EnumDspType.AFC12:
-                case EnumDspType.AFC16:
+                case EnumDspType.AFC_8:
+                case EnumDspType.AFC_12:
+                case EnumDspType.AFC_16:
                     {
                         us_preview_afc newctl = new us_preview_afc();
                         if (tempo == null)
@@ -1213,15 +1213,15 @@ namespace DSP.View.UserControls
                             AFC newValue = newctl.TDataContext as AFC;
                             switch (type)
                             {
-                                case EnumDspType.AFC8:
+                                case EnumDspType.AFC_8:
                                     newValue.FilterNum = 8;
                                     newctl.FilterNum = 8;
                                     break;
-                                case EnumDspType.AFC12:
+                                case EnumDspType.AFC_12:
                                     newValue.FilterNum = 12;
                                     newctl.FilterNum = 12;
                                     break;
-                                case EnumDspType.AFC16:
+                                case EnumDspType.AFC_16:
                                     newValue.FilterNum = 16;
                                     newctl.FilterNum = 16;
                                     break;
@@ -1242,7 +1242,7 @@ namespace DSP.View.UserControls
                         newctl.PreviewMouseUp += us_OnPreviewMouseUp;
                         break;
                     }
-                case EnumDspType.Ducker:
+                case EnumDspType.DUCKER:
                     {
                         us_preview_ducker newctl = new us_preview_ducker();
                         Ducker newValue = new Ducker();
@@ -1306,7 +1306,7 @@ namespace DSP.View.UserControls
                         newctl.PreviewMouseUp += us_OnPreviewMouseUp;
                         break;
                     }
-                case EnumDspType.Gate:
+                case EnumDspType.GATE:
                     {
                         us_preview_gate newctl = new us_preview_gate();
                         Gate newValue = new Gate();
@@ -1388,16 +1388,16 @@ namespace DSP.View.UserControls
                             if (bucontrol.Tag != null && (EnumDspType)bucontrol.Tag == EnumDspType.InPEQ5 || (EnumDspType)bucontrol.Tag == EnumDspType.InPEQ8 || (EnumDspType)bucontrol.Tag == EnumDspType.InPEQ12)
                                 return bucontrol;
                             break;
-                        case EnumDspType.AFC8: //合并
-                        case EnumDspType.AFC12:
-                        case EnumDspType.AFC16:
-                            if (bucontrol.Tag != null && (EnumDspType)bucontrol.Tag == EnumDspType.AFC8 || (EnumDspType)bucontrol.Tag == EnumDspType.AFC12 || (EnumDspType)bucontrol.Tag == EnumDspType.AFC16)
+                        case EnumDspType.AFC_8: //合并
+                        case EnumDspType.AFC_12:
+                        case EnumDspType.AFC_16:
+                            if (bucontrol.Tag != null && (EnumDspType)bucontrol.Tag == EnumDspType.AFC_8 || (EnumDspType)bucontrol.Tag == EnumDspType.AFC_12 || (EnumDspType)bucontrol.Tag == EnumDspType.AFC_16)
                                 return bucontrol;
                             break;
-                        case EnumDspType.GEQ10:
-                        case EnumDspType.GEQ15:
-                        case EnumDspType.GEQ31:
-                            if (bucontrol.Tag != null && (EnumDspType)bucontrol.Tag == EnumDspType.GEQ10 || (EnumDspType)bucontrol.Tag == EnumDspType.GEQ15 || (EnumDspType)bucontrol.Tag == EnumDspType.GEQ31)
+                        case EnumDspType.GEQ_10:
+                        case EnumDspType.GEQ_15:
+                        case EnumDspType.GEQ_31:
+                            if (bucontrol.Tag != null && (EnumDspType)bucontrol.Tag == EnumDspType.GEQ_10 || (EnumDspType)bucontrol.Tag == EnumDspType.GEQ_15 || (EnumDspType)bucontrol.Tag == EnumDspType.GEQ_31)
                                 return bucontrol;
                             break;
 

@@ -73,7 +73,7 @@ namespace DSP.View.UserControls
             us_preview_xover1.Tag = EnumDspType.MIXER;
             us_preview_xover1.mSplit.Visibility = Visibility.Collapsed;                
             grid_main.Children.Add(us_preview_xover1);
-            us_preview_outPeq1.Tag = EnumDspType.PEQ8;
+            us_preview_outPeq1.Tag = EnumDspType.PEQ_8;
             grid_main.Children.Add(us_preview_outPeq1);
             us_preview_delay1.Tag = EnumDspType.DELAY;
             grid_main.Children.Add(us_preview_delay1);
@@ -84,7 +84,7 @@ namespace DSP.View.UserControls
             // it relies on that list still having at least four entries.
             if (mDeviceType != EnumDeviceType.VIOAMP)
             {
-                us_preview_geq1.Tag = EnumDspType.GEQ31;
+                us_preview_geq1.Tag = EnumDspType.GEQ_31;
                 grid_main.Children.Add(us_preview_geq1);                     
                 // Adds four hidden NONE placeholders, one per row, so that a row cleared with
                 // Delete has a block to show in it.
@@ -190,9 +190,9 @@ namespace DSP.View.UserControls
                                 us_preview_xover1.PreviewMouseUp -= Base_OnPreviewMouseUp;
                                 us_preview_xover1.PreviewMouseUp += Base_OnPreviewMouseUp;
                                 break;
-                            case EnumDspType.PEQ5:
-                            case EnumDspType.PEQ8:
-                            case EnumDspType.PEQ12://パラメトリック ・イコライザ
+                            case EnumDspType.PEQ_5:
+                            case EnumDspType.PEQ_8:
+                            case EnumDspType.PEQ_12://パラメトリック ・イコライザ
                                 us_preview_outPeq1.DevIP = mDevIP;
                                 us_preview_outPeq1.Tag = (EnumDspType)moduleColllection[i].DspType;
                                 us_preview_outPeq1.DspIndex = moduleColllection[i].DspIndex;
@@ -203,13 +203,13 @@ namespace DSP.View.UserControls
                                 //so section hien thi
                                 switch ((EnumDspType)moduleColllection[i].DspType)
                                 {
-                                    case EnumDspType.PEQ5:
+                                    case EnumDspType.PEQ_5:
                                         us_preview_outPeq1.NSection = 5;
                                         break;
-                                    case EnumDspType.PEQ8:
+                                    case EnumDspType.PEQ_8:
                                         us_preview_outPeq1.NSection = 8;
                                         break;
-                                    case EnumDspType.PEQ12:
+                                    case EnumDspType.PEQ_12:
                                         us_preview_outPeq1.NSection = 12;
                                         break;
                                 }
@@ -217,22 +217,22 @@ namespace DSP.View.UserControls
                                 us_preview_outPeq1.PreviewMouseUp -= Base_OnPreviewMouseUp;
                                 us_preview_outPeq1.PreviewMouseUp += Base_OnPreviewMouseUp;
                                 break;
-                            case EnumDspType.GEQ10://GEQ
-                            case EnumDspType.GEQ15:
-                            case EnumDspType.GEQ31:
+                            case EnumDspType.GEQ_10://GEQ
+                            case EnumDspType.GEQ_15:
+                            case EnumDspType.GEQ_31:
                                 us_preview_geq1.DevIP = mDevIP;
                                 us_preview_geq1.DspIndex = moduleColllection[i].DspIndex;
                                 index = mControlList.IndexOf(us_preview_geq1);
                                 if (index > -1) mControlList.Move(index, i);
                                 switch ((EnumDspType)moduleColllection[i].DspType)
                                 {
-                                    case EnumDspType.GEQ10:
+                                    case EnumDspType.GEQ_10:
                                         us_preview_geq1.NSection = 10;
                                         break;
-                                    case EnumDspType.GEQ15:
+                                    case EnumDspType.GEQ_15:
                                         us_preview_geq1.NSection = 15;
                                         break;
-                                    case EnumDspType.GEQ31:
+                                    case EnumDspType.GEQ_31:
                                         us_preview_geq1.NSection = 31;
                                         break;
                                 }
@@ -407,9 +407,9 @@ namespace DSP.View.UserControls
                     // between stacked blocks.
                     newControl.mSplit.Visibility = (i == 0) ? Visibility.Collapsed : Visibility.Visible;
                     break;
-                case EnumDspType.PEQ5:
-                case EnumDspType.PEQ8:
-                case EnumDspType.PEQ12://パラメトリック ・イコライザ
+                case EnumDspType.PEQ_5:
+                case EnumDspType.PEQ_8:
+                case EnumDspType.PEQ_12://パラメトリック ・イコライザ
                     us_preview_outPeq newOut = new us_preview_outPeq();
                     if (mfirst == null)
                     {
@@ -425,15 +425,15 @@ namespace DSP.View.UserControls
                         Models.PEQ eq = newOut.TDataContext as Models.PEQ;
                         switch (enumType)
                         {
-                            case EnumDspType.PEQ5:
+                            case EnumDspType.PEQ_5:
                                 eq.Nsection = 5;
                                 newOut.NSection = 5;
                                 break;
-                            case EnumDspType.PEQ8:
+                            case EnumDspType.PEQ_8:
                                 eq.Nsection = 8;
                                 newOut.NSection = 8;
                                 break;
-                            case EnumDspType.PEQ12:
+                            case EnumDspType.PEQ_12:
                                 eq.Nsection = 12;
                                 newOut.NSection = 12;
                                 break;
@@ -450,9 +450,9 @@ namespace DSP.View.UserControls
                     newOut.PreviewMouseUp += Base_OnPreviewMouseUp;
                     newOut.mSplit.Visibility = (i == 0) ? Visibility.Collapsed : Visibility.Visible;
                     break;
-                case EnumDspType.GEQ10://GEQ10
-                case EnumDspType.GEQ15:
-                case EnumDspType.GEQ31:
+                case EnumDspType.GEQ_10://GEQ10
+                case EnumDspType.GEQ_15:
+                case EnumDspType.GEQ_31:
                     us_preview_geq newGEQ = new us_preview_geq();
                     if (mfirst == null)
                     {
@@ -464,15 +464,15 @@ namespace DSP.View.UserControls
                         newGEQ = (us_preview_geq)mfirst;
                         switch (enumType)
                         {
-                            case EnumDspType.GEQ10:
+                            case EnumDspType.GEQ_10:
                                 type = 10;
                                 newGEQ.NSection = 10;
                                 break;
-                            case EnumDspType.GEQ15:
+                            case EnumDspType.GEQ_15:
                                 type = 15;
                                 newGEQ.NSection = 15;
                                 break;
-                            case EnumDspType.GEQ31:
+                            case EnumDspType.GEQ_31:
                                 type = 31;
                                 newGEQ.NSection = 31;
                                 break;
@@ -586,21 +586,21 @@ namespace DSP.View.UserControls
                     BaseView v = i as BaseView;
                     switch (t)
                     {
-                        case EnumDspType.PEQ5:
-                        case EnumDspType.PEQ8:
-                        case EnumDspType.PEQ12://パラメトリック ・イコライザ
+                        case EnumDspType.PEQ_5:
+                        case EnumDspType.PEQ_8:
+                        case EnumDspType.PEQ_12://パラメトリック ・イコライザ
                             // The null check guards only the first comparison. If Tag is null,
                             // casting it to EnumDspType in the next comparison throws, so every
                             // BaseView in grid_main is expected to carry a Tag.
-                            if ((v.Tag != null && (EnumDspType)v.Tag == EnumDspType.PEQ5) || (EnumDspType)v.Tag == EnumDspType.PEQ8 || EnumDspType.PEQ12 == (EnumDspType)v.Tag)
+                            if ((v.Tag != null && (EnumDspType)v.Tag == EnumDspType.PEQ_5) || (EnumDspType)v.Tag == EnumDspType.PEQ_8 || EnumDspType.PEQ_12 == (EnumDspType)v.Tag)
                             {
                                 return v;
                             }
                             break;
-                        case EnumDspType.GEQ10://GEQ10
-                        case EnumDspType.GEQ15:
-                        case EnumDspType.GEQ31:
-                            if ((v.Tag != null && (EnumDspType)v.Tag == EnumDspType.GEQ10) || (EnumDspType)v.Tag == EnumDspType.GEQ15 || (EnumDspType)v.Tag == EnumDspType.GEQ31)
+                        case EnumDspType.GEQ_10://GEQ10
+                        case EnumDspType.GEQ_15:
+                        case EnumDspType.GEQ_31:
+                            if ((v.Tag != null && (EnumDspType)v.Tag == EnumDspType.GEQ_10) || (EnumDspType)v.Tag == EnumDspType.GEQ_15 || (EnumDspType)v.Tag == EnumDspType.GEQ_31)
                             {
                                 return v;
                             }
@@ -760,15 +760,15 @@ namespace DSP.View.UserControls
         }
         void OnMenuPeq5Click(object a, RoutedEventArgs c)
         {
-            ClearAModuleInGrid(mIndex, EnumDspType.PEQ5);
+            ClearAModuleInGrid(mIndex, EnumDspType.PEQ_5);
         }
         void OnMenuPeq8Click(object a, RoutedEventArgs c)
         {
-            ClearAModuleInGrid(mIndex, EnumDspType.PEQ8);
+            ClearAModuleInGrid(mIndex, EnumDspType.PEQ_8);
         }
         void OnMenuPeq12Click(object a, RoutedEventArgs c)
         {
-            ClearAModuleInGrid(mIndex, EnumDspType.PEQ12);
+            ClearAModuleInGrid(mIndex, EnumDspType.PEQ_12);
         }
 
         void OnMenuDelayClick(object a, RoutedEventArgs c)
@@ -783,16 +783,16 @@ namespace DSP.View.UserControls
 
         void OnMenuGeq10Click(object a, RoutedEventArgs c)
         {
-            ClearAModuleInGrid(mIndex, EnumDspType.GEQ10);
+            ClearAModuleInGrid(mIndex, EnumDspType.GEQ_10);
         }
 
         void OnMenuGeq15Click(object a, RoutedEventArgs c)
         {
-            ClearAModuleInGrid(mIndex, EnumDspType.GEQ15);
+            ClearAModuleInGrid(mIndex, EnumDspType.GEQ_15);
         }
         void OnMenuGeq31Click(object a, RoutedEventArgs c)
         {
-            ClearAModuleInGrid(mIndex, EnumDspType.GEQ31);
+            ClearAModuleInGrid(mIndex, EnumDspType.GEQ_31);
         }
 
         #endregion
@@ -857,9 +857,9 @@ namespace DSP.View.UserControls
                         case EnumDspType.XOVER:
                             menuItem_filter.Visibility = Visibility.Collapsed;
                             break;
-                        case EnumDspType.PEQ5:
-                        case EnumDspType.PEQ8:
-                        case EnumDspType.PEQ12:
+                        case EnumDspType.PEQ_5:
+                        case EnumDspType.PEQ_8:
+                        case EnumDspType.PEQ_12:
                             menuItem_peq5.Visibility = Visibility.Collapsed;
                             menuItem_peq8.Visibility = Visibility.Collapsed;
                             menuItem_peq12.Visibility = Visibility.Collapsed;
@@ -870,9 +870,9 @@ namespace DSP.View.UserControls
                         case EnumDspType.LIMITER:
                             menuItem_limiter.Visibility = Visibility.Collapsed;
                             break;
-                        case EnumDspType.GEQ10:
-                        case EnumDspType.GEQ15:
-                        case EnumDspType.GEQ31:
+                        case EnumDspType.GEQ_10:
+                        case EnumDspType.GEQ_15:
+                        case EnumDspType.GEQ_31:
                             menuItem_geq10.Visibility = Visibility.Collapsed;
                             menuItem_geq15.Visibility = Visibility.Collapsed;
                             menuItem_geq31.Visibility = Visibility.Collapsed;
@@ -883,27 +883,27 @@ namespace DSP.View.UserControls
                 // shorter than four entries throws when the clicked row is past its end.
                 switch (moduleColllection[mIndex].DspType)
                 {
-                    case EnumDspType.PEQ5://5 section
+                    case EnumDspType.PEQ_5://5 section
                         menuItem_peq8.Visibility = Visibility.Visible;
                         menuItem_peq12.Visibility = Visibility.Visible;
                         break;
-                    case EnumDspType.PEQ8://8 section
+                    case EnumDspType.PEQ_8://8 section
                         menuItem_peq5.Visibility = Visibility.Visible;
                         menuItem_peq12.Visibility = Visibility.Visible;
                         break;
-                    case EnumDspType.PEQ12://12 section
+                    case EnumDspType.PEQ_12://12 section
                         menuItem_peq8.Visibility = Visibility.Visible;
                         menuItem_peq5.Visibility = Visibility.Visible;
                         break;
-                    case EnumDspType.GEQ10://10 section
+                    case EnumDspType.GEQ_10://10 section
                         menuItem_geq15.Visibility = Visibility.Visible;
                         menuItem_geq31.Visibility = Visibility.Visible;
                         break;
-                    case EnumDspType.GEQ15://15 section
+                    case EnumDspType.GEQ_15://15 section
                         menuItem_geq10.Visibility = Visibility.Visible;
                         menuItem_geq31.Visibility = Visibility.Visible;
                         break;
-                    case EnumDspType.GEQ31://31 section
+                    case EnumDspType.GEQ_31://31 section
                         menuItem_geq15.Visibility = Visibility.Visible;
                         menuItem_geq10.Visibility = Visibility.Visible;
                         break;

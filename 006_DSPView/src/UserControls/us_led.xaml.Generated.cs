@@ -4,9 +4,8 @@ using System.Windows.Forms;
 
 using DSP.Config;
 using DSP.Common;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using DSP.Models;
-using DSP.Theme.Controls.Modal;
 using StructV2 = DSP.Protocol.DataStructs_64D;
 using StructV3 = DSP.Protocol.DataStructs_44DA;
 using StructEx1_12P = DSP.Protocol.DataStructs_12P;

@@ -1387,7 +1387,7 @@ namespace DSP.View.UserControls
         {
             NetEventArgs netItem = new NetEventArgs();
             // SUCCESS reports the item as playing and OTHERERR as not playing.
-            netItem.result = isPlaying ? strCode.SUCCESS : strCode.OTHERERR;
+            netItem.result = isPlaying ? strCode.Success : strCode.Failure;
             netItem.obj = model;
             HelperCollection.DicMsgManager[DevIP].NotifyMsg_SongPlaying(netItem);
         }

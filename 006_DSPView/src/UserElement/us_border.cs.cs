@@ -1,5 +1,4 @@
 using DSP.Theme.Controls;
-using DSP.Theme.Helper;
 
 namespace DSP.View.UserElement
 {

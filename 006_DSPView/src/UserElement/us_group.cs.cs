@@ -1,7 +1,5 @@
 using DSP.Models;
 using DSP.Theme.Controls;
-using DSP.Theme.Helper;
-using DSP.Theme.Resources;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;

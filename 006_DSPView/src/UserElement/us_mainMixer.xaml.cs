@@ -103,7 +103,7 @@ namespace DSP.View.UserElement
                 item.PropertyChanged += item_PropertyChanged;
             }
 
-            MsgManager.LanguageChanged += MsgManager_LanguageChanged;
+            CommonMsgManager.LanguageChanged += MsgManager_LanguageChanged;
             MsgManager.MainMixerPageDataSetted += MsgManager_MainMixerPageDataSetted;
         }
 

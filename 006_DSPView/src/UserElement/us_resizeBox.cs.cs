@@ -1,5 +1,4 @@
 using DSP.Theme.Controls;
-using DSP.Theme.Resources;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using DSP.Models;
-using DSP.Theme.Resources;
 
 namespace DSP.View.UserElement
 {

@@ -1,6 +1,4 @@
 using DSP.Theme.Controls;
-using DSP.Theme.Helper;
-using DSP.Theme.Resources;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;

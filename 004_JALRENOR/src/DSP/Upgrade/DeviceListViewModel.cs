@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Net;
+using DSP.Config;
 using DSP.Protocol;
 using SimpleMvvmToolkit;
 
@@ -14,43 +15,6 @@ namespace DSP.Upgrade
     /// </summary>
     public class DeviceListViewModel : ViewModelBase<DeviceListViewModel>
     {
-        /// <summary>
-        /// 设备类型枚举定义
-        /// </summary>
-        public enum EnumDeviceType
-        {
-            TYPE_NONE = 0,
-            TYPE_NORMAL = 1,
-            TYPE_NCP_OLED = 2,
-            TYPE_NCP_8K = 3,
-            TYPE_44DA = 4,
-            TYPE_64D = 5,
-            TYPE_32D = 6,
-            TYPE_LP = 7,
-            TYPE_BEN = 8,
-            TYPE_PCM16 = 9,
-            TYPE_POE = 10,
-            TYPE_AD102 = 11,
-            TYPE_AP3232 = 12,
-            TYPE_AP0606 = 13,
-            TYPE_Infinite = 14,
-            TYPE_4AEC = 15,
-            TYPE_AI = 16,
-            TYPE_beidou88 = 17,
-            TYPE_bd44d = 18,
-            TYPE_axe_8000_io = 19,
-            TYPE_axe_16io = 20,
-            TYPE_axe_1208 = 21,
-            TYPE_axe_8000III = 22,
-            TYPE_axe_8000I = 23,
-            TYPE_axe_128N = 24,
-            TYPE_NCP_3II = 32,
-            TYPE_TIANGONG = 41,
-            TYPE_swd_16 = 50,
-            TYPE_rnn = 53,
-            TYPE_nmc = 54
-        }
-
         /// <summary>
         /// 升级设备列表
         /// </summary>
@@ -166,7 +130,7 @@ namespace DSP.Upgrade
                 }
                 // Panels are kept if they match the selected model, and always for the two NCP
                 // types, whatever model is selected.
-                if (device.ptype != CommonData.UpgradeDeviceType && device.ptype != (int)DeviceListViewModel.EnumDeviceType.TYPE_NCP_OLED && device.ptype !=(int)DeviceListViewModel.EnumDeviceType.TYPE_NCP_8K)
+                if (device.ptype != CommonData.UpgradeDeviceType && device.ptype != (int)EnumDeviceType.TYPE_NCP_OLED && device.ptype !=(int)EnumDeviceType.TYPE_NCP_8K)
                 {
                     return;
                 }

@@ -1,4 +1,5 @@
 using DSP.Protocol;
+using JALRENOR.Upgrade;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -11,6 +11,7 @@ namespace DSP.Upgrade
     using System.Timers;
     using System.Windows;
     using System.Windows.Controls;
+    using Enum_DeviceType = DSP.Config.EnumDeviceType;
 
     public class UpgrageDevice : INotifyPropertyChanged
     {
@@ -138,10 +139,10 @@ namespace DSP.Upgrade
             { this.Gateway = new IPAddress(s_devInfo.gateway);
             }
                 
-            this.Name = s_devInfo.name;
+            this.Name = Encoding.Default.GetString(s_devInfo.name ?? new byte[0]).TrimEnd('\0');
             if (s_devInfo.version != null)
             {
-                this.Version = Encoding.Default.GetString(s_devInfo.version);
+                this.Version = s_devInfo.version;
                 // The version bytes are a fixed-size zero-padded field; text from the first NUL on
                 // is dropped.
                 int len = Version.IndexOf('\0');
@@ -176,7 +177,7 @@ namespace DSP.Upgrade
             this.Name = s_pannel.name;
             if (s_pannel.ver != null)
             {
-                this.Version = Encoding.Default.GetString(s_pannel.ver);
+                this.Version = s_pannel.ver;
                 int len = this.Version.IndexOf('\0');
                 if (len >= 0)
                 {
@@ -409,7 +410,7 @@ namespace DSP.Upgrade
                 {
                     // Sends from the local interface found on the device's subnet; SelectedIP
                     // stays null when none matched.
-                    UDPCollection.DicUDPHelper[this.IPAddr].UdpSetLocalIP(this.SelectedIP);
+                    UDPCollection.DicUDPHelper[this.IPAddr].UdpInit(this.SelectedIP);
                 }
                 UpgradeData = CommonData.UpgradeData;
                 // With no firmware loaded the version check passes but nothing is sent and the
@@ -604,7 +605,7 @@ namespace DSP.Upgrade
                 bTemp = new byte[subLen];
                 Array.ConstrainedCopy(UpgradeData, offset * subLen, bTemp, 0, subLen);
             }
-            CmdManager.UploadDevUpgradeFile(this.IPAddr, bTemp, TotalSlices, offset, string.Empty, this.MsgPort);
+            CmdManager.UploadDevUpgradeFile(this.IPAddr, this.IPAddr, bTemp, TotalSlices, offset, string.Empty);
             // Progress is offset over (TotalSlices - 1), so the last slice shows 100%; with 3
             // slices, offset 1 shows 50%. A one-slice image divides by zero in double arithmetic
             // and the int cast of the result is not a meaningful percentage.

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.IO;
 using System.Windows.Forms;
-using JALRENOR.Common;
+using DSP.Upgrade;
 
 namespace JALRENOR.Upgrade
 {

@@ -6,12 +6,13 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using JALRENOR.Theme;
 using JALRENOR.Theme.Controls;
-using JALRENOR.Protocol;
+using DSP.Protocol;
 using JALRENOR.Theme.Controls.Dialogs;
-using JALRENOR.Common;
+using DSP.Common;
 using System.ComponentModel;
-using JALRENOR.Config;
-using JALRENOR.Models;
+using DSP.Config;
+using DSP.Models;
+using DSP.Upgrade;
 
 namespace JALRENOR.Upgrade
 {
@@ -54,7 +55,7 @@ namespace JALRENOR.Upgrade
 
                 switch (ConfigHelper.PackageInfoData.defaultLanguage)
                 {
-                    case Common.Enum_Language.ENGLISH:
+                    case Enum_Language.EN:
                         SwitchLanguage(enum_laguageType.ENGLISH);
                         break;
                     default:
@@ -65,6 +66,12 @@ namespace JALRENOR.Upgrade
             catch (Exception)
             {
             }
+        }
+
+        public enum enum_laguageType
+        {
+            CHINESE = 0,
+            ENGLISH = 1
         }
 
         /// <summary>
@@ -128,7 +135,7 @@ namespace JALRENOR.Upgrade
         {
             Index index = new Index();
             userControlList.Add(index);
-            Upgrade upgrade = new Upgrade();
+            DSP.Upgrade.Upgrade upgrade = new DSP.Upgrade.Upgrade();
             upgrade.Visibility = Visibility.Hidden;
             userControlList.Add(upgrade);
 
@@ -183,7 +190,7 @@ namespace JALRENOR.Upgrade
                 {
                     byte[] data = new byte[fs.Length];
                     fs.Read(data, 0, data.Length);
-                    string strFlag = System.Text.Encoding.ASCII.GetString(data, 0, 4);
+                    string strFlag = System.Text.Encoding.ASCII.GetString(data, 0, 8);
                     if (strFlag != "JALRENOR")
                     {
                         PopupWindow pw = new PopupWindow();

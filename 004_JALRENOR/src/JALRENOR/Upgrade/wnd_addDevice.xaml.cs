@@ -1,5 +1,6 @@
-using JALRENOR.Common;
-using JALRENOR.Protocol;
+using DSP.Common;
+using DSP.Protocol;
+using DSP.Upgrade;
 using JALRENOR.Theme.Controls;
 using JALRENOR.Theme.Controls.Dialogs;
 using System;

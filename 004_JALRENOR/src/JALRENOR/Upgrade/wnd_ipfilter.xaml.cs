@@ -1,5 +1,5 @@
 using JALRENOR.Common;
-using JALRENOR.Protocol;
+using DSP.Protocol;
 using JALRENOR.Theme.Controls;
 using JALRENOR.Theme.Controls.Dialogs;
 using System;

@@ -11,7 +11,7 @@ using DSP.Protocol;
 using DSP.View.Common;
 using DSP.View.Log;
 using System.Timers;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using DSP.View.DataSource;
 using DSP.Theme.Controls.Dialogs;
 

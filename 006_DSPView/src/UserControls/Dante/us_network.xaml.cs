@@ -6,7 +6,7 @@ using System.Windows.Input;
 using DSP.Theme.Controls;
 using DSP.Theme.Controls.Dialogs;
 using DSP.Protocol;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using System.Net;
 using System.Windows.Media.Animation;
 

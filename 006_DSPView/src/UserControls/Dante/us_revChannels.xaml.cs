@@ -1,6 +1,6 @@
 using DSP.Audio;
 using DSP.Protocol;
-using DSP.Protocol.DataStructs;
+using static DSP.Protocol.DataStructs;
 using DSP.Common;
 using DSP.Models;
 using DSP.Theme.Controls.Dialogs;

@@ -8,7 +8,7 @@ namespace DSP.View.UserControls.Dante {
     /// <summary>
     /// us_route
     /// </summary>
-    public class us_route : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
+    public partial class us_route : System.Windows.Controls.UserControl {
         private DSP.Theme.Controls.StatusButton[,] _statusButntons;
         
         public string _recDeviceName;
@@ -32,18 +32,6 @@ namespace DSP.View.UserControls.Dante {
         private bool _expanderTx = false;
         
         private bool _expanderRx = false;
-        
-        internal System.Windows.Controls.Grid grid_main;
-        
-        internal System.Windows.Controls.Grid grid_left;
-        
-        internal System.Windows.Controls.Grid grid_top;
-        
-        internal DSP.Theme.Controls.CycleToggleButton btn_expander;
-        
-        internal System.Windows.Controls.Grid grid_route;
-        
-        private bool _contentLoaded;
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public us_route(DSP.Models.Dante danteRx, DSP.Models.Dante danteTx) {
@@ -369,71 +357,6 @@ namespace DSP.View.UserControls.Dante {
             }
             catch (System.Exception ex) {
             }
-        }
-        
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent() {
-            if (_contentLoaded) {
-                return;
-            }
-            _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/DSP.View;component/usercontrols/dante/us_route.xaml", System.UriKind.Relative);
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-        }
-        
-        [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
-            switch (connectionId)
-            {
-            case 1:
-            this.grid_main = ((System.Windows.Controls.Grid)(target));
-            return;
-            case 2:
-            this.grid_left = ((System.Windows.Controls.Grid)(target));
-            
-            #line 64 "..\..\..\..\UserControls\Dante\us_route.xaml"
-            this.grid_left.PreviewMouseDown += new System.Windows.Input.MouseButtonEventHandler(this.OnDanteTxExpanderButtonCheckChanged);
-            
-            #line default
-            #line hidden
-            return;
-            case 3:
-            this.grid_top = ((System.Windows.Controls.Grid)(target));
-            
-            #line 66 "..\..\..\..\UserControls\Dante\us_route.xaml"
-            this.grid_top.PreviewMouseDown += new System.Windows.Input.MouseButtonEventHandler(this.OnDanteExpanderButtonCheckChanged);
-            
-            #line default
-            #line hidden
-            return;
-            case 4:
-            this.btn_expander = ((DSP.Theme.Controls.CycleToggleButton)(target));
-            
-            #line 73 "..\..\..\..\UserControls\Dante\us_route.xaml"
-            this.btn_expander.Checked += new System.Windows.RoutedEventHandler(this.CycleToggleButton_Checked);
-            
-            #line default
-            #line hidden
-            
-            #line 74 "..\..\..\..\UserControls\Dante\us_route.xaml"
-            this.btn_expander.Unchecked += new System.Windows.RoutedEventHandler(this.CycleToggleButton_Unchecked);
-            
-            #line default
-            #line hidden
-            return;
-            case 5:
-            this.grid_route = ((System.Windows.Controls.Grid)(target));
-            return;
-            }
-            this._contentLoaded = true;
         }
     }
 }

@@ -138,7 +138,7 @@ namespace JALRENOR.View.Dialogs
                 e1.msg = ex.Message;
                 e1.buttonStyle = EnumButtonStyle.OK;
                 e1.messageType = EnumMessageType.ERROR;
-                MsgManager.MsgNotify(e1);
+                CommonMsgManager.MsgNotify(e1);
             }
         }
 

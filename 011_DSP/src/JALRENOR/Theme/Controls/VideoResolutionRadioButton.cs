@@ -1,4 +1,4 @@
-using JALRENOR.Models;
+using DSP.Models;
 using System.Windows;
 
 namespace JALRENOR.Theme.Controls

@@ -1,0 +1,6 @@
+namespace DSP.Theme.Controls
+{
+    public class LevelProgressBar : MeterBar
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using System.Windows.Controls;
+
+namespace DSP.Theme.Controls
+{
+    public class TailLabel : Label
+    {
+    }
+}

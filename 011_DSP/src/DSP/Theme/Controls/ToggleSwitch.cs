@@ -1,0 +1,8 @@
+using System.Windows.Controls.Primitives;
+
+namespace DSP.Theme.Controls
+{
+    public class ToggleSwitch : ToggleButton
+    {
+    }
+}
