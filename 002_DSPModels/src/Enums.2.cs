@@ -150,14 +150,4 @@ namespace DSP.Models
         /// </summary>
         Tizen
     }
-
-    public enum Enum_MarkAlign
-    {
-        /// <summary>
-        /// None is 0, so a field that is never set has the value None.
-        /// </summary>
-        None = 0,
-        Left,
-        Right
-    }
 }
