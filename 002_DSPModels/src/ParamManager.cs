@@ -142,6 +142,12 @@ namespace DSP.Models
         /// 复制的通道上的全部DSP模块
         /// </summary>
         public List<BaseParam> AllChanDataClipboardList = new List<BaseParam>();
+        /// <summary>
+        /// 输入、输出、混音各页显示的通道范围
+        /// </summary>
+        public List<PageData> ListInputPageDta = new List<PageData>();
+        public List<PageData> ListOutputPageData = new List<PageData>();
+        public List<PageData> ListMainMixerPageData = new List<PageData>();
 
         /// <summary>
         /// 把当前参数存入模块配置，之后InitParam重建模型时沿用这些参数

@@ -1,3 +1,5 @@
+using DSP.Protocol;
+
 namespace DSP.Models
 {
     /// <summary>

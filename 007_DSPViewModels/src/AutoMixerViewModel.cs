@@ -24,5 +24,13 @@ namespace DSP.ViewModels
             else
                 return null;
         }
+
+        /// <summary>
+        /// 共享自动混音的各通道（与MixerViewModel一样取单台设备的静态参数）
+        /// </summary>
+        public static SharingMixer AutoMixerModel
+        {
+            get { return (SharingMixer)((AutoMixer)ParamManager.NMCDspParamDic["AutoMixer"][0]).AmData; }
+        }
     }
 }

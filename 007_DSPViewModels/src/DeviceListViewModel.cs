@@ -92,8 +92,8 @@ namespace DSP.ViewModels
 
                 // Types missing from VerInfo are still admitted when they are XD_NET or A_Net and
                 // XN100 is supported. The empty branch lets them fall through.
-                if((devInfo.device_type == (uint)DevType.XD_NET||devInfo.device_type == (uint)DevType.A_Net) && 
-                    CommData.VerInfo.Exists(a=>a.Sc_DeviceType == (uint)DevType.XN100))
+                if((devInfo.device_type == (uint)EnumDeviceType.XD_NET||devInfo.device_type == (uint)EnumDeviceType.A_Net) && 
+                    CommData.VerInfo.Exists(a=>a.Sc_DeviceType == (uint)EnumDeviceType.XN100))
                 {
                     
                 }

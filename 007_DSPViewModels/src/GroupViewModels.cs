@@ -13,6 +13,10 @@ namespace DSP.ViewModels
     {
         public static List<ImageSource> ListGroupImg;
         public static List<BitmapImage> WhiteListGroupImg;
+        /// <summary>
+        /// 编组的画刷：ListGroupImg的各图片
+        /// </summary>
+        public static List<Brush> GroupBrushList;
         static GroupViewModels()
         {
             // A fixed list of 12 images that does not depend on the theme. The generic thumb.png
@@ -66,6 +70,7 @@ namespace DSP.ViewModels
                 (ImageSource)Application.Current.TryFindResource("InputSliderThumbBg16"),
                 (ImageSource)Application.Current.TryFindResource("InputSliderThumbBg")
             }.Where(who => who != null).ToList();
+            GroupBrushList = ListGroupImg.Select(img => (Brush)new ImageBrush(img)).ToList();
         }
     }
 }

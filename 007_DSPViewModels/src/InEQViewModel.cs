@@ -33,6 +33,14 @@ namespace DSP.ViewModels
             }
             return new PEQ();
         }
+
+        /// <summary>
+        /// NMC设备的EQ（ParamManager.AnalysisTop建立的MYEQ）
+        /// </summary>
+        public static PoE60EQ POE60EQModel
+        {
+            get { return (PoE60EQ)ParamManager.NMCDspParamDic["MYEQ"][0]; }
+        }
     }
     #endregion
 }

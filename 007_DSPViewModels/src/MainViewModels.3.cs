@@ -43,7 +43,7 @@ namespace DSP.ViewModels
         /// </summary>
         public DelegateCommand SaveFileCmd
         {
-            get { return saveFileCmd ?? (saveFileCmd = new DelegateCommand(saveFile)); }
+            get { return saveFileCmd ?? (saveFileCmd = new DelegateCommand(_demoip == null ? (Action)saveTagFile : saveFile)); }
             private set { this.saveFileCmd = value; }
         }
 

@@ -210,7 +210,7 @@ namespace DSP.ViewModels
                                             // the rest of the input pass.
                                             Array.ConstrainedCopy(exp_bytes, 0, tag_setup_return.in1[index].common, 0, exp_bytes.Length);
                                             tag_setup_return.in1[index].proc_type =
-                                                (ushort)eproc_type.PROC_EXPANDER;
+                                                (byte)eproc_type.PROC_EXPANDER;
                                             break;
                                         }
                                     case 1:
@@ -218,7 +218,7 @@ namespace DSP.ViewModels
                                             tag_setup_return.in2[index] = new tag_module(0);
                                             Array.ConstrainedCopy(exp_bytes, 0, tag_setup_return.in2[index].common, 0, exp_bytes.Length);
                                             tag_setup_return.in2[index].proc_type =
-                                                (ushort)eproc_type.PROC_EXPANDER;
+                                                (byte)eproc_type.PROC_EXPANDER;
                                             break;
                                         }
                                     case 2:
@@ -226,7 +226,7 @@ namespace DSP.ViewModels
                                             tag_setup_return.in3[index] = new tag_module(0);
                                             Array.ConstrainedCopy(exp_bytes, 0, tag_setup_return.in3[index].common, 0, exp_bytes.Length);
                                             tag_setup_return.in3[index].proc_type =
-                                                (ushort)eproc_type.PROC_EXPANDER;
+                                                (byte)eproc_type.PROC_EXPANDER;
                                             break;
                                         }
                                     case 3:
@@ -234,7 +234,7 @@ namespace DSP.ViewModels
                                             tag_setup_return.in4[index] = new tag_module(0);
                                             Array.ConstrainedCopy(exp_bytes, 0, tag_setup_return.in4[index].common, 0, exp_bytes.Length);
                                             tag_setup_return.in4[index].proc_type =
-                                                (ushort)eproc_type.PROC_EXPANDER;
+                                                (byte)eproc_type.PROC_EXPANDER;
                                             break;
                                         }
                                     case 4:
@@ -242,7 +242,7 @@ namespace DSP.ViewModels
                                             tag_setup_return.in5[index] = new tag_module(0);
                                             Array.ConstrainedCopy(exp_bytes, 0, tag_setup_return.in5[index].common, 0, exp_bytes.Length);
                                             tag_setup_return.in5[index].proc_type =
-                                                (ushort)eproc_type.PROC_EXPANDER;
+                                                (byte)eproc_type.PROC_EXPANDER;
                                             break;
                                         }
                                     // i never reaches this case, because the loop breaks once i is
@@ -267,35 +267,35 @@ namespace DSP.ViewModels
                                         tag_setup_return.in1[index] = new tag_module(0);
                                         Array.ConstrainedCopy(comp_bytes, 0, tag_setup_return.in1[index].common, 0, comp_bytes.Length);
                                         tag_setup_return.in1[index].proc_type =
-                                            (ushort)eproc_type.PROC_COMPRESS;
+                                            (byte)eproc_type.PROC_COMPRESS;
                                         break;
                                     case 1:
                                         comp_bytes = DataPack.ToBytes(comp);
                                         tag_setup_return.in2[index] = new tag_module(0);
                                         Array.ConstrainedCopy(comp_bytes, 0, tag_setup_return.in2[index].common, 0, comp_bytes.Length);
                                         tag_setup_return.in2[index].proc_type =
-                                            (ushort)eproc_type.PROC_COMPRESS;
+                                            (byte)eproc_type.PROC_COMPRESS;
                                         break;
                                     case 2:
                                         comp_bytes = DataPack.ToBytes(comp);
                                         tag_setup_return.in3[index] = new tag_module(0);
                                         Array.ConstrainedCopy(comp_bytes, 0, tag_setup_return.in3[index].common, 0, comp_bytes.Length);
                                         tag_setup_return.in3[index].proc_type =
-                                            (ushort)eproc_type.PROC_COMPRESS;
+                                            (byte)eproc_type.PROC_COMPRESS;
                                         break;
                                     case 3:
                                         comp_bytes = DataPack.ToBytes(comp);
                                         tag_setup_return.in4[index] = new tag_module(0);
                                         Array.ConstrainedCopy(comp_bytes, 0, tag_setup_return.in4[index].common, 0, comp_bytes.Length);
                                         tag_setup_return.in4[index].proc_type =
-                                            (ushort)eproc_type.PROC_COMPRESS;
+                                            (byte)eproc_type.PROC_COMPRESS;
                                         break;
                                     case 4:
                                         comp_bytes = DataPack.ToBytes(comp);
                                         tag_setup_return.in5[index] = new tag_module(0);
                                         Array.ConstrainedCopy(comp_bytes, 0, tag_setup_return.in5[index].common, 0, comp_bytes.Length);
                                         tag_setup_return.in5[index].proc_type =
-                                            (ushort)eproc_type.PROC_COMPRESS;
+                                            (byte)eproc_type.PROC_COMPRESS;
                                         break;
                                     default: break;
                                 }
@@ -311,34 +311,34 @@ namespace DSP.ViewModels
                                         tag_setup_return.in1[index] = new tag_module(0);
                                         Array.ConstrainedCopy(ducker_bytes, 0, tag_setup_return.in1[index].common, 0, ducker_bytes.Length);
                                         tag_setup_return.in1[index].proc_type =
-                                            (ushort)eproc_type.PROC_DUCKER;
+                                            (byte)eproc_type.PROC_DUCKER;
                                         break;
                                     case 1:
                                         ducker_bytes = DataPack.ToBytes(ducker);
                                         tag_setup_return.in2[index] = new tag_module(0);
                                         Array.ConstrainedCopy(ducker_bytes, 0, tag_setup_return.in2[index].common, 0, ducker_bytes.Length);
                                         tag_setup_return.in2[index].proc_type =
-                                            (ushort)eproc_type.PROC_DUCKER;
+                                            (byte)eproc_type.PROC_DUCKER;
                                         break;
                                     case 2:
                                         ducker_bytes = DataPack.ToBytes(ducker);
                                         tag_setup_return.in3[index] = new tag_module(0);
                                         Array.ConstrainedCopy(ducker_bytes, 0, tag_setup_return.in3[index].common, 0, ducker_bytes.Length);
                                         tag_setup_return.in3[index].proc_type =
-                                            (ushort)eproc_type.PROC_DUCKER;
+                                            (byte)eproc_type.PROC_DUCKER;
                                         break;
                                     case 3:
                                         ducker_bytes = DataPack.ToBytes(ducker);
                                         tag_setup_return.in4[index] = new tag_module(0);
                                         Array.ConstrainedCopy(ducker_bytes, 0, tag_setup_return.in4[index].common, 0, ducker_bytes.Length);
-                                        tag_setup_return.in4[index].proc_type = (ushort)eproc_type.PROC_DUCKER;
+                                        tag_setup_return.in4[index].proc_type = (byte)eproc_type.PROC_DUCKER;
                                         break;
                                     case 4:
                                         ducker_bytes = DataPack.ToBytes(ducker);
                                         tag_setup_return.in5[index] = new tag_module(0);
                                         Array.ConstrainedCopy(ducker_bytes, 0, tag_setup_return.in5[index].common, 0, ducker_bytes.Length);
                                         tag_setup_return.in5[index].proc_type =
-                                            (ushort)eproc_type.PROC_DUCKER;
+                                            (byte)eproc_type.PROC_DUCKER;
                                         break;
                                     default: break;
                                 }
@@ -357,35 +357,35 @@ namespace DSP.ViewModels
                                         tag_setup_return.in1[index] = new tag_module(0);
                                         Array.ConstrainedCopy(gate_bytes, 0, tag_setup_return.in1[index].common, 0, gate_bytes.Length);
                                         tag_setup_return.in1[index].proc_type =
-                                            (ushort)eproc_type.PROC_ANS;
+                                            (byte)eproc_type.PROC_ANS;
                                         break;
                                     case 1:
                                         gate_bytes = DataPack.ToBytes(gate);
                                         tag_setup_return.in2[index] = new tag_module(0);
                                         Array.ConstrainedCopy(gate_bytes, 0, tag_setup_return.in2[index].common, 0, gate_bytes.Length);
                                         tag_setup_return.in2[index].proc_type =
-                                            (ushort)eproc_type.PROC_ANS;
+                                            (byte)eproc_type.PROC_ANS;
                                         break;
                                     case 2:
                                         gate_bytes = DataPack.ToBytes(gate);
                                         tag_setup_return.in3[index] = new tag_module(0);
                                         Array.ConstrainedCopy(gate_bytes, 0, tag_setup_return.in3[index].common, 0, gate_bytes.Length);
                                         tag_setup_return.in3[index].proc_type =
-                                            (ushort)eproc_type.PROC_ANS;
+                                            (byte)eproc_type.PROC_ANS;
                                         break;
                                     case 3:
                                         gate_bytes = DataPack.ToBytes(gate);
                                         tag_setup_return.in4[index] = new tag_module(0);
                                         Array.ConstrainedCopy(gate_bytes, 0, tag_setup_return.in4[index].common, 0, gate_bytes.Length);
                                         tag_setup_return.in4[index].proc_type =
-                                            (ushort)eproc_type.PROC_ANS;
+                                            (byte)eproc_type.PROC_ANS;
                                         break;
                                     case 4:
                                         gate_bytes = DataPack.ToBytes(gate);
                                         tag_setup_return.in5[index] = new tag_module(0);
                                         Array.ConstrainedCopy(gate_bytes, 0, tag_setup_return.in5[index].common, 0, gate_bytes.Length);
                                         tag_setup_return.in5[index].proc_type =
-                                            (ushort)eproc_type.PROC_ANS;
+                                            (byte)eproc_type.PROC_ANS;
                                         break;
                                     default: break;
                                 }
@@ -401,34 +401,34 @@ namespace DSP.ViewModels
                                         tag_setup_return.in1[index] = new tag_module(0);
                                         Array.ConstrainedCopy(spl_bytes, 0, tag_setup_return.in1[index].common, 0, spl_bytes.Length);
                                         tag_setup_return.in1[index].proc_type =
-                                            (ushort)eproc_type.PROC_CONTINUNOUS_SPL;
+                                            (byte)eproc_type.PROC_CONTINUNOUS_SPL;
                                         break;
                                     case 1:
                                         spl_bytes = DataPack.ToBytes(spl);
                                         tag_setup_return.in2[index] = new tag_module(0);
                                         Array.ConstrainedCopy(spl_bytes, 0, tag_setup_return.in2[index].common, 0, spl_bytes.Length);
                                         tag_setup_return.in2[index].proc_type =
-                                            (ushort)eproc_type.PROC_CONTINUNOUS_SPL;
+                                            (byte)eproc_type.PROC_CONTINUNOUS_SPL;
                                         break;
                                     case 2:
                                         spl_bytes = DataPack.ToBytes(spl);
                                         tag_setup_return.in3[index] = new tag_module(0);
                                         Array.ConstrainedCopy(spl_bytes, 0, tag_setup_return.in3[index].common, 0, spl_bytes.Length);
                                         tag_setup_return.in3[index].proc_type =
-                                            (ushort)eproc_type.PROC_CONTINUNOUS_SPL;
+                                            (byte)eproc_type.PROC_CONTINUNOUS_SPL;
                                         break;
                                     case 3:
                                         spl_bytes = DataPack.ToBytes(spl);
                                         tag_setup_return.in4[index] = new tag_module(0);
                                         Array.ConstrainedCopy(spl_bytes, 0, tag_setup_return.in4[index].common, 0, spl_bytes.Length);
                                         tag_setup_return.in4[index].proc_type =
-                                            (ushort)eproc_type.PROC_CONTINUNOUS_SPL;
+                                            (byte)eproc_type.PROC_CONTINUNOUS_SPL;
                                         break;
                                     case 4:
                                         spl_bytes = DataPack.ToBytes(spl);
                                         tag_setup_return.in5[index] = new tag_module(0);
                                         Array.ConstrainedCopy(spl_bytes, 0, tag_setup_return.in5[index].common, 0, spl_bytes.Length);
-                                        tag_setup_return.in5[index].proc_type = (ushort)eproc_type.PROC_CONTINUNOUS_SPL;
+                                        tag_setup_return.in5[index].proc_type = (byte)eproc_type.PROC_CONTINUNOUS_SPL;
                                         break;
                                     default: break;
                                 }
@@ -444,35 +444,35 @@ namespace DSP.ViewModels
                                         tag_setup_return.in1[index] = new tag_module(0);
                                         Array.ConstrainedCopy(agc_bytes, 0, tag_setup_return.in1[index].common, 0, agc_bytes.Length);
                                         tag_setup_return.in1[index].proc_type =
-                                            (ushort)eproc_type.PROC_AGC;
+                                            (byte)eproc_type.PROC_AGC;
                                         break;
                                     case 1:
                                         agc_bytes = DataPack.ToBytes(agc);
                                         tag_setup_return.in2[index] = new tag_module(0);
                                         Array.ConstrainedCopy(agc_bytes, 0, tag_setup_return.in2[index].common, 0, agc_bytes.Length);
                                         tag_setup_return.in2[index].proc_type =
-                                            (ushort)eproc_type.PROC_AGC;
+                                            (byte)eproc_type.PROC_AGC;
                                         break;
                                     case 2:
                                         agc_bytes = DataPack.ToBytes(agc);
                                         tag_setup_return.in3[index] = new tag_module(0);
                                         Array.ConstrainedCopy(agc_bytes, 0, tag_setup_return.in3[index].common, 0, agc_bytes.Length);
                                         tag_setup_return.in3[index].proc_type =
-                                            (ushort)eproc_type.PROC_AGC;
+                                            (byte)eproc_type.PROC_AGC;
                                         break;
                                     case 3:
                                         agc_bytes = DataPack.ToBytes(agc);
                                         tag_setup_return.in4[index] = new tag_module(0);
                                         Array.ConstrainedCopy(agc_bytes, 0, tag_setup_return.in4[index].common, 0, agc_bytes.Length);
                                         tag_setup_return.in4[index].proc_type =
-                                            (ushort)eproc_type.PROC_AGC;
+                                            (byte)eproc_type.PROC_AGC;
                                         break;
                                     case 4:
                                         agc_bytes = DataPack.ToBytes(agc);
                                         tag_setup_return.in5[index] = new tag_module(0);
                                         Array.ConstrainedCopy(agc_bytes, 0, tag_setup_return.in5[index].common, 0, agc_bytes.Length);
                                         tag_setup_return.in5[index].proc_type =
-                                            (ushort)eproc_type.PROC_AGC;
+                                            (byte)eproc_type.PROC_AGC;
                                         break;
                                     default: break;
                                 }
@@ -492,35 +492,35 @@ namespace DSP.ViewModels
                                         tag_setup_return.in1[index] = new tag_module(0);
                                         Array.ConstrainedCopy(eq_bytes, 0, tag_setup_return.in1[index].common, 0, eq_bytes.Length);
                                         tag_setup_return.in1[index].proc_type =
-                                            (ushort)eproc_type.PROC_EQ;
+                                            (byte)eproc_type.PROC_EQ;
                                         break;
                                     case 1:
                                         eq_bytes = DataPack.ToBytes(eq);
                                         tag_setup_return.in2[index] = new tag_module(0);
                                         Array.ConstrainedCopy(eq_bytes, 0, tag_setup_return.in2[index].common, 0, eq_bytes.Length);
                                         tag_setup_return.in2[index].proc_type =
-                                            (ushort)eproc_type.PROC_EQ;
+                                            (byte)eproc_type.PROC_EQ;
                                         break;
                                     case 2:
                                         eq_bytes = DataPack.ToBytes(eq);
                                         tag_setup_return.in3[index] = new tag_module(0);
                                         Array.ConstrainedCopy(eq_bytes, 0, tag_setup_return.in3[index].common, 0, eq_bytes.Length);
                                         tag_setup_return.in3[index].proc_type =
-                                            (ushort)eproc_type.PROC_EQ;
+                                            (byte)eproc_type.PROC_EQ;
                                         break;
                                     case 3:
                                         eq_bytes = DataPack.ToBytes(eq);
                                         tag_setup_return.in4[index] = new tag_module(0);
                                         Array.ConstrainedCopy(eq_bytes, 0, tag_setup_return.in4[index].common, 0, eq_bytes.Length);
                                         tag_setup_return.in4[index].proc_type =
-                                            (ushort)eproc_type.PROC_EQ;
+                                            (byte)eproc_type.PROC_EQ;
                                         break;
                                     case 4:
                                         eq_bytes = DataPack.ToBytes(eq);
                                         tag_setup_return.in5[index] = new tag_module(0);
                                         Array.ConstrainedCopy(eq_bytes, 0, tag_setup_return.in5[index].common, 0, eq_bytes.Length);
                                         tag_setup_return.in5[index].proc_type =
-                                            (ushort)eproc_type.PROC_EQ;
+                                            (byte)eproc_type.PROC_EQ;
                                         break;
                                     default: break;
                                 }
@@ -540,35 +540,35 @@ namespace DSP.ViewModels
                                         tag_setup_return.in1[index] = new tag_module(0);
                                         Array.ConstrainedCopy(eq_bytes, 0, tag_setup_return.in1[index].common, 0, eq_bytes.Length);
                                         tag_setup_return.in1[index].proc_type =
-                                            (ushort)eproc_type.PROC_GEQ;
+                                            (byte)eproc_type.PROC_GEQ;
                                         break;
                                     case 1:
                                         eq_bytes = DataPack.ToBytes(geq);
                                         tag_setup_return.in2[index] = new tag_module(0);
                                         Array.ConstrainedCopy(eq_bytes, 0, tag_setup_return.in2[index].common, 0, eq_bytes.Length);
                                         tag_setup_return.in2[index].proc_type =
-                                            (ushort)eproc_type.PROC_GEQ;
+                                            (byte)eproc_type.PROC_GEQ;
                                         break;
                                     case 2:
                                         eq_bytes = DataPack.ToBytes(geq);
                                         tag_setup_return.in3[index] = new tag_module(0);
                                         Array.ConstrainedCopy(eq_bytes, 0, tag_setup_return.in3[index].common, 0, eq_bytes.Length);
                                         tag_setup_return.in3[index].proc_type =
-                                            (ushort)eproc_type.PROC_GEQ;
+                                            (byte)eproc_type.PROC_GEQ;
                                         break;
                                     case 3:
                                         eq_bytes = DataPack.ToBytes(geq);
                                         tag_setup_return.in4[index] = new tag_module(0);
                                         Array.ConstrainedCopy(eq_bytes, 0, tag_setup_return.in4[index].common, 0, eq_bytes.Length);
                                         tag_setup_return.in4[index].proc_type =
-                                            (ushort)eproc_type.PROC_GEQ;
+                                            (byte)eproc_type.PROC_GEQ;
                                         break;
                                     case 4:
                                         eq_bytes = DataPack.ToBytes(geq);
                                         tag_setup_return.in5[index] = new tag_module(0);
                                         Array.ConstrainedCopy(eq_bytes, 0, tag_setup_return.in5[index].common, 0, eq_bytes.Length);
                                         tag_setup_return.in5[index].proc_type =
-                                            (ushort)eproc_type.PROC_GEQ;
+                                            (byte)eproc_type.PROC_GEQ;
                                         break;
                                     default: break;
                                 }
@@ -589,35 +589,35 @@ namespace DSP.ViewModels
                                         tag_setup_return.in1[index] = new tag_module(0);
                                         Array.ConstrainedCopy(feedback_bytes, 0, tag_setup_return.in1[index].common, 0, feedback_bytes.Length);
                                         tag_setup_return.in1[index].proc_type =
-                                            (ushort)eproc_type.PROC_FEEDBACK;
+                                            (byte)eproc_type.PROC_FEEDBACK;
                                         break;
                                     case 1:
                                         feedback_bytes = DataPack.ToBytes(feedback);
                                         tag_setup_return.in2[index] = new tag_module(0);
                                         Array.ConstrainedCopy(feedback_bytes, 0, tag_setup_return.in2[index].common, 0, feedback_bytes.Length);
                                         tag_setup_return.in2[index].proc_type =
-                                            (ushort)eproc_type.PROC_FEEDBACK;
+                                            (byte)eproc_type.PROC_FEEDBACK;
                                         break;
                                     case 2:
                                         feedback_bytes = DataPack.ToBytes(feedback);
                                         tag_setup_return.in3[index] = new tag_module(0);
                                         Array.ConstrainedCopy(feedback_bytes, 0, tag_setup_return.in3[index].common, 0, feedback_bytes.Length);
                                         tag_setup_return.in3[index].proc_type =
-                                            (ushort)eproc_type.PROC_FEEDBACK;
+                                            (byte)eproc_type.PROC_FEEDBACK;
                                         break;
                                     case 3:
                                         feedback_bytes = DataPack.ToBytes(feedback);
                                         tag_setup_return.in4[index] = new tag_module(0);
                                         Array.ConstrainedCopy(feedback_bytes, 0, tag_setup_return.in4[index].common, 0, feedback_bytes.Length);
                                         tag_setup_return.in4[index].proc_type =
-                                            (ushort)eproc_type.PROC_FEEDBACK;
+                                            (byte)eproc_type.PROC_FEEDBACK;
                                         break;
                                     case 4:
                                         feedback_bytes = DataPack.ToBytes(feedback);
                                         tag_setup_return.in5[index] = new tag_module(0);
                                         Array.ConstrainedCopy(feedback_bytes, 0, tag_setup_return.in5[index].common, 0, feedback_bytes.Length);
                                         tag_setup_return.in5[index].proc_type =
-                                            (ushort)eproc_type.PROC_FEEDBACK;
+                                            (byte)eproc_type.PROC_FEEDBACK;
                                         break;
                                     default: break;
                                 }
@@ -635,35 +635,35 @@ namespace DSP.ViewModels
                                         tag_setup_return.in1[index] = new tag_module(0);
                                         Array.ConstrainedCopy(delay_bytes, 0, tag_setup_return.in1[index].common, 0, delay_bytes.Length);
                                         tag_setup_return.in1[index].proc_type =
-                                            (ushort)eproc_type.PROC_DELAY;
+                                            (byte)eproc_type.PROC_DELAY;
                                         break;
                                     case 1:
                                         delay_bytes = DataPack.ToBytes(delay);
                                         tag_setup_return.in2[index] = new tag_module(0);
                                         Array.ConstrainedCopy(delay_bytes, 0, tag_setup_return.in2[index].common, 0, delay_bytes.Length);
                                         tag_setup_return.in2[index].proc_type =
-                                            (ushort)eproc_type.PROC_DELAY;
+                                            (byte)eproc_type.PROC_DELAY;
                                         break;
                                     case 2:
                                         delay_bytes = DataPack.ToBytes(delay);
                                         tag_setup_return.in3[index] = new tag_module(0);
                                         Array.ConstrainedCopy(delay_bytes, 0, tag_setup_return.in3[index].common, 0, delay_bytes.Length);
                                         tag_setup_return.in3[index].proc_type =
-                                            (ushort)eproc_type.PROC_DELAY;
+                                            (byte)eproc_type.PROC_DELAY;
                                         break;
                                     case 3:
                                         delay_bytes = DataPack.ToBytes(delay);
                                         tag_setup_return.in4[index] = new tag_module(0);
                                         Array.ConstrainedCopy(delay_bytes, 0, tag_setup_return.in4[index].common, 0, delay_bytes.Length);
                                         tag_setup_return.in4[index].proc_type =
-                                            (ushort)eproc_type.PROC_DELAY;
+                                            (byte)eproc_type.PROC_DELAY;
                                         break;
                                     case 4:
                                         delay_bytes = DataPack.ToBytes(delay);
                                         tag_setup_return.in5[index] = new tag_module(0);
                                         Array.ConstrainedCopy(delay_bytes, 0, tag_setup_return.in5[index].common, 0, delay_bytes.Length);
                                         tag_setup_return.in5[index].proc_type =
-                                            (ushort)eproc_type.PROC_DELAY;
+                                            (byte)eproc_type.PROC_DELAY;
                                         break;
                                     default: break;
                                 }
@@ -680,27 +680,27 @@ namespace DSP.ViewModels
                                         // the constructor left it.
                                         tag_setup_return.in1[index] = new tag_module(0);
                                         tag_setup_return.in1[index].proc_type =
-                                            (ushort)eproc_type.PROC_NULL;
+                                            (byte)eproc_type.PROC_NULL;
                                         break;
                                     case 1:
                                         tag_setup_return.in2[index] = new tag_module(0);
                                         tag_setup_return.in2[index].proc_type =
-                                            (ushort)eproc_type.PROC_NULL;
+                                            (byte)eproc_type.PROC_NULL;
                                         break;
                                     case 2:
                                         tag_setup_return.in3[index] = new tag_module(0);
                                         tag_setup_return.in3[index].proc_type =
-                                            (ushort)eproc_type.PROC_NULL;
+                                            (byte)eproc_type.PROC_NULL;
                                         break;
                                     case 3:
                                         tag_setup_return.in4[index] = new tag_module(0);
                                         tag_setup_return.in4[index].proc_type =
-                                            (ushort)eproc_type.PROC_NULL;
+                                            (byte)eproc_type.PROC_NULL;
                                         break;
                                     case 4:
                                         tag_setup_return.in5[index] = new tag_module(0);
                                         tag_setup_return.in5[index].proc_type =
-                                            (ushort)eproc_type.PROC_NULL;
+                                            (byte)eproc_type.PROC_NULL;
                                         break;
                                     default: break;
                                 }
@@ -762,25 +762,25 @@ namespace DSP.ViewModels
                                         // below.
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out1[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out1[index].proc_type =
-                                            (ushort)eproc_type.PROC_EQ;
+                                            (byte)eproc_type.PROC_EQ;
                                         break;
                                     case 1:
                                         tag_setup_return.out2[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out2[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out2[index].proc_type =
-                                            (ushort)eproc_type.PROC_EQ;
+                                            (byte)eproc_type.PROC_EQ;
                                         break;
                                     case 2:
                                         tag_setup_return.out3[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out3[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out3[index].proc_type =
-                                            (ushort)eproc_type.PROC_EQ;
+                                            (byte)eproc_type.PROC_EQ;
                                         break;
                                     case 3:
                                         tag_setup_return.out4[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out4[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out4[index].proc_type =
-                                            (ushort)eproc_type.PROC_EQ;
+                                            (byte)eproc_type.PROC_EQ;
                                         break;
                                     default: break;
                                 }
@@ -796,25 +796,25 @@ namespace DSP.ViewModels
                                         tag_setup_return.out1[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out1[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out1[index].proc_type =
-                                            (ushort)eproc_type.PROC_DELAY;
+                                            (byte)eproc_type.PROC_DELAY;
                                         break;
                                     case 1:
                                         tag_setup_return.out2[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out2[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out2[index].proc_type =
-                                            (ushort)eproc_type.PROC_DELAY;
+                                            (byte)eproc_type.PROC_DELAY;
                                         break;
                                     case 2:
                                         tag_setup_return.out3[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out3[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out3[index].proc_type =
-                                            (ushort)eproc_type.PROC_DELAY;
+                                            (byte)eproc_type.PROC_DELAY;
                                         break;
                                     case 3:
                                         tag_setup_return.out4[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out4[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out4[index].proc_type =
-                                            (ushort)eproc_type.PROC_DELAY;
+                                            (byte)eproc_type.PROC_DELAY;
                                         break;
                                     default: break;
                                 }
@@ -833,25 +833,25 @@ namespace DSP.ViewModels
                                         tag_setup_return.out1[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out1[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out1[index].proc_type =
-                                            (ushort)eproc_type.PROC_CROSSOVER;
+                                            (byte)eproc_type.PROC_CROSSOVER;
                                         break;
                                     case 1:
                                         tag_setup_return.out2[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out2[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out2[index].proc_type =
-                                            (ushort)eproc_type.PROC_CROSSOVER;
+                                            (byte)eproc_type.PROC_CROSSOVER;
                                         break;
                                     case 2:
                                         tag_setup_return.out3[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out3[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out3[index].proc_type =
-                                            (ushort)eproc_type.PROC_CROSSOVER;
+                                            (byte)eproc_type.PROC_CROSSOVER;
                                         break;
                                     case 3:
                                         tag_setup_return.out4[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out4[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out4[index].proc_type =
-                                            (ushort)eproc_type.PROC_CROSSOVER;
+                                            (byte)eproc_type.PROC_CROSSOVER;
                                         break;
                                     default: break;
                                 }
@@ -869,25 +869,25 @@ namespace DSP.ViewModels
                                         tag_setup_return.out1[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out1[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out1[index].proc_type =
-                                            (ushort)eproc_type.PROC_LIMIT;
+                                            (byte)eproc_type.PROC_LIMIT;
                                         break;
                                     case 1:
                                         tag_setup_return.out2[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out2[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out2[index].proc_type =
-                                            (ushort)eproc_type.PROC_LIMIT;
+                                            (byte)eproc_type.PROC_LIMIT;
                                         break;
                                     case 2:
                                         tag_setup_return.out3[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out3[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out3[index].proc_type =
-                                            (ushort)eproc_type.PROC_LIMIT;
+                                            (byte)eproc_type.PROC_LIMIT;
                                         break;
                                     case 3:
                                         tag_setup_return.out4[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out4[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out4[index].proc_type =
-                                            (ushort)eproc_type.PROC_LIMIT;
+                                            (byte)eproc_type.PROC_LIMIT;
                                         break;
                                     default: break;
                                 }
@@ -907,25 +907,25 @@ namespace DSP.ViewModels
                                         tag_setup_return.out1[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out1[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out1[index].proc_type =
-                                            (ushort)eproc_type.PROC_GEQ;
+                                            (byte)eproc_type.PROC_GEQ;
                                         break;
                                     case 1:
                                         tag_setup_return.out2[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out2[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out2[index].proc_type =
-                                            (ushort)eproc_type.PROC_GEQ;
+                                            (byte)eproc_type.PROC_GEQ;
                                         break;
                                     case 2:
                                         tag_setup_return.out3[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out3[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out3[index].proc_type =
-                                            (ushort)eproc_type.PROC_GEQ;
+                                            (byte)eproc_type.PROC_GEQ;
                                         break;
                                     case 3:
                                         tag_setup_return.out4[index] = new tag_module(0);
                                         Array.ConstrainedCopy(OutPara_bytes, 0, tag_setup_return.out4[index].common, 0, OutPara_bytes.Length);
                                         tag_setup_return.out4[index].proc_type =
-                                            (ushort)eproc_type.PROC_GEQ;
+                                            (byte)eproc_type.PROC_GEQ;
                                         break;
                                     default: break;
                                 }
@@ -940,22 +940,22 @@ namespace DSP.ViewModels
                                     case 0:
                                         tag_setup_return.out1[index] = new tag_module(0);
                                         tag_setup_return.out1[index].proc_type =
-                                            (ushort)eproc_type.PROC_NULL;
+                                            (byte)eproc_type.PROC_NULL;
                                         break;
                                     case 1:
                                         tag_setup_return.out2[index] = new tag_module(0);
                                         tag_setup_return.out2[index].proc_type =
-                                            (ushort)eproc_type.PROC_NULL;
+                                            (byte)eproc_type.PROC_NULL;
                                         break;
                                     case 2:
                                         tag_setup_return.out3[index] = new tag_module(0);
                                         tag_setup_return.out3[index].proc_type =
-                                            (ushort)eproc_type.PROC_NULL;
+                                            (byte)eproc_type.PROC_NULL;
                                         break;
                                     case 3:
                                         tag_setup_return.out4[index] = new tag_module(0);
                                         tag_setup_return.out4[index].proc_type =
-                                            (ushort)eproc_type.PROC_NULL;
+                                            (byte)eproc_type.PROC_NULL;
                                         break;
                                     default: break;
                                 }

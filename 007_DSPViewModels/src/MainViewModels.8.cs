@@ -160,7 +160,7 @@ namespace DSP.ViewModels
         #endregion
 
         #region 上传设备固件
-        public Visibility DevUpgradeVisibility
+        public Visibility ProcParamUpgradeVisibility
         {
             get { return devUpgradeVisibility; }
             set
@@ -168,19 +168,19 @@ namespace DSP.ViewModels
                 if (devUpgradeVisibility != value)
                 {
                     devUpgradeVisibility = value;
-                    this.NotifyPropertyChanged(m => m.DevUpgradeVisibility);
+                    this.NotifyPropertyChanged(m => m.ProcParamUpgradeVisibility);
                 }
             }
         }
         
 
-        public int DevUpgradeProgress
+        public int ProcParamUpgradeProgress
         {
             get { return devUpgradeProgress; }
             set 
             {
                 devUpgradeProgress = value;
-                this.NotifyPropertyChanged(m => m.DevUpgradeProgress);
+                this.NotifyPropertyChanged(m => m.ProcParamUpgradeProgress);
             }
         }
         
@@ -251,8 +251,8 @@ namespace DSP.ViewModels
                         if (packNum <= currentIndex + 1)
                         {
                             _uploadDevUpgradeTimer.Stop();
-                            DevUpgradeVisibility = Visibility.Hidden;
-                            DevUpgradeProgress = 0;
+                            ProcParamUpgradeVisibility = Visibility.Hidden;
+                            ProcParamUpgradeProgress = 0;
                             Protocol.MessageEventArgs msgArgs = new Protocol.MessageEventArgs();
                             string msg = Application.Current.TryFindResource("tip_upgraded").ToString();
                             msgArgs.msg = msg;
@@ -286,7 +286,7 @@ namespace DSP.ViewModels
                     msgArgs1.buttonStyle = Protocol.EnumButtonStyle.OK;
                     msgArgs1.messageType = Protocol.EnumMessageType.ERROR;
                     Protocol.HelperCollection.DicMsgManager[_demoip].MsgNotify(msgArgs1);
-                    DevUpgradeVisibility = Visibility.Hidden;
+                    ProcParamUpgradeVisibility = Visibility.Hidden;
                     break;
             }
         }
@@ -351,7 +351,7 @@ namespace DSP.ViewModels
 
         public void NotifyDevUpgrade()
         {
-            DevUpgradeVisibility = Visibility.Visible;
+            ProcParamUpgradeVisibility = Visibility.Visible;
             uploadUpgradeFilePacket(0);
         }
         #endregion
@@ -396,7 +396,7 @@ namespace DSP.ViewModels
 
             // Progress runs from 0 to 100 across packets 0 to packNum-1. With packNum 1 the
             // divisor is zero: 0/0.0 is NaN, and the int cast of NaN is undefined.
-            DevUpgradeProgress = (int)(packIndex / ((double)(packNum - 1)) * 100);
+            ProcParamUpgradeProgress = (int)(packIndex / ((double)(packNum - 1)) * 100);
             // The sent index is recorded here, and the timer compares it with the acknowledged
             // index to decide whether to resend.
             _currentSendPacketIndex_devUpgrade = packIndex;

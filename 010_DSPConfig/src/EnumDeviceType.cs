@@ -135,6 +135,7 @@ namespace DSP.Config
         StreamingProcessorDante, TDV2100M, TDV2100M_4AEC, TDV2200M, TDV2208M_ASFC, TELENFONE, U84, U88,
         UMA8, UMP8, VERTEX_110_64D, VERTEX_200, VERTEX_200_V2, VERTEX_44DA, VERTEX_4AEC, VIOAMP,
         VIRTUAL, VoiceLiftController, WIN, WeiXinMain, _44DA, _4AEC, _6078_PLUS, _6078_PLUS_AEC, _64D,
-        dev_44Da_Amix, dev_44Pro, dev_44Pro_4aec, dev_64Pro, dev_86, dev_86Pro, network, ptz0616mini
+        dev_44Da_Amix, dev_44Pro, dev_44Pro_4aec, dev_64Pro, dev_86, dev_86Pro, network, ptz0616mini,
+        XD_NET, A_Net, XN100
     }
 }
