@@ -709,6 +709,11 @@ namespace DSP.Models
         }
 
         /// <summary>
+        /// 麦克风程序（DSP.Main）所连接设备的名称
+        /// </summary>
+        public string MicName { get; set; }
+
+        /// <summary>
         /// Gets or sets the 灵敏度. [灵敏度]
         /// </summary>
         /// <value>The sensitivity.</value>

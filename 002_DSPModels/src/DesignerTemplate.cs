@@ -3,6 +3,7 @@ namespace DSP.Models
     /// <summary>
     /// 界面设计模板：目标设备的分辨率、像素密度与平台
     /// </summary>
+    [System.Serializable]
     public class DesignerTemplate
     {
         public int MWidth { get; set; }

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Net;
 using System.Windows;
 using DSP.Common;
+using DSP.Config;
 using DSP.Protocol;
 using static DSP.Protocol.DataStructs;
 
@@ -19,6 +20,8 @@ namespace DSP.Models
         public devInfo DevInfo;
 
         public IPAddress IPAddr { get; set; }
+        public IPAddress Gateway { get; set; }
+        public EnumDeviceType DeviceType { get; set; }
         /// <summary>
         /// 主机IP（从机时有效，否则为null）
         /// </summary>
@@ -66,11 +69,30 @@ namespace DSP.Models
             set { isOnline = value; NotifyPropertyChanged(m => m.IsOnline); }
         }
 
+        private bool isSelected;
+        /// <summary>
+        /// 列表中是否勾选
+        /// </summary>
+        public bool IsSelected
+        {
+            get { return isSelected; }
+            set { isSelected = value; NotifyPropertyChanged(m => m.IsSelected); }
+        }
+
+        /// <summary>
+        /// 离线设备（未搜索到，只有名称和IP）
+        /// </summary>
+        public Device()
+        {
+        }
+
         public Device(devInfo info)
         {
             DevInfo = info;
             Name = DataConvert.BytesToGB2312(info.name);
             IPAddr = new IPAddress(info.ipaddr);
+            Gateway = new IPAddress(info.gateway);
+            DeviceType = (EnumDeviceType)info.device_type;
             DmIpaddr = info.dm_ipaddr.Any(b => b != 0) ? new IPAddress(info.dm_ipaddr) : null;
             Ssid = info.ssid;
             version = info.version;
@@ -84,6 +106,7 @@ namespace DSP.Models
             dspType = info.dspType;
             mc10_ip = new IPAddress(info.mc10_ip);
             USBLinkMute = info.pad2[0] == 1;
+            VideoDpi = (Enum_VideoDpi)info.video_dpi;
             ListPresetName = info.senceInfo.Select(s => DataConvert.BytesToGB2312(s.name)).ToList();
         }
 

@@ -143,11 +143,12 @@ namespace DSP.Models
         /// </summary>
         public List<BaseParam> AllChanDataClipboardList = new List<BaseParam>();
         /// <summary>
-        /// 输入、输出、混音各页显示的通道范围
+        /// 输入、输出、混音、自动混音各页显示的通道范围
         /// </summary>
         public List<PageData> ListInputPageDta = new List<PageData>();
         public List<PageData> ListOutputPageData = new List<PageData>();
         public List<PageData> ListMainMixerPageData = new List<PageData>();
+        public List<PageData> ListAutoMixerPageData = new List<PageData>();
 
         /// <summary>
         /// 把当前参数存入模块配置，之后InitParam重建模型时沿用这些参数
@@ -184,6 +185,30 @@ namespace DSP.Models
         {
             TagSetup_64D = tagParams;
             InitParam(_demoip, deviceType);
+        }
+
+        /// <summary>
+        /// 按输入通道上的模块重算输入部分的CPU占用（DSPParamConfig.CPU_Input）
+        /// </summary>
+        public void CaculateCPUInput()
+        {
+            DSPParamConfigCollection.DicDSPParamConfig[_demoip].CPU_Input = caculateCPU(DSPParamConfigCollection.DicModuleConfig[_demoip].ListInputDspModel);
+        }
+
+        /// <summary>
+        /// 按输出通道上的模块重算输出部分的CPU占用（DSPParamConfig.CPU_Output）
+        /// </summary>
+        public void CaculateCPUOutput()
+        {
+            DSPParamConfigCollection.DicDSPParamConfig[_demoip].CPU_Output = caculateCPU(DSPParamConfigCollection.DicModuleConfig[_demoip].ListOutputDspModel);
+        }
+
+        /// <summary>
+        /// 各通道模块的CPU比例（ConfigHelper.DicDspCPU）之和，表中没有的模块（NONE等）不计
+        /// </summary>
+        private static double caculateCPU(List<List<DspModule>> listChanModule)
+        {
+            return listChanModule.SelectMany(c => c).Where(c => ConfigHelper.DicDspCPU.ContainsKey(c.DspType)).Sum(c => ConfigHelper.DicDspCPU[c.DspType]);
         }
     }
 }

@@ -201,7 +201,7 @@ namespace DSP.Protocol
             public byte dspType;
             public byte privilege_active;
             public byte dhcp;
-            public byte pad0;
+            public byte video_dpi;            //视频输出分辨率(Enum_VideoDpi)，原为1字节预留
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
             public byte[] mc10_ip;              //吸顶麦克风(MC10)的IP，原为4字节预留
             /// <summary>

@@ -30,7 +30,7 @@ namespace DSP.View
         /// <summary>
         /// 当前查看的Dante设备
         /// </summary>
-        public static Dante CurrentDante;
+        public static DSP.Models.Dante CurrentDante;
         /// <summary>
         /// EQ的Q值是否按倍频程显示
         /// </summary>
@@ -43,6 +43,13 @@ namespace DSP.View
         /// 用户界面设计中复制的元素
         /// </summary>
         public static List<DragBaseElement> _listCopyedEl = new List<DragBaseElement>();
+
+        /// <summary>
+        /// 界面设计器的全局配置、菜单配置与权限配置（随工程文件保存）
+        /// </summary>
+        public static UserGlobalConfig GlobalConfigData = new UserGlobalConfig();
+        public static object MenuConfigData;
+        public static RootConfig RootConfigData;
 
         public static event EventHandler GlobalConfigDataChanged;
 
@@ -63,13 +70,13 @@ namespace DSP.View
         /// <summary>
         /// 参数页标题前的通道名：模块所在的通道，没有模块时为当前通道；不指定设备时为NMC麦克风的输入
         /// </summary>
-        public static string GetHeaderPrefix(DSP.Protocol.ChanType chanType, IPAddress devIP = null, BaseParam param = null)
+        public static string GetHeaderPrefix(ChanType chanType, IPAddress devIP = null, BaseParam param = null)
         {
             if (devIP == null)
             {
-                return ((InputSource)ParamManager.NMCDspParamDic["INPUT"][0]).ChanInputList[0].ChanName;
+                return ((InputSource)ParamManager.NMCDspParamDic["INPUT"][0]).ChanInputList[0].MicName;
             }
-            if (chanType == DSP.Protocol.ChanType.OUTPUT)
+            if (chanType == ChanType.OUTPUT)
             {
                 return OutputViewModel.OutputModel(devIP).ChanOutputList[param != null ? param.ChnnIndex : ParamManagerCollection.DicParamManager[devIP].CurrentOutputChanIndex].ChanName;
             }

@@ -15,6 +15,13 @@ namespace DSP.View
     }
 
     /// <summary>
+    /// 组数据的类型（没有调用方读取或设置其成员）
+    /// </summary>
+    public enum Enum_GroupDataType
+    {
+    }
+
+    /// <summary>
     /// Copy record for a widget: its z-order, position and the element itself.
     /// </summary>
     public class CopyDragBaseElementInfo

@@ -1,8 +1,8 @@
+using DSP.Models;
 namespace DSP.View
 {
     using DSP.Common;
     using DSP.Config;
-    using DSP.Models;
     using DSP.Protocol;
     using static DSP.Protocol.DataStructs;
     using DSP.Theme.Controls;
@@ -590,7 +590,7 @@ namespace DSP.View
         void doLinkLogin_OnCurrent()
         {
             var d = DevManager.Demos[_demoip].Device.Clone();
-            CmdManager.ObtainUserDev(_demoip, d.IPAddr);
+            CmdManager.ObtainUserDev(_demoip, d.IPAddr, null, "");
         }
 
         private void doLinkLogin(object sender, NetEventArgs e)
@@ -701,7 +701,7 @@ namespace DSP.View
                     this._mainViewModels.IsCanChangeSence = false;
                     // Scene changes stay disabled until the parameter fetch finishes or times out;
                     // getSceneOutTimeClosure re-enables them.
-                    CmdManager.GetParam(_demoip, DevManager.Demos[_demoip].Device.IPAddr);
+                    CmdManager.GetParam(_demoip, DevManager.Demos[_demoip].Device.IPAddr, "");
 
                     if (DevManager.Demos[_demoip].Device.dev_master)
                     {
@@ -1877,6 +1877,22 @@ namespace DSP.View
             Closure_2();
         }
 
+        /// <summary>
+        /// 显示模块编辑后算出的CPU占用
+        /// </summary>
+        private void Closure_1()
+        {
+            UpdateCPUAndMemInfo(DSPParamConfigCollection.DicDSPParamConfig[_demoip].CPU1, DSPParamConfigCollection.DicDSPParamConfig[_demoip].CPU2);
+        }
+
+        /// <summary>
+        /// 显示模块编辑后算出的内存占用（与CheckDsp相同：按46000折算成百分比，加3的余量）
+        /// </summary>
+        private void Closure_2()
+        {
+            UpdatePrograssforClm(DSPParamConfigCollection.DicDSPParamConfig[_demoip].MEM1 / 46000f * 100f + 3, DSPParamConfigCollection.DicDSPParamConfig[_demoip].MEM2 / 46000f * 100f + 3);
+        }
+
         #endregion
 
         void SetClosure()
@@ -2125,7 +2141,7 @@ namespace DSP.View
             {
                 System.Net.IPAddress targlocalIP = DevManager.Demos[_demoip].Device.IPAddr;
                 // On confirmation, a reset command with code 0x04 is sent to the device address.
-                CmdManager.ResetToDefaults(_demoip, targlocalIP, new byte[] { 0x04 });
+                CmdManager.ResetToDefaults(_demoip, targlocalIP, new byte[] { 0x04 }, "");
             }
         }
 
@@ -2140,7 +2156,7 @@ namespace DSP.View
                 System.Net.IPAddress targlocalIP = DevManager.Demos[_demoip].Device.IPAddr;
                 // This reset sends code 0x02, resets the camera settings of the current parameter
                 // manager and hides the lock button.
-                CmdManager.ResetToDefaults(_demoip, targlocalIP, new byte[] { 0x02 });
+                CmdManager.ResetToDefaults(_demoip, targlocalIP, new byte[] { 0x02 }, "");
                 ParamManagerCollection.DicParamManager[ParamManagerCollection.CurrentParamManager._demoip].CameraSetting.Reset();
                 this.btn_lock_module.Visibility = Visibility.Collapsed;
             }
@@ -2304,8 +2320,8 @@ namespace DSP.View
                 int sence = DevManager.Demos[_demoip].Device.Scene;
                 // Level notifications are stopped before the current scene is reloaded on the
                 // device.
-                CmdManager.CloseLevelNotify(_demoip, DevManager.Demos[_demoip].Device.IPAddr);
-                CmdManager.LoadSence(_demoip, targlocalIP, sence);               
+                CmdManager.CloseLevelNotify(_demoip, DevManager.Demos[_demoip].Device.IPAddr, "");
+                CmdManager.LoadSence(_demoip, targlocalIP, sence, "");               
             }
         }
 

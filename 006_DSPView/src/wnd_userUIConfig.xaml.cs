@@ -30,6 +30,10 @@ using Newtonsoft.Json;
 using System.Configuration;
 using DSP.Theme;
 using DeviceUITemplate = JALRENOR.Theme.Controls.DeviceUITemplate;
+using DSP.Models.json;
+using JALRENOR.View.Dialogs;
+using tag_setup = DSP.Protocol.DataStructs_NMC.tag_setup;
+using MPage = DSP.Models.json.Pages;
 
 namespace DSP.View
 {
@@ -355,9 +359,6 @@ namespace DSP.View
         /// </summary>
         private void InitParamManager()
         {
-            ParamManager.InitDspTypeDic();
-            ParamManager.InitParam();
-            ParamManager.InitNotifyValue();
             object data = DataPack.ToStruct(ConfigBase.DefaultData, typeof(tag_setup));
             ParamManager.TagSetup = (tag_setup)data;
             ParamManager.AnalysisTop(IPAddress.None, ParamManager.TagSetup);
@@ -500,10 +501,10 @@ namespace DSP.View
             tabitem.Header = title;
             tabitem.CloseButtonEnabled = true;
 
-            us_editPannel pannel = new us_editPannel(width, height);
+            us_editPannel pannel = new us_editPannel();
             pannel.Height = height;
             pannel.Width = width;
-            pannel._listSelectedEl.CollectionChanged += _listSelectedEl_CollectionChanged;
+            pannel.selectedElements.CollectionChanged += _listSelectedEl_CollectionChanged;
             pannel.UnDoEnable.PropertyChanged += UnDoEnable_PropertyChanged;
             pannel.ReDoEnable.PropertyChanged += ReDoEnable_PropertyChanged;
 
@@ -630,7 +631,7 @@ namespace DSP.View
                                 tabitem.PreviewKeyDown += ite_PreviewKeyDown;
                                 tabitem.PreviewMouseDown += IteminPv_PreviewMouseDown;
                                 tabitem.CloseButtonEnabled = true;
-                                us_editPannel pan = new us_editPannel(page.Width, page.Height);
+                                us_editPannel pan = new us_editPannel();
                                 pan.Height = page.Height;
                                 pan.Width = page.Width;
                                 pan.DataContext = page.UserImageData.Clone();
@@ -653,7 +654,7 @@ namespace DSP.View
                                 }
 
                                 pan.DataContext = page.UserImageData.Clone();
-                                pan._listSelectedEl.CollectionChanged += _listSelectedEl_CollectionChanged;
+                                pan.selectedElements.CollectionChanged += _listSelectedEl_CollectionChanged;
 
                                 pan.UnDoEnable.PropertyChanged += UnDoEnable_PropertyChanged;
                                 pan.ReDoEnable.PropertyChanged += ReDoEnable_PropertyChanged;
@@ -1732,7 +1733,7 @@ namespace DSP.View
         {
             if (GetCurrSelectedEditPanel() == null)
                 return;
-            if (GetCurrSelectedEditPanel()._listSelectedEl.Count > 1)
+            if (GetCurrSelectedEditPanel().selectedElements.Count > 1)
             {
                 SetToolButtonsState(true);
             }
@@ -1781,32 +1782,32 @@ namespace DSP.View
 
         private void btn_algin_left_Click(object sender, RoutedEventArgs e)
         {
-            GetSelectedEditPanel(tab_pages.SelectedItem as TabItemExt).SetAlignment(AlignType.LEFT, null);
+            GetSelectedEditPanel(tab_pages.SelectedItem as TabItemExt).alignElements(AlignType.LEFT, null);
         }
 
         private void btn_algin_top_Click(object sender, RoutedEventArgs e)
         {
-            GetSelectedEditPanel(tab_pages.SelectedItem as TabItemExt).SetAlignment(AlignType.TOP, null);
+            GetSelectedEditPanel(tab_pages.SelectedItem as TabItemExt).alignElements(AlignType.TOP, null);
         }
 
         private void btn_align_right_Click(object sender, RoutedEventArgs e)
         {
-            GetSelectedEditPanel(tab_pages.SelectedItem as TabItemExt).SetAlignment(AlignType.RIGHT, null);
+            GetSelectedEditPanel(tab_pages.SelectedItem as TabItemExt).alignElements(AlignType.RIGHT, null);
         }
 
         private void btn_align_bottom_Click(object sender, RoutedEventArgs e)
         {
-            GetSelectedEditPanel(tab_pages.SelectedItem as TabItemExt).SetAlignment(AlignType.BOTTOM, null);
+            GetSelectedEditPanel(tab_pages.SelectedItem as TabItemExt).alignElements(AlignType.BOTTOM, null);
         }
 
         private void btn_algin_Haverage_Click(object sender, RoutedEventArgs e)
         {
-            GetSelectedEditPanel(tab_pages.SelectedItem as TabItemExt).SetAlignment(AlignType.HAVERAGE, null);
+            GetSelectedEditPanel(tab_pages.SelectedItem as TabItemExt).alignElements(AlignType.HAVERAGE, null);
         }
 
         private void btn_algin_Vaverage_Click(object sender, RoutedEventArgs e)
         {
-            GetSelectedEditPanel(tab_pages.SelectedItem as TabItemExt).SetAlignment(AlignType.VAVERAGE, null);
+            GetSelectedEditPanel(tab_pages.SelectedItem as TabItemExt).alignElements(AlignType.VAVERAGE, null);
         }
 
         private void btn_algin_Hinterval_Click(object sender, RoutedEventArgs e)
@@ -1817,7 +1818,7 @@ namespace DSP.View
             frm.ShowDialog();
             if (frm.DialogResult.Value)
             {
-                GetSelectedEditPanel(tab_pages.SelectedItem as TabItemExt).SetAlignment(AlignType.HINTERVAL, frm.Interval);
+                GetSelectedEditPanel(tab_pages.SelectedItem as TabItemExt).alignElements(AlignType.HINTERVAL, frm.Interval);
             }
         }
 
@@ -1828,18 +1829,18 @@ namespace DSP.View
             frm.ShowDialog();
             if (frm.DialogResult.Value)
             {
-                GetSelectedEditPanel(tab_pages.SelectedItem as TabItemExt).SetAlignment(AlignType.VINTERVAL, frm.Interval);
+                GetSelectedEditPanel(tab_pages.SelectedItem as TabItemExt).alignElements(AlignType.VINTERVAL, frm.Interval);
             }
         }
 
         private void btn_undo_Click(object sender, RoutedEventArgs e)
         {
-            GetSelectedEditPanel(tab_pages.SelectedItem as TabItemExt).Undo();
+            GetSelectedEditPanel(tab_pages.SelectedItem as TabItemExt).executeUndo();
         }
 
         private void btn_redo_Click(object sender, RoutedEventArgs e)
         {
-            GetSelectedEditPanel(tab_pages.SelectedItem as TabItemExt).Redo();
+            GetSelectedEditPanel(tab_pages.SelectedItem as TabItemExt).executeRedo();
         }
 
 
@@ -1921,7 +1922,7 @@ namespace DSP.View
             us_editPannel panel =  (((e.ClosingTabItem as TabItemExt).Content as ScrollViewer).Content as DeviceUITemplate).Content as us_editPannel;
             if (panel != null)
             {
-                panel._listSelectedEl.CollectionChanged -= _listSelectedEl_CollectionChanged;
+                panel.selectedElements.CollectionChanged -= _listSelectedEl_CollectionChanged;
                 panel.UnDoEnable.PropertyChanged -= UnDoEnable_PropertyChanged;
                 panel.ReDoEnable.PropertyChanged -= ReDoEnable_PropertyChanged;
             }
@@ -1950,20 +1951,20 @@ namespace DSP.View
                 switch (e.Key)
                 {
                     case Key.C:
-                        pan.onCopyItems();
+                        pan.executeCopy();
                         break;
                     case Key.V:
                         if(!myItem.IsPastedHead)
-                           pan.onPasteItems();
+                           pan.executePaste();
                         break;
                     case Key.A:
-                        pan.selectAllItems();
+                        pan.executeSelectAll();
                         break;
                     case Key.Z:
-                        pan.Undo();
+                        pan.executeUndo();
                         break;
                     case Key.Y:
-                        pan.Redo();
+                        pan.executeRedo();
                         break;
                     case Key.W:
                         break;
@@ -1979,19 +1980,19 @@ namespace DSP.View
             switch (e.Key)
             {
                 case Key.Left:
-                    pan.moveItem(pan._keyMoveDis * -1, 0);
+                    pan.moveElements(pan.deltaPos * -1, 0);
                     break;
                 case Key.Up:
-                    pan.moveItem(0,pan._keyMoveDis * -1);
+                    pan.moveElements(0,pan.deltaPos * -1);
                     break;
                 case Key.Right:
-                    pan.moveItem(pan._keyMoveDis, 0);
+                    pan.moveElements(pan.deltaPos, 0);
                     break;
                 case Key.Down:
-                    pan.moveItem(0, pan._keyMoveDis);
+                    pan.moveElements(0, pan.deltaPos);
                     break;
                 case Key.Delete:
-                    pan.onDeleteItems();
+                    pan.executeDelete();
                     break;
                 default:
                     break;

@@ -22,6 +22,11 @@ namespace SharpOnvifClient.PTZ
             return CallAsync<object>();
         }
 
+        public Task RemovePresetAsync(string profileToken, string presetToken)
+        {
+            return CallAsync<object>();
+        }
+
         public Task GotoPresetAsync(string profileToken, string presetToken, PTZSpeed speed)
         {
             return CallAsync<object>();

@@ -13,6 +13,12 @@ namespace DSP.Models.json
         IMAGE,
         CHAN,
         PRESET,
-        MATRIX
+        MATRIX,
+        LEVEL,
+        BORDER,
+        SLIDER,
+        GAININPUT,
+        PLAYER,
+        RECORDER
     }
 }

@@ -10,6 +10,7 @@ namespace DSP.Models.json
     {
         public AppInfo appInfo;
         public List<Pages> pages;
+        public GlobalConfig globalConfig;
     }
 
     public class AppInfo
@@ -34,6 +35,9 @@ namespace DSP.Models.json
 		public string name;
 		public int index;
 		public List<ElmentBase> uiElements;
+		public bool usingGlobalBackground;
+		public MImage image;
+		public BackgroundColor backgroundColor;
 	}
 
 	/// <summary>
@@ -45,6 +49,7 @@ namespace DSP.Models.json
 		 public EnumElementType eType;
 		public string eName;
 		public Frame frame;
+		public string ipaddr;
 	}
 
 	public class TitleElementBase : ElmentBase
@@ -61,16 +66,22 @@ namespace DSP.Models.json
 	{
 		public BackgroundColor backgroundColor;
 		public List<CMD> cmd;
+		public int preset;
+		public bool isSystemCmd;
 
 	}
 	public class MCheckButton : TitleElementBase
 	{
 		public BackgroundColor backgroundColor;
 		public Device device;
+		public List<CMD> cmd;
+		public bool isSystemCmd;
+		public MSystemCmd systemCmd;
 	}
 	public class MImage : ElmentBase 
 	{
 		public string imageName;
+		public ImageContent image;
 	}
 
 	public class MChan : ElmentBase 
@@ -78,6 +89,8 @@ namespace DSP.Models.json
 		public ChanInfo chanInfo;
 
 		public Device device;
+		public TextColor textColor;
+		public BackgroundColor backgroundColor;
 	}
 	public class MPreset : ElmentBase 
 	{
@@ -98,7 +111,9 @@ namespace DSP.Models.json
 	/// </summary>
 	public class CMD
 	{
-		public int cmdType;
+		public Enum_CMDType cmdType;
+		public EnumCode cmdCode;
+		public EnumButtonState buttonState;
 		public int sendType;
 		public int delayTime;
 		public string contents;
@@ -111,12 +126,14 @@ namespace DSP.Models.json
 	/// </summary>
 	public class Frame
 	{
-		public int originX;
-		public int originY;
+		public double originX;
+		public double originY;
 		public int width;
 		public int height;
 		public int orderIndex;
 		public int cornerRadius;
+		public string borderColor;
+		public int borderWidth;
 	}
 
 	public class ChanInfo
@@ -156,6 +173,27 @@ namespace DSP.Models.json
 		public TextColor textColor;
 
 		public TextAlignment textAlignment;
+		public BackgroundColor backgroundColor;
+	}
+
+	/// <summary>
+	/// 图片内容：Base64的图片数据及填充方式
+	/// </summary>
+	public class ImageContent
+	{
+		public string imageData;
+		public int imageFillMode;
+	}
+
+	/// <summary>
+	/// 选择按钮的系统命令（通道及命令类型）
+	/// </summary>
+	public class MSystemCmd
+	{
+		public int ChanIndex_In;
+		public int ChanIndex_Out;
+		public EnumCMDType CMDType;
+		public EnumInputType InputType;
 	}
 
 	public class TextColor

@@ -4,7 +4,6 @@ using DSP.Protocol;
 using DSP.ViewModels;
 using DSP.Theme.Controls;
 using DSP.View.Pages;
-using DSP.View.SimpleView;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,6 +15,7 @@ using System.Windows.Input;
 
 namespace DSP.View.CollectionView
 {
+    using DSP.View.SimpleView;
     /// <summary>
     /// InputDetailView.xaml 的交互逻辑
     /// </summary>
@@ -73,6 +73,18 @@ namespace DSP.View.CollectionView
             // _inputDetailViewModel is created inside GetParamDetailForChan (reached through
             // SetRadioChecked), so assigning it earlier would set a null DataContext.
             this.DataContext = _inputDetailViewModel;
+        }
+
+        /// <summary>
+        /// 麦克风程序（DSP.Main）的模块页，不对应矩阵设备：随主窗口的模块按钮（MsgManager.ModuleChanged）
+        /// 切换页面。麦克风的模块中已有页面的是EQ（NMC100.PoEPEQ），其余模块不显示页面
+        /// </summary>
+        public InputDetailView()
+        {
+            InitializeComponent();
+            this.IsVisibleChanged -= UserControl_IsVisibleChanged;
+            NMC100.PoEPEQ eqPage = new NMC100.PoEPEQ();
+            MsgManager.ModuleChanged += (s, e) => this.detailContent.Content = DSP.Protocol.PreviewParamType.EQ.Equals(e.obj) ? eqPage : null;
         }
 
         private void SetStyle()
@@ -310,7 +322,7 @@ namespace DSP.View.CollectionView
                             {
                                 // A reused page is retargeted here; the section count is set
                                 // before the DSP index.
-                                InPEQVM.nsection = gatePEQdefaultsection;
+                                InPEQVM.NSection = gatePEQdefaultsection;
                                 InPEQVM.DspIndex = dspinfo.DspIndex;
                                 int oldIndex = _inputDetailViewModel.InputDetailViewList.IndexOf(InPEQVM);
                                 _inputDetailViewModel.InputDetailViewList.Move(oldIndex, index);

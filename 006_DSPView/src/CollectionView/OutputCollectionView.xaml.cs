@@ -255,7 +255,7 @@ namespace DSP.View.CollectionView
             {
                 return;
             }
-            if (e.obj.ToString() == ConstValue.GROUP_GAIN)
+            if (e.obj.ToString() == "gain")
             {
                 // This flag stays true for the whole propagation loop and is reset only after
                 // every member is updated.
@@ -293,7 +293,7 @@ namespace DSP.View.CollectionView
                 }
                 ParamManagerCollection.DicParamManager[devIP_Backup].IsGroupValueChanged = false;
             }
-            else if (e.obj.ToString() == ConstValue.GROUP_MUTE)
+            else if (e.obj.ToString() == "mute")
             {
                 ParamManagerCollection.DicParamManager[devIP_Backup].IsGroupValueChanged = true;
                 foreach (ChanOutput chan in OutputViewModel.OutputModel(devIP_Backup).ChanOutputList)

@@ -9,7 +9,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Net;
-using DSP.View.SimpleView;
 using DSP.Theme.Controls;
 using DSP.Models;
 using DSP.Common;
@@ -17,6 +16,7 @@ using System.Collections.ObjectModel;
 
 namespace DSP.View.CollectionView
 {
+    using DSP.View.SimpleView;
     /// <summary>
     /// OutputDetailView.xaml 的交互逻辑
     /// </summary>

@@ -11,5 +11,7 @@ namespace DSP {
         MATRIX,
         OUTPUTS,
         METERS,
+        CAMERA,
+        AUTOMIXER_CAMERA,
     }
 }

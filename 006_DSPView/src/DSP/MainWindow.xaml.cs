@@ -20,6 +20,7 @@ using DSP.Protocol;
 using DSP.Protocol.AES67;
 using static DSP.Protocol.DataStructs;
 using tag_setup = DSP.Protocol.DataStructs_NMC.tag_setup;
+using PreviewParamType = DSP.Protocol.PreviewParamType;
 using DSP.ViewModels;
 using DSP.View.AES67;
 using DSP.View.AES67.Models;
@@ -139,6 +140,7 @@ namespace DSP
             try
             {
                 ConfigHelper.ReadPackageInfoData();
+                CommData.VerInfo = ConfigHelper.ReadVerInfoData();
                 if (ConfigHelper.PackageInfoData == null)
                 {
                     return;
@@ -174,15 +176,15 @@ namespace DSP
             switch (languageType)
             {
                 case enum_laguageType.CHINESE:
-                    requestedCulture = "CHINESE_LANGUAGE_SOURCE";
+                    requestedCulture = "/DSP.View;component/i18n/Strings.zh-CN.xaml";
                     CommData.CurrentLanguage = 0;
                     break;
                 case enum_laguageType.ENGLISH:
-                    requestedCulture = "ENGLISH_LANGUAGE_SOURCE";
+                    requestedCulture = "/DSP.View;component/i18n/Strings.en-US.xaml";
                     CommData.CurrentLanguage = 1;
                     break;
                 default:
-                    requestedCulture = "CHINESE_LANGUAGE_SOURCE";
+                    requestedCulture = "/DSP.View;component/i18n/Strings.zh-CN.xaml";
                     CommData.CurrentLanguage = 0;
                     break;
             }
@@ -216,7 +218,7 @@ namespace DSP
             MsgManager.NetWorkCardChanged += OnNetWorkCardChanged;
             MainViewModels.NotifyDeviceDisConnect = OnDeviceDisConnect;
             MsgManager.DanteParaCallback += OnDanteParaCallback;
-            MsgManager.TopParamSetted += OnTopParamSetted;
+            this.viewModel.AnalysisTopFinishedEvent += OnTopParamSetted;
             MsgManager.DevicePresetReloadCallback += OnDevicePresetReloadCallback;
             this.viewModel.AnalysisTopFinishedEvent += OnAnalysisTopFinished;
 
@@ -609,6 +611,17 @@ namespace DSP
         }
 
         /// <summary>
+        /// 麦克风ADC增益（录音增益，一个字节）即输入通道的灵敏度
+        /// </summary>
+        private void ApplyMicAdcGain(NetEventArgs e)
+        {
+            byte[] value = e.obj as byte[];
+            if (value == null || value.Length < 1) return;
+            ParamManager.TagSetup.input.inputAttr[0].sensitivity = value[0];
+            ((InputSource)ParamManager.NMCDspParamDic["INPUT"][0]).ChanInputList[0].Sensitivity = value[0];
+        }
+
+        /// <summary>
         /// Dante delivers a native nmcPower structure and matches the device by name. Digisyn
         /// delivers raw bytes, with the phantom flag in the first byte, and matches by IP.
         /// </summary>
@@ -675,7 +688,7 @@ namespace DSP
             }
         }
 
-        private void OnTopParamSetted(object sender, NetEventArgs e)
+        private void OnTopParamSetted(object sender, EventArgs e)
         {
             this.Dispatcher.Invoke(new Action(() => { }), new object[0]);
         }
@@ -1118,6 +1131,7 @@ namespace DSP
                         this.grid_device.Visibility = Visibility.Visible;
                         this.gridMode.Visibility = Visibility.Collapsed;
                         this.viewModel.IsNotHome = false;
+                        this.corner_upgradeAll.IsEnabled = true;
                         if (NMCDevManager.CurrentDevice != null)
                         {
                             CommUDP.ClearQueue();
@@ -1302,8 +1316,8 @@ namespace DSP
         private void ConnectDevice(NMCDevice c)
         {
             c.IsConnected = true;
-            InputViewModel.InputModel.ChanInputList[0].IPAddress = c.IPAddr;
-            InputViewModel.InputModel.ChanInputList[0].MicName = c.Name;
+            ((InputSource)ParamManager.NMCDspParamDic["INPUT"][0]).ChanInputList[0].DevIP = c.IPAddr;
+            ((InputSource)ParamManager.NMCDspParamDic["INPUT"][0]).ChanInputList[0].MicName = c.Name;
 
             NMCDevManager.CurrentDevice = c;
 
@@ -1329,6 +1343,7 @@ namespace DSP
             this.btn_xOver.IsChecked = true;
 
             this.viewModel.IsNotHome = true;
+            this.corner_upgradeAll.IsEnabled = false;
             this.txt_devName.Text = c.Name;
 
             //避免执行toogle的时候，重新加载参数；
@@ -1342,7 +1357,7 @@ namespace DSP
             if (c.DeviceCoreType == DeviceCoreType.Virtual)
             {
                 this.LoadDefaultParamters();
-                ParamManager.DspParamDic["FEEDBACKSUPPRESSOR"][0].ResetParam();
+                ParamManager.NMCDspParamDic["FEEDBACKSUPPRESSOR"][0].ResetParam();
             }
 
             //重新挂上事件触发器。
@@ -1829,7 +1844,7 @@ namespace DSP
                                 // 500, which is 5.00.
                                 short gain = (short)((value[0] << 8) | value[1]);
                                 ParamManager.TagSetup.input.inputAttr[0].gain = gain;
-                                ((InputSource)ParamManager.DspParamDic["INPUT"][0]).ChanInputList[0].Gain = gain / 100f;
+                                ((InputSource)ParamManager.NMCDspParamDic["INPUT"][0]).ChanInputList[0].Gain = gain / 100f;
                                 break;
                             case InputEnum.INPUT_MUTE:
                             case InputEnum.INPUT_SENS:
@@ -1859,7 +1874,7 @@ namespace DSP
 
         private static void ProcAfcTag(byte cmd, byte[] value)
         {
-            AFC afc = (AFC)ParamManager.DspParamDic["FEEDBACKSUPPRESSOR"][0];
+            AFC afc = (AFC)ParamManager.NMCDspParamDic["FEEDBACKSUPPRESSOR"][0];
             short valueTmp;
             switch ((FeedbackEnum)cmd)
             {
@@ -1962,7 +1977,7 @@ namespace DSP
 
         private static void ProcCompTag(byte cmd, byte[] value)
         {
-            InCompress inCompress = (InCompress)ParamManager.DspParamDic["COMPRESS"][0];
+            InCompress inCompress = (InCompress)ParamManager.NMCDspParamDic["COMPRESS"][0];
 
             short valueTmp = 0;
 
@@ -2070,7 +2085,7 @@ namespace DSP
 
         private static void ProcOverTag(byte cmd, byte[] value)
         {
-            XOver xOver = (XOver)ParamManager.DspParamDic["XOVER"][0];
+            XOver xOver = (XOver)ParamManager.NMCDspParamDic["XOVER"][0];
             short valueTmp = 0;
 
             switch ((CrossoverEnum)cmd)
@@ -2144,14 +2159,14 @@ namespace DSP
                 case InputEnum.INPUT_MUTE:
                     if (value.Length < 1) break;
                     ParamManager.TagSetup.input.inputAttr[0].mute = value[0];
-                    ((InputSource)ParamManager.DspParamDic["INPUT"][0]).ChanInputList[0].Mute = value[0] == 1;
+                    ((InputSource)ParamManager.NMCDspParamDic["INPUT"][0]).ChanInputList[0].Mute = value[0] == 1;
                     break;
                 case InputEnum.INPUT_SENS:
                     break;
                 case InputEnum.INPUT_PHANT:
                     if (value.Length < 1) break;
                     ParamManager.TagSetup.input.inputAttr[0].phant = value[0];
-                    ((InputSource)ParamManager.DspParamDic["INPUT"][0]).ChanInputList[0].Phant = value[0] == 1;
+                    ((InputSource)ParamManager.NMCDspParamDic["INPUT"][0]).ChanInputList[0].Phant = value[0] == 1;
                     break;
                 case InputEnum.INPUT_TYPE:
                     break;
@@ -2164,7 +2179,7 @@ namespace DSP
                 case InputEnum.INPUT_POL:
                     if (value.Length < 1) break;
                     ParamManager.TagSetup.input.inputAttr[0].phase = value[0];
-                    ((InputSource)ParamManager.DspParamDic["INPUT"][0]).ChanInputList[0].Phase = value[0] == 0;
+                    ((InputSource)ParamManager.NMCDspParamDic["INPUT"][0]).ChanInputList[0].Phase = value[0] == 0;
                     break;
                 case InputEnum.INPUT_STEP:
                     break;
@@ -2326,11 +2341,11 @@ namespace DSP
             // device. The current device is always added to the targets.
             if (upgradeAll.DialogResult.GetValueOrDefault())
             {
-                ParamManager.TagSetup.input = (tag_input)ParamManager.DspParamDic["INPUT"][0].FillAudioStruct();
-                ParamManager.TagSetup.xOver = (tag_crossover)ParamManager.DspParamDic["XOVER"][0].FillAudioStruct();
-                ParamManager.TagSetup.eq = (tag_poeeq)ParamManager.DspParamDic["MYEQ"][0].FillAudioStruct();
-                ParamManager.TagSetup.comp = (tag_compress)ParamManager.DspParamDic["COMPRESS"][0].FillAudioStruct();
-                ParamManager.TagSetup.feedback = (tag_feedback)ParamManager.DspParamDic["FEEDBACKSUPPRESSOR"][0].FillAudioStruct();
+                ParamManager.TagSetup.input = (tag_input)ParamManager.NMCDspParamDic["INPUT"][0].FillAudioStruct();
+                ParamManager.TagSetup.xOver = (tag_crossover)ParamManager.NMCDspParamDic["XOVER"][0].FillAudioStruct();
+                ParamManager.TagSetup.eq = (tag_poeeq)ParamManager.NMCDspParamDic["MYEQ"][0].FillAudioStruct();
+                ParamManager.TagSetup.comp = (tag_compress)ParamManager.NMCDspParamDic["COMPRESS"][0].FillAudioStruct();
+                ParamManager.TagSetup.feedback = (tag_feedback)ParamManager.NMCDspParamDic["FEEDBACKSUPPRESSOR"][0].FillAudioStruct();
 
                 int size = Marshal.SizeOf(ParamManager.TagSetup);
                 IntPtr buffer = Marshal.AllocHGlobal(size);
@@ -2503,7 +2518,7 @@ namespace DSP
                 // mapping, where phant 0 shows as on.
                 if (device.DeviceCoreType != DeviceCoreType.Virtual)
                 {
-                    MicrophoneTrans.SetIfRevertPhaseReq(NMCDevManager.CurrentIntPtr, device.Name,
+                    MicrophoneTrans.SetPhantomPowerReq(NMCDevManager.CurrentIntPtr, device.Name,
                         button.IsChecked.Value ? 0 : 1, device.DeviceCoreType);
                 }
             }

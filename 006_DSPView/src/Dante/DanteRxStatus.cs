@@ -2,11 +2,8 @@ using System.Linq;
 using SimpleMvvmToolkit;
 using System.Windows.Controls;
 
-using DSP.Model.Dante;
-using DSP.ViewModel.DataModels;
 using ColorPicker;
 using System.Windows;
-using DSP.View.Common.Command;
 using DSP.Config;
 
 namespace DSP.View.Dante

@@ -16,6 +16,10 @@ public partial class AboutUs
 {
 	private IPAddress devIp;
 
+	public AboutUs() : this(null)
+	{
+	}
+
 	public AboutUs(IPAddress devIP)
 	{
 		InitializeComponent();
@@ -98,6 +102,9 @@ public partial class AboutUs
 		label_version.Content = ConfigHelper.PackageInfoData.version;
 		label_copyright.Content = ConfigHelper.PackageInfoData.companyInfo.copyright;
 		versionPa.Content = CurrentVersion.ToString();
+		// The model name needs a matrix device; the microphone program's About has none.
+		if (devIp != null)
+		{
 		// Channel counts are zero-padded to two digits for the model name, so 8 inputs and 16
 		// outputs give "08" and "16".
 		string text = DSPParamConfigCollection.DicDSPParamConfig[devIp]
@@ -153,6 +160,7 @@ public partial class AboutUs
 		// above handles, which leave text3 empty.
 		text3 = text3.Replace("AEC", "");
 		label_model.Content = text3;
+		}
 		// The logo is stored as Base64 text, so a malformed string throws FormatException here,
 		// after the labels have already been filled.
 		byte[] data = Convert.FromBase64String(ConfigHelper.PackageInfoData.aboutLogo.imageData);

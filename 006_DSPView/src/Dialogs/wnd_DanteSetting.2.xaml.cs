@@ -431,7 +431,7 @@ namespace DSP.View.Dialogs
 
         private void RefreshDevice()
         {
-            if (DevManager.CurrentDevice != null)
+            if (NMCDevManager.CurrentDevice != null)
             {
             }
         }

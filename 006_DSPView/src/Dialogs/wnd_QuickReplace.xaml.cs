@@ -12,7 +12,6 @@ using DSP.Config;
 using DSP.Common;
 using Newtonsoft.Json;
 using DSP.Models;
-using DSP.Audio;
 using DSP.ViewModels;
 
 namespace DSP.View.Dialogs

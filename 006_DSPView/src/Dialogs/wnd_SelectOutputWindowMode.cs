@@ -154,14 +154,6 @@ namespace DSP.View.Dialogs
             this.Close();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        [DebuggerNonUserCode]
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        internal Delegate _CreateDelegate(Type delegateType, string handler)
-        {
-            return global::System.Delegate.CreateDelegate(delegateType, this, handler);
-        }
-
         private List<MyRadioButton> allRadioButtons;
 
         private List<MyRadioButton> twoWindowRadioButtons;

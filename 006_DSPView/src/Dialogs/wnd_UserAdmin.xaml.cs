@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using DSP.Common;
-using DSP.Common.Languages;
 using DSP.Protocol;
 using static DSP.Protocol.DataStructs;
 using DSP.Theme.Controls;

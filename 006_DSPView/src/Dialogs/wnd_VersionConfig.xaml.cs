@@ -5,6 +5,8 @@ using System.Windows.Controls;
 using DSP.Theme.Controls;
 using DSP.Theme.Controls.Dialogs;
 using DSP.Common;
+using DSP.Models;
+using DSP.Protocol;
 
 namespace DSP.View.Dialogs
 {

@@ -48,7 +48,7 @@ namespace DSP.View.Dialogs
             this._userButton = userbtn;
             // The clone must be taken before any handler can change the button, or Cancel would
             // restore edited values.
-            this._bakButton = userbtn.Clone();
+            this._bakButton = (UserButton)userbtn.Clone();
 
 
             // The handler is added to a static event and never removed here, so the subscription

@@ -3,6 +3,7 @@ using DSP.Protocol;
 using DSP.Theme.Controls.Dialogs;
 using DSP.User;
 using DSP.User.Models;
+using DSP.Models;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -97,7 +98,7 @@ namespace DSP.View.Dialogs
         {
             foreach (var item in _listUserChan)
             {
-                item.SetData(item);
+                item.SetData(_listUserChan_bak[_listUserChan.IndexOf(item)]);
             }
             this.DialogResult = false;
         }
@@ -108,7 +109,7 @@ namespace DSP.View.Dialogs
             {
                 for (int i = 0; i < _listUserChan.Count; i++)
                 {
-                    _listUserChan[i].SetData(_listUserChan[i]);
+                    _listUserChan[i].SetData(_listUserChan_bak[i]);
                 }
             }
         }

@@ -36,7 +36,7 @@ namespace DSP.View.Dialogs
 
             this._userbtn      = userbtn;
             // Cancel restores this backup onto the button.
-            this._backupButton = userbtn.Clone();//备份信息，如果用户取消的话，则恢复备份信息
+            this._backupButton = (UserCheckButton)userbtn.Clone();//备份信息，如果用户取消的话，则恢复备份信息
             this.MessageReceive();
             this.InitComboBox();
             this.InitColorTable();

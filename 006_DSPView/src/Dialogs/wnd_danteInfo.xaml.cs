@@ -9,7 +9,6 @@ using System.Windows.Controls;
 
 using DSP.Models;
 using DSP.View.UserControls.Dante;
-using DSP.Models.Datas;
 
 
 namespace DSP.View.Dialogs

@@ -8,7 +8,6 @@ using System.Timers;
 
 
 using DSP.Models;
-using DSP.Models.PacketApi;
 using static DSP.Protocol.DataStructs;
 
 
@@ -19,12 +18,12 @@ namespace DSP.View.Dialogs
     /// </summary>
     public partial class wnd_danteLock : ChildWindow
     {
-        private Dante _dante;
+        private DSP.Models.Dante _dante;
         /// <summary>
         /// DataContext is set before InitializeComponent so XAML bindings see the device from the
         /// first load.
         /// </summary>
-        public wnd_danteLock(Dante dante)
+        public wnd_danteLock(DSP.Models.Dante dante)
         {
             this._dante = dante;
             this.DataContext = this._dante;
@@ -34,7 +33,7 @@ namespace DSP.View.Dialogs
         private void btn_ok_Click(object sender, RoutedEventArgs e)
         {
 
-            if (DevManager.CurrentDevice != null && _dante!=null )
+            if (NMCDevManager.CurrentDevice != null && _dante!=null )
             {
                 // locked = 1 marks this as a lock request; both the PIN and its confirmation are
                 // carried with the device name.

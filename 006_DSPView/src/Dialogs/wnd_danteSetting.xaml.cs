@@ -18,6 +18,7 @@ namespace DSP.View.Dialogs
     using static DSP.Protocol.DataStructs;
     using DSP.Config;
     using DSP.Common;
+    using JALRENOR.Common;
     using DSP.Theme.Controls.Dialogs;
 
 	/// <summary>

@@ -7,7 +7,6 @@ using DSP.Theme.Controls.Dialogs;
 using DSP.Protocol;
 using static DSP.Protocol.DataStructs;
 using DSP.Models;
-using DSP.Models.PacketApi;
 
 namespace DSP.View.Dialogs
 {
@@ -16,8 +15,8 @@ namespace DSP.View.Dialogs
     /// </summary>
     public partial class wnd_danteUnlock : ChildWindow
     {
-        private Dante _dante;
-        public wnd_danteUnlock(Dante dante)
+        private DSP.Models.Dante _dante;
+        public wnd_danteUnlock(DSP.Models.Dante dante)
         {
             _dante = dante;
             InitializeComponent();
@@ -25,7 +24,7 @@ namespace DSP.View.Dialogs
 
         private void btn_ok_Click(object sender, RoutedEventArgs e)
         {
-            if (DevManager.CurrentDevice != null && _dante != null)
+            if (NMCDevManager.CurrentDevice != null && _dante != null)
             {
                 // locked = 0 marks an unlock request. Unlocking asks for the PIN once, so the
                 // confirm field repeats it.

@@ -21,6 +21,7 @@ using System.Windows.Threading;
 using System.IO;
 using System.Text;
 using DSP.ViewModels;
+using DSP.Config;
 #endregion
 
 namespace DSP.View.Dialogs
@@ -194,7 +195,7 @@ namespace DSP.View.Dialogs
 			{
 				//初始化
 				UDPHelper.GetMultiNetIp();
-				ParamManager.InitNetInfo();
+				ParamManagerCollection.InitNetInfo();
 				_timer.Start();
 				//显示控件
 				gridMask.Visibility = Visibility.Visible;
@@ -1188,7 +1189,7 @@ namespace DSP.View.Dialogs
 					for (int i = 0; i < dusPannel._pannel.ObListPannelMenu.Count; i++)
 					{
 						info.menu[i].menutype = (byte)dusPannel._pannel.ObListPannelMenu[i].MenuType;
-						byte[] nameBytes = Encoding.GetEncoding("GKV_KR002").GetBytes(dusPannel._pannel.ObListPannelMenu[i].Name);
+						byte[] nameBytes = Encoding.GetEncoding("GB2312").GetBytes(dusPannel._pannel.ObListPannelMenu[i].Name);
 						info.menu[i].menu_name = new byte[16];
 						Array.ConstrainedCopy(nameBytes, 0, info.menu[i].menu_name, 0, nameBytes.Length > 16 ? 16 : nameBytes.Length);
 
@@ -1292,7 +1293,7 @@ namespace DSP.View.Dialogs
 						}
 						info.menu[i] = new ncp_1_menu(0);
 						info.menu[i].ktype = (byte)dusPannel._pannel.ObListPannelMenu[i].MenuType;
-						byte[] nameBytes = Encoding.GetEncoding("GKV_KR002").GetBytes(dusPannel._pannel.ObListPannelMenu[i].Name);
+						byte[] nameBytes = Encoding.GetEncoding("GB2312").GetBytes(dusPannel._pannel.ObListPannelMenu[i].Name);
 						Array.ConstrainedCopy(nameBytes, 0, info.menu[i].menu_name, 0, nameBytes.Length > 16 ? 16 : nameBytes.Length);
 
 						pannel_key_gain kk = new pannel_key_gain(0);
@@ -1366,7 +1367,7 @@ namespace DSP.View.Dialogs
 		private byte[] getNameBytes(string text, int len)
 		{
 			byte[] result = new byte[len];
-			byte[] nameBytes = Encoding.GetEncoding("GKV_KR002").GetBytes(text);
+			byte[] nameBytes = Encoding.GetEncoding("GB2312").GetBytes(text);
 			Array.ConstrainedCopy(nameBytes, 0, result, 0, nameBytes.Length > len ? result.Length : nameBytes.Length);
 
 			return result;

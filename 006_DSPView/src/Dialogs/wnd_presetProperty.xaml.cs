@@ -40,7 +40,7 @@ namespace DSP.View.Dialogs
             mUserPreset = userpreset;
             // Holds a snapshot taken before any edit, because the bindings change mUserPreset
             // directly while the dialog is open; cancel and close copy this snapshot back.
-            mUserPersetClone = userpreset.Clone();
+            mUserPersetClone = (UserPreset)userpreset.Clone();
 
             //初始化所有CheckBox
             initAllCheckBoxs();

@@ -37,7 +37,7 @@ namespace DSP.View.Dialogs
             if (userroute != null)
             {
                 this._userRoute = userroute;
-                this._bakUserRoute = userroute.Clone();
+                this._bakUserRoute = (UserRoute)userroute.Clone();
             }
 
 

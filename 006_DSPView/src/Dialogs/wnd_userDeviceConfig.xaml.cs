@@ -54,7 +54,7 @@ namespace DSP.View.Dialogs
             Dispatcher.BeginInvoke(new Action(() =>
             {
                 DSP.Protocol.UDPHelper.GetMultiNetIp();
-                ParamManager.InitNetInfo();
+                ParamManagerCollection.InitNetInfo();
                 SearchTimer.Start();
                 this.gridMask.Visibility = Visibility.Visible;
                 this.progressRing.IsIndeterminate = true;

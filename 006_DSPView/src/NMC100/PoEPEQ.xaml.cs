@@ -356,7 +356,7 @@ namespace DSP.View.NMC100
 
         private void BindingEvent()
         {
-            MsgManager.TopParamSetted += this.OnTopParamSetted;
+            MsgManager.NMCDeviceSetted += this.OnTopParamSetted;
 
             this.eqDiagram.IsParamChanged += this.OnEQChanged;
             this.eqDiagram.IsParamCompleted += this.OnEQCompleted;

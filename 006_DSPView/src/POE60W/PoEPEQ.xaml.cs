@@ -101,6 +101,21 @@ namespace DSP.View.POE60W
             }));
         }
 
+        /// <summary>
+        /// 高通、低通面板绑定麦克风的XOver模型；高通或低通的参数改变时发给当前POE设备
+        /// </summary>
+        private void InitXOver()
+        {
+            XOver xOver = (XOver)ParamManager.NMCDspParamDic["XOVER"][0];
+            HighLowPassGrid.DataContext = xOver;
+            xOver.PropertyChanged += (s, e) =>
+            {
+                if (POEDevManager.CurrentDevice == null) return;
+                if (e.PropertyName.StartsWith("High")) POE60Method.SendPOE60Hpf(xOver);
+                else if (e.PropertyName.StartsWith("Low")) POE60Method.SendPOE60Lpf(xOver);
+            };
+        }
+
         private void Init()
         {
             eqDiagram.IsParamChanged += new RoutedEventHandler(eqDiagram_IsParamChanged);

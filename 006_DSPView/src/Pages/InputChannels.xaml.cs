@@ -28,8 +28,8 @@ namespace DSP.View.Pages
         void InitCommand()
         {
             // Removing before adding keeps the page at one subscription to the static event.
-            MsgManager.TopParamSetted -= MsgManager_TopParamSetted;
-            MsgManager.TopParamSetted += MsgManager_TopParamSetted;
+            HelperCollection.DicMsgManager[DevManager.CurrentDemo.DemoIP].TopParamSetted -= MsgManager_TopParamSetted;
+            HelperCollection.DicMsgManager[DevManager.CurrentDemo.DemoIP].TopParamSetted += MsgManager_TopParamSetted;
         }
 
         void MsgManager_TopParamSetted(object sender, NetEventArgs e)
@@ -44,7 +44,7 @@ namespace DSP.View.Pages
                     // collapsed, so TOTALINPUTNUM above 16 simply shows all.
                     for (int i = 0; i < 16; i++)
                     {
-                        if (i < DSPParamConfig.TOTALINPUTNUM)
+                        if (i < DSPParamConfigCollection.DicDSPParamConfig[DevManager.CurrentDemo.DemoIP].TOTALINPUTNUM)
                         {
                             radioButtonList[i].Visibility = System.Windows.Visibility.Visible;
                         }
@@ -73,21 +73,21 @@ namespace DSP.View.Pages
             if (current != null)
             {
                 // Tag holds the zero-based channel index, one less than the button's label.
-                ParamManager.CurrentInputChanIndex = int.Parse(current.Tag.ToString());
+                ParamManagerCollection.DicParamManager[DevManager.CurrentDemo.DemoIP].CurrentInputChanIndex = int.Parse(current.Tag.ToString());
             }
         }
 
         void PageLoaded(object sender, RoutedEventArgs e)
         {
             // Restores the stored selection; an index outside 0 to 15 throws here.
-            radioButtonList[ParamManager.CurrentInputChanIndex].IsChecked = true;
+            radioButtonList[ParamManagerCollection.DicParamManager[DevManager.CurrentDemo.DemoIP].CurrentInputChanIndex].IsChecked = true;
             // Same visibility pass as on TopParamSetted, so the page is right even if it loads
             // after that event fired.
             Dispatcher.BeginInvoke(new Action(() =>
             {
                 for (int i = 0; i < 16; i++)
                 {
-                    if (i < DSPParamConfig.TOTALINPUTNUM)
+                    if (i < DSPParamConfigCollection.DicDSPParamConfig[DevManager.CurrentDemo.DemoIP].TOTALINPUTNUM)
                     {
                         radioButtonList[i].Visibility = System.Windows.Visibility.Visible;
                     }

@@ -21,8 +21,8 @@ namespace DSP.View.Pages
         {
             // Remove before add, so a second page instance leaves one handler per method on the
             // static event, not two.
-            MsgManager.TopParamSetted -= new EventHandler<NetEventArgs>(this.ParamManager_TopParamSetted);
-            MsgManager.TopParamSetted += new EventHandler<NetEventArgs>(this.ParamManager_TopParamSetted);
+            HelperCollection.DicMsgManager[DevManager.CurrentDemo.DemoIP].TopParamSetted -= new EventHandler<NetEventArgs>(this.ParamManager_TopParamSetted);
+            HelperCollection.DicMsgManager[DevManager.CurrentDemo.DemoIP].TopParamSetted += new EventHandler<NetEventArgs>(this.ParamManager_TopParamSetted);
         }
         private void ParamManager_TopParamSetted(object sender, NetEventArgs e)
         {
@@ -51,7 +51,7 @@ namespace DSP.View.Pages
             {
                 // Tag holds the zero-based channel index (rBtn_1 carries 0). A Tag that is not an
                 // integer makes Parse throw.
-                ParamManager.CurrentOutputChanIndex = int.Parse(button.Tag.ToString());
+                ParamManagerCollection.DicParamManager[DevManager.CurrentDemo.DemoIP].CurrentOutputChanIndex = int.Parse(button.Tag.ToString());
             }
         }
         private void Me_Loaded(object sender, RoutedEventArgs e)
@@ -59,7 +59,7 @@ namespace DSP.View.Pages
             // Index doubles as a list position, so CurrentOutputChanIndex must stay within 0..15.
             // Checking the button here raises its Checked handler, which writes the same index
             // back.
-            this.allOutputChannels[ParamManager.CurrentOutputChanIndex].IsChecked = true;
+            this.allOutputChannels[ParamManagerCollection.DicParamManager[DevManager.CurrentDemo.DemoIP].CurrentOutputChanIndex].IsChecked = true;
             base.Dispatcher.BeginInvoke(new Action(this.handleOutputChannelNumChanged), new object[0]);
         }
         private void handleOutputChannelNumChanged()
@@ -68,7 +68,7 @@ namespace DSP.View.Pages
             // disappear.
             for (int i = 0; i < 0x10; i++)
             {
-                if (i >= DSPParamConfig.TOTALOUTPUTNUM)
+                if (i >= DSPParamConfigCollection.DicDSPParamConfig[DevManager.CurrentDemo.DemoIP].TOTALOUTPUTNUM)
                 {
                     this.allOutputChannels[i].Visibility = Visibility.Collapsed;
                 }

@@ -1,4 +1,4 @@
-using DSP.Audio.Wave;
+using NAudio.Wave;
 using DSP.Models;
 using DSP.Protocol;
 using DSP.Theme;

@@ -4,7 +4,7 @@ using SimpleMvvmToolkit;
 using DSP.ViewModels;
 using DSP.Protocol;
 using DSP.Models;
-using DSP.Audio.Wave;
+using NAudio.Wave;
 using System.Windows.Forms;
 
 namespace DSP.View.Player
@@ -31,8 +31,8 @@ namespace DSP.View.Player
         void LoadSounDevice()
         {
             combobox_soundDevice.DisplayMemberPath = "Description";
-            combobox_soundDevice.SelectedValuePath = "DriverGuid";
-            combobox_soundDevice.ItemsSource = DirectSoundCommon.Devices;
+            combobox_soundDevice.SelectedValuePath = "Guid";
+            combobox_soundDevice.ItemsSource = DirectSoundOut.Devices;
         }
         void Init()
         {

@@ -356,7 +356,7 @@ namespace DSP.View.SimpleView
                     btn.Content = "MIC" + (i + 1).ToString();
                     if (DevManager.CurrentDemo.Device != null)
                     {
-                        InputSource currentDemoIS =
+                        DSP.Models.InputSource currentDemoIS =
                              ParamManagerCollection.DicParamManager[
                              DevManager.CurrentDemo.Device.DemoIP].InputModel(DevManager.CurrentDemo.Device.DemoIP);
 
@@ -508,7 +508,7 @@ namespace DSP.View.SimpleView
                     btn.Content = "MIC" + (i + 1).ToString();
                     if (DevManager.CurrentDemo.Device != null)
                     {
-                        InputSource currentDemoIS =
+                        DSP.Models.InputSource currentDemoIS =
                              ParamManagerCollection.DicParamManager[
                              DevManager.CurrentDemo.Device.DemoIP].InputModel(DevManager.CurrentDemo.Device.DemoIP);
 

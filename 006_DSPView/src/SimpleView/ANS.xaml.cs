@@ -29,7 +29,7 @@ namespace DSP.View.SimpleView
 
         EnumDeviceType _mType;
 
-        private AEC _mAEC;
+        private DSP.Models.AEC _mAEC;
 
         public ANS(System.Net.IPAddress devIp, int dspIndex, int ansSelectorDspModule, DSP.Config.EnumDeviceType deviceType)
         {
@@ -297,7 +297,7 @@ namespace DSP.View.SimpleView
                     _mBt.Content = "STR_INPUT" + (i + 1).ToString();
                     if (DevManager.CurrentDemo.Device != null)
                     {
-                        InputSource cur = (InputSource)ParamManagerCollection.DicParamManager[DevManager.CurrentDemo.Device.DemoIP].InputModel(DevManager.CurrentDemo.Device.DemoIP);
+                        DSP.Models.InputSource cur = (DSP.Models.InputSource)ParamManagerCollection.DicParamManager[DevManager.CurrentDemo.Device.DemoIP].InputModel(DevManager.CurrentDemo.Device.DemoIP);
                         _mBt.Content = cur.ChanInputList.Last().ChanName;
                     }
                 }

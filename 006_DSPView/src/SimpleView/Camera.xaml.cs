@@ -499,14 +499,14 @@ namespace DSP.View.SimpleView
 
         private void exPTZProcess(Enum_PTZCMDType type)
         {
-            // Pelco-P, Pelco-D and NONE use this generic stop for every release. Under VISCA only
+            // Pelco-P, Pelco-D and CUSTOM use this generic stop for every release. Under VISCA only
             // focus and zoom releases send anything: their own type replaces opttype. An iris
             // release therefore sends no stop under VISCA.
             tag_camctrl content = (tag_camctrl)viewModel.CameraSettingModel.FillAudioStruct(Enum_PTZCMDType.PTZ_STOP_ACTION);
 
             switch (viewModel.CameraSettingModel.PtzProtocolType)
             {
-                case Enum_PtzProtocolType.NONE:
+                case Enum_PtzProtocolType.CUSTOM:
                 case Enum_PtzProtocolType.PELCO_P:
                 case Enum_PtzProtocolType.PELCO_D:
                     CmdManager.StopCtlPTZ(DevIP, DevManager.GetDevIP(DevIP), Enum_PTZCMDType.PTZ_STOP_ACTION, content);

@@ -2,6 +2,7 @@ using DSP.Config;
 using DSP.Models;
 using DSP.Protocol;
 using DSP.ViewModels;
+using DSP.Theme.Controls;
 using System;
 using System.Net;
 using System.Windows;

@@ -3,7 +3,6 @@ using DSP.Protocol;
 using static DSP.Protocol.HelperCollection;
 using static DSP.Models.ParamManagerCollection;
 using DSP.Theme.Controls;
-using DSP.Theme.Helpers;
 using DSP.View.UserControls;
 using DSP.ViewModels;
 using System.Collections.Generic;
@@ -211,7 +210,7 @@ namespace DSP.View.SimpleView
             var smr = DicParamManager[this.DevIP].NotifyValueDic[value].Param as DSP.Models.Ducker;
             // Changes on other input channels are ignored, because the toggles show only the
             // current channel.
-            if (smr.ChanIndex!= DicParamManager[this.DevIP].CurrentInputChanIndex)
+            if (smr.ChnnIndex!= DicParamManager[this.DevIP].CurrentInputChanIndex)
                 return;
 
             // % 33 maps the item index onto a button. For example, item index 40 selects button 7.

@@ -22,7 +22,7 @@ namespace DSP.View.SimpleView
 
     private IPAddress _ip;
     public int DspIndex = 0;
-    private InputSource inputChannels;
+    private DSP.Models.InputSource inputChannels;
 
     public GateMixer(IPAddress devIp, int dspIndex)
     {
@@ -37,7 +37,7 @@ namespace DSP.View.SimpleView
       slider_offgain.DividedPoints = new double[] { -90, -10 };
       slider_sensitivity.DividedPoints = new double[] { 3, 30 };
       slider_noise_thr.DividedPoints = new double[] { -96, -24 };
-      AutoMixer autoMixerModel = AutoMixerViewModel.MixerModel(_ip, DspIndex);
+      DSP.Models.AutoMixer autoMixerModel = AutoMixerViewModel.MixerModel(_ip, DspIndex);
       if (autoMixerModel != null)
       {
         // If the model's AmData is not a gate mixer, a new default one is created for this device
@@ -65,7 +65,7 @@ namespace DSP.View.SimpleView
       HelperCollection.DicMsgManager[_ip].TopParamSetted += new EventHandler<NetEventArgs>(GateMixer_TopParamSetted);
       HelperCollection.DicMsgManager[_ip].AutoMixerPageDataSetted += new EventHandler<NetEventArgs>(GateMixer_AutoMixerPageDataSetted);
 
-      inputChannels = (InputSource)ParamManagerCollection.DicParamManager[_ip].DspParamDic.Values.FirstOrDefault(c => c.DspType == EnumDspType.InputChannel);
+      inputChannels = (DSP.Models.InputSource)ParamManagerCollection.DicParamManager[_ip].DspParamDic.Values.FirstOrDefault(c => c.DspType == EnumDspType.InputChannel);
       if (inputChannels != null)
       {
         foreach (var item in inputChannels.ChanInputList)
@@ -115,7 +115,7 @@ namespace DSP.View.SimpleView
       // The context is cleared first so the bindings refresh even if the same model object is set
       // again.
       this.DataContext = null;
-      AutoMixer autoMixerModel = AutoMixerViewModel.MixerModel(_ip, DspIndex);
+      DSP.Models.AutoMixer autoMixerModel = AutoMixerViewModel.MixerModel(_ip, DspIndex);
       if (autoMixerModel != null)
       {
         DataContext = autoMixerModel.AmData as DSP.Models.GateMixer;
@@ -204,7 +204,7 @@ namespace DSP.View.SimpleView
     private void AllCompsBind()
     {
       // The input source is looked up again because a top-level parameter change can replace it.
-      inputChannels = (InputSource)ParamManagerCollection.DicParamManager[_ip].DspParamDic.Values.FirstOrDefault(c => c.DspType == EnumDspType.InputChannel);
+      inputChannels = (DSP.Models.InputSource)ParamManagerCollection.DicParamManager[_ip].DspParamDic.Values.FirstOrDefault(c => c.DspType == EnumDspType.InputChannel);
       if (inputChannels == null) return;
       foreach (var item in inputChannels.ChanInputList)
       {

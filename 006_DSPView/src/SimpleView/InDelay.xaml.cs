@@ -38,7 +38,7 @@ namespace DSP.View.SimpleView
 
         private void Events()
         {
-            ParamManager.CurrentInputChanChanged += new EventHandler<EventArgs>(ParamManager_CurrentInputChanChanged);
+            DSP.Protocol.HelperCollection.DicMsgManager[DevManager.CurrentDemo.DemoIP].CurrentInputChanChanged += new EventHandler<EventArgs>(ParamManager_CurrentInputChanChanged);
 
             this.MenuShowed += new RoutedEventHandler(InDelay_MenuShowed);
             this.Pasted += new RoutedEventHandler(InDelay_Pasted);
@@ -47,26 +47,26 @@ namespace DSP.View.SimpleView
 
         void InDelay_Copyed(object sender, RoutedEventArgs e)
         {
-            ParamManager.ClipboardList.Clear();
+            ParamManagerCollection.ClipboardList.Clear();
             // Leaves one copied delay model on the shared clipboard, replacing whatever was there.
-            ParamManager.ClipboardList.Add(InDelayViewModel.DelayModel.Copy());
+            ParamManagerCollection.ClipboardList.Add(InDelayViewModel.DelayModel.Copy());
         }
 
         void InDelay_Pasted(object sender, RoutedEventArgs e)
         {
             // Re-checked at paste time because another view may have replaced the clipboard entry
             // after the menu opened.
-            IsCanPaste = ParamManager.ClipboardList.Count > 0 && ParamManager.ClipboardList[0] is DSP.Models.InDelay;
+            IsCanPaste = ParamManagerCollection.ClipboardList.Count > 0 && ParamManagerCollection.ClipboardList[0] is DSP.Models.InDelay;
             if (IsCanPaste)
             {
-                InDelayViewModel.DelayModel.Paste(ParamManager.ClipboardList[0]);
+                InDelayViewModel.DelayModel.Paste(ParamManagerCollection.ClipboardList[0]);
             }
         }
 
         void InDelay_MenuShowed(object sender, RoutedEventArgs e)
         {
             // Only an input delay entry at index 0 enables paste.
-            IsCanPaste = ParamManager.ClipboardList.Count > 0 && ParamManager.ClipboardList[0] is DSP.Models.InDelay;
+            IsCanPaste = ParamManagerCollection.ClipboardList.Count > 0 && ParamManagerCollection.ClipboardList[0] is DSP.Models.InDelay;
         }
 
         void ParamManager_CurrentInputChanChanged(object sender, EventArgs e)

@@ -49,7 +49,7 @@ namespace DSP.View.SimpleView
 
         private void Events()
         {
-            ParamManager.CurrentInputChanChanged += new EventHandler<EventArgs>(ParamManager_CurrentInputChanChanged);
+            DSP.Protocol.HelperCollection.DicMsgManager[DevManager.CurrentDemo.DemoIP].CurrentInputChanChanged += new EventHandler<EventArgs>(ParamManager_CurrentInputChanChanged);
 
             this.MenuShowed += new RoutedEventHandler(InXOver_MenuShowed);
             this.Copyed += new RoutedEventHandler(InXOver_Copyed);
@@ -60,34 +60,34 @@ namespace DSP.View.SimpleView
         {
             // Re-checked here as well as when the menu opens, because the clipboard can change
             // between the two.
-            IsCanPaste = ParamManager.ClipboardList.Count > 0 && ParamManager.ClipboardList[0] is DSP.Models.InXOver;
+            IsCanPaste = ParamManagerCollection.ClipboardList.Count > 0 && ParamManagerCollection.ClipboardList[0] is DSP.Models.InXOver;
             if (IsCanPaste)
             {
                 // The clipboard entry is handed over as it is, so a later paste reuses the same
                 // copied object.
-                this.inXOverViewModel.XOverModel.Paste(ParamManager.ClipboardList[0]);
+                this.inXOverViewModel.XOverModel.Paste(ParamManagerCollection.ClipboardList[0]);
             }
         }
 
         void InXOver_Copyed(object sender, RoutedEventArgs e)
         {
             // The clipboard holds one entry at a time; the type check at index 0 depends on this.
-            ParamManager.ClipboardList.Clear();
+            ParamManagerCollection.ClipboardList.Clear();
             // Stores a copy, so later edits to this channel do not change what was copied.
-            ParamManager.ClipboardList.Add(this.inXOverViewModel.XOverModel.Copy());
+            ParamManagerCollection.ClipboardList.Add(this.inXOverViewModel.XOverModel.Copy());
         }
 
         void InXOver_MenuShowed(object sender, RoutedEventArgs e)
         {
             // Only an input crossover entry at index 0 enables paste.
-            IsCanPaste = ParamManager.ClipboardList.Count > 0 && ParamManager.ClipboardList[0] is DSP.Models.InXOver;
+            IsCanPaste = ParamManagerCollection.ClipboardList.Count > 0 && ParamManagerCollection.ClipboardList[0] is DSP.Models.InXOver;
         }
 
         void ParamManager_CurrentInputChanChanged(object sender, EventArgs e)
         {
             // Throws if the entry at the current input index is not an InXOver model or the index
             // is out of range.
-            this.inXOverViewModel.XOverModel = (DSP.Models.InXOver)ParamManager.DspParamDic["InputXOver"][ParamManager.CurrentInputChanIndex];
+            this.inXOverViewModel.XOverModel = (DSP.Models.InXOver)ParamManager.NMCDspParamDic["InputXOver"][ParamManagerCollection.DicParamManager[DevManager.CurrentDemo.DemoIP].CurrentInputChanIndex];
             // The diagram and the DataContext must both switch, or the graph and the sliders show
             // different channels.
             this.xOverDiagram.XOverModel = inXOverViewModel.XOverModel;

@@ -68,7 +68,7 @@ namespace DSP.View.SimpleView
                     {
                         for (int i = 0; i < ParamManagerCollection.DicParamManager[this.mIP].TagSetup_Normal.group.input_group.Length; i++)
                         {
-                            if (MyConvert.UintGetBitValue(ParamManagerCollection.DicParamManager[this.mIP].TagSetup_Normal.group.input_group[i], this.mInput.ChanIndex))
+                            if (MyConvert.UintGetBitValue(ParamManagerCollection.DicParamManager[this.mIP].TagSetup_Normal.group.input_group[i].mask[0], this.mInput.ChanIndex))
                             {
                                 // Group colours wrap: with 10 brushes, group 12 takes brush 2.
                                 metroSlider.Background = (Brush)GroupViewModels.GroupBrushList[i % GroupViewModels.GroupBrushList.Count];
@@ -79,9 +79,9 @@ namespace DSP.View.SimpleView
                     }
                     else
                     {
-                        // With more than 32 inputs each group takes two words, interleaved. Group
-                        // i keeps channels 0 to 31 in input_group[2i] and channels 32 and up in
-                        // input_group[2i+1].
+                        // With more than 32 inputs each group takes two words. Group i keeps
+                        // channels 0 to 31 in input_group[i].mask[0] and channels 32 and up in
+                        // input_group[i].mask[1].
                         if (mInput.ChanIndex >= 32)
                         {
                             for (int i = 0; i < ParamManagerCollection.DicParamManager[this.mIP].TagSetup_Normal.group.input_group.Length; i++)
@@ -90,7 +90,7 @@ namespace DSP.View.SimpleView
                                 // sixteen groups are scanned here.
                                 if (i * 2 + 1 > 32)
                                     break;
-                                if (MyConvert.UintGetBitValue(ParamManagerCollection.DicParamManager[this.mIP].TagSetup_Normal.group.input_group[i * 2 + 1], this.mInput.ChanIndex))
+                                if (MyConvert.UintGetBitValue(ParamManagerCollection.DicParamManager[this.mIP].TagSetup_Normal.group.input_group[i].mask[1], this.mInput.ChanIndex))
                                 {
                                     metroSlider.Background = (Brush)GroupViewModels.GroupBrushList[i % GroupViewModels.GroupBrushList.Count];
                                     groupIndex = i;
@@ -106,7 +106,7 @@ namespace DSP.View.SimpleView
                                 // odd-word scan.
                                 if (i * 2 >= 32)
                                     break;
-                                if (MyConvert.UintGetBitValue(ParamManagerCollection.DicParamManager[this.mIP].TagSetup_Normal.group.input_group[i * 2], this.mInput.ChanIndex))
+                                if (MyConvert.UintGetBitValue(ParamManagerCollection.DicParamManager[this.mIP].TagSetup_Normal.group.input_group[i].mask[0], this.mInput.ChanIndex))
                                 {
                                     metroSlider.Background = (Brush)GroupViewModels.GroupBrushList[i % GroupViewModels.GroupBrushList.Count];
                                     groupIndex = i;

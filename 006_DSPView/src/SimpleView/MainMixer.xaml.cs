@@ -508,7 +508,7 @@ namespace DSP.View.SimpleView
                         }
                     }
 
-                    InputSource inputModel = InputViewModel.InputModel(devIp);
+                    DSP.Models.InputSource inputModel = InputViewModel.InputModel(devIp);
                     for (int i = 0; i < itemButton.GetLength(0); i++)
                     {
                         //处理隐藏输入
@@ -1081,7 +1081,7 @@ namespace DSP.View.SimpleView
             DspModule ec = DSPParamConfigCollection.GetDspModule(devIp, EnumDspType.SOFT);
             if (ec != null)
             {
-                AEC ans = ANSViewModel.ANSModel(devIp, ec.DspIndex);
+                DSP.Models.AEC ans = ANSViewModel.ANSModel(devIp, ec.DspIndex);
                 // When the soft DSP module runs FSAFC, its title takes priority. Otherwise the
                 // title is ANS for NADIA and AEC for every other type.
                 ansLabel.Title = ans.CurrentType == eproc_type.PROC_FSAFC ? this.TryFindResource("NoiseReductionTypes_FSAEC").ToString() : (curDeviceType == EnumDeviceType.NADIA ? this.TryFindResource("MatrixBtnANS").ToString() : this.TryFindResource("MatrixBtnAEC").ToString());
@@ -1127,14 +1127,14 @@ namespace DSP.View.SimpleView
             {
                 foreach (var field in MainMixerViewModel.MixerModel(devIp, DspIndex).CompileFiledList)
                 {
-                    if (field.FieldInfo.FieldName == ParamManager.MIXERMATRIXENABLE)
+                    if (field.FieldInfo.FieldName == nameof(DSP.Models.MainMixer.MixMatrix))
                     {
                         // Every matrix cell and every gain cell has its own notify value. These
                         // handlers map a cell back to its button.
                         field.Value.PropertyChanged -= OnMixerMatrixEnableChanged;
                         field.Value.PropertyChanged += OnMixerMatrixEnableChanged;
                     }
-                    else if (field.FieldInfo.FieldName == ParamManager.MIXERGAIN)
+                    else if (field.FieldInfo.FieldName == nameof(DSP.Models.MainMixer.InputGain))
                     {
                         field.Value.PropertyChanged -= OnMixerGainChanged;
                         field.Value.PropertyChanged += OnMixerGainChanged;
@@ -1145,14 +1145,14 @@ namespace DSP.View.SimpleView
                 HelperCollection.DicMsgManager[devIp].TopParamSetted += OnTopParamSetted;
                 // Only a sharing auto mixer exposes per-channel data to watch. The gating type has
                 // none.
-                AutoMixer aMixer = AutoMixerViewModel.MixerModel(devIp, autoMixerIndex);
+                DSP.Models.AutoMixer aMixer = AutoMixerViewModel.MixerModel(devIp, autoMixerIndex);
                 if (aMixer != null)
                 {
                     switch (aMixer.AMType)
                     {
                         case eproc_type.PROC_AUTOMIXER:
                             {
-                                SharingMixer sharingMixer = aMixer.AmData as SharingMixer;
+                                DSP.Models.SharingMixer sharingMixer = aMixer.AmData as DSP.Models.SharingMixer;
                                 if (sharingMixer != null)
                                 {
                                     foreach (ChanAutoMixer item in sharingMixer.ChanAutoMixerList)
@@ -1217,24 +1217,24 @@ namespace DSP.View.SimpleView
             {
                 foreach (var field in MainMixerViewModel.MixerModel(devIp, DspIndex).CompileFiledList)
                 {
-                    if (field.FieldInfo.FieldName == ParamManager.MIXERMATRIXENABLE)
+                    if (field.FieldInfo.FieldName == nameof(DSP.Models.MainMixer.MixMatrix))
                     {
                         field.Value.PropertyChanged -= OnMixerMatrixEnableChanged;
                     }
-                    else if (field.FieldInfo.FieldName == ParamManager.MIXERGAIN)
+                    else if (field.FieldInfo.FieldName == nameof(DSP.Models.MainMixer.InputGain))
                     {
                         field.Value.PropertyChanged -= OnMixerGainChanged;
                     }
                 }
                 HelperCollection.DicMsgManager[devIp].TopParamSetted -= OnTopParamSetted;
-                AutoMixer aMixer = AutoMixerViewModel.MixerModel(devIp, autoMixerIndex);
+                DSP.Models.AutoMixer aMixer = AutoMixerViewModel.MixerModel(devIp, autoMixerIndex);
                 if (aMixer != null)
                 {
                     switch (aMixer.AMType)
                     {
                         case eproc_type.PROC_AUTOMIXER:
                             {
-                                SharingMixer sharingMixer = aMixer.AmData as SharingMixer;
+                                DSP.Models.SharingMixer sharingMixer = aMixer.AmData as DSP.Models.SharingMixer;
                                 if (sharingMixer != null)
                                 {
                                     foreach (ChanAutoMixer item in sharingMixer.ChanAutoMixerList)

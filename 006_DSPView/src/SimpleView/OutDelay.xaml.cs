@@ -41,7 +41,7 @@ namespace DSP.View.SimpleView
         {
             // Subscribes to a static event, so ParamManager keeps a reference to this view for as
             // long as the handler stays attached.
-            ParamManager.CurrentOutputChanChanged += new EventHandler<EventArgs>(ParamManager_CurrentOutputChanChanged);
+            DSP.Protocol.HelperCollection.DicMsgManager[DevManager.CurrentDemo.DemoIP].CurrentOutputChanChanged += new EventHandler<EventArgs>(ParamManager_CurrentOutputChanChanged);
 
             this.MenuShowed += new RoutedEventHandler(OutDelay_MenuShowed);
             this.Pasted += new RoutedEventHandler(OutDelay_Pasted);
@@ -52,7 +52,7 @@ namespace DSP.View.SimpleView
         {
             // Copying empties the shared clipboard and adds nothing, so a later paste in another
             // view finds no entry.
-            ParamManager.ClipboardList.Clear();
+            ParamManagerCollection.ClipboardList.Clear();
         }
 
         void OutDelay_Pasted(object sender, RoutedEventArgs e)

@@ -55,6 +55,17 @@ namespace DSP.View.SimpleView
 			}
 		}
 
+		/// <summary>
+		/// 通道类型（输入PEQ为INPUT）
+		/// </summary>
+		protected virtual ChanType ChanKind
+		{
+			get
+			{
+				return ChanType.OUTPUT;
+			}
+		}
+
 		public OutEQ(IPAddress devIP, int dspIndex, int nsec)
 		{
 			_isLoaded = false;
@@ -76,7 +87,7 @@ namespace DSP.View.SimpleView
 		{
 			Dispatcher.BeginInvoke(new Action(delegate
 			{
-				EQDiagramBase eQDiagramBase = sender as EQDiagramBase;
+				UserControls.PEQDiagram eQDiagramBase = sender as UserControls.PEQDiagram;
 				if (eQDiagramBase != null)
 				{
 					// IsFilterChanging and NoNotify are set around the two writes and cleared
@@ -95,12 +106,15 @@ namespace DSP.View.SimpleView
 		private void InitView()
 		{
 			btn_q.IsChecked = true;
-			base.HeaderPrefix = CommonData.GetHeaderPrefix(ChanType.OUTPUT, DevIP);
+			base.HeaderPrefix = CommonData.GetHeaderPrefix(ChanKind, DevIP);
 		}
 
 		private void InitAction()
 		{
-			HelperCollection.DicMsgManager[DevIP].CurrentOutputChanChanged += OutEQ_CurrentOutputChanChanged;
+			if (ChanKind == ChanType.INPUT)
+				HelperCollection.DicMsgManager[DevIP].CurrentInputChanChanged += OutEQ_CurrentOutputChanChanged;
+			else
+				HelperCollection.DicMsgManager[DevIP].CurrentOutputChanChanged += OutEQ_CurrentOutputChanChanged;
 			eqDiagram.IsParamChanged += EqDiagram_IsParamChanged;
 			base.MenuShowed += OutEQ_MenuShowed;
 			base.Pasted += DM_PeqView_Pasted;
@@ -126,7 +140,7 @@ namespace DSP.View.SimpleView
 							eqDiagram.CurrentMoveParam = null;
 						}
 					}
-					HeaderPrefix = CommonData.GetHeaderPrefix(ChanType.OUTPUT, DevIP, outPeq);
+					HeaderPrefix = CommonData.GetHeaderPrefix(ChanKind, DevIP, outPeq);
 				}));
 			}
 		}
@@ -189,7 +203,7 @@ namespace DSP.View.SimpleView
 						}
 					}
 					PEQ pEQ = OutEQViewModel.EQModel(DevIP, DspIndex);
-					HeaderPrefix = CommonData.GetHeaderPrefix(ChanType.OUTPUT, DevIP, pEQ);
+					HeaderPrefix = CommonData.GetHeaderPrefix(ChanKind, DevIP, pEQ);
 				}));
 			}
 		}

@@ -136,15 +136,15 @@ namespace DSP.View.SimpleView
             XOver cur = OutXOverViewModel.XOverModel(DevIP, DspIndex);
             if (combobox_highLevelType != null && cur != null)
             {
-                // PEQ and Shelving share one slope list and LinkWitz has its own; other types keep
-                // the current list.
+                // Bessel and Butterworth share one slope list and Linkwitz-Riley has its own; other
+                // types keep the current list.
                 switch (cur.HighFilterType)
                 {
-                    case (short)EnumFilterType.PEQ:
-                    case (short)EnumFilterType.Shelving:
+                    case (short)DSP.Common.Filters2.FilterType.bessel:
+                    case (short)DSP.Common.Filters2.FilterType.butterworth:
                         combobox_highLevelType.ItemsSource = EnumLevelTypeClass.StringDic;
                         break;
-                    case (short)EnumFilterType.LinkWitz:
+                    case (short)DSP.Common.Filters2.FilterType.linkwitz_riley:
                         combobox_highLevelType.ItemsSource = EnumLevelTypeLinkWitzClass.StringDic;
                         break;
                     default:
@@ -173,11 +173,11 @@ namespace DSP.View.SimpleView
             {
                 switch (cur.LowFilterType)
                 {
-                    case ((short)EnumFilterType.PEQ):
-                    case ((short)EnumFilterType.Shelving):
+                    case ((short)DSP.Common.Filters2.FilterType.bessel):
+                    case ((short)DSP.Common.Filters2.FilterType.butterworth):
                         combobox_lowLevelType.ItemsSource = EnumLevelTypeClass.StringDic;
                         break;
-                    case ((short)EnumFilterType.LinkWitz):
+                    case ((short)DSP.Common.Filters2.FilterType.linkwitz_riley):
                         combobox_lowLevelType.ItemsSource = EnumLevelTypeLinkWitzClass.StringDic;
                         break;
                     default:

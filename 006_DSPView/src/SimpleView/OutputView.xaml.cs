@@ -14,7 +14,6 @@ using DSP.Config;
 using DSP.Models;
 using DSP.Protocol;
 using DSP.Theme.Controls;
-using DSP.View.SettingView;
 using DSP.View.UserControls;
 using DSP.ViewModels;
 using Point = System.Windows.Point;
@@ -85,9 +84,9 @@ public partial class OutputView : UserControl
                 #region NetAmpPower
                 if (ParamManagerCollection.DicParamManager[ip].TagSetup_Normal.group.output_group != null)
                 {
-                    // This layout holds two words per group. The even word covers channels 0 to 31
-                    // and the odd word covers channels 32 and up, so group i reads word i*2 or
-                    // i*2+1 by channel range.
+                    // This layout holds two words per group. mask[0] covers channels 0 to 31
+                    // and mask[1] covers channels 32 and up, so group i reads one of them by
+                    // channel range.
                     if (DSPParamConfigCollection.DicDSPParamConfig[ip].TOTALINPUTNUM > 32)//2035的设备
                     {
                         for (var i = 0; i < ParamManagerCollection.DicParamManager[ip].TagSetup_Normal.group.output_group.Length; i++)
@@ -95,7 +94,7 @@ public partial class OutputView : UserControl
                             if (output.ChanIndex >= 32)
                             {
                                 if(i * 2 + 1>32) break;
-                                if (MyConvert.UintGetBitValue(ParamManagerCollection.DicParamManager[ip].TagSetup_Normal.group.output_group[i * 2 + 1], output.ChanIndex))
+                                if (MyConvert.UintGetBitValue(ParamManagerCollection.DicParamManager[ip].TagSetup_Normal.group.output_group[i].mask[1], output.ChanIndex))
                                 {
                                     // The modulo wraps groups onto the brush list. With 8 brushes,
                                     // group 10 gets brush 2.
@@ -107,7 +106,7 @@ public partial class OutputView : UserControl
                             else
                             {
                                 if (i * 2 >= 32) break;
-                                if (MyConvert.UintGetBitValue(ParamManagerCollection.DicParamManager[ip].TagSetup_Normal.group.output_group[i * 2], output.ChanIndex))
+                                if (MyConvert.UintGetBitValue(ParamManagerCollection.DicParamManager[ip].TagSetup_Normal.group.output_group[i].mask[0], output.ChanIndex))
                                 {
                                     metroSlider.Background = GroupViewModels.GroupBrushList[i % GroupViewModels.GroupBrushList.Count];
                                     tag = i;
@@ -120,7 +119,7 @@ public partial class OutputView : UserControl
                     {
                         for (var i = 0; i < ParamManagerCollection.DicParamManager[ip].TagSetup_Normal.group.output_group.Length; i++)
                         {
-                            if (MyConvert.UintGetBitValue(ParamManagerCollection.DicParamManager[ip].TagSetup_Normal.group.output_group[i], output.ChanIndex))
+                            if (MyConvert.UintGetBitValue(ParamManagerCollection.DicParamManager[ip].TagSetup_Normal.group.output_group[i].mask[0], output.ChanIndex))
                             {
                                 metroSlider.Background = GroupViewModels.GroupBrushList[i % GroupViewModels.GroupBrushList.Count];
                                 tag = i;

@@ -15,9 +15,9 @@ using DSP.View.Dialogs;
 using System.ComponentModel;
 using DSP.Common;
 using DSP.Models;
-using DSP.View.UserControls.NumHotKey;
 
 using SimpleMvvmToolkit;
+using PreviewParam = DSP.Protocol.PreviewParam;
 
 namespace DSP.View.SimpleView
 {
@@ -102,7 +102,7 @@ namespace DSP.View.SimpleView
         {
             // Every handler attached here has a matching removal in Unsubscribe. If one is added,
             // it must be removed there too, or the manager keeps this page alive after Dispose.
-            BaseMsgManager tMsgManager = HelperCollection.DicMsgManager[mSelfDevIp];
+            MsgManager tMsgManager = HelperCollection.DicMsgManager[mSelfDevIp];
             tMsgManager.TopParamSetted += new EventHandler<NetEventArgs>(TopParamResetedHandler);
             tMsgManager.ModuleEditted += new EventHandler<NetEventArgs>(ModuleChanged);
             tMsgManager.ModuleUnEditted += new EventHandler<NetEventArgs>(ModuleUnChanged);
@@ -116,7 +116,7 @@ namespace DSP.View.SimpleView
         }
         private void Unsubscribe()
         {
-            BaseMsgManager tMsgManager = HelperCollection.DicMsgManager[mSelfDevIp];
+            MsgManager tMsgManager = HelperCollection.DicMsgManager[mSelfDevIp];
             // Removing with a freshly built delegate works because delegates compare equal when
             // they have the same target and method.
             tMsgManager.TopParamSetted -= new EventHandler<NetEventArgs>(TopParamResetedHandler);
@@ -157,7 +157,7 @@ namespace DSP.View.SimpleView
 
             if (automixerModule != null)
             {
-                AutoMixer mixer = AutoMixerViewModel.MixerModel(mSelfDevIp, automixerModule.DspIndex);
+                DSP.Models.AutoMixer mixer = AutoMixerViewModel.MixerModel(mSelfDevIp, automixerModule.DspIndex);
                 if (mixer != null)
                 {
                     // The button's DataContext is bound to the concrete mixer data for the active
@@ -165,14 +165,14 @@ namespace DSP.View.SimpleView
                     switch (mixer.AMType)
                     {
                         case eproc_type.PROC_AUTOMIXER:
-                            btn_automixer.DataContext = mixer.AmData as SharingMixer;
+                            btn_automixer.DataContext = mixer.AmData as DSP.Models.SharingMixer;
                             // TryFindResource followed by ToString assumes the "Automixer" and
                             // "Gating" resources exist. A missing key would throw here.
                             btn_automixer.Content = this.TryFindResource("Automixer").ToString();
                             break;
 
                         case eproc_type.PROC_GATING_AUTOMIXER:
-                            btn_automixer.DataContext = mixer.AmData as GateMixer;
+                            btn_automixer.DataContext = mixer.AmData as DSP.Models.GateMixer;
                             btn_automixer.Content = this.TryFindResource("Gating").ToString();
                             break;
                     }
@@ -210,18 +210,18 @@ namespace DSP.View.SimpleView
 
             if (automixerModule != null)
             {
-                AutoMixer mixer = AutoMixerViewModel.MixerModel(mSelfDevIp, automixerModule.DspIndex);
+                DSP.Models.AutoMixer mixer = AutoMixerViewModel.MixerModel(mSelfDevIp, automixerModule.DspIndex);
                 if (mixer != null)
                 {
                     switch (mixer.AMType)
                     {
                         case eproc_type.PROC_AUTOMIXER:
-                            btn_automixer.DataContext = mixer.AmData as SharingMixer;
+                            btn_automixer.DataContext = mixer.AmData as DSP.Models.SharingMixer;
 
                             break;
 
                         case eproc_type.PROC_GATING_AUTOMIXER:
-                            btn_automixer.DataContext = mixer.AmData as GateMixer;
+                            btn_automixer.DataContext = mixer.AmData as DSP.Models.GateMixer;
 
                             break;
                     }

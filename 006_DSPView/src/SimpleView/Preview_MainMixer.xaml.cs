@@ -143,15 +143,15 @@ namespace DSP.View.SimpleView {
 
                 // Per-channel auto-mixer state is only watched for the sharing type. The gating
                 // type subscribes to nothing.
-                AutoMixer autoMixer = AutoMixerViewModel.MixerModel(devIp, autoMixerDspIndex);
+                DSP.Models.AutoMixer autoMixer = AutoMixerViewModel.MixerModel(devIp, autoMixerDspIndex);
 
                 if (autoMixer != null) {
                     switch (autoMixer.AMType) {
                         case eproc_type.PROC_AUTOMIXER:
-                            SharingMixer sa = autoMixer.AmData as SharingMixer;
+                            DSP.Models.SharingMixer sa = autoMixer.AmData as DSP.Models.SharingMixer;
 
                             if (sa != null) {
-                                foreach (ChanAutoMixer item in sa.ChanAutoMixerList) {
+                                foreach (DSP.Models.ChanAutoMixer item in sa.ChanAutoMixerList) {
                                     item.PropertyChanged -= item_PropertyChanged;
                                     item.PropertyChanged += item_PropertyChanged;
                                 }
@@ -236,14 +236,14 @@ namespace DSP.View.SimpleView {
 
                 HelperCollection.DicMsgManager[devIp].TopParamSetted -= Preview_MainMixer_TopParamSetted;
 
-                AutoMixer autoMixer = AutoMixerViewModel.MixerModel(devIp, autoMixerDspIndex);
+                DSP.Models.AutoMixer autoMixer = AutoMixerViewModel.MixerModel(devIp, autoMixerDspIndex);
 
                 if (autoMixer != null) {
                     switch (autoMixer.AMType) {
                         case eproc_type.PROC_AUTOMIXER:
-                            SharingMixer sa = autoMixer.AmData as SharingMixer;
+                            DSP.Models.SharingMixer sa = autoMixer.AmData as DSP.Models.SharingMixer;
                             if (sa != null)
-                                foreach (ChanAutoMixer item in sa.ChanAutoMixerList) {
+                                foreach (DSP.Models.ChanAutoMixer item in sa.ChanAutoMixerList) {
                                     item.PropertyChanged -= item_PropertyChanged;
                                 }
 
@@ -288,7 +288,7 @@ namespace DSP.View.SimpleView {
                 // exists.
                 DspModule ansModule = DSPParamConfigCollection.GetDspModule(this.devIp, EnumDspType.ANS);
                 if (ansModule != null) {
-                    AEC aec = ANSViewModel.ANSModel(this.devIp, ansModule.DspIndex);
+                    DSP.Models.AEC aec = ANSViewModel.ANSModel(this.devIp, ansModule.DspIndex);
                     RemoteDeviceMenu.Title = aec.CurrentType == eproc_type.PROC_FSAFC ? this.TryFindResource("fsafc_title").ToString() : this.TryFindResource("AcousticEcho_Cancellation").ToString();
                 }
 
@@ -337,7 +337,7 @@ namespace DSP.View.SimpleView {
                 INotifyValue notifyValue = sender as INotifyValue;
 
                 if (ParamManagerCollection.DicParamManager[devIp].NotifyValueDic.ContainsKey(notifyValue)) {
-                    MainMixer mixModel = MainMixerViewModel.MixerModel(devIp, DspIndex);
+                    DSP.Models.MainMixer mixModel = MainMixerViewModel.MixerModel(devIp, DspIndex);
 
 
                     // The gain field index is read with the opposite roles from the matrix
@@ -458,7 +458,7 @@ namespace DSP.View.SimpleView {
             }
             else {
                 try {
-                    MainMixer mixModel = MainMixerViewModel.MixerModel(devIp, DspIndex);
+                    DSP.Models.MainMixer mixModel = MainMixerViewModel.MixerModel(devIp, DspIndex);
                     // The outer loop walks inputs (dimension 1 of InputGain) and the inner loop
                     // walks outputs (dimension 0). A null cell stops the rest of that input's
                     // column.
@@ -709,7 +709,7 @@ namespace DSP.View.SimpleView {
                 if (index != null && index.Length == 2) {
                     int input = index[0];
                     int output = index[1];
-                    MainMixer mixModel = MainMixerViewModel.MixerModel(devIp, DspIndex);
+                    DSP.Models.MainMixer mixModel = MainMixerViewModel.MixerModel(devIp, DspIndex);
                     // Writes only within the model's bounds, using [output, input] order. A
                     // missing model or an out-of-range cell changes nothing.
                     if (mixModel != null && mixModel.MixMatrix.GetLength(0) > output && mixModel.MixMatrix.GetLength(1) > input) {

@@ -24,7 +24,7 @@ namespace DSP.View.SimpleView
         private bool _isDragging;
         private int _lastMouseX;
         private UIElement _pressedElement;
-        private InputSource _inputSource;
+        private DSP.Models.InputSource _inputSource;
 
         public SharingMixer(IPAddress devIp, int dspIndex)
         {
@@ -34,7 +34,7 @@ namespace DSP.View.SimpleView
             DspIndex = dspIndex;
             InitializeComponent();
             slider_gain.DividedPoints = new double[] { -72, -36, -12, -8, -4, 0, 4, 8, 12 };
-            AutoMixer autoMixer = AutoMixerViewModel.MixerModel(_devIp, DspIndex);
+            DSP.Models.AutoMixer autoMixer = AutoMixerViewModel.MixerModel(_devIp, DspIndex);
             if (autoMixer != null)
             {
                 // The device model may not have mixer data yet. In that case a new SharingMixer is
@@ -69,7 +69,7 @@ namespace DSP.View.SimpleView
 
             // Only the first INPUT block is used. If there is none, channel names are never
             // synced.
-            _inputSource = (InputSource)ParamManagerCollection.DicParamManager[_devIp].DspParamDic.Values.FirstOrDefault(c => c.DspType == EnumDspType.INPUT);
+            _inputSource = (DSP.Models.InputSource)ParamManagerCollection.DicParamManager[_devIp].DspParamDic.Values.FirstOrDefault(c => c.DspType == EnumDspType.INPUT);
             if (_inputSource != null)
             {
                 foreach (ChanInput chan in _inputSource.ChanInputList)
@@ -115,7 +115,7 @@ namespace DSP.View.SimpleView
             // Clearing DataContext first forces the bindings to refresh, even when AmData is the
             // same object as before.
             this.DataContext = null;
-            AutoMixer autoMixer = AutoMixerViewModel.MixerModel(_devIp, DspIndex);
+            DSP.Models.AutoMixer autoMixer = AutoMixerViewModel.MixerModel(_devIp, DspIndex);
             if (autoMixer != null)
             {
                 this.DataContext = autoMixer.AmData as DSP.Models.SharingMixer;
@@ -197,7 +197,7 @@ namespace DSP.View.SimpleView
 
         private void RefreshChannels()
         {
-            _inputSource = (InputSource)ParamManagerCollection.DicParamManager[_devIp].DspParamDic.Values.FirstOrDefault(c => c.DspType == EnumDspType.INPUT);
+            _inputSource = (DSP.Models.InputSource)ParamManagerCollection.DicParamManager[_devIp].DspParamDic.Values.FirstOrDefault(c => c.DspType == EnumDspType.INPUT);
             if (_inputSource == null)
                 return;
 

@@ -1,6 +1,5 @@
 using DSP.Common;
 using DSP.Models;
-using DSP.ViewModels.Enum;
 using System;
 using System.Linq;
 using System.Windows;

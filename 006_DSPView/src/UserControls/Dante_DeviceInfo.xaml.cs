@@ -4,14 +4,9 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using DSP.Common;
 using DSP.ViewModels;
-using DSP.Monitor;
-using DSP.Monitor.ViewModels;
 using DSP.User;
-using DSP.User.ViewModels;
 using DSP.Models;
-using DSP.Models.ContextObject;
 using DSP.Protocol;
-using DSP.Protocol.DataFormatting;
 using DSP.View.Dialogs;
 
 namespace DSP.View.UserControls
@@ -54,14 +49,14 @@ namespace DSP.View.UserControls
 
             // A device not in redundant mode gets the lock dialog; a redundant one gets the unlock
             // dialog.
-            if (!tt.UseRedund)
+            if (!tt.IsLocked)
             {
-                wnd_danteLock dt = new wnd_danteLock(tt.DevName);
+                wnd_danteLock dt = new wnd_danteLock(tt);
                 dt.ShowDialog();
             }
             else
             {
-                wnd_danteUnlock dt = new wnd_danteUnlock(tt.DevName);
+                wnd_danteUnlock dt = new wnd_danteUnlock(tt);
                 dt.ShowDialog();
             }
         }

@@ -5,24 +5,12 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using DSP.Theme.Controls;
-using DSP.ViewModels.Windows;
-using DSP.UI.Configuration;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
-using DSP.Common.Utility;
-using DSP.Models.Mediators;
 using SimpleMvvmToolkit;
-using DSP.Models.Utility;
-using DSP.Audio;
-using DSP.ViewModels.Responses;
 using DSP.Protocol;
-using DSP.Common.Classes;
-using DSP.ViewModels.Responses.Model;
-using DSP.Theme.Expression;
-using DSP.UI;
 using System.Windows.Interop;
 using System.Windows.Threading;
-using DSP.ViewModels.Mediators;
 
 namespace DSP.View.UserControls
 {

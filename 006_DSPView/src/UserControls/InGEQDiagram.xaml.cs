@@ -133,7 +133,7 @@ new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWa
                 sb.Append("&");
                 sb.Append(ef.Gain.ToString());
                 sb.Append("&");
-                sb.Append(ef.Q.ToString());
+                sb.Append(EQModel.N_Q.Value.ToString());
                 sb.Append("&");
                 sb.Append("0");
                 sb.Append(";");
@@ -153,7 +153,7 @@ new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWa
                 sb.Append("&");
                 sb.Append(ef.Gain.ToString());
                 sb.Append("&");
-                sb.Append(ef.Q.ToString());
+                sb.Append(EQModel.N_Q.Value.ToString());
                 sb.Append("&");
                 sb.Append("0");
                 sb.Append(";");

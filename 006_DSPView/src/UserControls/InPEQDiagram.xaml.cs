@@ -10,7 +10,6 @@ using System.Windows.Threading;
 using DSP.Common;
 using DSP.Config;
 using DSP.Models;
-using DSP.Models.Helpers;
 using DSP.Theme.Controls;
 
 

@@ -8,10 +8,8 @@ using DSP.Protocol;
 using DSP.Config;
 using DSP.Models;
 using DSP.Common;
-using DSP.ViewModels.CommandsViewModel.SetParamViewModel;
 using DSP.Theme.Controls;
 using System.Net;
-using DSP.Protocol.SendParamProcess;
 
 namespace DSP.View.UserControls
 {
@@ -341,7 +339,7 @@ namespace DSP.View.UserControls
 
                         item.DataContext = InputParamPreviewViewModel.InputParamPreviewList[i];//避免出现手动使用滚动条滚动输入输出 ,加载参数后第一行不显示数据源
                     }
-                        InputParamPreviewViewModel.InputParamPreviewList[i].Width = width;
+                        InputParamPreviewViewModel.InputParamPreviewList[i].Width = (int)width;
                     InputParamPreviewViewModel.InputParamPreviewList[i].Visible = Visibility.Visible;
 
                 }

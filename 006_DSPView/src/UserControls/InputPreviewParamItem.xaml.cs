@@ -309,7 +309,7 @@ namespace DSP.View.UserControls
                                 }
                                 // Parameters are looked up by DspIndex in the device parameter
                                 // dictionary. That key must exist for every stage in the chain.
-                                us_prevEXP.TDataContext = ParamManagerCollection.DicParamManager[devIP].DspParamDic[listDspModel[i].DspIndex] as Expander;
+                                us_prevEXP.TDataContext = ParamManagerCollection.DicParamManager[devIP].DspParamDic[listDspModel[i].DspIndex] as Models.Expander;
                                 us_prevEXP.PreviewMouseUp -= us_OnPreviewMouseUp;
                                 us_prevEXP.PreviewMouseUp += us_OnPreviewMouseUp;
                              
@@ -557,7 +557,7 @@ namespace DSP.View.UserControls
             if (Math.Abs(this.PointToScreen(new Point(this.Margin.Left, this.Margin.Top)).X - posScreenTempo) > 4 || Math.Abs(x - posScreenMouse) > 4)
                 return;
 
-            PreviewParam param = new PreviewParam();
+            Protocol.PreviewParam param = new Protocol.PreviewParam();
             param.chanIndex = tdataContext.ChanIndex;
             param.chanType = ChanType.INPUT;
             param.dspType = dspType;
@@ -572,7 +572,7 @@ namespace DSP.View.UserControls
             if (DSPParamConfigCollection.DicDSPParamConfig[devIP].IsModuleEditting)
                 return;
 
-            PreviewParam param = new PreviewParam();
+            Protocol.PreviewParam param = new Protocol.PreviewParam();
             param.chanIndex = tdataContext.ChanIndex;
             param.chanType = ChanType.INPUT;
             param.dspType = dspType;
@@ -986,7 +986,7 @@ namespace DSP.View.UserControls
                             // device.
                             if (DSPParamConfigCollection.DicDSPParamConfig[devIP].IsModuleEditting)
                             {
-                                Expander newExp = new Expander();
+                                Models.Expander newExp = new Models.Expander();
                                 newExp.InitParam(deviceType, devIP);
                                 newctl.DataContext = newExp;
                             }
@@ -1145,7 +1145,7 @@ namespace DSP.View.UserControls
                             {
                                 newValue = new GEQ();
                                 newValue.DspType = type;
-                                newValue.Nsection = setRowIndex;
+                                newValue.Nsection = (short)setRowIndex;
                                 newValue.InitParam(deviceType, devIP);
                                 newctl.TDataContext = newValue;
                             }

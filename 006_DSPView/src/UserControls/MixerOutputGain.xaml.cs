@@ -5,12 +5,7 @@ using DSP.Config;
 using System.Windows.Markup;
 using DSP.Common;
 using System.Timers;
-using DSP.View.Main;
-using DSP.UI;
-using DSP.UI.Configuration;
-using DSP.ViewModels.Responses.Model;
 using DSP.Models;
-using DSP.ViewModels.Responses;
 
 namespace DSP.View.UserControls
 {

@@ -180,7 +180,7 @@ namespace DSP.View.UserControls
             // and 12 / 6 gives 2. A level below 6 gives 0, and the freqz call below is then
             // skipped, leaving that response at all zeros (a flat 0 dB line).
             BQ_Now.q = _xOverModel.HighLevel / 6;
-            BQ_Now.filter_type = (FilterType)_xOverModel.HighFilterType;
+            BQ_Now.filter_type = (Filters2.FilterType)_xOverModel.HighFilterType;
             BQ_Now.freq = _xOverModel.HighFreq;
             // Responses are evaluated at a fixed 48 kHz sample rate, so the plotted range stops at
             // 24000 Hz, the Nyquist frequency.
@@ -207,7 +207,7 @@ namespace DSP.View.UserControls
 
             BQ_Now1 = new filter_t();
             BQ_Now1.q = _xOverModel.LowLevel / 6;
-            BQ_Now1.filter_type = (FilterType)_xOverModel.LowFilterType;
+            BQ_Now1.filter_type = (Filters2.FilterType)_xOverModel.LowFilterType;
             BQ_Now1.freq = _xOverModel.LowFreq;
             BQ_Now1.fs = 48000;
             BQ_Now1.gain = _xOverModel.LowGain;

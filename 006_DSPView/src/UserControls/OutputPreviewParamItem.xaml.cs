@@ -484,7 +484,7 @@ namespace DSP.View.UserControls
                         if (rr == null || rr == null)
                         {
                             Models.GEQ mData = new GEQ();
-                            mData.Nsection = type;
+                            mData.Nsection = (short)type;
                             mData.InitParam(mDeviceType, mDevIP);
                             newGEQ.TDataContext = mData;
                             rr = mData;
@@ -641,7 +641,7 @@ namespace DSP.View.UserControls
             }
             else
             {
-                PreviewParam param = new PreviewParam();
+                Protocol.PreviewParam param = new Protocol.PreviewParam();
                 param.chanIndex = mModel.ChanIndex;
                 param.chanType = ChanType.OUTPUT;
                 param.dspType = a;
@@ -666,7 +666,7 @@ namespace DSP.View.UserControls
                 return;
             }
             #endregion
-            PreviewParam param = new PreviewParam();
+            Protocol.PreviewParam param = new Protocol.PreviewParam();
             param.chanIndex = mModel.ChanIndex;
             param.chanType = ChanType.OUTPUT;
             param.dspType =a;

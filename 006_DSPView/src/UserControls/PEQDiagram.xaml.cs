@@ -2,7 +2,7 @@ using DSP.Common;
 using DSP.Config;
 using DSP.Models;
 using DSP.Theme.Controls;
-using DSP_FX.Resources;
+using DSP.View.Localization;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

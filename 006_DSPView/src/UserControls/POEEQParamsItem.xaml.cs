@@ -543,7 +543,7 @@ namespace DSP.View.UserControls
                     if (NMCDevManager.CurrentDevice.DeviceCoreType == DeviceCoreType.Virtual)
                     {
                         CornerToogleButton c = sender as CornerToogleButton;
-                        PoE60EQ ap = ParamManager.DspParamDic[ParamConstant.POE60_DSP_NAME][0] as PoE60EQ;
+                        PoE60EQ ap = ParamManager.NMCDspParamDic[ParamConstant.POE60_DSP_NAME][0] as PoE60EQ;
                         POEEQSection pOEEQSection = base.DataContext as POEEQSection;
                         // On a virtual device only the stored section in ParamManager changes. The
                         // band number is used as the index into EQSections.

@@ -226,4 +226,20 @@ namespace DSP.View.UserControls
 
 
     }
+
+    /// <summary>
+    /// 正在拖动的调整大小的手柄；NONE 表示没有在调整大小
+    /// </summary>
+    public enum Enum_SizeType
+    {
+        NONE,
+        TOPLEFT,
+        TOPCENTER,
+        TOPRIGHT,
+        MIDDLELEFT,
+        MIDDRIGHT,
+        BOTTOMLEFT,
+        BOTTOMCENTER,
+        BOTTOMRIGHT
+    }
 }

@@ -6,7 +6,7 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 
-namespace DSP.View.UserControls
+namespace DSP.View.UserControls.RCP
 {
     /// <summary>
     /// dus_multiSelect.xaml 的交互逻辑

@@ -7,10 +7,8 @@ using System.Windows.Input;
 using DSP.Config;
 using DSP.Common;
 using DSP.Models;
-using DSP.DspBase;
 using SimpleMvvmToolkit;
 using DSP.ViewModels;
-using DSP.ViewModels.MsgInfo;
 using static DSP.Protocol.DataStructs;
 using static DSP.Protocol.DataStructs_4aec;
 using static DSP.Protocol.DataStructs_64D;
@@ -29,6 +27,12 @@ namespace DSP.View.UserControls
     /// </summary>
     public partial class us_group : UserControl
     {
+        /// <summary>
+        /// 构造参数inputType：输入页或输出页
+        /// </summary>
+        public const int TabIndex_Input = (int)GroupType.input;
+        public const int TabIndex_Output = (int)GroupType.output;
+
         /// <summary>
         /// 横向墙数量 纵向墙数量
         /// </summary>
@@ -237,7 +241,7 @@ namespace DSP.View.UserControls
                         case EnumDeviceType.dev_86Pro:
                             // For these models the bit number is the column itself, so only bits 0
                             // to 31 of the word are meaningful.
-                            btn.IsChecked =( m_inputType==(int)GroupType.input ? _group_normal.input_group[index] : _group_normal.output_group[index]).UintGetBitValue(i);
+                            btn.IsChecked =( m_inputType==(int)GroupType.input ? _group_normal.input_group[j] : _group_normal.output_group[j]).mask[i / 32].UintGetBitValue(i % 32);
                             break;
                         case EnumDeviceType.dev_44Pro_4aec:
                             btn.IsChecked = (m_inputType == (int)GroupType.input ? _group_normal_4aec.input_group[j] : _group_normal_4aec.output_group[j]).UintGetBitValue(i);
@@ -310,9 +314,9 @@ namespace DSP.View.UserControls
                         case EnumDeviceType.dev_86:
                         case EnumDeviceType.dev_86Pro:
                             if (m_inputType == (int)GroupType.input)
-                                _group_normal.input_group[leftIndex] = _group_normal.input_group[leftIndex].UintSetBitValue(topIndex%32, checkType);
+                                _group_normal.input_group[index[1]].mask[topIndex / 32] = _group_normal.input_group[index[1]].mask[topIndex / 32].UintSetBitValue(topIndex % 32, checkType);
                             else
-                                _group_normal.output_group[leftIndex] = _group_normal.output_group[leftIndex].UintSetBitValue(topIndex, checkType);
+                                _group_normal.output_group[index[1]].mask[topIndex / 32] = _group_normal.output_group[index[1]].mask[topIndex / 32].UintSetBitValue(topIndex % 32, checkType);
                             break;
                         case EnumDeviceType.dev_44Pro_4aec:
                             if (m_inputType == (int)GroupType.input)
@@ -425,6 +429,31 @@ namespace DSP.View.UserControls
                     InputToggleButtons[i,j].IsChecked = false;
                 }
             }
+        }
+    }
+
+    /// <summary>
+    /// 编组的通道类型
+    /// </summary>
+    public enum GroupType
+    {
+        input,
+        output
+    }
+
+    /// <summary>
+    /// 32位编组掩码的按位读写
+    /// </summary>
+    internal static class GroupMaskExtension
+    {
+        public static bool UintGetBitValue(this uint value, int index)
+        {
+            return MyConvert.UintGetBitValue(value, index);
+        }
+
+        public static uint UintSetBitValue(this uint value, int index, bool bit)
+        {
+            return bit ? value | (1u << index) : value & ~(1u << index);
         }
     }
 }

@@ -8,7 +8,6 @@ using static DSP.Protocol.DataStructs;
 using DSP.Models;
 using StructV2 = DSP.Protocol.DataStructs_64D;
 using StructV3 = DSP.Protocol.DataStructs_44DA;
-using StructEx1_12P = DSP.Protocol.DataStructs_12P;
 
 namespace DSP.View.UserControls
 {

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using DSP.Config;
-using DSP.View.StaticContext;
 
 namespace DSP.View.UserControls
 {

@@ -1,10 +1,9 @@
-using DSP.Audio.Wave;
-using DSP.Audio.Wave.SampleProviders;
+using NAudio.Wave;
+using NAudio.Wave.SampleProviders;
 using DSP.Common;
 using DSP.Models;
 using DSP.Protocol;
 using DSP.ViewModels;
-using DSP.View.Windows;
 using DSP.Theme.Controls.Dialogs;
 using SimpleMvvmToolkit;
 using System;
@@ -35,6 +34,9 @@ namespace DSP.View.UserControls
 
         //播放器
         private IWavePlayer wavePlayer;
+        //播放器的音轨类型与手动停止标志（NAudio 的输出没有这两项）
+        private Enum_TrackType trackType;
+        private bool isManuStop;
 
         /// <summary>
         /// Key into HelperCollection.DicMsgManager and PlayerViewModel.DicPlayers, and the filter
@@ -72,14 +74,14 @@ namespace DSP.View.UserControls
         private object currentPlayList;
 
         //播放控制器
-        private Player player;
+        private Models.Player player;
 
         /// <summary>
         /// Fields are set before InitializeComponent, and DevIP before playerInit and registEvents,
         /// because both use DevIP as a dictionary key. loadPlayerInfo runs last so the config it
         /// loads can rebuild the lists and rebind the DataContext.
         /// </summary>
-        public us_play(Player player, IPAddress devIp)
+        public us_play(Models.Player player, IPAddress devIp)
         {
             progressTimer = new System.Timers.Timer();
             autoPlayTimer = new System.Timers.Timer();
@@ -139,7 +141,7 @@ namespace DSP.View.UserControls
                 if (File.Exists(configPath))
                 {
                     string json_pl = File.ReadAllText(configPath);
-                    Player pp = DSP.Common.JsonHelper.JsonToObject<Player>(json_pl);
+                    Models.Player pp = DSP.Common.JsonHelper.JsonToObject<Models.Player>(json_pl);
                     if (pp != null)
                     {
                         // Applied only when the JSON parses to a non-null Player. Otherwise the
@@ -418,9 +420,8 @@ namespace DSP.View.UserControls
             {
                 lock (wavePlayer)
                 {
-                    // Applied to the live output so the channel change takes effect without
-                    // reopening the file.
-                    wavePlayer.TrackType = m_TackType;
+                    // Kept beside the output (NAudio's output has no track type).
+                    trackType = m_TackType;
                 }
             }
         }
@@ -1015,9 +1016,8 @@ namespace DSP.View.UserControls
             {
                 lock (wavePlayer)
                 {
-                    // Marks the stop as requested, so the output can tell it apart from the
-                    // natural end of the file. OnPlaybackStopped then acts on stopRequest.
-                    wavePlayer.IsManuStop = true;
+                    // Marks the stop as requested. OnPlaybackStopped then acts on stopRequest.
+                    isManuStop = true;
                     wavePlayer.Stop();
                 }
             }
@@ -1038,7 +1038,7 @@ namespace DSP.View.UserControls
 
             bool exist = false;
 
-            foreach (var device in DirectSoundCommon.Devices)
+            foreach (var device in DirectSoundOut.Devices)
             {
                 if (player.MediaGuid.Equals(device.Guid))
                 {
@@ -1078,7 +1078,7 @@ namespace DSP.View.UserControls
                 return;
             }
 
-            wavePlayer = new DirectSoundOut(player.MediaGuid, latency, player.IsDVS);
+            wavePlayer = new DirectSoundOut(player.MediaGuid, latency);
             if (wavePlayer != null)
             {
                 lock (stopRequest)
@@ -1096,7 +1096,7 @@ namespace DSP.View.UserControls
                 }
                 lock (wavePlayer)
                 {
-                    wavePlayer.TrackType = player.TrackType;
+                    trackType = player.TrackType;
                     // Every stop of this output, natural or requested, is routed through
                     // OnPlaybackStopped.
                     wavePlayer.PlaybackStopped += OnPlaybackStopped;
@@ -1192,17 +1192,17 @@ namespace DSP.View.UserControls
                 //音频示波
                 switch (player.TrackType)
                 {
-                    case Enum_TrackType.LEFT:
+                    case Enum_TrackType.MONOLFET:
                         // MaxSampleValues holds one peak per channel, scaled here to 0 to 100.
                         // Reading index 1 assumes a stereo source.
                         player.LevelLeft = e.MaxSampleValues[0] * 100;
                         player.LevelRight = 0;
                         break;
-                    case Enum_TrackType.RIGHT:
+                    case Enum_TrackType.MONORIGHT:
                         player.LevelLeft = 0;
                         player.LevelRight = e.MaxSampleValues[1] * 100;
                         break;
-                    case Enum_TrackType.STEREO:
+                    case Enum_TrackType.STEREO_NORMAL:
                         player.LevelLeft = e.MaxSampleValues[0] * 100;
                         player.LevelRight = e.MaxSampleValues[1] * 100;
                         break;
@@ -1510,5 +1510,16 @@ namespace DSP.View.UserControls
             autoPlayTimer.Stop();
             autoPlayTimer.Dispose();
         }
+    }
+
+    /// <summary>
+    /// 曲目停止后的动作：AUTO 自动下一首，PLAYLAST 上一首，LOOP 重复当前，PLAYNEXT 结束播放
+    /// </summary>
+    public enum STOP
+    {
+        AUTO,
+        PLAYNEXT,
+        LOOP,
+        PLAYLAST
     }
 }

@@ -1,6 +1,6 @@
 using DSP.Theme.Controls;
-using DSP.Audio.Wave;
-using DSP.Audio.CoreAudioApi;
+using NAudio.Wave;
+using NAudio.CoreAudioApi;
 using DSP.Models;
 using DSP.Protocol;
 using System.IO;

@@ -25,7 +25,7 @@ namespace DSP.View.UserElement
     {
         bool isMouseDown = false;
         Point StartPoint;
-        ObservableCollection<DragBaseElement> selectedElements = new ObservableCollection<DragBaseElement>();
+        public ObservableCollection<DragBaseElement> selectedElements = new ObservableCollection<DragBaseElement>();
 
         public List<DragBaseElement> _listEl = new List<DragBaseElement>();
         private double alignInterval;
@@ -33,12 +33,20 @@ namespace DSP.View.UserElement
         Stack<List<OperateCmd>> redoCmdStack = new Stack<List<OperateCmd>>();
         bool isMove = false;
         List<OperateCmd> cmdList = new List<OperateCmd>();
-        ResizeBorder resizeBorder = new ResizeBorder();
-        private double deltaPos = 1;
+        us_resizeBox resizeBorder = new us_resizeBox();
+        public double deltaPos = 1;
+
+        /// <summary>
+        /// 撤销、重做是否可用（与撤销、重做按钮一致；设计窗口据此设置它的按钮）
+        /// </summary>
+        public NotifyValue<bool> UnDoEnable = new NotifyValue<bool>();
+        public NotifyValue<bool> ReDoEnable = new NotifyValue<bool>();
 
         public us_editPannel()
         {
             InitializeComponent();
+            btn_undo.IsEnabledChanged += (s, e) => UnDoEnable.Value = btn_undo.IsEnabled;
+            btn_redo.IsEnabledChanged += (s, e) => ReDoEnable.Value = btn_redo.IsEnabled;
             initState();
             registerEvents();
         }
@@ -225,7 +233,7 @@ namespace DSP.View.UserElement
             }
         }
 
-        private void moveElements(double deltax, double deltay)
+        public void moveElements(double deltax, double deltay)
         {
             foreach (var chan in selectedElements)
             {
@@ -281,7 +289,7 @@ namespace DSP.View.UserElement
             return redoCmdStack.Pop();
         }
 
-        private void executeUndo()
+        public void executeUndo()
         {
             if (undoCmdStack.Count > 0)
             {
@@ -290,7 +298,7 @@ namespace DSP.View.UserElement
                 pushRedoCmdStack(listcmd);//添加到重做集合
             }
         }
-        private void executeRedo()
+        public void executeRedo()
         {
             if (redoCmdStack.Count > 0)
             {
@@ -404,7 +412,7 @@ namespace DSP.View.UserElement
         /// <summary>
         /// 复制命令
         /// </summary>
-        private void executeCopy()
+        public void executeCopy()
         {
             if (selectedElements.Count > 0)
             {
@@ -418,7 +426,7 @@ namespace DSP.View.UserElement
         /// <summary>
         /// 粘贴命令
         /// </summary>
-        private void executePaste()
+        public void executePaste()
         {
             var listcmd = new List<OperateCmd>();
             if (CommonData._listCopyedEl.Count > 0)
@@ -438,7 +446,7 @@ namespace DSP.View.UserElement
                         case Enum_ElementType.CHAN:
                             {
                                 us_channel newChan = new us_channel();
-                                var cloned = (chan.DataContext as UserChan).Clone();
+                                var cloned = (UserChan)(chan.DataContext as UserChan).Clone();
                                 newChan.DataContext = cloned;
                                 // A pasted channel takes the next free index among channels of the
                                 // same InputType. For example, if the highest existing index is 5,
@@ -633,7 +641,7 @@ namespace DSP.View.UserElement
             }
             recordCmd(listcmd, false);
         }
-        private void executeDelete()
+        public void executeDelete()
         {
             var listcmd = new List<OperateCmd>();
             // Each selected element is removed from the copy buffer, the element list and the
@@ -651,13 +659,56 @@ namespace DSP.View.UserElement
             // nothing to remove.
             selectedElements.Clear();
         }
-        private void executeSelectAll()
+        public void executeSelectAll()
         {
             selectedElements.Clear();
             foreach (var item in _listEl)
             {
                 selectedElements.Add(item);
                 item.IsSelected = true;
+            }
+        }
+
+        /// <summary>
+        /// 在画布外（设计窗口的滚动区）按下鼠标：取消所有选中，并通知设计窗口
+        /// </summary>
+        public void ParentMouseDown(Point pt)
+        {
+            ResetEditProperty();
+            selectedElements.Clear();
+            CommonMsgManager.NotifyCanvasMouseDown();
+        }
+
+        /// <summary>
+        /// 离开本页时隐藏选中标记，回到本页时（Reselectted）重新显示
+        /// </summary>
+        public void ResetEditProperty()
+        {
+            foreach (var chan in selectedElements)
+            {
+                chan.IsSelected = false;
+            }
+        }
+
+        public void Reselectted()
+        {
+            foreach (var chan in selectedElements)
+            {
+                chan.IsSelected = true;
+            }
+        }
+
+        /// <summary>
+        /// 快速替换：本页（含分组内）地址为searchIP的元素改为replaceIP
+        /// </summary>
+        public void ReplaceIP(System.Net.IPAddress searchIP, System.Net.IPAddress replaceIP)
+        {
+            foreach (UserBase data in _listEl.Concat(_listEl.OfType<us_group>().SelectMany(g => g._listEl)).Select(el => el.DataContext).OfType<UserBase>())
+            {
+                if (searchIP.Equals(data.IPAddr))
+                {
+                    data.IPAddr = replaceIP;
+                }
             }
         }
 
@@ -783,7 +834,7 @@ namespace DSP.View.UserElement
                     break;
             }
         }
-        private void alignElements(AlignType type, object c)
+        public void alignElements(AlignType type, object c)
         {
             cmdList = new List<OperateCmd>();
             switch (type)
@@ -1189,7 +1240,7 @@ namespace DSP.View.UserElement
                         newEl.MouseDoubleClick += newEl_MouseDoubleClick5;
                         newEl.PTChanged += new RoutedEventHandler(el_PTChanged);
                         canvas.Children.Add(newEl);
-                        var inputBoxData = new UserRoute();
+                        var inputBoxData = new UserRoute(DSPParamConfigCollection.DicDSPParamConfig[DevManager.CurrentDemo.DemoIP].TOTALINPUTNUM_MIXER, DSPParamConfigCollection.DicDSPParamConfig[DevManager.CurrentDemo.DemoIP].TOTALOUTPUTNUM_MIXER);
                         inputBoxData.Title = "路由";
                         inputBoxData.Foreground = new SolidColorBrush(Colors.White);
                         newEl.DataContext = inputBoxData;
@@ -1625,7 +1676,7 @@ namespace DSP.View.UserElement
                 base.DataContext = userData;
             }
 
-            DSP.View.Dialogs.wnd_backgroundProperty wnd = new DSP.View.Dialogs.wnd_backgroundProperty(userData);
+            JALRENOR.View.Dialogs.wnd_backgroundProperty wnd = new JALRENOR.View.Dialogs.wnd_backgroundProperty(userData);
             wnd.WindowStartupLocation = WindowStartupLocation.CenterOwner;
             wnd.ShowDialog();
         }
@@ -1718,7 +1769,7 @@ namespace DSP.View.UserElement
         {
             // The interval last entered is passed in as the dialog's starting value and is saved
             // again only when the dialog is confirmed.
-            DSP.View.Dialogs.wnd_alignInterval wnd = new DSP.View.Dialogs.wnd_alignInterval(alignInterval);
+            JALRENOR.View.Dialogs.wnd_alignInterval wnd = new JALRENOR.View.Dialogs.wnd_alignInterval(alignInterval);
             wnd.WindowStartupLocation = WindowStartupLocation.CenterOwner;
             wnd.ShowDialog();
             if (wnd.DialogResult.Value)
@@ -1731,7 +1782,7 @@ namespace DSP.View.UserElement
 
         private void btn_alignv_Interval_Click(object sender, RoutedEventArgs e)
         {
-            DSP.View.Dialogs.wnd_alignInterval wnd = new DSP.View.Dialogs.wnd_alignInterval(alignInterval);
+            JALRENOR.View.Dialogs.wnd_alignInterval wnd = new JALRENOR.View.Dialogs.wnd_alignInterval(alignInterval);
             wnd.WindowStartupLocation = WindowStartupLocation.CenterOwner;
             wnd.ShowDialog();
             if (wnd.DialogResult.Value)

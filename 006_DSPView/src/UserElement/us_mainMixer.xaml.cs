@@ -24,6 +24,13 @@ namespace DSP.View.UserElement
     public partial class us_mainMixer : UserControl
     {
         /// <summary>
+        /// 当前设备（DevManager.CurrentDemo）的通道配置、参数管理与消息管理
+        /// </summary>
+        private static DSPParamConfig DSPParamConfig => DSPParamConfigCollection.DicDSPParamConfig[DevManager.CurrentDemo.DemoIP];
+        private static ParamManager ParamManager => ParamManagerCollection.DicParamManager[DevManager.CurrentDemo.DemoIP];
+        private static MsgManager MsgManager => HelperCollection.DicMsgManager[DevManager.CurrentDemo.DemoIP];
+
+        /// <summary>
         /// ROW counts inputs and COLUMN counts outputs. On screen, inputs are grid columns and
         /// outputs are grid rows.
         /// </summary>
@@ -33,7 +40,7 @@ namespace DSP.View.UserElement
         private us_translabel _translabelMuteAll = new us_translabel();
         private us_translabel _translabelSolo = new us_translabel();
 
-        public MainMixerViewModel _mixerViewModel = new MainMixerViewModel();
+        public MixerViewModel _mixerViewModel = new MixerViewModel();
         private CornerToogleButton[,] _muteButtons;
         private CornerToogleButton _lastButton;
         private RouteData routeData = null;
@@ -268,7 +275,7 @@ namespace DSP.View.UserElement
                     else
                     {
                         Binding binding = new Binding();
-                        binding.Source = InputViewModel.InputModel.ChanInputList[j];
+                        binding.Source = InputViewModel.InputModel(DevManager.CurrentDemo.DemoIP).ChanInputList[j];
                         binding.Path = new PropertyPath("Name");
                         binding.Mode = BindingMode.OneWay;
                         binding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
@@ -330,7 +337,7 @@ namespace DSP.View.UserElement
                     else
                     {
                         binding = new Binding();
-                        binding.Source = OutputViewModel.OutputModel.ChanOutputList[i];
+                        binding.Source = OutputViewModel.OutputModel(DevManager.CurrentDemo.DemoIP).ChanOutputList[i];
                         binding.Path = new PropertyPath("Name");
                         binding.Mode = BindingMode.OneWay;
                         binding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
@@ -415,7 +422,7 @@ namespace DSP.View.UserElement
                         gridLeft.RowDefinitions[i].Height = new GridLength(heightPercent, GridUnitType.Star);
                         Label label = TreeHelper.FindChild<Label>(gridLeft, "OutputPortName_" + i.ToString());
                         Binding binding = new Binding();
-                        binding.Source = OutputViewModel.OutputModel.ChanOutputList[i];
+                        binding.Source = OutputViewModel.OutputModel(DevManager.CurrentDemo.DemoIP).ChanOutputList[i];
                         binding.Path = new PropertyPath("Name");
                         binding.Mode = BindingMode.OneWay;
                         binding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;

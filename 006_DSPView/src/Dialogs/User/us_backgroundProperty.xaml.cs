@@ -10,6 +10,7 @@ using DSP.Theme;
 using DSP.Theme.Controls;
 using System.Windows.Forms;
 using DSP.User.Models;
+using JALRENOR.View.Dialogs.User;
 
 namespace DSP.View.Dialogs.User
 {

@@ -16,6 +16,7 @@ using DSP.Theme.Controls.Dialogs;
 using DSP.User.Models;
 using DSP.ViewModels;
 using FontFamily = System.Windows.Media.FontFamily;
+using JALRENOR.View.Dialogs.User;
 
 namespace DSP.View.Dialogs.User
 {

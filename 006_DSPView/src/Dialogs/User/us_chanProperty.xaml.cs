@@ -11,6 +11,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
+using JALRENOR.View.Dialogs.User;
 
 namespace DSP.View.Dialogs.User
 {

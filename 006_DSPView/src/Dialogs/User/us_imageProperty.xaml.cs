@@ -13,6 +13,7 @@ using DSP.View.UserElement;
 using Brushes = System.Windows.Media.Brushes;
 using Stretch = System.Windows.Media.Stretch;
 using Path = System.IO.Path;
+using JALRENOR.View.Dialogs.User;
 
 namespace DSP.View.Dialogs.User
 {

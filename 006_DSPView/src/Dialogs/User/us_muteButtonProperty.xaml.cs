@@ -13,6 +13,7 @@ using DSP.User.Models;
 using DSP.Common;
 using DSP.Protocol;
 using ColorPicker;
+using JALRENOR.View.Dialogs.User;
 
 namespace DSP.View.Dialogs.User
 {

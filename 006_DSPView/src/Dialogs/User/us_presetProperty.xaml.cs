@@ -7,6 +7,7 @@ using System.Net;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using JALRENOR.View.Dialogs.User;
 
 namespace DSP.View.Dialogs.User
 {

@@ -16,6 +16,7 @@ using DSP.User.Models;
 using DSP.ViewModels;
 using Colors = System.Windows.Media.Color;
 using Point = System.Windows.Point;
+using JALRENOR.View.Dialogs.User;
 
 namespace DSP.View.Dialogs.User
 {

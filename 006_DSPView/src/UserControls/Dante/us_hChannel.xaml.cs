@@ -3,12 +3,8 @@ using System.Windows.Controls;
 using System.Runtime.CompilerServices;
 using SimpleMvvmToolkit;
 using DSP.ViewModels;
-using DSP.ViewModels.Dante;
-using DSP.ViewModels.Main;
 using DSP.Common;
-using DSP.Common.Helpers;
 using DSP.Models;
-using DSP.Models.Dante;
 using DSP.Protocol;
 using DSP.Theme;
 

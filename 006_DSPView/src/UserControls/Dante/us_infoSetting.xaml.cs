@@ -8,11 +8,8 @@ using System.Windows.Input;
 using DSP.Common;
 using DSP.Models;
 using DSP.Protocol;
-using DSP.View.Common;
-using DSP.View.Log;
 using System.Timers;
 using static DSP.Protocol.DataStructs;
-using DSP.View.DataSource;
 using DSP.Theme.Controls.Dialogs;
 
 namespace DSP.View.UserControls.Dante

@@ -1,4 +1,3 @@
-using DSP.Audio;
 using DSP.Protocol;
 using static DSP.Protocol.DataStructs;
 using DSP.Models;

@@ -81,7 +81,7 @@ namespace DSP.View.UserControls.Dante
                     ipTextBox_ip.Text = CommonData.CurrentDante.IpAddressRebootStr1;
                     ipTextBox_dns.Text = CommonData.CurrentDante.DnsRebootStr1;
                     ipTextBox_gateway.Text = CommonData.CurrentDante.GatewayRebootStr1;
-                    ipTextBox_netmask.Text = CommonData.CurrentDante.GatewayRebootStr1;
+                    ipTextBox_netmask.Text = CommonData.CurrentDante.NetmaskRebootStr1;
                 }
                 else
                 {
@@ -98,7 +98,7 @@ namespace DSP.View.UserControls.Dante
                     ipTextBox_ip2.Text = CommonData.CurrentDante.IpAddressRebootStr2;
                     ipTextBox_dns2.Text = CommonData.CurrentDante.DnsRebootStr2;
                     ipTextBox_gateway2.Text = CommonData.CurrentDante.GatewayRebootStr2;
-                    ipTextBox_netmask2.Text = CommonData.CurrentDante.GatewayRebootStr2;
+                    ipTextBox_netmask2.Text = CommonData.CurrentDante.NetmaskRebootStr2;
                 }
                 else
                 {

@@ -1,8 +1,6 @@
 using DSP.Config;
 using DSP.Models;
 using DSP.Protocol;
-using DSP.Protocol.Factory.Dante.Command;
-using DSP.Theme.ViewModel;
 using DSP.Theme;
 using DSP.User;
 using System.ComponentModel;

@@ -1,10 +1,10 @@
 using System;
 using System.Windows;
-using JALRENOR.User.Models;
+using DSP.User.Models;
 using System.Windows.Controls;
-using JALRENOR.Protocol;
+using DSP.Protocol;
 
-using JALRENOR.Config;
+using DSP.Config;
 using JALRENOR.Theme.Controls;
 using JALRENOR.Theme.Controls.Dialogs;
 

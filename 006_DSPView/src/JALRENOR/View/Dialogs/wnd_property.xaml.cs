@@ -1,12 +1,12 @@
 using System;
 using System.Windows;
-using JALRENOR.User.Models;
+using DSP.User.Models;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Collections.Generic;
-using JALRENOR.Protocol;
+using DSP.Protocol;
 
-using JALRENOR.Config;
+using DSP.Config;
 using JALRENOR.Theme.Controls;
 using JALRENOR.Theme.Controls.Dialogs;
 using System.ComponentModel;
@@ -30,7 +30,7 @@ namespace JALRENOR.View.Dialogs
 
             // The clone is taken before any handler is attached, so it records the state as it was
             // on entry.
-            this.userImageOrig = userimage.Clone();
+            this.userImageOrig = (UserImage)userimage.Clone();
 
             // Bound to the caller's object, so edits in the dialog change that object directly.
             this.DataContext = userimage;

@@ -1,8 +1,10 @@
 namespace JALRENOR.View.Dialogs
 {
-    using JALRENOR.Config;
-    using JALRENOR.Models;
-    using JALRENOR.Protocol;
+    using DSP.Config;
+    using DSP.Models;
+    using DSP.Protocol;
+    using DSP.View;
+    using DSP.View.Dialogs;
     using JALRENOR.Theme.Controls;
     using JALRENOR.Theme.Controls.Dialogs;
     using Newtonsoft.Json;
@@ -230,16 +232,13 @@ namespace JALRENOR.View.Dialogs
             ObservableCollection<DesignerTemplate> templates = new ObservableCollection<DesignerTemplate>();
             // A new collection of templates is built each time, so the online list shows a copy
             // and not the live device objects.
-            foreach (UpgrageDevice device in CommonData._deviceListViewModel.DeviceList)
+            // The device record (devInfo) carries no screen size, density, platform or idiom, so a
+            // template takes only the name and address; the rest keep DesignerTemplate's defaults.
+            foreach (Device device in CommonData._deviceListViewModel.DeviceList)
             {
                 DesignerTemplate template = new DesignerTemplate();
-                template.Density = device.Density;
-                template.DeviceIdom = device.DeviceType;
                 template.DeviceName = device.Name;
-                template.DevicePlatform = device.DevicePlatform;
                 template.IPAddr = device.IPAddr.ToString();
-                template.MHeight = device.Height;
-                template.MWidth = device.Width;
                 templates.Add(template);
             }
             this.list_online.ItemsSource = templates;

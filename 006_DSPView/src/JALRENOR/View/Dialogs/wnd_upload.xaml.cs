@@ -1,10 +1,14 @@
 namespace JALRENOR.View.Dialogs
 {
-    using JALRENOR.Config;
-    using JALRENOR.Models;
-    using JALRENOR.Protocol;
+    using DSP.Config;
+    using DSP.Models;
+    using DSP.Protocol;
+    using DSP.View;
     using JALRENOR.Theme.Controls.Dialogs;
+    using DSP.Common;
     using System;
+    using System.Linq;
+    using System.Net;
     using System.ComponentModel;
     using System.Windows;
     using System.Windows.Threading;
@@ -36,12 +40,54 @@ namespace JALRENOR.View.Dialogs
         {
             // Starts an upgrade only on devices ticked in the list; with none ticked, nothing
             // happens.
-            foreach (UpgrageDevice device in CommonData._deviceListViewModel.DeviceList)
+            foreach (Device device in CommonData._deviceListViewModel.DeviceList)
             {
                 if (device.IsSelected)
                 {
-                    device.StartUpgrade();
+                    this.StartUpgrade(device);
                 }
+            }
+        }
+
+        /// <summary>
+        /// Sends CommData.UpgradeData (the pages packed by the designer) to the device in upgrade
+        /// packets of 1008 bytes: packet 0 here, each next one when the device acknowledges the
+        /// last. The device's message manager and UDP channel are keyed by its own address, as
+        /// the search clears them.
+        /// </summary>
+        private void StartUpgrade(Device device)
+        {
+            if (!HelperCollection.DicMsgManager.ContainsKey(device.IPAddr))
+            {
+                MsgManager manager = new MsgManager();
+                manager.Start(Application.Current.Dispatcher);
+                HelperCollection.DicMsgManager.Add(device.IPAddr, manager);
+            }
+            if (!UDPCollection.DicUDPHelper.ContainsKey(device.IPAddr))
+            {
+                UDPCollection.DicUDPHelper.Add(device.IPAddr, new UDPSingle(device.IPAddr));
+            }
+            HelperCollection.DicMsgManager[device.IPAddr].DevUpgradeFileReupload -= this.DevUpgradeFileReupload;
+            HelperCollection.DicMsgManager[device.IPAddr].DevUpgradeFileReupload += this.DevUpgradeFileReupload;
+            UploadPacket(device.IPAddr, 0);
+        }
+
+        private void DevUpgradeFileReupload(object sender, NetEventArgs e)
+        {
+            // e.obj is the index of the packet the device received.
+            if (e.result == strCode.Complete)
+            {
+                UploadPacket(e.IP, int.Parse(e.obj.ToString()) + 1);
+            }
+        }
+
+        private static void UploadPacket(IPAddress ip, int packIndex)
+        {
+            int packNum = (int)Math.Ceiling(CommData.UpgradeData.Length / 1008d);
+            if (packIndex < packNum)
+            {
+                byte[] data = CommData.UpgradeData.Skip(packIndex * 1008).Take(1008).ToArray();
+                CmdManager.UploadDevUpgradeFile(ip, ip, data, packNum, packIndex, string.Empty);
             }
         }
 
@@ -105,7 +151,7 @@ namespace JALRENOR.View.Dialogs
         {
             // The check box only changes the flags on the shared device list; the list's own check
             // boxes update through their TwoWay bindings.
-            foreach (UpgrageDevice device in CommonData._deviceListViewModel.DeviceList)
+            foreach (Device device in CommonData._deviceListViewModel.DeviceList)
             {
                 device.IsSelected = true;
             }
@@ -113,7 +159,7 @@ namespace JALRENOR.View.Dialogs
 
         private void UnSelectAll(object sender, RoutedEventArgs e)
         {
-            foreach (UpgrageDevice device in CommonData._deviceListViewModel.DeviceList)
+            foreach (Device device in CommonData._deviceListViewModel.DeviceList)
             {
                 device.IsSelected = false;
             }
