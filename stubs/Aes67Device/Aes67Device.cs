@@ -1,8 +1,9 @@
 // Stands in for an AES67 (Digisyn) microphone on the network, as CommUDP / MicrophoneTrans (006
 // src/AES67, src/NMC100) and Aes67NetComm (003) talk to it. It announces itself once a second with
-// the JSON "RecvDevicesAllInfo" to the controller (127.0.0.1:9996 unless told otherwise; never to a
-// multicast group), answers what is sent to its UDP port 7999 (the detect probe 6F, the F4 frames,
-// the upgrade start A5 01 and packets F0xx) and takes the rename text sent to its port 9995. It
+// the JSON "RecvDevicesAllInfo" (to the controller, 127.0.0.1:9996 unless told otherwise, or to
+// the endpoint given in place of the multicast group; never to a multicast group), answers what is
+// sent to its UDP port 7999 (the detect probe 6F, the F4 frames, the upgrade start A5 01 and
+// packets F0xx) to the controller and takes the rename text sent to its port 9995. It
 // keeps what it is sent - the parameter block in Aes67NetComm.MicParamToBytes' layout, the presets,
 // the preset names, the name and alias, the firmware image - so that a read returns what was written.
 using System;
@@ -71,6 +72,15 @@ namespace Aes67Device
         }
 
         public Device(IPAddress address, string name, string version, IPEndPoint controller)
+            : this(address, name, version, controller, controller)
+        {
+        }
+
+        /// <summary>
+        /// group: where the announcements go (on a network the multicast group that CommUDP joins),
+        /// apart from the answers, which go to the controller.
+        /// </summary>
+        public Device(IPAddress address, string name, string version, IPEndPoint controller, IPEndPoint group)
         {
             Address = address;
             Name = name;
@@ -80,7 +90,7 @@ namespace Aes67Device
             text = new UdpClient(new IPEndPoint(address, 9995));
             new Thread(() => Receive(udp, Answer)) { IsBackground = true }.Start();
             new Thread(() => Receive(text, Rename)) { IsBackground = true }.Start();
-            announce = new Timer(_ => Send(Encoding.UTF8.GetBytes("{\"ops\":\"RecvDevicesAllInfo\",\"name\":\"" + Name + "\",\"ip\":\"" + Address + "\"}")), null, 0, 1000);
+            announce = new Timer(_ => Send(Encoding.UTF8.GetBytes("{\"ops\":\"RecvDevicesAllInfo\",\"name\":\"" + Name + "\",\"ip\":\"" + Address + "\"}"), group), null, 0, 1000);
         }
 
         private void Receive(UdpClient client, Action<byte[]> answer)
@@ -252,11 +262,11 @@ namespace Aes67Device
             Send(Aes67NetComm.DataPacket(payload, payload.Length, 0x90, cmd));
         }
 
-        private void Send(byte[] data)
+        private void Send(byte[] data, IPEndPoint to = null)
         {
             try
             {
-                udp.Send(data, data.Length, controller);
+                udp.Send(data, data.Length, to ?? controller);
             }
             catch (Exception)
             {

@@ -283,9 +283,10 @@ namespace DSP
         }
 
         /// <summary>
-        /// Runs once a second. The LED goes off if no level message has arrived within the last
-        /// second. The level packets counted in that second are compared with an expected 10 to
-        /// give a loss percentage, and then the counter is cleared.
+        /// Runs once a second. The LED goes off, and the device no longer counts as active, if no
+        /// level message has arrived within the last second; otherwise both are on. The level
+        /// packets counted in that second are compared with an expected 10 to give a loss
+        /// percentage, and then the counter is cleared.
         /// </summary>
         private void UpdateConnectStatus()
         {
@@ -299,6 +300,7 @@ namespace DSP
                 else
                 {
                     connectStatus_led.Status = 1;
+                    NMCDevManager.CurrentDeviceIsActive = true;
                 }
 
                 this.viewModel.Probability = Math.Round(CalculatePacketLossRate(10, MainViewModels.LevelCount), 2);
