@@ -1624,6 +1624,7 @@ namespace DSP
             {
                 ResetVariables();
                 Console.WriteLine("NMcUpgraderError: " + ex.StackTrace);
+                MsgManager.NotifyNMCUpgradeSendMsg(ex.Message);
             }
 
         }
