@@ -80,7 +80,7 @@ namespace DSP.View.Tests
                         MicrophoneTrans.SetDanteDevName(Mic.Instance, device.Name, "AES-NEW", device.Address, Digisyn);
                     });
 
-                Mic.Until(() => Mic.Announced["127.0.0.23"].name == "AES-NEW");
+                Mic.Until(() => Mic.Announced.TryGetValue("127.0.0.23", out var info) && info.name == "AES-NEW");
                 Assert.Equal("Podium", Mic.Detect(device).Alias);
             }
         }
