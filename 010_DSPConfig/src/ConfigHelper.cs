@@ -781,6 +781,6 @@ namespace DSP.Config
         /// <summary>
         /// 计算程序启动耗时时间
         /// </summary>
-        public static Stopwatch StopwatchTimer = new Stopwatch();
+        public static Stopwatch StopwatchTimer = Stopwatch.StartNew();
     }
 }

@@ -25,7 +25,9 @@ namespace Aes67Device
 
         /// <summary>
         /// (group &lt;&lt; 8 | command) of a parameter frame -> its offset in Config and, for frames
-        /// whose first byte is an index (band, filter, compressor 0 high / 1 low), the stride per index.
+        /// whose first byte is an index (band, filter, compressor band), the stride per index. The
+        /// compressor bands are numbered as Main reads the reports: the knee 0 high / 1 low, the
+        /// other values 0 low / 1 high (stride -11 from the low band).
         /// </summary>
         private static readonly Dictionary<int, int[]> Fields = new Dictionary<int, int[]>
         {
@@ -34,8 +36,8 @@ namespace Aes67Device
             { 0x0501, new[] { 43, 0 } }, { 0x0502, new[] { 44, 0 } }, { 0x0503, new[] { 49, 0 } }, { 0x0504, new[] { 47, 0 } }, { 0x0505, new[] { 45, 0 } },
             { 0x0511, new[] { 50, 0 } }, { 0x0512, new[] { 51, 0 } }, { 0x0513, new[] { 56, 0 } }, { 0x0514, new[] { 54, 0 } }, { 0x0515, new[] { 52, 0 } },
             { 0x0601, new[] { 57, 0 } }, { 0x0602, new[] { 58, 8 } }, { 0x0606, new[] { 59, 8 } }, { 0x0604, new[] { 60, 8 } }, { 0x0603, new[] { 62, 8 } }, { 0x0605, new[] { 64, 8 } },
-            { 0x0701, new[] { 154, 0 } }, { 0x0702, new[] { 155, 0 } }, { 0x0708, new[] { 157, 11 } }, { 0x0703, new[] { 159, 11 } }, { 0x0704, new[] { 160, 11 } },
-            { 0x0705, new[] { 162, 11 } }, { 0x0706, new[] { 164, 11 } }, { 0x0707, new[] { 166, 11 } },
+            { 0x0701, new[] { 154, 0 } }, { 0x0702, new[] { 155, 0 } }, { 0x0708, new[] { 168, -11 } }, { 0x0703, new[] { 159, 11 } }, { 0x0704, new[] { 171, -11 } },
+            { 0x0705, new[] { 173, -11 } }, { 0x0706, new[] { 175, -11 } }, { 0x0707, new[] { 177, -11 } },
             { 0x0801, new[] { 179, 0 } }, { 0x0808, new[] { 180, 0 } }, { 0x0809, new[] { 182, 0 } }, { 0x080A, new[] { 184, 0 } }, { 0x0804, new[] { 186, 0 } }, { 0x0806, new[] { 188, 0 } },
             { 0x0805, new[] { 190, 5 } }, { 0x0803, new[] { 191, 5 } }, { 0x0802, new[] { 193, 5 } },
         };
@@ -201,7 +203,7 @@ namespace Aes67Device
             int[] f;
             if (Fields.TryGetValue((group << 8) | cmd, out f))
             {
-                int skip = f[1] > 0 ? 1 : 0;
+                int skip = f[1] != 0 ? 1 : 0;
                 int at = f[0] + (skip == 1 ? payload[0] * f[1] : 0);
                 Array.Copy(payload, skip, Config, at, Math.Min(payload.Length - skip, ConfigSize - at));
                 if (group == 4 && cmd == 4)

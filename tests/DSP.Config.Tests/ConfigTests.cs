@@ -65,5 +65,14 @@ namespace DSP.Config.Tests
                 File.Delete(path);
             }
         }
+
+        [Fact]
+        public void The_clock_that_throttles_curve_drags_runs_from_the_start()
+        {
+            // The EQ and crossover diagrams accept a drag step only when this clock has moved on.
+            long before = ConfigHelper.StopwatchTimer.ElapsedMilliseconds;
+            System.Threading.Thread.Sleep(60);
+            Assert.True(ConfigHelper.StopwatchTimer.ElapsedMilliseconds - before >= 50);
+        }
     }
 }

@@ -77,14 +77,21 @@ namespace DSP.View.CollectionView
 
         /// <summary>
         /// 麦克风程序（DSP.Main）的模块页，不对应矩阵设备：随主窗口的模块按钮（MsgManager.ModuleChanged）
-        /// 切换页面。麦克风的模块中已有页面的是EQ（NMC100.PoEPEQ），其余模块不显示页面
+        /// 切换页面：分频器、EQ、压缩器、反馈抑制各一页（NMC100 下）
         /// </summary>
         public InputDetailView()
         {
             InitializeComponent();
             this.IsVisibleChanged -= UserControl_IsVisibleChanged;
-            NMC100.PoEPEQ eqPage = new NMC100.PoEPEQ();
-            MsgManager.ModuleChanged += (s, e) => this.detailContent.Content = DSP.Protocol.PreviewParamType.EQ.Equals(e.obj) ? eqPage : null;
+            Dictionary<DSP.Protocol.PreviewParamType, BaseView> pages = new Dictionary<DSP.Protocol.PreviewParamType, BaseView>
+            {
+                { DSP.Protocol.PreviewParamType.XOVER, new NMC100.PoEXOver() },
+                { DSP.Protocol.PreviewParamType.EQ, new NMC100.PoEPEQ() },
+                { DSP.Protocol.PreviewParamType.COMPRESS, new NMC100.PoECompress() },
+                { DSP.Protocol.PreviewParamType.AFC, new NMC100.PoEAFC() },
+            };
+            MsgManager.ModuleChanged += (s, e) =>
+                this.detailContent.Content = pages.TryGetValue((DSP.Protocol.PreviewParamType)e.obj, out BaseView page) ? page : null;
         }
 
         private void SetStyle()

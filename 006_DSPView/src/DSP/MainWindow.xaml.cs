@@ -1998,11 +1998,11 @@ namespace DSP
                     inCompress.SplitFreq = valueTmp;
                     break;
                 case EqCOMPAREEnum.CMPR_KNEE_TYPE:
-                    if (value.Length < 1) break;
+                    if (value.Length < 2) break;
+                    // value[0] picks the band, value[1] is the knee.
+                    valueTmp = value[1];
                     if (value[0] == 1)
                     {
-                        // The knee type only picks the band here. valueTmp is still 0 at this
-                        // point, so both soft fields are always written as 0.
                         ParamManager.TagSetup.comp.lowComp.soft = valueTmp;
                         inCompress.LowSoft = valueTmp;
                     }

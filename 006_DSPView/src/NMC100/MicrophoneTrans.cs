@@ -1077,6 +1077,17 @@ namespace DSP.View.NMC100
             }
         }
 
+        /// <summary>
+        /// 对当前连接的设备调用 send（参数为接口实例、设备名和设备类型）；没有连接设备时不调用
+        /// </summary>
+        public static void SendToCurrent(Action<IntPtr, string, DeviceCoreType> send)
+        {
+            if (NMCDevManager.CurrentDevice != null)
+            {
+                send(NMCDevManager.CurrentIntPtr, NMCDevManager.CurrentDevice.Name, NMCDevManager.CurrentDevice.DeviceCoreType);
+            }
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool IsSerialMode()
         {

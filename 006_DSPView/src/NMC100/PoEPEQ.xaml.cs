@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -71,6 +72,12 @@ namespace DSP.View.NMC100
             this.FastMoveCount = 1;
             this.HasLoaded = false;
             this.InitializeComponent();
+            // One point colour per band; UpdateNSectionView tints each band's panel with it.
+            this.eqDiagram.GainPointColor = new List<Brush>
+            {
+                Brushes.Red, Brushes.Orange, Brushes.Gold, Brushes.YellowGreen, Brushes.LimeGreen, Brushes.MediumSeaGreen,
+                Brushes.Turquoise, Brushes.DeepSkyBlue, Brushes.RoyalBlue, Brushes.MediumPurple, Brushes.Orchid, Brushes.HotPink
+            };
             this.InitEvent();
             this.BindingEvent();
             this.timer.Interval = 300;

@@ -49,6 +49,8 @@ namespace DSP.View.UserControls
         public POEEQParamsItem()
         {
             InitializeComponent();
+            // The type combo lists the EQ types; its SelectedItem is bound to the band's EQType.
+            cbox_type.ItemsSource = Enum.GetValues(typeof(Enum_EQType));
             FreqSliderDivideSetting();
             InitialDataContextEvenHandler();
 

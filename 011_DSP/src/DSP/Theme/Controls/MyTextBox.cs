@@ -6,7 +6,8 @@ using System.Windows.Input;
 namespace DSP.Theme.Controls
 {
     /// <summary>
-    /// 文本框：回车或失去焦点时触发 ValueChanged（确认输入）；IsNum 时只接受数字、小数点和负号。
+    /// 文本框：回车或失去焦点时确认输入，先把 Text 写回绑定源，再触发 ValueChanged（失去焦点时在 LostFocus 的处理者之前写回）；
+    /// IsNum 时只接受数字、小数点和负号。
     /// </summary>
     public class MyTextBox : TextBox
     {
@@ -31,11 +32,15 @@ namespace DSP.Theme.Controls
         {
             base.OnKeyDown(e);
             if (e.Key == Key.Enter)
+            {
+                GetBindingExpression(TextProperty)?.UpdateSource();
                 ValueChanged?.Invoke(this, new RoutedEventArgs());
+            }
         }
 
         protected override void OnLostFocus(RoutedEventArgs e)
         {
+            GetBindingExpression(TextProperty)?.UpdateSource();
             base.OnLostFocus(e);
             ValueChanged?.Invoke(this, new RoutedEventArgs());
         }
