@@ -271,7 +271,7 @@ namespace DSP.Protocol
 
         //分包
 
-        static void sendDataToDevice(IPAddress demoIP, MsgType msgType, byte subMsgType, IPAddress ip, byte[] data, int totalNum, int packIndex, byte reverse, string tag, int msgId = 0, bool isTargetBackUp = false)
+        static void sendDataToDevice(IPAddress demoIP, MsgType msgType, byte subMsgType, IPAddress ip, byte[] data, int totalNum, int packIndex, byte reverse, string tag, int msgId = 0, bool isTargetBackUp = false, int port = 0)
         {
             // Packet overload with a byte reverse field. Nothing is sent unless the local address
             // is registered. A non-empty tag sends to that serial port instead of UDP. The backup
@@ -285,6 +285,7 @@ namespace DSP.Protocol
                 m.reverse = reverse;
                 m.msgId = msgId;
                 m.subtype = subMsgType;
+                m.port = port;
 
                 if (data != null)
                 {
@@ -297,8 +298,7 @@ namespace DSP.Protocol
                 }
                 else
                 {
-                    // m.port is never set in this overload, so the UDP send uses the MsgData
-                    // default port and not DefaultPortDes.
+                    // The UDP send goes to the caller's port; 0, the default, means DefaultPortDes.
                     if (isTargetBackUp && UDPCollection.BackUpUDP != null)
                         UDPCollection.BackUpUDP.UdpSend(ip, ref _sendByte, _sendByte.Length, m.port);
                     else
@@ -413,9 +413,9 @@ namespace DSP.Protocol
         }
 
         //设备升级
-        public static void UploadDevUpgradeFile(IPAddress demoip, IPAddress ip, byte[] datas, int totalNum, int packIndex, string tag)
+        public static void UploadDevUpgradeFile(IPAddress demoip, IPAddress ip, byte[] datas, int totalNum, int packIndex, string tag, int port = 0)
         {
-            sendDataToDevice(demoip, MsgType.MSG_DEV_UPGRATE_REQ, 0, ip, datas, totalNum, packIndex, 0, tag);
+            sendDataToDevice(demoip, MsgType.MSG_DEV_UPGRATE_REQ, 0, ip, datas, totalNum, packIndex, 0, tag, port: port);
         }
 
         /// <summary>

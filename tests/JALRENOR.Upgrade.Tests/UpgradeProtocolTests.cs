@@ -62,7 +62,7 @@ namespace JALRENOR.Upgrade.Tests
         /// Sends slice 0 and then, on each DevUpgradeFileReupload that reports Complete, the slice
         /// after the one acknowledged, as UpgrageDevice does; returns the last reply.
         /// </summary>
-        private NetEventArgs Upload(byte[] file)
+        private NetEventArgs Upload(byte[] file, Device target = null, int port = 0)
         {
             int total = (file.Length + SliceLen - 1) / SliceLen;
             Func<int, byte[]> slice = i => file.Skip(i * SliceLen).Take(SliceLen).ToArray();
@@ -74,15 +74,15 @@ namespace JALRENOR.Upgrade.Tests
                 int next = int.Parse(e.obj.ToString()) + 1;
                 if (e.result == strCode.Complete && next < total)
                 {
-                    CmdManager.UploadDevUpgradeFile(ip, ip, slice(next), total, next, string.Empty);
+                    CmdManager.UploadDevUpgradeFile(ip, ip, slice(next), total, next, string.Empty, port);
                     return;
                 }
                 last = e;
                 done.Set();
             };
-            device.Replied += frame => manager.Process(Received(frame));
+            (target ?? device).Replied += frame => manager.Process(Received(frame));
 
-            CmdManager.UploadDevUpgradeFile(ip, ip, slice(0), total, 0, string.Empty);
+            CmdManager.UploadDevUpgradeFile(ip, ip, slice(0), total, 0, string.Empty, port);
 
             Assert.True(done.WaitOne(10000), "the device did not finish the upgrade");
             return last;
@@ -147,6 +147,22 @@ namespace JALRENOR.Upgrade.Tests
             Assert.Equal(strCode.Complete, last.result);
             Assert.Equal(2, last.obj);
             Assert.Equal(file, device.Image.Take(file.Length).ToArray());
+        }
+
+        [Fact]
+        public void Upgrade_PanelOnThePanelPort_ReportsCompleteAndTheDeviceGetsNothing()
+        {
+            using (Device panel = new Device(2, "NCP-1", "2.23.4"))
+            {
+                UDPCollection.PannelPortDes = panel.Port;
+                byte[] file = UpgradeFile(2, 2500);
+
+                NetEventArgs last = Upload(file, panel, UDPCollection.PannelPortDes);   // a panel's MsgPort
+
+                Assert.Equal(strCode.Complete, last.result);
+                Assert.Equal(file, panel.Image.Take(file.Length).ToArray());
+                Assert.Empty(device.Image);
+            }
         }
 
         [Fact]

@@ -381,8 +381,8 @@ namespace DSP.Upgrade
         }
         public void StartUpgrade()
         {
-            // A version without a dot cannot be checked and is rejected with the version error.
-            var result = (this.Version.Split('.').Length > 1);
+            // A version without a dot, or none, cannot be checked and is rejected with the version error.
+            var result = (this.Version?.Split('.').Length > 1);
             if (result == true)
             {
                 // The part before the first dot selects the device code; a non-numeric part throws
@@ -422,6 +422,8 @@ namespace DSP.Upgrade
                     Reset();
                     this.StopUpgradeVisibility = Visibility.Visible;
                     startTime = DateTime.Now;
+                    m_dwOffset = 0;
+                    tc = 4;
                     UploadDevUpgradeFile(0);
                 }
             }
@@ -605,7 +607,7 @@ namespace DSP.Upgrade
                 bTemp = new byte[subLen];
                 Array.ConstrainedCopy(UpgradeData, offset * subLen, bTemp, 0, subLen);
             }
-            CmdManager.UploadDevUpgradeFile(this.IPAddr, this.IPAddr, bTemp, TotalSlices, offset, string.Empty);
+            CmdManager.UploadDevUpgradeFile(this.IPAddr, this.IPAddr, bTemp, TotalSlices, offset, string.Empty, this.MsgPort);
             // Progress is offset over (TotalSlices - 1), so the last slice shows 100%; with 3
             // slices, offset 1 shows 50%. A one-slice image divides by zero in double arithmetic
             // and the int cast of the result is not a meaningful percentage.
