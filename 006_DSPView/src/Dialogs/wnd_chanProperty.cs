@@ -28,7 +28,7 @@ namespace DSP.View.Dialogs
         }
         private void pannel_chanIndex_Loaded(object sender, RoutedEventArgs e)
         {
-            if (_listUserChan.Count >=1)
+            if (_listUserChan.Count > 1)
             {
                 pannel_chanIndex.Visibility = Visibility.Collapsed;
             }

@@ -215,13 +215,10 @@ namespace DSP.View.UserElement
                             cmdList.Add(cmd);
                         }
                         chan.PT = new Point(chan.PT.X + deltax, chan.PT.Y+deltay);
-                        if (isMove)
+                        var thiscmd = cmdList.FirstOrDefault(u => u.OperateObj.Equals(chan));
+                        if(thiscmd!=null)
                         {
-                            var thiscmd = cmdList.FirstOrDefault(u => u.OperateObj.Equals(chan));
-                            if(thiscmd!=null)
-                            {
-                                thiscmd.NewValue = chan.PT;
-                            }
+                            thiscmd.NewValue = chan.PT;
                         }
                     }
                     isMove = true;
@@ -836,7 +833,7 @@ namespace DSP.View.UserElement
         }
         public void alignElements(AlignType type, object c)
         {
-            cmdList = new List<OperateCmd>();
+            var cmdList = new List<OperateCmd>();
             switch (type)
             {
                 case AlignType.LEFT:
@@ -1830,7 +1827,7 @@ namespace DSP.View.UserElement
                         var cloned = userData.Clone();
                         // OldValue is a clone of the data taken before editing, and NewValue is
                         // the live object the dialog changes.
-                        OperateCmd cmd = new OperateCmd() { ParentObj = canvas, OperateObj=item,OperateType= Enum_OperateType.PROPERTY,OldValue =cloned, NewValue=userData};
+                        OperateCmd cmd = new OperateCmd() { ParentObj = canvas, OperateObj=el,OperateType= Enum_OperateType.PROPERTY,OldValue =cloned, NewValue=userData};
                         cmdList.Add(cmd);
                     }
                     DSP.View.Dialogs.wnd_chanProperty wnd = new DSP.View.Dialogs.wnd_chanProperty(olddData);

@@ -101,9 +101,8 @@ namespace JALRENOR.View.Dialogs
         {
             DialogResult = false;
 
-            // Only the local field is reassigned; the caller's object keeps the edits already
-            // made.
-            this.userImage = this.userImageOrig;
+            // The caller's object was edited live, so the state from before is copied back.
+            this.userImage.SetData(this.userImageOrig);
         }
 
         private void btn_browser_Click(object sender, RoutedEventArgs e)
@@ -148,7 +147,7 @@ namespace JALRENOR.View.Dialogs
 
             // Reading Value assumes DialogResult was set before closing.
             if (this.DialogResult.Value == false)
-                this.userImage = this.userImageOrig;
+                this.userImage.SetData(this.userImageOrig);
         }
 
         private void PathBox_TextChanged(object sender, TextChangedEventArgs e)

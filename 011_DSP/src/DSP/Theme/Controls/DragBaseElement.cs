@@ -59,7 +59,7 @@ namespace DSP.Theme.Controls
                 pt = value;
                 Canvas.SetLeft(this, value.X);
                 Canvas.SetTop(this, value.Y);
-                PTChanged?.Invoke(this, new RoutedEventArgs());
+                PTChanged?.Invoke(this, new RoutedEventArgs(null, value));
             }
         }
 
