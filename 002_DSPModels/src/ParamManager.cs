@@ -109,6 +109,18 @@ namespace DSP.Models
                 IsSendToNMCDevice = true;
             }
         }
+
+        /// <summary>
+        /// 把各模型的当前值收回NMC设备的参数结构体（保存参数文件、保存到设备）
+        /// </summary>
+        public static void CompileTop()
+        {
+            TagSetup.input = (DataStructs.tag_input)NMCDspParamDic["INPUT"][0].FillAudioStruct();
+            TagSetup.xOver = (DataStructs.tag_crossover)NMCDspParamDic["XOVER"][0].FillAudioStruct();
+            TagSetup.eq = (DataStructs.tag_poeeq)NMCDspParamDic["MYEQ"][0].FillAudioStruct();
+            TagSetup.comp = (DataStructs.tag_compress)NMCDspParamDic["COMPRESS"][0].FillAudioStruct();
+            TagSetup.feedback = (DataStructs.tag_feedback)NMCDspParamDic["FEEDBACKSUPPRESSOR"][0].FillAudioStruct();
+        }
         #endregion
 
         /// <summary>

@@ -145,6 +145,7 @@ namespace DSP.ViewModels
             {
                 try
                 {
+                    ParamManager.CompileTop();
                     File.WriteAllBytes(dlg.FileName, DataPack.ToBytes(ParamManager.TagSetup));
                 }
                 catch (Exception err)

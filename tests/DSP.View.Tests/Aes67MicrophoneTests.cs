@@ -76,12 +76,12 @@ namespace DSP.View.Tests
                 Mic.Answer<AESDeviceListEventArgs>(h => MsgManager.Aes67DeviceSearch += h, h => MsgManager.Aes67DeviceSearch -= h,
                     e => device.Address.Equals(e.Ipaddress) && e.CommonOperate == CommonOperate.Delete, () =>
                     {
-                        MicrophoneTrans.SetDevChanName(Mic.Instance, device.Name, "Podium", device.Address, Digisyn);
+                        MicrophoneTrans.SetDevChanName(Mic.Instance, device.Name, "讲台A", device.Address, Digisyn);
                         MicrophoneTrans.SetDanteDevName(Mic.Instance, device.Name, "AES-NEW", device.Address, Digisyn);
                     });
 
                 Mic.Until(() => Mic.Announced.TryGetValue("127.0.0.23", out var info) && info.name == "AES-NEW");
-                Assert.Equal("Podium", Mic.Detect(device).Alias);
+                Assert.Equal("讲台A", Mic.Detect(device).Alias);
             }
         }
 

@@ -1561,7 +1561,7 @@ namespace DSP
 
                 int waitCount = 0;
                 int resendTimes = 0;
-                int nextToUpgradeTemp = 0;
+                int nextToUpgradeTemp = -1;
                 // waitCount counts 10 ms ticks, so waitCount * 10 > 1000 means more than one
                 // second without an ack. At that point the last requested packet is resent, or the
                 // start handshake is repeated if no packet has been acknowledged yet
@@ -1582,6 +1582,7 @@ namespace DSP
                     if (nextToUpgrade != nextToUpgradeTemp)
                     {
                         resendTimes = 0;
+                        nextToUpgradeTemp = nextToUpgrade;
                     }
 
                     //超过1秒没有回复则重传
@@ -1652,6 +1653,7 @@ namespace DSP
                 if (currentDeviceToBeUpgraded < _devInfoList.Count - 1)
                 {
                     currentDeviceToBeUpgraded++;
+                    nextToUpgrade = -1;
                     if (_devInfoList[currentDeviceToBeUpgraded].DeviceCoreType == DeviceCoreType.Dante)
                     {
                         StartDanteUpgrade();
@@ -2344,11 +2346,7 @@ namespace DSP
             // device. The current device is always added to the targets.
             if (upgradeAll.DialogResult.GetValueOrDefault())
             {
-                ParamManager.TagSetup.input = (tag_input)ParamManager.NMCDspParamDic["INPUT"][0].FillAudioStruct();
-                ParamManager.TagSetup.xOver = (tag_crossover)ParamManager.NMCDspParamDic["XOVER"][0].FillAudioStruct();
-                ParamManager.TagSetup.eq = (tag_poeeq)ParamManager.NMCDspParamDic["MYEQ"][0].FillAudioStruct();
-                ParamManager.TagSetup.comp = (tag_compress)ParamManager.NMCDspParamDic["COMPRESS"][0].FillAudioStruct();
-                ParamManager.TagSetup.feedback = (tag_feedback)ParamManager.NMCDspParamDic["FEEDBACKSUPPRESSOR"][0].FillAudioStruct();
+                ParamManager.CompileTop();
 
                 int size = Marshal.SizeOf(ParamManager.TagSetup);
                 IntPtr buffer = Marshal.AllocHGlobal(size);

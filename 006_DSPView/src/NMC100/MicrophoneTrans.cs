@@ -169,11 +169,11 @@ namespace DSP.View.NMC100
                     NMCApiHelper.SetDevChanName(pInstance, pDevName, pNewName);
                     break;
                 case DeviceCoreType.Digisyn:
-                    // The channel name is a fixed 16-byte field. The name is encoded as Big5, cut
-                    // off after 16 bytes, and padded with zero bytes when shorter. A double-byte
-                    // character that falls on the boundary can be split.
+                    // The channel name is a fixed 16-byte field. The name is encoded as GB2312 (as
+                    // Aes67NetComm reads it), cut off after 16 bytes, and padded with zero bytes
+                    // when shorter. A double-byte character that falls on the boundary can be split.
                     byte[] destDev = new byte[16];
-                    byte[] srcDev = Encoding.GetEncoding("big5").GetBytes(pNewName);
+                    byte[] srcDev = Encoding.GetEncoding("GB2312").GetBytes(pNewName);
                     Array.ConstrainedCopy(srcDev, 0, destDev, 0, Math.Min(srcDev.Length, destDev.Length));
 
                     byte[] send2 = Aes67NetComm.DataPacket(destDev, destDev.Length, (byte)16, (byte)3);
