@@ -3,6 +3,7 @@ using DSP.Protocol;
 
 namespace DSP.Models
 {
+    [System.Serializable]
     public class RootConfig
     {
         public bool enableRoot;
@@ -16,6 +17,7 @@ namespace DSP.Models
         }
     }
 
+    [System.Serializable]
     public class User
     {
         public string userName;

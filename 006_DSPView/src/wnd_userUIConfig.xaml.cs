@@ -76,6 +76,7 @@ namespace DSP.View
             try
             {
                 ConfigHelper.ReadPackageInfoData();
+                CommData.VerInfo = ConfigHelper.ReadVerInfoData();
                 if (ConfigHelper.PackageInfoData == null)
                 {
                     return;
@@ -112,6 +113,7 @@ namespace DSP.View
             CommonMsgManager.ControlPropertyShow += CommonMsgManager_ControlPropertyShow;
             CommonMsgManager.MobileTemplateSelected += CommonMsgManager_MobileTemplateSelected;
             CommonData.GlobalConfigDataChanged += CommonData_GlobalConfigDataChanged;
+            CommonMsgManager.MsgNotifyed += (s, e) => new PopupWindow().ShowMessage(e.msg, e.buttonStyle, e.messageType);
 
         }
 
@@ -693,7 +695,7 @@ namespace DSP.View
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-
+            SetCurrentLanguage();
         }
 
         /// <summary>
@@ -703,7 +705,7 @@ namespace DSP.View
         /// <param name="e"></param>
         private void menuItem_aboutus_Click(object sender, RoutedEventArgs e)
         {
-
+            new AboutUs { Owner = this, WindowStartupLocation = WindowStartupLocation.CenterOwner }.ShowDialog();
         }
 
         #endregion

@@ -8,16 +8,16 @@ namespace DSP.Models.json
     /// </summary>
     public class UserJson
     {
-        public AppInfo appInfo;
-        public List<Pages> pages;
-        public GlobalConfig globalConfig;
+        public AppInfo appInfo = new AppInfo();
+        public List<Pages> pages = new List<Pages>();
+        public GlobalConfig globalConfig = new GlobalConfig();
     }
 
     public class AppInfo
     {
         public string appIcon;
         public string appName;
-        public PageSize pageSize;
+        public PageSize pageSize = new PageSize();
 
     }
 
@@ -36,8 +36,8 @@ namespace DSP.Models.json
 		public int index;
 		public List<ElmentBase> uiElements;
 		public bool usingGlobalBackground;
-		public MImage image;
-		public BackgroundColor backgroundColor;
+		public MImage image = new MImage();
+		public BackgroundColor backgroundColor = new BackgroundColor();
 	}
 
 	/// <summary>
@@ -48,60 +48,60 @@ namespace DSP.Models.json
 	{
 		 public EnumElementType eType;
 		public string eName;
-		public Frame frame;
+		public Frame frame = new Frame();
 		public string ipaddr;
 	}
 
 	public class TitleElementBase : ElmentBase
 	{
-		public Title title;
+		public Title title = new Title();
 	}
 
 	public class MLabel : TitleElementBase
 	{
-		public BackgroundColor backgroundColor;
+		public BackgroundColor backgroundColor = new BackgroundColor();
 	}
 
 	public class MButton : TitleElementBase 
 	{
-		public BackgroundColor backgroundColor;
-		public List<CMD> cmd;
+		public BackgroundColor backgroundColor = new BackgroundColor();
+		public List<CMD> cmd = new List<CMD>();
 		public int preset;
 		public bool isSystemCmd;
 
 	}
 	public class MCheckButton : TitleElementBase
 	{
-		public BackgroundColor backgroundColor;
-		public Device device;
-		public List<CMD> cmd;
+		public BackgroundColor backgroundColor = new BackgroundColor();
+		public Device device = new Device();
+		public List<CMD> cmd = new List<CMD>();
 		public bool isSystemCmd;
-		public MSystemCmd systemCmd;
+		public MSystemCmd systemCmd = new MSystemCmd();
 	}
 	public class MImage : ElmentBase 
 	{
 		public string imageName;
-		public ImageContent image;
+		public ImageContent image = new ImageContent();
 	}
 
 	public class MChan : ElmentBase 
 	{
-		public ChanInfo chanInfo;
+		public ChanInfo chanInfo = new ChanInfo();
 
-		public Device device;
-		public TextColor textColor;
-		public BackgroundColor backgroundColor;
+		public Device device = new Device();
+		public TextColor textColor = new TextColor();
+		public BackgroundColor backgroundColor = new BackgroundColor();
 	}
 	public class MPreset : ElmentBase 
 	{
-		public PresetInfo presetInfo;
+		public PresetInfo presetInfo = new PresetInfo();
 
-		public Device device;
+		public Device device = new Device();
 	}
 
 	public class MatrixEl : ElmentBase 
 	{
-		public MatrixInfo matrixInfo;
+		public MatrixInfo matrixInfo = new MatrixInfo();
 	}
 
 	 
@@ -117,7 +117,7 @@ namespace DSP.Models.json
 		public int sendType;
 		public int delayTime;
 		public string contents;
-		public Device device;
+		public Device device = new Device();
 	}
 
 	/// <summary>
@@ -170,10 +170,10 @@ namespace DSP.Models.json
 		public int fontSize;
 		public bool bold;
 		public bool italic;
-		public TextColor textColor;
+		public TextColor textColor = new TextColor();
 
-		public TextAlignment textAlignment;
-		public BackgroundColor backgroundColor;
+		public TextAlignment textAlignment = new TextAlignment();
+		public BackgroundColor backgroundColor = new BackgroundColor();
 	}
 
 	/// <summary>
