@@ -632,6 +632,21 @@ namespace DSP.View.UserElement
                                 cmd.OperateObj = newEl;
                             }
                             break;
+                        case Enum_ElementType.LEVEL:
+                        case Enum_ElementType.SLIDER:
+                        case Enum_ElementType.TEXTBOX:
+                        case Enum_ElementType.BORDER:
+                        case Enum_ElementType.BUTTON_MUTE:
+                        case Enum_ElementType.PLAYER:
+                        case Enum_ElementType.RECORDER:
+                            {
+                                AddElement(new ElementInfo() { elementType = chan.ElementType, elementData = (chan.DataContext as UserBase).Clone(), pt = new Point(chan.PT.X + 20, chan.PT.Y + 20) });
+                                var newEl = _listEl.Last();
+                                newEl.IsSelected = true;
+                                selectedElements.Add(newEl);
+                                cmd.OperateObj = newEl;
+                            }
+                            break;
                     }
                     listcmd.Add(cmd);
                 }
@@ -1249,6 +1264,33 @@ namespace DSP.View.UserElement
                         cmd.OperateObj = newEl;
                     }
                     break;
+                case Enum_ElementType.LEVEL://电平
+                case Enum_ElementType.SLIDER://推子
+                case Enum_ElementType.TEXTBOX://增益输入框
+                case Enum_ElementType.BORDER://边框
+                case Enum_ElementType.BUTTON_MUTE://静音按钮
+                case Enum_ElementType.PLAYER://播放器
+                case Enum_ElementType.RECORDER://录音
+                    {
+                        // These kinds have no property dialog. A new data object with a size (a
+                        // border also gets a line, else it does not show) is placed through
+                        // AddElement, which wires them like the kinds above.
+                        UserBase elData;
+                        switch (newel.editElementType)
+                        {
+                            case Enum_ElementType.LEVEL: elData = new UserLevel() { MWidth = 40, MHeight = 200 }; break;
+                            case Enum_ElementType.SLIDER: elData = new UserSlider() { MWidth = 80, MHeight = 260 }; break;
+                            case Enum_ElementType.TEXTBOX: elData = new UserTextBox() { MWidth = 80, MHeight = 24 }; break;
+                            case Enum_ElementType.BORDER: elData = new UserBorder() { MWidth = 200, MHeight = 150, MBorderSize = 1, MBorderBrush = new SolidColorBrush(Colors.Gray) }; break;
+                            case Enum_ElementType.BUTTON_MUTE: elData = new UserMuteButton() { MWidth = 90, MHeight = 26 }; break;
+                            case Enum_ElementType.PLAYER: elData = new UserPlayer() { MWidth = 200, MHeight = 60 }; break;
+                            default: elData = new UserRecorder() { MWidth = 200, MHeight = 60 }; break;
+                        }
+                        AddElement(new ElementInfo() { elementType = newel.editElementType, elementData = elData, pt = new Point(x, y) });
+                        addUIElement(_listEl.Last());
+                        cmd.OperateObj = _listEl.Last();
+                    }
+                    break;
             }
             cmdlist.Add(cmd);
             recordCmd(cmdlist, false);
@@ -1443,6 +1485,44 @@ namespace DSP.View.UserElement
                         _listEl.Add(newEl);
                         newEl.IsSelected = true;
                         selectedElements.Add(newEl);
+                    }
+                    break;
+                case Enum_ElementType.LEVEL:
+                case Enum_ElementType.SLIDER:
+                case Enum_ElementType.TEXTBOX:
+                case Enum_ElementType.BORDER:
+                case Enum_ElementType.BUTTON_MUTE:
+                case Enum_ElementType.PLAYER:
+                case Enum_ElementType.RECORDER:
+                    {
+                        // Drop and paste come here too, each with its own data object, which is
+                        // attached directly. These kinds have no property dialog.
+                        DragBaseElement newEl;
+                        switch (info.elementType)
+                        {
+                            case Enum_ElementType.LEVEL: newEl = new us_level(); break;
+                            case Enum_ElementType.SLIDER: newEl = new us_slider(); break;
+                            case Enum_ElementType.TEXTBOX: newEl = new us_textbox(); break;
+                            case Enum_ElementType.BORDER: newEl = new us_border(); break;
+                            case Enum_ElementType.BUTTON_MUTE: newEl = new us_muteButton(); break;
+                            case Enum_ElementType.PLAYER: newEl = new us_player(); break;
+                            default: newEl = new us_recorder(); break;
+                        }
+                        newEl.DataContext = info.elementData;
+                        newEl.ElementType = info.elementType;
+                        canvas.Children.Add(newEl);
+                        newEl.MouseDown += chan_MouseDown;
+                        newEl.MouseUp += chan_MouseUp;
+                        newEl.Copyed += Copyed;
+                        newEl.Deleted += Deleted;
+                        newEl.SendtoBack += ResendtoBack;
+                        newEl.BringForward += BringForward;
+                        newEl.SendtoBottom += SendtoBottom;
+                        newEl.BringTop += BringTop;
+                        newEl.PTChanged += new RoutedEventHandler(el_PTChanged);
+                        newEl.PT = new Point(info.pt.X, info.pt.Y);
+                        Canvas.SetZIndex(newEl, info.zIndex);
+                        _listEl.Add(newEl);
                     }
                     break;
             }
