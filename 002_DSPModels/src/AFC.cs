@@ -144,6 +144,11 @@ namespace DSP.Models
             N_PanicThreshold.Value = feedback.panic_threshold;
             N_FltDepth.Value = (short)feedback.flt_depth;
             N_FbThreshold.Value = feedback.fb_threshold;
+            NotifyPropertyChanged("Step");
+            NotifyPropertyChanged("PanicThreshold");
+            NotifyPropertyChanged("FltDepth");
+            NotifyPropertyChanged("FbThreshold");
+            FilterNum = feedback.nsection;
             for (int i = 0; i < ChanAFCList.Count && i < feedback.fltGroup.Length; i++)
             {
                 ChanAFCList[i].FillParams(feedback.fltGroup[i]);

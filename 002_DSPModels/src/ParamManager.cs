@@ -111,10 +111,15 @@ namespace DSP.Models
         }
 
         /// <summary>
-        /// 把各模型的当前值收回NMC设备的参数结构体（保存参数文件、保存到设备）
+        /// 把各模型的当前值收回NMC设备的参数结构体（保存参数文件、保存到设备）；
+        /// 模型尚未建立（AnalysisTop 未运行）时结构体保持原样（启动时载入的默认参数）
         /// </summary>
         public static void CompileTop()
         {
+            if (NMCDspParamDic.Count == 0)
+            {
+                return;
+            }
             TagSetup.input = (DataStructs.tag_input)NMCDspParamDic["INPUT"][0].FillAudioStruct();
             TagSetup.xOver = (DataStructs.tag_crossover)NMCDspParamDic["XOVER"][0].FillAudioStruct();
             TagSetup.eq = (DataStructs.tag_poeeq)NMCDspParamDic["MYEQ"][0].FillAudioStruct();

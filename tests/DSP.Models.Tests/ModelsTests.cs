@@ -110,9 +110,9 @@ namespace DSP.Models.Tests
         }
 
         [Fact]
-        public void AFC_of_the_NMC_device_reads_its_feedback_settings_and_compiles_them_back()
+        public void AFC_of_the_NMC_device_reads_its_feedback_settings_announced_and_compiles_them_back()
         {
-            tag_feedback feedback = new tag_feedback(0) { bypass = 0, bw = 33, step = 150, panic_threshold = -600, flt_depth = 1200, fb_threshold = -300, nsection = 8 };
+            tag_feedback feedback = new tag_feedback(0) { bypass = 0, bw = 33, step = 150, panic_threshold = -600, flt_depth = 1200, fb_threshold = -300, nsection = 16 };
             // Filters in the cleared state (as FB_CLEAR leaves them), the first one set by hand.
             for (int i = 0; i < feedback.fltGroup.Length; i++)
             {
@@ -121,9 +121,14 @@ namespace DSP.Models.Tests
             feedback.fltGroup[0] = new flt_group { type = 1, fc = 1000, gain = -450 };
             AFC afc = new AFC();
             afc.InitParam(EnumDeviceType.TYPE_nmc, null);
+            List<string> announced = new List<string>();
+            afc.PropertyChanged += (s, e) => announced.Add(e.PropertyName);
 
             afc.FillParams(feedback);
 
+            Assert.Contains("Step", announced);
+            Assert.Contains("FbThreshold", announced);
+            Assert.Equal(16, afc.FilterNum);
             Assert.True(afc.Bypass);
             Assert.Equal(1.5f, afc.Step);
             Assert.Equal(-6f, afc.PanicThreshold);

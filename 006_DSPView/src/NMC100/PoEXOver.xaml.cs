@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Input;
 
 namespace DSP.View.NMC100
@@ -14,6 +15,10 @@ namespace DSP.View.NMC100
     public partial class PoEXOver
     {
         private XOver model;
+        /// <summary>
+        ///     随用户选的类型改变、尚待发送的斜率（HighLevel 或 LowLevel）
+        /// </summary>
+        private string movedLevel;
 
         public PoEXOver()
         {
@@ -43,6 +48,38 @@ namespace DSP.View.NMC100
         private void OnEdited(object sender, EventArgs e)
         {
             this.Send((string)((FrameworkElement)sender).Tag);
+        }
+
+        /// <summary>
+        ///     斜率列表随滤波器类型（同 SimpleView/OutXOver）：Bessel、Butterworth 列 EnumLevelTypeClass，Linkwitz-Riley 列 EnumLevelTypeLinkWitzClass；
+        ///     用户在下拉中选的类型把斜率放回列表的第一项，斜率因此改变时记下，关下拉时随类型发送
+        /// </summary>
+        private void OnFilterTypeChanged(object sender, SelectionChangedEventArgs e)
+        {
+            ComboBox type = (ComboBox)sender;
+            bool high = (string)type.Tag == "HighFilterType";
+            ComboBox level = high ? this.combobox_highLevel : this.combobox_lowLevel;
+            short before = high ? this.model.HighLevel : this.model.LowLevel;
+            level.ItemsSource = (high ? this.model.HighFilterType : this.model.LowFilterType) == (short)DSP.Common.Filters2.FilterType.linkwitz_riley
+                ? EnumLevelTypeLinkWitzClass.StringDic : EnumLevelTypeClass.StringDic;
+            if (type.IsDropDownOpen)
+            {
+                level.SelectedIndex = 0;
+                if ((high ? this.model.HighLevel : this.model.LowLevel) != before)
+                {
+                    this.movedLevel = (string)level.Tag;
+                }
+            }
+        }
+
+        private void OnFilterTypeClosed(object sender, EventArgs e)
+        {
+            this.OnEdited(sender, e);
+            if (this.movedLevel != null)
+            {
+                this.Send(this.movedLevel);
+                this.movedLevel = null;
+            }
         }
 
         private void Send(string name)
