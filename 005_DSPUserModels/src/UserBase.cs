@@ -31,7 +31,7 @@ namespace DSP.User.Models
         private int mHeight;
         private int mCorner;
         private int mBorderSize;
-        private IPAddress ipAddr;
+        private IPAddress ipAddr = IPAddress.Parse("0.0.0.0");
 
         public string Title
         {
@@ -197,7 +197,7 @@ namespace DSP.User.Models
         #endregion
 
         /// <summary>
-        /// 元素控制的设备地址
+        /// 元素控制的设备地址，未设置时为 0.0.0.0（不是任何设备）
         /// </summary>
         public IPAddress IPAddr
         {

@@ -8,6 +8,7 @@ using DSP.Common;
 using DSP.Models;
 using DSP.Models.json;
 using DSP.Protocol;
+using DSP.User.Models;
 using Newtonsoft.Json;
 using Xunit;
 using MPage = DSP.Models.json.Pages;
@@ -42,7 +43,10 @@ namespace DSP.View.Tests
         /// <summary>
         /// Upload: PackUserJson fills a new UserJson page by page and keeps its JSON in
         /// CommData.UpgradeData; wnd_upload sends that in 1008-byte slices with
-        /// CmdManager.UploadDevUpgradeFile, the next one on each DevUpgradeFileReupload.
+        /// CmdManager.UploadDevUpgradeFile, the next one on each DevUpgradeFileReupload. A button
+        /// with custom commands and a level have no address set, and pack as 0.0.0.0. The level's
+        /// data is its base UserChan, which holds the address: UserLevel's WPF field (markAlignment)
+        /// does not load under Mono.
         /// </summary>
         [Fact]
         public void Upload_brings_the_packed_pages_to_the_panel_slice_by_slice()
@@ -52,7 +56,13 @@ namespace DSP.View.Tests
             MImage image = new MImage { eType = EnumElementType.IMAGE };
             image.frame.width = 320;
             image.image.imageData = Convert.ToBase64String(new byte[1500]);
-            page.uiElements = new List<ElmentBase> { image };
+            UserButton button = new UserButton();
+            button.ListCmd.Add(new CustomCmd { CMD = "ON", IPAddr = "127.0.0.1", Port = 5000 });
+            UserChan level = new UserChan();
+            MButton mButton = new MButton { eType = EnumElementType.BUTTON, ipaddr = button.IPAddr.ToString() };
+            mButton.cmd.Add(new CMD { contents = button.ListCmd[0].CMD });
+            MLevel mLevel = new MLevel { eType = EnumElementType.LEVEL, ipaddr = level.IPAddr.ToString() };
+            page.uiElements = new List<ElmentBase> { image, mButton, mLevel };
             page.backgroundColor.normal = "#FF494949";
             userJson.appInfo.pageSize.width = 1280;
             userJson.pages.Add(page);
@@ -81,6 +91,7 @@ namespace DSP.View.Tests
                 Assert.True(done.WaitOne(10000), "the panel did not take every slice");
                 Assert.True(total > 1);
                 Assert.Equal(CommData.UpgradeData, panel.Image.Take(CommData.UpgradeData.Length));
+                Assert.Contains("\"ipaddr\":\"0.0.0.0\"", Encoding.UTF8.GetString(CommData.UpgradeData));
             }
         }
     }

@@ -1198,6 +1198,8 @@ namespace DSP.View.UserElement
                         buttonData.Title = "按钮";
                         buttonData.Foreground = new SolidColorBrush(Colors.White);
                         newbutton.DataContext = buttonData;
+                        buttonData.MWidth = 90;
+                        buttonData.MHeight = 26;
                         Canvas.SetLeft(newbutton, x);
                         Canvas.SetTop(newbutton, y);
                         _listEl.Add(newbutton);
