@@ -126,7 +126,7 @@ namespace DSP.Models
                             tag_3a _FSAFCStruct = new tag_3a(0);
                             _FSAFCStruct.proc_type = (ushort)CurrentType;
                             // The gain is sent in hundredths, straight from N_Gain.
-                            byte[] _FSansIns = DataPack.ToBytes(new tag_fsfeedback(0) { bypass = (ushort)(Bypass ? 0 : 1), mode = (ushort)Mode, gain = (ushort)N_Gain.Value });
+                            byte[] _FSansIns = DataPack.ToBytes(new tag_fsfeedback(0) { bypass = (ushort)(Bypass ? 0 : 1), mode = (ushort)Mode, gain = unchecked((ushort)(short)N_Gain.Value) });
                             Array.ConstrainedCopy(_FSansIns, 0, _FSAFCStruct.proc_ins, 0, _FSansIns.Length);
                             return _FSAFCStruct;
                         default:
@@ -144,7 +144,7 @@ namespace DSP.Models
                         case eproc_type.PROC_FSAFC:
                             tag_3a_4aec _FSAFCStruct = new tag_3a_4aec(0);
                             _FSAFCStruct.proc_type = (ushort)CurrentType;
-                            byte[] _FSansIns = DataPack.ToBytes(new tag_fsfeedback_4aec(0) { bypass = (ushort)(Bypass ? 0 : 1), mode = (ushort)Mode, gain = (ushort)N_Gain.Value });
+                            byte[] _FSansIns = DataPack.ToBytes(new tag_fsfeedback_4aec(0) { bypass = (ushort)(Bypass ? 0 : 1), mode = (ushort)Mode, gain = unchecked((ushort)(short)N_Gain.Value) });
                             Array.ConstrainedCopy(_FSansIns, 0, _FSAFCStruct.proc_ins, 0, _FSansIns.Length);
                             return _FSAFCStruct;
                         default:
@@ -192,7 +192,7 @@ namespace DSP.Models
                             Mode = (short)_FSstruct.mode;
                             // The Gain setter multiplies by 100 again, so N_Gain ends up equal to
                             // the raw wire value. For example, 350 becomes 3.5, which becomes 350.
-                            Gain = (float)_FSstruct.gain / 100;
+                            Gain = (float)unchecked((short)_FSstruct.gain) / 100;
                             CurrentType = eproc_type.PROC_FSAFC;
                         }
                         // The detected type is recorded on the device's manager only when that
@@ -235,7 +235,7 @@ namespace DSP.Models
                             tag_fsfeedback_4aec _FSstruct = (tag_fsfeedback_4aec)DataPack.ToStruct(_fsSys, typeof(tag_fsfeedback_4aec));
                             Bypass = _FSstruct.bypass == 0 ? true : false;
                             Mode = (short)_FSstruct.mode;
-                            Gain = (float)_FSstruct.gain / 100;
+                            Gain = (float)unchecked((short)_FSstruct.gain) / 100;
                             CurrentType = eproc_type.PROC_FSAFC;
                         }
                         if (ParamManagerCollection.DicParamManager.ContainsKey(DevIP))
