@@ -46,8 +46,8 @@ namespace DSP.Models
                 default:
                     break;
             }
-            // The matrix is sized only here. FillParams writes into it without resizing, so
-            // incoming counts must fit these dimensions.
+            // The matrix is sized only here. FillParams writes into it without resizing and cuts
+            // incoming counts to these dimensions.
             MixMatrix = new NotifyValue<Boolean>[OutputNum, InputNum];
             for (int i = 0; i < OutputNum; i++)
             {
@@ -208,8 +208,8 @@ namespace DSP.Models
 
         /// <summary>
         /// Unpacks bit j%16 of mask[j/16] into MixMatrix[i, j]. Example: input 20 is bit 4 of
-        /// mask[1]. Any exception, such as a struct of the wrong type or counts larger than the
-        /// matrix, is swallowed and leaves the matrix partly updated.
+        /// mask[1]. Counts larger than the matrix are cut to its size. Any exception, such as a
+        /// struct of the wrong type, is swallowed and leaves the matrix partly updated.
         /// </summary>
         public override void FillParams(object Aud_struct)
         {
@@ -223,8 +223,8 @@ namespace DSP.Models
                     //44系列
                     case EnumDeviceType.DSP44_ALL:
                         DataStructs_44DA.tag_aec_selector _Aud_struct_44 = (DataStructs_44DA.tag_aec_selector)Aud_struct;
-                        OutputNum = _Aud_struct_44.output_num;
-                        InputNum = _Aud_struct_44.input_num;
+                        OutputNum = Math.Min(_Aud_struct_44.output_num, MixMatrix.GetLength(0));
+                        InputNum = Math.Min(_Aud_struct_44.input_num, MixMatrix.GetLength(1));
                         for (int i = 0; i < OutputNum; i++)
                         {
                             for (int j = 0; j < InputNum; j++)
@@ -240,7 +240,8 @@ namespace DSP.Models
                     case EnumDeviceType.DSP17:
                     case EnumDeviceType.Pro400:
                         DataStructs.tag_aec_selector _Aud_struct = (DataStructs.tag_aec_selector)Aud_struct;
-                        OutputNum = _Aud_struct.output_num;
+                        OutputNum = Math.Min(_Aud_struct.output_num, MixMatrix.GetLength(0));
+                        InputNum = Math.Min(InputNum, MixMatrix.GetLength(1));
                         for (int i = 0; i < OutputNum; i++)
                         {
                             for (int j = 0; j < InputNum; j++)
@@ -252,8 +253,8 @@ namespace DSP.Models
                         break;
                     case EnumDeviceType.Pro4:
                         DataStructs_4aec.tag_aec_selector _Aud_struct_4 = (DataStructs_4aec.tag_aec_selector)Aud_struct;
-                        OutputNum = _Aud_struct_4.output_num;
-                        InputNum = _Aud_struct_4.input_num;
+                        OutputNum = Math.Min(_Aud_struct_4.output_num, MixMatrix.GetLength(0));
+                        InputNum = Math.Min(_Aud_struct_4.input_num, MixMatrix.GetLength(1));
                         for (int i = 0; i < OutputNum; i++)
                         {
                             for (int j = 0; j < InputNum; j++)
