@@ -69,8 +69,8 @@ namespace DSP.Models
 
         /// <summary>
         /// The struct type to cast to depends on DeviceType. amType is overwritten from the
-        /// received struct, but AmData is not rebuilt here, so the existing mixer object receives
-        /// the values.
+        /// received struct, and AmData is rebuilt only when it holds the other mixer kind, so
+        /// otherwise the existing mixer object receives the values.
         /// </summary>
         public override void FillParams(object Aud_struct)
         {
@@ -92,7 +92,7 @@ namespace DSP.Models
                                 tag_gainsharing_mixer_4aec gainsharing_mixer = (tag_gainsharing_mixer_4aec)DataPack.ToStruct(am, typeof(tag_gainsharing_mixer_4aec));
                                 if (AmData != null)
                                 {
-                                    SharingMixer sd = AmData as SharingMixer;
+                                    SharingMixer sd = GetSharingMixer();
                                     sd.DspIndex = DspIndex;
                                     sd.FillParams(gainsharing_mixer);
                                 }
@@ -104,7 +104,7 @@ namespace DSP.Models
                                 tag_gating_mixer_4aec gating_mixer = (tag_gating_mixer_4aec)DataPack.ToStruct(am2, typeof(tag_gating_mixer_4aec));
                                 if (AmData != null)
                                 {
-                                    GateMixer gm = AmData as GateMixer;
+                                    GateMixer gm = GetGateMixer();
                                     gm.DspIndex = DspIndex;
                                     // Channels that report priority 0 are loaded as 5. Every other
                                     // priority passes through unchanged.
@@ -138,7 +138,7 @@ namespace DSP.Models
                                 tag_gainsharing_mixer gainsharing_mixer = (tag_gainsharing_mixer)DataPack.ToStruct(am, typeof(tag_gainsharing_mixer));
                                 if (AmData != null)
                                 {
-                                    SharingMixer sd = AmData as SharingMixer;
+                                    SharingMixer sd = GetSharingMixer();
                                     sd.DspIndex = DspIndex;
                                     sd.FillParams(gainsharing_mixer);
                                 }
@@ -150,7 +150,7 @@ namespace DSP.Models
                                 tag_gating_mixer gating_mixer = (tag_gating_mixer)DataPack.ToStruct(am2, typeof(tag_gating_mixer));
                                 if (AmData != null)
                                 {
-                                    GateMixer gm = AmData as GateMixer;
+                                    GateMixer gm = GetGateMixer();
                                     gm.DspIndex = DspIndex;
                                     for (int i = 0; i < gating_mixer.chanels.Length; i++)
                                     {
@@ -180,6 +180,36 @@ namespace DSP.Models
                 default:
                     break;
             }
+        }
+
+        private SharingMixer GetSharingMixer()
+        {
+            SharingMixer sm = amData as SharingMixer;
+            if (sm == null)
+            {
+                sm = new SharingMixer();
+                sm.DspType = Config.EnumDspType.DSP_CONF_AM;
+                sm.DevIP = DevIP;
+                sm.DspIndex = DspIndex;
+                sm.InitParam(DeviceType, DevIP);
+                amData = sm;
+            }
+            return sm;
+        }
+
+        private GateMixer GetGateMixer()
+        {
+            GateMixer gm = amData as GateMixer;
+            if (gm == null)
+            {
+                gm = new GateMixer();
+                gm.DspType = Config.EnumDspType.DSP_GATING_AUTOMIXER;
+                gm.DevIP = DevIP;
+                gm.DspIndex = DspIndex;
+                gm.InitParam(DeviceType, DevIP);
+                amData = gm;
+            }
+            return gm;
         }
 
         /// <summary>
