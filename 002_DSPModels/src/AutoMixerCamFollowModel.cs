@@ -459,10 +459,9 @@ namespace DSP.Models
                         // one.
                         multPcak[_packIndex] = (byte[])e.obj;
                     }
-                    // Reassembly starts only when the packet with the last index arrives. The
-                    // packets are not checked to be complete, so a missing index is skipped and
-                    // the record comes out shorter.
-                    if (_packIndex == _totalPackNum - 1)
+                    // Reassembly starts only when the packet with the last index arrives and all
+                    // packets of the record are stored.
+                    if (_packIndex == _totalPackNum - 1 && multPcak.Count == _totalPackNum)
                     {
                         int totalLen = 0;
                         foreach (var item in multPcak)
@@ -471,9 +470,9 @@ namespace DSP.Models
                         }
                         byte[] usrBuf = new byte[totalLen];
                         int addIndex = 0;
-                        // The loop runs over the number of stored packets and copies them in index
+                        // The loop runs over the total packet count and copies them in index
                         // order, not in the order they arrived.
-                        for (int i = 0; i < multPcak.Values.Count; i++)
+                        for (int i = 0; i < _totalPackNum; i++)
                         {
                             if (multPcak.ContainsKey(i))
                             {
@@ -645,9 +644,9 @@ namespace DSP.Models
 
 
 
-            // Channel counts come from the current device's configuration, not from DemoIp. The
-            // two must refer to the same device, or the indexing will not line up.
-            IPAddress ip = DevManager.CurrentDemo.DemoIP;
+            // Channel counts come from this model's device configuration, the same one used to
+            // build the channel lists.
+            IPAddress ip = DemoIp;
 
             for (int i = 0; i < (DSPParamConfigCollection.DicDSPParamConfig[ip].TOTALINPUTNUM + 1); i++)
             {
