@@ -8,7 +8,7 @@ namespace DSP.Models
     /// 品牌企业对象
     /// </summary>
     [Serializable]
-    public class Brand
+    public class Brand : INotifyPropertyChanged
     {
         public Brand() { }
 
