@@ -278,6 +278,7 @@ namespace DSP.Models
         {
             switch (DeviceType)
             {
+                case Config.EnumDeviceType.ADMT101:
                 case Config.EnumDeviceType.ADMT101_ASP:
                 case Config.EnumDeviceType.ADMT101_2AEC:
                 case Config.EnumDeviceType.ADMT101_V2:
