@@ -1423,7 +1423,7 @@ namespace DSP.Models
                         switch (attr.type)
                         {
                             // This family maps only codes 0..3. Codes 4 and 5 match no case.
-                            case 0: LineInput = false; break;
+                            case 0: AnalogInput = true; break;
                             case 1: SinWave = true; break;
                             case 2: WhiteNoise = true; break;
                             case 3: PinkNoise = true; break;
@@ -1451,7 +1451,7 @@ namespace DSP.Models
                         Link = attr.link == 1;
                         switch (attr.type)
                         {
-                            case 0: LineInput = false; break;
+                            case 0: AnalogInput = true; break;
                             case 1: SinWave = true; break;
                             case 2: WhiteNoise = true; break;
                             case 3: PinkNoise = true; break;
