@@ -341,14 +341,17 @@ namespace DSP.Models
                 ManualSetIp = true;
                 AutoSetIp = false;
                 //解决还未开机获取Dante设备IP出错的问题
-                if (dts.ifs == null && Check_active(dts.active_iface))
+                if (dts.ifs == null)
                 {
                     // Returns before CurrentIp is touched, so the displayed address stays as it
                     // was.
-                    return;
+                    if (Check_active(dts.active_iface))
+                    {
+                        return;
+                    }
                 }
                 //冗余
-                if (mDanteSetRedundancy.danteRedundancy == 0)
+                else if (mDanteSetRedundancy.danteRedundancy == 0)
                 {
                     // Redundant mode reads both entries, so ifs must hold at least two.
                     DanteIpaddr = new IPAddress(dts.ifs[0].ipaddr).ToString();
