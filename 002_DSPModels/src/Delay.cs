@@ -183,25 +183,25 @@ namespace DSP.Models
                     // The protocol field carries N_Bypass as 0 or 1, so Bypass true sends 0.
                     tempDelay.bypass = (short)(Bypass ? 0 : 1);
                     tempDelay.ms = (short)DelayTime_ms;
-                    tempDelay.us = (short)DelayTime_us;
+                    tempDelay.us = N_DelayTime_us.Value;
                     return tempDelay;
                 case EnumDeviceType.DSP_4AEC:
                     tag_delay_4aec tempDelay_4aec = new tag_delay_4aec();
                     tempDelay_4aec.bypass = (short)(Bypass ? 0 : 1);
                     tempDelay_4aec.ms = (short)DelayTime_ms;
-                    tempDelay_4aec.us = (short)DelayTime_us;
+                    tempDelay_4aec.us = N_DelayTime_us.Value;
                     return tempDelay_4aec;
                 case EnumDeviceType.DSP_44DA:
                     tag_delay_44da tempDelay_44da = new tag_delay_44da();
                     tempDelay_44da.bypass = (short)(Bypass ? 0 : 1);
                     tempDelay_44da.ms = (short)DelayTime_ms;
-                    tempDelay_44da.us = (short)DelayTime_us;
+                    tempDelay_44da.us = N_DelayTime_us.Value;
                     return tempDelay_44da;
                 case EnumDeviceType.DSP_64D:
                     tag_delay_64d tempDelay_64d = new tag_delay_64d();
                     tempDelay_64d.bypass = (short)(Bypass ? 0 : 1);
                     tempDelay_64d.ms = (short)DelayTime_ms;
-                    tempDelay_64d.us = (short)DelayTime_us;
+                    tempDelay_64d.us = N_DelayTime_us.Value;
                     return tempDelay_64d;
             }
             // Device types without a layout here yield null.
@@ -253,7 +253,7 @@ namespace DSP.Models
             copyParam.InitParam(this.DeviceType, this.DevIP);
             copyParam.Bypass = Bypass;
             copyParam.DelayTime_ms = DelayTime_ms;
-            copyParam.DelayTime_us = DelayTime_us;
+            copyParam.N_DelayTime_us.Value = N_DelayTime_us.Value;
             return copyParam;
         }
         public override void Paste(BaseParam param)
@@ -264,7 +264,7 @@ namespace DSP.Models
             {
                 Bypass = copyParam.Bypass;
                 DelayTime_ms = copyParam.DelayTime_ms;
-                DelayTime_us = copyParam.DelayTime_us;
+                N_DelayTime_us.Value = copyParam.N_DelayTime_us.Value;
             }
         }
     }
