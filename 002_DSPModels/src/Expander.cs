@@ -29,7 +29,7 @@ namespace DSP.Models
             get { return (N_Threshold.Value / 100F); }
             set
             {
-                N_Threshold.Value = (Int16)(value * 100);
+                N_Threshold.Value = (Int16)Math.Round(value * 100);
                 NotifyPropertyChanged("Threshold");
             }
         }
@@ -42,8 +42,8 @@ namespace DSP.Models
             get { return N_Ratio.Value / 100F; }
             set
             {
-                // The value is scaled by 100 and truncated by the cast, so 2.555 is stored as 255.
-                N_Ratio.Value = (Int16)(value * 100);
+                // The value is scaled by 100 and rounded to the nearest whole hundredth.
+                N_Ratio.Value = (Int16)Math.Round(value * 100);
                 NotifyPropertyChanged("Ratio");
             }
         }
