@@ -88,6 +88,8 @@ namespace DSP.Models.IPC
         /// </summary>
         public static async void GetIpcInfo(IpCamera camera)
         {
+            try
+            {
             // Order: device client, media profile token, PTZ presets, then network settings. A
             // missing media or PTZ service returns early, so the network settings are read only
             // when both services exist.
@@ -147,16 +149,16 @@ namespace DSP.Models.IPC
             {
                 var presetsResp = await ptzClient.GetPresetsAsync(token);
                 int index = 0;
-                // The camera reports no presets, so sixteen placeholders "preset0".."preset15" are
-                // added. Index and Token advance together, so Token equals Index as text.
+                // The camera reports no presets, so the list is padded to sixteen placeholders
+                // "preset0".."preset15". Index and Token advance together, so Token equals Index as text.
                 if (presetsResp.Preset == null)
                 {
-                    for (int i = 0; i < 16; i++)
+                    for (int i = camera.PtzPresets.Count; i < 16; i++)
                     {
                         PtzPresetNode ptzPreset = new PtzPresetNode()
                         {
                             Name = "preset" + i.ToString(),
-                            Token = (index++).ToString(),
+                            Token = i.ToString(),
                             Index = i
                         };
                         camera.PtzPresets.Add(ptzPreset);
@@ -204,10 +206,16 @@ namespace DSP.Models.IPC
                     {
                         foreach (var preset in presetsResp.Preset)
                         {
+                            var existingNode = camera.PtzPresets.FirstOrDefault(item => item.Token == preset.token);
+                            if (existingNode != null)
+                            {
+                                existingNode.Name = preset.Name;
+                                continue;
+                            }
                             PtzPresetNode ptzPreset = new PtzPresetNode()
                             {
                                 Name = preset.Name,
-                                Index = index++,
+                                Index = camera.PtzPresets.Count(),
                                 Token = preset.token
                             };
                             camera.PtzPresets.Add(ptzPreset);
@@ -225,6 +233,10 @@ namespace DSP.Models.IPC
             camera.Gateway = string.Join(".", gateway.IPv4Address);
             // Only the first network interface's IPv4 settings are applied to the camera.
             camera.SetNetworkConfig(networkInterfaceConfig.NetworkInterfaces[0].IPv4);
+            }
+            catch (Exception)
+            {
+            }
         }
 
         /// <summary>
