@@ -621,17 +621,16 @@ namespace DSP.Models
         }
         public override void FillParams(object Aud_struct)
         {
-            // Aud_struct must be a tag_compress or the cast throws. Scaled fields are divided by
-            // 100 before the setters multiply back, so a gain of 600 reads as 6 and is stored as
-            // 600 again.
+            // Aud_struct must be a tag_compress or the cast throws. Scaled fields are copied as
+            // raw values, so a gain of 600 reads as 6 and is stored as 600 again.
             tag_compress c = (tag_compress)Aud_struct;
             this.Bypass = c.bypass==0;
             this.SplitFreq = c.splitFreq;
             this.HighAttack = c.highComp.attack;
             this.HighRelease = c.highComp.release;
-            this.HighGain = c.highComp.gain/(float)100;
-            this.HighRatio = c.highComp.ratio/(float)100;
-            this.HighThreshold = c.highComp.threshold/(float)100;
+            this.N_HighGain.Value = c.highComp.gain;
+            this.N_HighRatio.Value = c.highComp.ratio;
+            this.N_HighThreshold.Value = c.highComp.threshold;
             this.HighSoft=c.highComp.soft;
             // The levels are not in the struct, so they restart at -72 and 0 after every load.
             this.HighOutLevel = -72F;
@@ -639,9 +638,9 @@ namespace DSP.Models
 
             this.LowAttack = c.lowComp.attack;
             this.LowRelease = c.lowComp.release;
-            this.LowGain = c.lowComp.gain/(float)100;
-            this.LowRatio = c.lowComp.ratio / (float)100;
-            this.LowThreshold = c.lowComp.threshold / (float)100;
+            this.N_LowGain.Value = c.lowComp.gain;
+            this.N_LowRatio.Value = c.lowComp.ratio;
+            this.N_LowThreshold.Value = c.lowComp.threshold;
             this.LowSoft = c.lowComp.soft;
             this.LowOutLevel = -72F;
             this.LowCLevel = 0F;
@@ -657,17 +656,17 @@ namespace DSP.Models
             newOBj.Bypass = this.Bypass;
             newOBj.SplitFreq = this.SplitFreq;
             newOBj.HighAttack = this.HighAttack;
-            newOBj.HighGain = this.HighGain;
-            newOBj.HighRatio = this.HighRatio;
+            newOBj.N_HighGain.Value = this.N_HighGain.Value;
+            newOBj.N_HighRatio.Value = this.N_HighRatio.Value;
             newOBj.HighRelease = this.HighRelease;
-            newOBj.HighThreshold = this.HighThreshold;
+            newOBj.N_HighThreshold.Value = this.N_HighThreshold.Value;
             newOBj.HighSoft = this.HighSoft;
 
             newOBj.LowAttack = this.LowAttack;
-            newOBj.LowGain = this.LowGain;
-            newOBj.LowRatio = this.LowRatio;
+            newOBj.N_LowGain.Value = this.N_LowGain.Value;
+            newOBj.N_LowRatio.Value = this.N_LowRatio.Value;
             newOBj.LowRelease = this.LowRelease;
-            newOBj.LowThreshold = this.LowThreshold;
+            newOBj.N_LowThreshold.Value = this.N_LowThreshold.Value;
             newOBj.LowSoft = this.LowSoft;
             return newOBj;
         }
@@ -681,17 +680,17 @@ namespace DSP.Models
                 this.Bypass = oldObj.Bypass;
                 this.SplitFreq = oldObj.SplitFreq;
                 this.HighAttack = oldObj.HighAttack;
-                this.HighGain = oldObj.HighGain;
-                this.HighRatio = oldObj.HighRatio;
+                this.N_HighGain.Value = oldObj.N_HighGain.Value;
+                this.N_HighRatio.Value = oldObj.N_HighRatio.Value;
                 this.HighRelease = oldObj.HighRelease;
-                this.HighThreshold = oldObj.HighThreshold;
+                this.N_HighThreshold.Value = oldObj.N_HighThreshold.Value;
                 this.HighSoft = oldObj.HighSoft;
 
                 this.LowAttack = oldObj.LowAttack;
-                this.LowGain = oldObj.LowGain;
-                this.LowRatio = oldObj.LowRatio;
+                this.N_LowGain.Value = oldObj.N_LowGain.Value;
+                this.N_LowRatio.Value = oldObj.N_LowRatio.Value;
                 this.LowRelease = oldObj.LowRelease;
-                this.LowThreshold = oldObj.LowThreshold;
+                this.N_LowThreshold.Value = oldObj.N_LowThreshold.Value;
                 this.LowSoft = oldObj.LowSoft;
             }
         }
