@@ -192,7 +192,7 @@ namespace DSP.Models
             tag_delay delay = new tag_delay();
             delay.bypass = (short)(this.Bypass ? 0 : 1);
             delay.ms = (short)this.DelayTime;
-            delay.us = (short)this.DelayTime_us;
+            delay.us = this.N_DelayTime_us.Value;
             return delay;
         }
 
@@ -202,7 +202,7 @@ namespace DSP.Models
             // A device bypass of 0 maps to Bypass true, mirroring FillAudioStruct.
             this.Bypass = delay.bypass == 0;
             this.DelayTime = (double)delay.ms;
-            this.DelayTime_us = (double)delay.us;
+            this.N_DelayTime_us.Value = delay.us;
         }
 
         public override BaseParam Copy()
@@ -210,7 +210,7 @@ namespace DSP.Models
             InDelay copy = new InDelay();
             copy.Bypass = this.Bypass;
             copy.DelayTime = this.DelayTime;
-            copy.DelayTime_us = this.DelayTime_us;
+            copy.N_DelayTime_us.Value = this.N_DelayTime_us.Value;
             return copy;
         }
 
@@ -221,7 +221,7 @@ namespace DSP.Models
             {
                 this.Bypass = source.Bypass;
                 this.DelayTime = source.DelayTime;
-                this.DelayTime_us = source.DelayTime_us;
+                this.N_DelayTime_us.Value = source.N_DelayTime_us.Value;
             }
         }
     }
