@@ -210,8 +210,8 @@ namespace DSP.Models
             };
         }
         /// <summary>
-        /// Aud_struct must be a tag_expander or the cast throws. Scaled fields are divided by 100
-        /// so the setters can multiply back: -4850 becomes -48.5 and is stored as -4850 again.
+        /// Aud_struct must be a tag_expander or the cast throws. Scaled fields are stored raw, as
+        /// received in hundredths: -4850 is stored as -4850 and reads back as -48.5.
         /// </summary>
         public override void FillParams(object Aud_struct)
         {
@@ -219,8 +219,8 @@ namespace DSP.Models
             this.Bypass = expander.bypass==0;
             this.Attack = expander.attack;
             this.Release = expander.release;
-            this.Ratio = expander.ratio / (float)100;
-            this.Threshold = expander.threshold / (float)100;
+            this.N_Ratio.Value = expander.ratio;
+            this.N_Threshold.Value = expander.threshold;
             this.Level = 0F;
         }
 
@@ -233,9 +233,9 @@ namespace DSP.Models
             InExpander newOBj = new InExpander();
             newOBj.Attack = this.Attack;
             newOBj.Bypass = this.Bypass;
-            newOBj.Ratio = this.Ratio;
+            newOBj.N_Ratio.Value = this.N_Ratio.Value;
             newOBj.Release = this.Release;
-            newOBj.Threshold = this.Threshold;
+            newOBj.N_Threshold.Value = this.N_Threshold.Value;
             return newOBj;
         }
 
@@ -249,9 +249,9 @@ namespace DSP.Models
             {
                 this.Attack = oldObj.Attack;
                 this.Bypass = oldObj.Bypass;
-                this.Ratio = oldObj.Ratio;
+                this.N_Ratio.Value = oldObj.N_Ratio.Value;
                 this.Release = oldObj.Release;
-                this.Threshold = oldObj.Threshold;
+                this.N_Threshold.Value = oldObj.N_Threshold.Value;
             }
         }
     }
