@@ -58,7 +58,7 @@ namespace DSP.Models
             {
                 // Digits past the second decimal are truncated toward zero: 3.509 is stored as
                 // 350.
-                N_HighGain.Value = (short)(value * 100);
+                N_HighGain.Value = (short)((decimal)(float)value * 100);
                 NotifyPropertyChanged("HighGain");
             }
         }
@@ -73,7 +73,7 @@ namespace DSP.Models
             }
             set
             {
-                N_HighQ.Value = (short)(value * 100);
+                N_HighQ.Value = (short)((decimal)(float)value * 100);
                 NotifyPropertyChanged("HighQ");
             }
         }
@@ -147,7 +147,7 @@ namespace DSP.Models
             }
             set
             {
-                N_LowGain.Value = (short)(value * 100);
+                N_LowGain.Value = (short)((decimal)(float)value * 100);
                 NotifyPropertyChanged("LowGain");
             }
         }
@@ -162,7 +162,7 @@ namespace DSP.Models
             }
             set
             {
-                N_LowQ.Value = (short)(value * 100);
+                N_LowQ.Value = (short)((decimal)(float)value * 100);
                 NotifyPropertyChanged("LowQ");
             }
         }
@@ -391,6 +391,7 @@ namespace DSP.Models
             switch (DeviceType)
             {
                 case EnumDeviceType.DSP1124Z:
+                case EnumDeviceType.network:
                 case EnumDeviceType.DSP1124PLUS:
                     DataStructs.tag_highlowshelf shelf = (DataStructs.tag_highlowshelf)Aud_struct;
                     // Only 0 reads as bypassed; any other value means active.
@@ -405,6 +406,18 @@ namespace DSP.Models
                     this.LowGain = shelf.highshelf.gain / 100.0f;
                     this.LowQ = shelf.highshelf.q / 100.0f;
                     this.LowFreq = shelf.highshelf.freq;
+                    break;
+                case EnumDeviceType.DSP4AEC:
+                    DataStructs_4aec.tag_highlowshelf shelf4Aec = (DataStructs_4aec.tag_highlowshelf)Aud_struct;
+                    HighBypass = shelf4Aec.lowshelf.bypass == 0 ? true : false;
+                    this.HighGain = shelf4Aec.lowshelf.gain / 100.0f;
+                    this.HighQ = shelf4Aec.lowshelf.q / 100.0f;
+                    this.HighFreq = shelf4Aec.lowshelf.freq;
+
+                    LowBypass = shelf4Aec.highshelf.bypass == 0 ? true : false;
+                    this.LowGain = shelf4Aec.highshelf.gain / 100.0f;
+                    this.LowQ = shelf4Aec.highshelf.q / 100.0f;
+                    this.LowFreq = shelf4Aec.highshelf.freq;
                     break;
                 case EnumDeviceType.DSP8x8:
                     DataStructs_64D.tag_highlowshelf shelf64D = (DataStructs_64D.tag_highlowshelf)Aud_struct;
