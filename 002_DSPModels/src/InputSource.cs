@@ -51,10 +51,10 @@ namespace DSP.Models
                 // Reset names are bare numbers ("1", "2", ...), not the "IN" prefix that
                 // InitChanList uses.
                 ChanInputList[i].ChanName = (i + 1).ToString();
-                // For these four models, the channel at LOCALINPUTNUM - 1 is renamed. With
-                // LOCALINPUTNUM 8, index 7 becomes "USB IN8".
+                // For these four models, the channel at TOTALINPUTNUM - 1 is renamed. With
+                // TOTALINPUTNUM 17, index 16 becomes "USB IN17".
                 if (DeviceType == EnumDeviceType.SKYPRO || DeviceType == EnumDeviceType.SkyHC64 || DeviceType == EnumDeviceType.SkyHC64_O || DeviceType == EnumDeviceType.Sky44DA)
-                    if (i == DSPParamConfigCollection.DicDSPParamConfig[DevIP].LOCALINPUTNUM - 1)
+                    if (i == DSPParamConfigCollection.DicDSPParamConfig[DevIP].TOTALINPUTNUM - 1)
                         chanInputList[i].ChanName = "USB IN" + (i + 1).ToString();
                 ChanInputList[i].ResetParam();
             }
