@@ -40,9 +40,9 @@ namespace DSP.Models
             get { return N_Threshold.Value / 100F; }
             set
             {
-                // The value is scaled by 100 and truncated by the cast, so -12.345 is stored as
-                // -1234.
-                N_Threshold.Value = (Int16)(value * 100);
+                // The value is scaled by 100 and rounded to the nearest hundredth, so -12.5 is
+                // stored as -1250.
+                N_Threshold.Value = (Int16)Math.Round(value * 100);
                 this.NotifyPropertyChanged("Threshold");
             }
         }
@@ -248,13 +248,15 @@ namespace DSP.Models
         {
             Limiter copyParam = new Limiter();
             // The copy is initialised for the same device type and address. Only Bypass, Release,
-            // Threshold, Soft and Gain are carried over.
+            // Threshold, Soft, Gain, Ratio and Attack are carried over.
             copyParam.InitParam(this.DeviceType, this.DevIP);
             copyParam.Bypass = Bypass;
             copyParam.Release = Release;
             copyParam.Threshold = Threshold;
             copyParam.Soft = Soft;
             copyParam.Gain = Gain;
+            copyParam.Ratio = Ratio;
+            copyParam.Attack = Attack;
             return copyParam;
         }
         public override void Paste(BaseParam param)
@@ -268,6 +270,8 @@ namespace DSP.Models
                 Threshold = copyParam.Threshold;
                 Soft = copyParam.Soft;
                 Gain = copyParam.Gain;
+                Ratio = copyParam.Ratio;
+                Attack = copyParam.Attack;
             }
         }
     }
