@@ -83,9 +83,9 @@ namespace DSP.Models
                 {
                     if (num < DSPParamConfigCollection.DicDSPParamConfig[DevIP].TOTALINPUTNUM)
                     {
-                        // Adds TOTALINPUTNUM_MIXER minus Count entries, with input indexes
-                        // starting at num. Example: Count 18, TOTALINPUTNUM_MIXER 20 and
-                        // TOTALINPUTNUM 16 give num 14, and inputs 14 and 15 are added. These rows
+                        // Adds TOTALINPUTNUM_MIXER minus Count entries, each taking the input index
+                        // of its list position. Example: Count 18, TOTALINPUTNUM_MIXER 20 and
+                        // TOTALINPUTNUM 16 give num 14, and inputs 18 and 19 are added. These rows
                         // read InputGain and InputDelay, so the arrays must already hold values
                         // for this output.
                         for (int i = num;
@@ -93,10 +93,11 @@ namespace DSP.Models
                              i++)
                         {
                             ChanMixer chanMixer = new ChanMixer();
+                            int inputIndex = DicListGain[outputIndex].Count;
                             // Stored gain is in hundredths, so -7200 shows as -72 and 1200 as 12.
-                            chanMixer.Gain = InputGain[outputIndex, i].Value/100f;
-                            chanMixer.Delay = InputDelay[outputIndex, i].Value;
-                            chanMixer.InputIndex = i;
+                            chanMixer.Gain = InputGain[outputIndex, inputIndex].Value/100f;
+                            chanMixer.Delay = InputDelay[outputIndex, inputIndex].Value;
+                            chanMixer.InputIndex = inputIndex;
                             chanMixer.OutputIndex = outputIndex;
                             // Edits on this entry are written back to InputGain and InputDelay
                             // through the handler.
@@ -203,9 +204,6 @@ namespace DSP.Models
             InputDelay = new NotifyValue<short>[OutputNum, InputNum];
             for (int j = 0; j < OutputNum; j++)
             {
-                // On a first call this only creates blank entries and reads no array cells, which
-                // is why it can run before row j is filled.
-                this.GetCurrentOutputGains(j);
                 for (int i = 0; i < InputNum; i++)
                 {
                     // Default routing is the diagonal: output j takes only input j.
@@ -215,6 +213,9 @@ namespace DSP.Models
                     this.InputGain[j, i] = new NotifyValue<short>(-7200, 1200);
                     this.InputDelay[j, i] = new NotifyValue<short>(0, 200);
                 }
+                // Runs after row j is filled, because a cached list that is too short reads its
+                // array cells.
+                this.GetCurrentOutputGains(j);
             }
             // Gain and delay stay at 0, and the diagonal routing is applied again.
             this.ResetParam();
@@ -239,7 +240,7 @@ namespace DSP.Models
         /// Builds the device struct for the current model. Each output gets 16-bit input masks
         /// where input j is bit j%16 of word j/16. Each bit is prepended, so input 0 ends up as the
         /// least significant bit. Example: inputs 0 and 2 on, out of 16, give "0000000000000101",
-        /// which is 5. Delay is not written for any model.
+        /// which is 5. Delay is written only for DSP440, DSP7416, DSP3416 and DSP450Tw.
         /// </summary>
         public override object FillAudioStruct()
         {
@@ -319,6 +320,7 @@ namespace DSP.Models
                                         mask[2] = (MixMatrix[i, j].Value ? "1" : "0") + mask[2];
                                     }
                                     mixer.input_gain[i].input_gain[j] = InputGain[i, j].Value;
+                                    mixer.input_delay[i].input_delay[j] = InputDelay[i, j].Value;
                                 }
                                 DataConvert.PolishZero(mask[0], 16);
                                 DataConvert.PolishZero(mask[1], 16);
@@ -362,6 +364,7 @@ namespace DSP.Models
                                         mask[2] = (MixMatrix[i, j].Value ? "1" : "0") + mask[2];
                                     }
                                     mixer.input_gain[i].input_gain[j] = (Int16) InputGain[i, j].Value;
+                                    mixer.input_delay[i].input_delay[j] = (Int16) InputDelay[i, j].Value;
                                 }
                                 DataConvert.PolishZero(mask[0], 16);
                                 DataConvert.PolishZero(mask[1], 16);
