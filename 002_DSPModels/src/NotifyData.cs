@@ -268,7 +268,7 @@ namespace DSP.Models
             {
                 if (data[i] != oldBytes[i])
                 {
-                    byte[] sss = new byte[1000];
+                    byte[] sss = new byte[data.Length - i];
                     sss[0] = data[i];
                     Beginindex = i;
                     int ssindex = 0;
