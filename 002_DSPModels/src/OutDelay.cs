@@ -54,9 +54,9 @@ namespace DSP.Models
             get { return N_DelayTime_us.Value/1000.0f; }
             set
             {
-                // Takes a millisecond fraction, not a count: 0.5 is stored as 500. Any remainder
-                // under a microsecond is cut off.
-                N_DelayTime_us.Value = (short)(value*1000);
+                // Takes a millisecond fraction, not a count: 0.5 is stored as 500. The value is
+                // rounded to the nearest microsecond.
+                N_DelayTime_us.Value = (short)Math.Round(value*1000);
                 NotifyPropertyChanged("DelayTime_us");
                 NotifyPropertyChanged("DelayMeters");
                 NotifyPropertyChanged("Feet");
