@@ -252,6 +252,7 @@ namespace DSP.Models
         public override BaseParam Copy()
         {
             OutEQ copy = new OutEQ();
+            copy.Nsection = this.Nsection;
             int num = 0;
             foreach (EQSection section in this.EQSections)
             {
