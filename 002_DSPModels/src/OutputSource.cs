@@ -221,7 +221,7 @@ namespace DSP.Models
                 case EnumDeviceType.EnumDevice_CAN660:
                     {
                         DSP.Protocol.DataStructs_64D.tag_output outputParam = new DSP.Protocol.DataStructs_64D.tag_output(0);
-                        outputParam.output_num = (short)DSPParamConfigCollection.DicDSPParamConfig[DevIP].TOTALINPUTNUM;
+                        outputParam.output_num = (short)DSPParamConfigCollection.DicDSPParamConfig[DevIP].TOTALOUTPUTNUM;
                         for (int i = 0; i < chanOutputList.Count; i++)
                         {
                             outputParam.outputAttr[i] = (DSP.Protocol.DataStructs_64D.output_attr)chanOutputList[i].FillAudioStruct();
