@@ -94,6 +94,7 @@ namespace DSP.Models
             c.CMD = this.CMD;
             c.IPAddr = this.IPAddr;
             c.IsActive = this.IsActive;
+            c.Port = this.Port;
             c.CMDType = this.CMDType;
             return c;
         }
@@ -107,6 +108,7 @@ namespace DSP.Models
             this.CMD = cmd.CMD;
             this.IPAddr = cmd.IPAddr;
             this.IsActive = cmd.IsActive;
+            this.Port = cmd.Port;
             this.CMDType = cmd.CMDType;
         }
         /// <summary>
