@@ -60,6 +60,10 @@ namespace DSP.Models
             get { return pValueInfo; }
             set
             {
+                if (pValueInfo != null)
+                {
+                   pValueInfo.Value.PropertyChanged-=new PropertyChangedEventHandler(Value_PropertyChanged);
+                }
                 pValueInfo = value;
                 if (pValueInfo != null)
                 {
