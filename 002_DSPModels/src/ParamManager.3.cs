@@ -104,11 +104,11 @@ namespace DSP.Models
                         InputSource inputModel = (InputSource)this.DspParamDic[dspIndex];
                         int dataValue = System.BitConverter.ToInt16(data, 4);
                         int chanIndex = this.IndexDspParamDic[dicIndex].Param.ChnnIndex;
-                        if (chanIndex < DSPParamConfigCollection.DicDSPParamConfig[this._demoip].LOCALOUTPUTNUM - 1)
+                        if (chanIndex < DSPParamConfigCollection.DicDSPParamConfig[this._demoip].LOCALINPUTNUM - 1)
                         {//本地输出
                             LocalInputLink(inputModel, chanIndex, dicIndex, dspIndex, compileIndex, dataValue);
                         }
-                        else if (chanIndex > DSPParamConfigCollection.DicDSPParamConfig[this._demoip].LOCALOUTPUTNUM - 1)
+                        else if (chanIndex > DSPParamConfigCollection.DicDSPParamConfig[this._demoip].LOCALINPUTNUM - 1)
                         {//Dante
                             DanteInputLink(inputModel, chanIndex, dicIndex, dspIndex, compileIndex, dataValue);
                         }
