@@ -148,6 +148,7 @@ namespace DSP.Models
 
                 EQSections.Add(tSection);
             }
+            FilterPropertyChanged(this, null);
             //****** 手动添加事件 ******//
             N_BypassAll.PropertyChanged += N_BypassAll_PropertyChanged;
             N_Reset.PropertyChanged += N_Reset_PropertyChanged;
