@@ -28,9 +28,8 @@ namespace DSP.Models
             p.Name = clone.Name;
             p.valueInfo = clone.valueInfo;
             p.DisplayValue = clone.DisplayValue;
-            // The array is shared, so changes to ListPreset show in both the original and the
-            // copy.
-            p.ListPreset = this.ListPreset;
+            // The array is copied, so changes to ListPreset in one do not show in the other.
+            p.ListPreset = (byte[])this.ListPreset.Clone();
             p.CurrentIndex = this.CurrentIndex;
             return p;
         }
