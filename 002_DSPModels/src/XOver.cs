@@ -130,8 +130,8 @@ namespace DSP.Models
         [Compile(StructFieldIndex = 21, ObjectFileName_En = "Lowpass Gain", ObjectFileName = "低通增益", ObjectFileName_Tw = "低通增益", DisplayDecimalOffset = 100)]
         public NotifyValue<Int16> N_LowGain = new NotifyValue<Int16>();
         /// <summary>
-        /// Converts between dB and stored hundredths. The cast truncates toward zero, so digits
-        /// past the hundredths are dropped, e.g. 1.239 becomes 123.
+        /// Converts between dB and stored hundredths. The value is rounded to the nearest
+        /// hundredth, e.g. 1.239 becomes 124.
         /// </summary>
         public double LowGain
         {
@@ -140,7 +140,7 @@ namespace DSP.Models
             {
                 // The limits of ±1500 from ResetParam and InitParam correspond to ±15.00 dB. A
                 // product beyond the Int16 range does not fit the cast.
-                N_LowGain.Value = (Int16)(value * 100);
+                N_LowGain.Value = (Int16)Math.Round(value * 100);
                 NotifyPropertyChanged("LowGain");
             }
         }
@@ -149,7 +149,7 @@ namespace DSP.Models
             get { return N_HighGain.Value / 100.0f; }
             set
             {
-                N_HighGain.Value = (Int16)(value * 100);
+                N_HighGain.Value = (Int16)Math.Round(value * 100);
                 NotifyPropertyChanged("HighGain");
             }
         }
