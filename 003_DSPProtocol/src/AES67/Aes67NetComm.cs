@@ -179,9 +179,9 @@ namespace DSP.Protocol.AES67
                         MsgManager.NotifyNMCLevelSetted(tmpCmsg.m_CMsg, endpoint.Address, DeviceCoreType.Digisyn);
                         break;
                     case (int)NMCDataType.PRESET:
-                        // 195 bytes is the smallest payload that BytesToMicParam can read; its
-                        // last index is 194.
-                        if (tmpCmsg.m_CMsg.Length >= 195)
+                        // 230 bytes is the smallest payload that BytesToMicParam can read; its
+                        // last index is 229.
+                        if (tmpCmsg.m_CMsg.Length >= 230)
                         {
                             var param = BytesToMicParam(tmpCmsg.m_CMsg);
                             MsgManager.NotifyNMCDeviceSetted("", endpoint.Address, param, DeviceCoreType.Digisyn);
@@ -367,7 +367,7 @@ namespace DSP.Protocol.AES67
         }
 
         /// <summary>
-        /// Expects at least 195 bytes; a shorter array throws IndexOutOfRangeException. Bytes 1 to
+        /// Expects at least 230 bytes; a shorter array throws IndexOutOfRangeException. Bytes 1 to
         /// 32 are skipped. Shorts are read big-endian, so 0x01 0x2C gives 300.
         /// </summary>
         public static DataStructs_NMC.tag_setup BytesToMicParam(byte[] msgVec)
