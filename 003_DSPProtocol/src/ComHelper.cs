@@ -30,8 +30,8 @@ namespace DSP.Protocol
         static int headerLen = 16;
 
         /// <summary>
-        /// One lock shared by all ports. A single Pulse wakes only one waiting worker, which may
-        /// not be the one for the port that got the data.
+        /// One lock shared by all ports. PulseAll wakes every waiting worker, and each one checks
+        /// its own buffer for new data.
         /// </summary>
         static object _lockerMsgList = new object();
 
@@ -56,13 +56,19 @@ namespace DSP.Protocol
 
                     _dicPorts.Add(portName, port);
 
-                    _dicListBuffer.Add(portName, new List<byte>());
+                    if (!_dicListBuffer.ContainsKey(portName))
+                    {
+                        _dicListBuffer.Add(portName, new List<byte>());
+                    }
 
                     port.DataReceived += new SerialDataReceivedEventHandler(port_DataReceived);
                     port.ErrorReceived += new SerialErrorReceivedEventHandler(Port_ErrorReceived);
                     port.Disposed += new EventHandler(Port_Disposed);
-                    _threadEnd.Add(portName, false);
-                    _procThread.Add(portName, null);
+                    if (!_procThread.ContainsKey(portName))
+                    {
+                        _threadEnd.Add(portName, false);
+                        _procThread.Add(portName, null);
+                    }
                 }
             }
             catch (Exception e)
@@ -124,7 +130,7 @@ namespace DSP.Protocol
                     }
                     lock (_lockerMsgList)
                     {
-                        Monitor.Pulse(_lockerMsgList);
+                        Monitor.PulseAll(_lockerMsgList);
                     }
                 }
             }
@@ -169,7 +175,11 @@ namespace DSP.Protocol
             {
                 if (_procThread[portName] != null)
                 {
-                    _threadEnd[portName] = false;
+                    lock (_lockerMsgList)
+                    {
+                        _threadEnd[portName] = false;
+                        Monitor.PulseAll(_lockerMsgList);
+                    }
                 }
             }
         }
@@ -187,20 +197,25 @@ namespace DSP.Protocol
         private static void PortDataProc(object obj)
         {
             string portName = obj.ToString();
-            // Each pass waits for a Pulse and then parses whatever is buffered. Data that arrives
-            // with no Pulse waits until the next one.
+            // Each pass waits until new bytes arrive or a stop is requested, and then parses
+            // whatever is buffered.
+            int parsedCount = -1;
             while (_threadEnd[portName])
             {
                 lock (_lockerMsgList)
                 {
-                    Monitor.Wait(_lockerMsgList);
+                    if (_threadEnd[portName] && _dicListBuffer[portName].Count == parsedCount)
+                    {
+                        Monitor.Wait(_lockerMsgList);
+                    }
                 }
-                lock (_dicListBuffer[portName])
+                lock (_lockerMsgList)
                 {
                     // Parses a snapshot. EqMsgData removes consumed bytes from the live list and
                     // takes a new snapshot each time it recurses.
                     byte[] data = _dicListBuffer[portName].ToArray();
                     EqMsgData(data, portName);
+                    parsedCount = _dicListBuffer[portName].Count;
                 }
             }
         }
@@ -313,9 +328,9 @@ namespace DSP.Protocol
         //关闭所有的串口
         public static void CloseAllPort()
         {
-            // Closes and disposes the ports but leaves them in the dictionary, so later sends to
-            // those names will try to reopen disposed ports.
-            foreach (string s in _dicPorts.Keys)
+            // Closes and disposes the open ports and removes them from the dictionary, so a later
+            // search creates them again.
+            foreach (string s in _dicPorts.Keys.ToList())
             {
                 if (_dicPorts[s].IsOpen)
                 {
@@ -324,6 +339,7 @@ namespace DSP.Protocol
                         _dicPorts[s].Close();
                         _dicPorts[s].Dispose();
                         StopProcessPortData(s);
+                        _dicPorts.Remove(s);
                     }
                     catch (Exception e)
                     {
