@@ -350,9 +350,12 @@ namespace DSP.Protocol
             {
                 lock (_lockerMsgList)
                 {
-                    // Sleeps until AddDataToList1 pulses. One wake drains everything queued, so
-                    // several packets can be handled per pulse.
-                    Monitor.Wait(_lockerMsgList);
+                    // Sleeps until AddDataToList1 pulses, unless packets are already queued. One
+                    // wake drains everything queued, so several packets can be handled per pulse.
+                    bool isEmpty;
+                    lock (_msgList) { isEmpty = _msgList.Count == 0; }
+                    if (isEmpty)
+                        Monitor.Wait(_lockerMsgList);
                 }
                 lock (_msgList)
                 {
