@@ -1396,14 +1396,14 @@ namespace DSP.Protocol
         {
             public ushort tag;
             /// <summary>
-            /// ByValTStr is set on these two record arrays; SizeConst gives eight users and four
+            /// ByValArray is set on these two record arrays; SizeConst gives eight users and four
             /// roles, matching MAX_USERS_NUM and MAX_ROLES_NUM.
             /// </summary>
             public byte active;
             public byte onlines;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst=8)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst=8)]
             public DataStructs_44DA.tag_users[] users;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst=4)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst=4)]
             public DataStructs_44DA.tag_role[] roles;
         }
 
