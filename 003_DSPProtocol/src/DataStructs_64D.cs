@@ -1918,9 +1918,9 @@ namespace DSP.Protocol
             public ushort tag;
 			public byte active;
 			public byte onlines;
-			[MarshalAs(UnmanagedType.ByValTStr, SizeConst = MAX_USERS_NUM)]
+			[MarshalAs(UnmanagedType.ByValArray, SizeConst = MAX_USERS_NUM)]
 			public tag_users[] users;	/// tag_users[8]
-			[MarshalAs(UnmanagedType.ByValTStr, SizeConst = MAX_ROLES_NUM)]
+			[MarshalAs(UnmanagedType.ByValArray, SizeConst = MAX_ROLES_NUM)]
             public tag_role[] roles;	/// tag_role[4]
 
 		};
