@@ -270,7 +270,7 @@ namespace DSP.Protocol
     public struct channel_compressor_t
     {
       /// <summary>
-      /// Allocates all four register buffers; register_data must be exactly 136 bytes to match its
+      /// Allocates all four register buffers; register_data must be exactly 196 bytes to match its
       /// SizeConst.
       /// </summary>
       public channel_compressor_t(int flag)
@@ -286,7 +286,7 @@ namespace DSP.Protocol
         hold = 0x00;
         decay = 0x00;
         
-        register_data = new byte[136];
+        register_data = new byte[6*8*4+4];
         register_RMS_data = new byte[4];
         register_hold_data = new byte[4];
         register_decay_data = new byte[4];
@@ -308,8 +308,8 @@ namespace DSP.Protocol
       public float decay;//最大时长
 
       /// <summary>
-      /// 6*8*4+4 = 196 bytes, but the constructor allocates 136, so a value built here does not
-      /// fill the declared size.
+      /// 6*8*4+4 = 196 bytes, and the constructor allocates the same length, so a value built here
+      /// fills the declared size.
       /// </summary>
       [MarshalAs(UnmanagedType.ByValArray, SizeConst =6*8*4+4)]
       public byte[] register_data;
