@@ -690,9 +690,8 @@ namespace DSP.Protocol
     }
 
     /// <summary>
-    /// data and msgContent_u share offset 0. Both hold references, and because that overlay holds
-    /// references, the type may fail to load at runtime. Size 128 sets the struct's own size, not
-    /// the length of any array.
+    /// data is placed at offset 24, after msgContent_u, so it does not overlap its fields. Size 128
+    /// sets the struct's own size, not the length of any array.
     /// </summary>
     [StructLayout(LayoutKind.Explicit, Size = 128)]
     public struct MsgContent   // 通信帧公共层内容 128
@@ -700,7 +699,7 @@ namespace DSP.Protocol
         [FieldOffset(0)]
         public MsgContent_U msgContent_u;
 
-        [FieldOffset(0)]
+        [FieldOffset(24)]
         public byte[] data;  //报文内容data
     }
     #endregion
