@@ -454,18 +454,18 @@ namespace JALRENOR.Protocol
                 }
                 else
                 {
-                    // 策略2：如果没有找到版本号模式，在最后一个 . 之前插入通配符
-                    // 例如: app.sw.tgz -> app.sw*.tgz
+                    // 策略2：如果没有找到版本号模式，不生成通配模式，跳过清理
+                    // 例如: app.sw.tgz -> null
                     int lastDotIndex = fileName.LastIndexOf('.');
                     // Greater than zero so a dot-file like ".profile" falls through to the
-                    // suffix-only wildcard.
+                    // final case.
                     if (lastDotIndex > 0)
                     {
-                        return fileName.Substring(0, lastDotIndex) + "*" + fileName.Substring(lastDotIndex);
+                        return null;
                     }
                     
-                    // 策略3：最后的备选方案：直接添加通配符
-                    return fileName + "*";
+                    // 策略3：最后的备选方案：同样跳过清理
+                    return null;
                 }
             }
             catch
@@ -973,7 +973,32 @@ namespace JALRENOR.Protocol
                 });
             }
 
+            if (recursive && files.Count > 0)
+                CreateRemoteDirectories(files);
+
             return UploadFiles(files);
+        }
+
+        private void CreateRemoteDirectories(List<FileUploadInfo> files)
+        {
+            var dirs = new HashSet<string>();
+            foreach (FileUploadInfo f in files)
+                dirs.Add(GetRemoteDirectory(f.RemotePath));
+            try
+            {
+                using (var sshClient = new SshClient(_host, _port, _username, _password))
+                {
+                    sshClient.ConnectionInfo.Timeout = TimeSpan.FromSeconds(10);
+                    sshClient.Connect();
+                    foreach (string d in dirs)
+                        sshClient.RunCommand($"mkdir -p {QuoteShellArg(d)}");
+                    sshClient.Disconnect();
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine($"警告: 创建远程目录失败 - {ex.Message}");
+            }
         }
 
         private string GetRelativePath(string relativeTo, string path)
