@@ -1112,11 +1112,18 @@ namespace DSP.Protocol
             {
                 lock (_lockerMsgList)
                 {
-                    // The worker sleeps here until a Pulse on _lockerMsgList. It does not check
-                    // the queue before waiting, so only a Pulse that arrives after it starts
-                    // waiting wakes it. Anything queued before that stays in _msgList until the
-                    // next Pulse.
-                    Monitor.Wait(_lockerMsgList);
+                    // The worker sleeps here until a Pulse on _lockerMsgList. It checks the queue
+                    // before waiting, so anything queued before it starts waiting is drained
+                    // without needing another Pulse.
+                    bool queueEmpty;
+                    lock (_msgList)
+                    {
+                        queueEmpty = _msgList.Count == 0;
+                    }
+                    if (queueEmpty)
+                    {
+                        Monitor.Wait(_lockerMsgList);
+                    }
                 }
 
                 // _msgList has its own lock, separate from the wait/pulse lock. AddDataToList1 and
