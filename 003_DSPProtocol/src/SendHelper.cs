@@ -16,6 +16,7 @@ namespace DSP.Protocol
     public class NICSelectHelper
     {
         static object mIsChecking = false;  //检测标志位
+        static readonly object mCheckingLock = new object();
 
         static byte[] mSendData;
 
@@ -41,7 +42,7 @@ namespace DSP.Protocol
 
             // Only one search runs at a time; a call during a search is ignored and its callback
             // never runs.
-            lock (mIsChecking)
+            lock (mCheckingLock)
             {
                 if ((bool)mIsChecking)
                 {
@@ -73,13 +74,13 @@ namespace DSP.Protocol
             {
 
 
-                if (!mUdpClientDics.ContainsKey(ipAddr))
-                {
-                    UdpClient client = CreateUnicastUDP(ipAddr);
-                    mUdpClientDics.Add(ipAddr, client);
-                }
                 try
                 {
+                    if (!mUdpClientDics.ContainsKey(ipAddr))
+                    {
+                        UdpClient client = CreateUnicastUDP(ipAddr);
+                        mUdpClientDics.Add(ipAddr, client);
+                    }
                     // Send failures on one card are ignored so the others are still tried.
                     mUdpClientDics[ipAddr].Send(mSendData, mSendData.Length, ep);
                 }
@@ -126,7 +127,7 @@ namespace DSP.Protocol
                 var paramList = Result.AsyncState as List<object>;
                 IPAddress sourceIP = paramList[0] as IPAddress;
 
-                lock (mIsChecking)
+                lock (mCheckingLock)
                 {
                     // The callback fires once for the first reply and is cleared, so later replies
                     // from other cards do not select again.
@@ -134,7 +135,14 @@ namespace DSP.Protocol
                     {
                         if (NICSelected != null)
                         {
-                            NICSelected(sourceIP);
+                            try
+                            {
+                                NICSelected(sourceIP);
+                            }
+                            catch (Exception)
+                            {
+
+                            }
                             NICSelected = null;
                         }
                     }
@@ -146,7 +154,15 @@ namespace DSP.Protocol
                     //根据 .NET F/W 的不同版本决定采用同步或异步来接收数据
                     //异步方式
                     IPEndPoint IPEP = null;
-                    byte[] buffer = U.EndReceive(Result, ref IPEP);
+                    byte[] buffer = null;
+                    try
+                    {
+                        buffer = U.EndReceive(Result, ref IPEP);
+                    }
+                    catch (Exception)
+                    {
+
+                    }
 
 
                     // Receive is re-armed after every datagram, so each client keeps listening
@@ -185,7 +201,7 @@ namespace DSP.Protocol
         {
             // When the window closes the search ends and any unfired callback is dropped.
             mTimer.Stop();
-            lock (mIsChecking)
+            lock (mCheckingLock)
             {
                 mIsChecking = false;
                 NICSelected = null;
