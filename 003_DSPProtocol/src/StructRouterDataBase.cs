@@ -409,9 +409,8 @@ namespace DSP.Protocol
                                 currIndex += _listParamData[i].Length;
                                 if (type == typeof(string))
                                 {
-                                    // For string results each piece is decoded separately, so a
-                                    // multibyte character split across pieces is decoded in
-                                    // halves.
+                                    // Each piece is also decoded separately here; the string
+                                    // result is decoded from the joined buffer instead.
                                     cusPackStr += DataConvert.BytesToGB2312(_listParamData[i]);
                                 }
                             }
@@ -429,7 +428,7 @@ namespace DSP.Protocol
                         NetEventArgs eRecive = new NetEventArgs();
                         if (type == typeof(string))
                         {
-                            eRecive.obj = cusPackStr;
+                            eRecive.obj = DataConvert.BytesToGB2312(cusTomPack);
                             
                         }
                         else
@@ -499,6 +498,7 @@ namespace DSP.Protocol
             _currentIP = msg.IP;
             _demoIP = demoIp;
             _senceIndex = msg.reverse;
+            _msgId = 0;
             lock (timeoutLocker)
             {
                 Monitor.Pulse(timeoutLocker);//在操作的时候
@@ -626,7 +626,7 @@ namespace DSP.Protocol
                             }
                             Console.WriteLine("_resendPackIndex:" + _resendPackIndex.ToString());
                             CmdManager.GetNextPack(_demoIP, _currentIP, _totalPackNum,
-                                _resendPackIndex, _senceIndex, string.Empty, msgType, (byte)subMsgType, 0);
+                                _resendPackIndex, _senceIndex, string.Empty, msgType, (byte)subMsgType, _msgId);
                         }
                         else
                         {
