@@ -182,12 +182,13 @@ namespace DSP.Protocol
 		    {
                 // For a loopback destination the socket binds to any local address instead of a
                 // specific adapter address.
+                IPAddress bindIP = sourceIP;
                 if (desAddr.Address.Equals(IPAddress.Parse("127.0.0.1")))
                 {
-                    sourceIP = IPAddress.Parse("0.0.0.0");
+                    bindIP = IPAddress.Parse("0.0.0.0");
                 }
                 // Port 0 lets the system choose a free local port.
-                UdpClient udp = new UdpClient(new IPEndPoint(sourceIP, 0));
+                UdpClient udp = new UdpClient(new IPEndPoint(bindIP, 0));
 		        //#define SIO_UDP_CONNRESET _WSAIOW(IOC_VENDOR,12)
                 const uint IOC_IN = 0x80000000;
                 const uint IOC_VENDOR = 0x18000000;
@@ -205,8 +206,8 @@ namespace DSP.Protocol
                 list.Add(desAddr);
                 list.Add(sourceIP);
 
-                // The state list holds the destination and the bound source IP, in that order.
-                // UdpRecvFunc reads them back by position.
+                // The state list holds the destination and the source IP the client is listed
+                // under, in that order. UdpRecvFunc reads them back by position.
                 udp.BeginReceive(new AsyncCallback(UdpRecvFunc), list);
 				return udp;
 			}
@@ -577,6 +578,8 @@ namespace DSP.Protocol
                 catch (Exception)
                 {
                     udp.Close();
+                    if (_udpClientForLevel == udp)
+                        _udpClientForLevel = null;
                 }
             }
         }
