@@ -86,6 +86,7 @@ namespace DSP.Protocol
         {
             try
             {
+                IPAddress keyIP = sourceIP;
                 // For a loopback destination the socket binds to any address instead, since a
                 // socket bound to a NIC address would send from that interface rather than
                 // loopback.
@@ -110,7 +111,7 @@ namespace DSP.Protocol
                 // as the source address.
                 List<object> list = new List<object>();
                 list.Add(desAddr);
-                list.Add(sourceIP);
+                list.Add(keyIP);
                 udp.BeginReceive(UdpRecvFunc,list);
                 
 
