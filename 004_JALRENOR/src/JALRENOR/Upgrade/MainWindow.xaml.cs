@@ -186,7 +186,7 @@ namespace JALRENOR.Upgrade
         {
             try
             {
-                using (System.IO.FileStream fs = new System.IO.FileStream(filePath.ToString(), System.IO.FileMode.Open))
+                using (System.IO.FileStream fs = new System.IO.FileStream(filePath.ToString(), System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite))
                 {
                     byte[] data = new byte[fs.Length];
                     fs.Read(data, 0, data.Length);
