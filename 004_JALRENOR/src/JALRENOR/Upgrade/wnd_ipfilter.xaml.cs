@@ -64,6 +64,7 @@ namespace JALRENOR.Upgrade
             byte[] netmaskHost = outip.GetAddressBytes();
             long aa = BitConverter.ToInt32(netmaskTerm.Reverse().ToArray(), 0);
             long bb = BitConverter.ToInt32(netmaskHost.Reverse().ToArray(), 0);
+            if (aa > bb) { long t = aa; aa = bb; bb = t; }
             IPAddress[] ips = Enumerable.Range((int)aa, (int)(bb - aa) + 1).Select(i => new IPAddress(BitConverter.GetBytes(i).Reverse().ToArray())).ToArray();
             return ips;
         }
