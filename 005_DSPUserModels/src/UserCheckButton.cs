@@ -335,6 +335,10 @@ namespace DSP.User.Models
             this.IsBold = btn.IsBold;
             this.ForegroundStr = btn.ForegroundStr;
             this.MFontFamilyStr = btn.MFontFamilyStr;
+            this.BackgroundStr = btn.BackgroundStr;
+            this.MCorner = btn.MCorner;
+            this.BorderBrushStr = btn.BorderBrushStr;
+            this.MBorderSize = btn.MBorderSize;
             
 
             this.IsSystemCmd = btn.IsSystemCmd;
@@ -345,6 +349,8 @@ namespace DSP.User.Models
 
             this.CheckedForeground = btn.CheckedForeground;
             this.CheckedForgroundStr = btn.CheckedForgroundStr;
+            this.CheckedBackground = btn.CheckedBackground;
+            this.CheckedBackgroundStr = btn.CheckedBackgroundStr;
             this.IsChecked = btn.IsChecked;
 
             this.CMDType = btn.CMDType.Clone();
