@@ -63,7 +63,7 @@ namespace DSP.User.Models
                     MWidth = (int)bimg.PixelWidth;
                     MHeight = (int)bimg.PixelHeight;
                     IsScale = b;
-                    MImageBrush = new System.Windows.Media.ImageBrush(bimg);
+                    MImageBrush = new System.Windows.Media.ImageBrush(bimg) { Stretch = mstretch };
                 }
             }
         }
