@@ -99,12 +99,15 @@ namespace DSP.View.AES67
             _rwLockSlim.EnterWriteLock();
             try
             {
-                //delete outdate device
-                dataToDie = deviceInfoList.Where(d => DateTime.Now.Subtract(d.LastTime).TotalSeconds > 10).ToList();  //设置超过10秒的值为设备数据不刷新
-
-                foreach (DeviceInfo device in dataToDie)
+                lock (lockerInfo)
                 {
-                    deviceInfoList.Remove(device);
+                    //delete outdate device
+                    dataToDie = deviceInfoList.Where(d => DateTime.Now.Subtract(d.LastTime).TotalSeconds > 10).ToList();  //设置超过10秒的值为设备数据不刷新
+
+                    foreach (DeviceInfo device in dataToDie)
+                    {
+                        deviceInfoList.Remove(device);
+                    }
                 }
 
                 //prepare to notify device to gui
@@ -112,8 +115,11 @@ namespace DSP.View.AES67
                 {
                     // An entry whose ip string does not parse throws here; the lock is still
                     // released by the finally block.
-                    var item = nmcList.Where(n => n.IPAddr.Equals(System.Net.IPAddress.Parse(device.ip))).ToList();
-                    dieNmcList.AddRange(item);
+                    lock (lockerMgr)
+                    {
+                        var item = nmcList.Where(n => n.IPAddr.Equals(System.Net.IPAddress.Parse(device.ip))).ToList();
+                        dieNmcList.AddRange(item);
+                    }
                 }
             }
             finally
