@@ -143,6 +143,8 @@ namespace DSP.View.AES67
                     // EndReceive fills this endpoint with the sender's address, and DataUnPacket
                     // receives it.
                     var ipep = new IPEndPoint(IPAddress.Any, 0);
+                    try
+                    {
                     var data = udpClient.EndReceive(ar, ref ipep);
 
                     var receivedString = Encoding.UTF8.GetString(data);
@@ -181,8 +183,17 @@ namespace DSP.View.AES67
                     {
                         Aes67NetComm.DataUnPacket(ipep, data, data.Length);
                     }
-                    // Each callback re-arms exactly one BeginReceive. If an exception is thrown
-                    // before this line, no further receive is posted and listening stops.
+                    }
+                    catch (ObjectDisposedException)
+                    {
+                        throw;
+                    }
+                    catch (Exception ex)
+                    {
+                        Console.WriteLine(@"Udp recieve error..." + ex.Message);
+                    }
+                    // Each callback re-arms exactly one BeginReceive, also after a failed
+                    // datagram, unless the socket has been disposed.
                     udpClient.BeginReceive(ReceiveCallBack, null);
                 }
             }
@@ -316,16 +327,17 @@ namespace DSP.View.AES67
 
                 while (startSendAndReceiveProcess)
                 {
-                    if (NMCDevManager.CurrentDevice != null)
+                    var currentDevice = NMCDevManager.CurrentDevice;
+                    if (currentDevice != null)
                     {
                         while (!_queueMsgRecv.IsEmpty)
                         {
                             byte[] item;
                             if (_queueMsgRecv.TryDequeue(out item))
                             {
-                                // Every queued packet goes to the device that is current when it
-                                // is dequeued, not when it was queued.
-                                UDPHelper.UdpSend(NMCDevManager.CurrentDevice.IPAddr, ref item, item.Length, 7999);
+                                // Every queued packet goes to the device that was current when
+                                // this drain pass began, not when it was queued.
+                                UDPHelper.UdpSend(currentDevice.IPAddr, ref item, item.Length, 7999);
                             }
                         }
                     }
