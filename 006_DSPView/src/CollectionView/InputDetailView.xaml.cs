@@ -530,10 +530,10 @@ namespace DSP.View.CollectionView
             // walks the buttons that currently exist.
             this.SetMenuChecked();
             this.SetDetailVisibility();
-            // Restores the menu position last chosen for this channel. A negative value leaves all
-            // buttons unchecked.
+            // Restores the menu position last chosen for this channel. A negative value, or one
+            // past this channel's buttons, leaves all buttons unchecked.
             int checkIndex = _inputDetailViewModel.CheckMenuIndexs[chanIndex];
-            if (checkIndex >= 0)
+            if (checkIndex >= 0 && checkIndex < this.ListRadioBtns.Count)
                 this.ListRadioBtns[checkIndex].IsChecked = true;
         }
         /// <summary>
@@ -541,7 +541,10 @@ namespace DSP.View.CollectionView
         /// </summary>
         private void SetMenuChecked()
         {
-            List<DspModule> InputDspModel = DSPParamConfigCollection.DicModuleConfig[this.devIP].ListInputDspModel[ParamManagerCollection.DicParamManager[this.devIP].CurrentInputChanIndex];
+            if (!DSPParamConfigCollection.DicModuleConfig.ContainsKey(this.devIP))
+                return;
+            int chanIndex = ParamManagerCollection.DicParamManager.ContainsKey(this.devIP) ? ParamManagerCollection.DicParamManager[this.devIP].CurrentInputChanIndex : 0;
+            List<DspModule> InputDspModel = DSPParamConfigCollection.DicModuleConfig[this.devIP].ListInputDspModel[chanIndex];
 
             foreach (var item in this.ListRadioBtns)
             {
@@ -846,8 +849,8 @@ namespace DSP.View.CollectionView
                             index = _inputDetailViewModel.InputDetailViewList.IndexOf(delayVM);
                             break;
                     }
-                    // Only guards the upper bound; -1 from IndexOf is not caught here.
-                    if (index < ListRadioBtns.Count)
+                    // Guards both bounds; -1 from IndexOf is skipped here.
+                    if (index >= 0 && index < ListRadioBtns.Count)
                         this.ListRadioBtns[index].IsChecked = true;
                     isScrollInto = false;
                 }
