@@ -553,6 +553,7 @@ namespace DSP.View.CollectionView
         public void Dispose()
         {
             CancelEvents();
+            ((MetroWindow)Application.Current.MainWindow).OutputChanelsMoved -= new RoutedEventHandler(mainWindow_ChanelsMoved);
         }
 
         #endregion
