@@ -119,14 +119,11 @@ namespace DSP
             Task.Factory.StartNew(() => NetWorkCardNotifyTask());
             #endregion
 
-            // The setting must be present and parse as a bool, or the constructor throws. Both
-            // outcomes leave the menu collapsed.
+            // The setting must be present and parse as a bool, or the constructor throws. True
+            // shows the menu; false leaves it collapsed.
             string stringSetting = ConfigurationManager.AppSettings["isShowConfigMenu"];
             bool isShowConfigItem = bool.Parse(stringSetting);
-            if (isShowConfigItem)
-            {
-                menuitem_userUiconfig.Visibility = Visibility.Collapsed;
-            }
+            menuitem_userUiconfig.Visibility = isShowConfigItem ? Visibility.Visible : Visibility.Collapsed;
         }
         #endregion
 
@@ -912,6 +909,7 @@ namespace DSP
             }
             RemoveDeviceByIp(newDevice.IPAddr);
             UpdateDeviceInfo(newDevice, newDevice.IPAddr, DeviceCoreType.Digisyn);
+            NMCDeviceList.Add(newDevice);
             this.viewModel.ObsNmcDevices.Add(newDevice);
         }
 
@@ -1482,7 +1480,7 @@ namespace DSP
                 _devInfoList = new List<NMCDevice>();
                 currentDeviceToBeUpgraded = 0;
                 UpgradeAll upgradeAll;
-                using (FileStream myFs = new FileStream(file, FileMode.Open))
+                using (FileStream myFs = new FileStream(file, FileMode.Open, FileAccess.Read))
                 {
                     fwBufValue = new byte[myFs.Length];
                     myFs.Read(fwBufValue, 0, fwBufValue.Length);
@@ -2275,7 +2273,7 @@ namespace DSP
                 if (dlgOpen.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
 
-                    using (FileStream myFs = new FileStream(dlgOpen.FileName, FileMode.Open))
+                    using (FileStream myFs = new FileStream(dlgOpen.FileName, FileMode.Open, FileAccess.Read))
                     {
                         //初始化buffer对象
                         byte[] buffer = new byte[myFs.Length];
