@@ -184,7 +184,7 @@ public partial class AboutUs
 		{
 			// Links open in the system default handler; failures are ignored so the dialog stays
 			// open.
-			Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri));
+			Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri) { UseShellExecute = true });
 			e.Handled = true;
 		}
 		catch (Exception)
