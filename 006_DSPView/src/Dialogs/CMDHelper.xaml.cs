@@ -149,7 +149,7 @@ namespace DSP.View.Dialogs
 
             if (checkBox_step.IsChecked.Value)
             {
-                if (_args.Length > 3)
+                if (_args != null && _args.Length > 3)
                 {
                     // The fourth argument, when present, is the channel index; byte.Parse throws
                     // on text that is not a number from 0 to 255.
@@ -196,7 +196,7 @@ namespace DSP.View.Dialogs
             }
             else
             {
-                if (_args.Length > 3)
+                if (_args != null && _args.Length > 3)
                 {
                     _chnIndex = byte.Parse(_args[3]);
                 } 
