@@ -595,6 +595,10 @@ namespace DSP.View.Dialogs
                 // again.
                 timer.Start();
             }
+            else
+            {
+                closePopUp();
+            }
         }
 
         /// <summary>
@@ -640,7 +644,7 @@ namespace DSP.View.Dialogs
                                     // before the text is turned into bytes.
                                     string hexStrTruth = gpioInputViewModel.Cmd.Replace((string)" ", "");
                                     hexStrTruth = hexStrTruth.Replace((string)"\t", "");
-                                    if (Regex.IsMatch(hexStrTruth, "(ACCEP|D0-9|a-f|A-F])")== false)
+                                    if (Regex.IsMatch(hexStrTruth, "^[0-9a-fA-F]+$")== false)
                                     {
                                         HelperCollection.DicMsgManager[ipAddress].MsgNotify(new MessageEventArgs() 
                                         { 
@@ -1031,7 +1035,7 @@ namespace DSP.View.Dialogs
 
                 if (ofd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
-                    using (FileStream fs = new FileStream(ofd.FileName, FileMode.Open))
+                    using (FileStream fs = new FileStream(ofd.FileName, FileMode.Open, FileAccess.Read))
                     {
                         byte[] buffer = new byte[fs.Length];
                         fs.Read(buffer, 0, buffer.Length);
