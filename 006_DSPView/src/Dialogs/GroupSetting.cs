@@ -31,11 +31,19 @@ namespace DSP.View.Dialogs
             this.initControl();
             this.init();
             this.Register();
+            this.Loaded += (s, e) => this.Register();
+            this.Unloaded += (s, e) => this.Unregister();
         }
 
         private void Register()
         {
+            HelperCollection.DicMsgManager[this.devIpAddress].GroupSetRes -= new EventHandler<NetEventArgs>(this.GroupSetResHandle);
             HelperCollection.DicMsgManager[this.devIpAddress].GroupSetRes += new EventHandler<NetEventArgs>(this.GroupSetResHandle);
+        }
+
+        private void Unregister()
+        {
+            HelperCollection.DicMsgManager[this.devIpAddress].GroupSetRes -= new EventHandler<NetEventArgs>(this.GroupSetResHandle);
         }
 
         private void initControl()
