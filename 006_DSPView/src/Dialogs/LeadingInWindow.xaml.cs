@@ -43,6 +43,8 @@ namespace DSP.View.Dialogs
         {
             LeadinStopTimer.Stop();
 
+            //添加已存储设备及网络中设备
+            LoadDevice();
             _deviceListViewModel.SortDevices();// 设备排序
             // The data context is assigned only after sorting, so the list appears in sorted order
             // once the mask hides.
