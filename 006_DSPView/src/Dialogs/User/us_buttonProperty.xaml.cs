@@ -28,6 +28,7 @@ namespace DSP.View.Dialogs.User
 		private List<UserButton> _list = null;
 		private LabelPropertyViewModel _listviewmodel = new LabelPropertyViewModel();
 		private UserButton _userbutton = new UserButton();
+		private bool _updatingPicker = false;
 
 		public us_buttonProperty()
 		{
@@ -146,6 +147,7 @@ namespace DSP.View.Dialogs.User
 			{
 				// A colour entry with no brush is shown as transparent. Any other brush is cast to
 				// SolidColorBrush.
+				_updatingPicker = true;
 				if (colorItem.SelectedColor == null)
 				{
 					colorPicker.SelectedColor = Colors.Transparent;
@@ -155,6 +157,7 @@ namespace DSP.View.Dialogs.User
 					colorPicker.SelectedColor =
 						((System.Windows.Media.SolidColorBrush)colorItem.SelectedColor).Color;
 				}
+				_updatingPicker = false;
 			}
 		}
 
@@ -182,7 +185,7 @@ namespace DSP.View.Dialogs.User
 		private void btn_add_Click(object sender, RoutedEventArgs e)
 		{
 			// Each button holds at most ten commands.
-			if (_list[0].ListCmd.Count >= 10)
+			if (_list[0].ListCmd != null && _list[0].ListCmd.Count >= 10)
 			{
 				var pw = new PopupWindow();
 				pw.WindowStartupLocation = WindowStartupLocation.CenterScreen;
@@ -209,6 +212,7 @@ namespace DSP.View.Dialogs.User
 		/// </summary>
 		private void OnColorChanged(RoutedPropertyChangedEventArgs<Color> e, bool isDirection = false)
 		{
+			if (_updatingPicker) return;
 			var colorItem = list.SelectedItem as ColorItem;
 			if (colorItem != null)
 			{
