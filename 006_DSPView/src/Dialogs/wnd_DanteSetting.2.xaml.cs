@@ -363,12 +363,15 @@ namespace DSP.View.Dialogs
                         {
                             DevManager.CurrentDante.IsPoE = true;
                         }
-                        tabItem_poe.Visibility = Visibility.Visible;
-                        // A device is added to the PoE list once, keyed by device name.
-                        if (danteDvs == null)
+                        Dispatcher.BeginInvoke(new System.Action(() =>
                         {
-                            CommonData._danteMainViewModel.ListPOE.Add(danteObj);
-                        }
+                            tabItem_poe.Visibility = Visibility.Visible;
+                            // A device is added to the PoE list once, keyed by device name.
+                            if (danteDvs == null && CommonData._danteMainViewModel.ListPOE.FirstOrDefault(o => o.DevName == danteObj.DevName) == null)
+                            {
+                                CommonData._danteMainViewModel.ListPOE.Add(danteObj);
+                            }
+                        }));
                     }
                 }
             }
@@ -419,9 +422,18 @@ namespace DSP.View.Dialogs
         /// </summary>
         private void RemoveEvent()
         {
-            // Only the info event is detached here; the other handlers stay attached to the static
-            // MsgManager events after the window closes.
+            // Every handler is detached from the static MsgManager events when the window closes.
             MsgManager.DanteInfoGetted -= MsgManager_DanteInfoGetted;
+            MsgManager.DanteVersionRes -= MsgManager_DanteVersionRes;
+            MsgManager.DanteIPRes -= MsgManager_DanteIPRes;
+            MsgManager.DanteLatencyRes -= MsgManager_DanteLatencyRes;
+            MsgManager.DanteEncodingRes -= MsgManager_DanteEncodingRes;
+            MsgManager.DanteSRateRes -= MsgManager_DanteSRateRes;
+            MsgManager.DanteFlowRes -= MsgManager_DanteFlowRes;
+            MsgManager.DanteOffline -= MsgManager_DanteOffline;
+            MsgManager.DanteTxchannelChanged -= MsgManager_DanteTxchannelChanged;
+            MsgManager.DanteLevelReported -= MsgManager_DanteLevelReported;
+            MsgManager.DanteLockRes -= MsgManager_DanteLockRes;
         }
 
         private void BeginRefreshDanteInfo()
