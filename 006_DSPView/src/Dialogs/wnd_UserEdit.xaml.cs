@@ -56,9 +56,9 @@ namespace DSP.View.Dialogs
         }
 
         /// <summary>
-        /// Sends the new credentials for the logged-in user id to the device, then closes. The
-        /// static Pwd and the cached login user take the new password as soon as the command is
-        /// sent, not on a reply from the device.
+        /// Sends the new credentials for the edited user id to the device, then closes. When that
+        /// user is the logged-in one, the static Pwd and the cached login user take the new
+        /// password as soon as the command is sent, not on a reply from the device.
         /// </summary>
         private void ModShowLogUser()
         {
@@ -70,10 +70,13 @@ namespace DSP.View.Dialogs
             });
             CmdManager.AdminEdit(this._DemoIP, this._DevIP, postdata, string.Empty);
 
-            Pwd = this.txtUserPwd.Text;
-            DevManager.Demos[this._DemoIP].Device.LoginedUser.UserPwd = this.txtUserPwd.Text;
+            if (DevManager.Demos[this._DemoIP].Device.LoginedUser.UserId == this._LoginUser.UserId)
+            {
+                Pwd = this.txtUserPwd.Text;
+                DevManager.Demos[this._DemoIP].Device.LoginedUser.UserPwd = this.txtUserPwd.Text;
+            }
 
-            this.Close();
+            this.DialogResult = true;
         }
 
         /// <summary>
