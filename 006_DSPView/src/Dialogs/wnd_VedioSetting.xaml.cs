@@ -47,6 +47,7 @@ namespace DSP.View.Dialogs
             this._DevIP = devIp;
             InitPage();
             InitControl();
+            this.Closed += (s, e) => unregistEvent();
         }
 
         private void unregistEvent()
