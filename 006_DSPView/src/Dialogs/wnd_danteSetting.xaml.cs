@@ -296,7 +296,7 @@ namespace DSP.View.Dialogs
                 this.m_cmdTimer.Start();
                 CmdManager.SetDanteSetting(this.ip, DevManager.Demos[ip].Device.IPAddr, setRedundancy, CommonSetOrGet.Set);
             }
-            this.JudgeIpPanelVisible(viewModel.ManualSetIp ? viewModel.ManualSetIp : viewModel.AutoSetIp, setRedundancy.danteRedundancy);
+            this.JudgeIpPanelVisible(viewModel.ManualSetIp, setRedundancy.danteRedundancy);
         }
 
         private void JudgeIpPanelVisible(bool autoIp, int redundancy)
@@ -364,7 +364,7 @@ namespace DSP.View.Dialogs
                 viewModel.DanteSubnetMaskSecond = string.Empty;
                 viewModel.DnsServerSecond = string.Empty;
                 viewModel.GatewaySecond = string.Empty;
-                this.JudgeIpPanelVisible(this.radioBtn_autoip.IsChecked.Value, viewModel.DanteRedundancy);
+                this.JudgeIpPanelVisible(!this.radioBtn_autoip.IsChecked.Value, viewModel.DanteRedundancy);
             }
         }
         private void RadioBtn_manualip_Checked(object sender, RoutedEventArgs e)
