@@ -54,10 +54,12 @@ namespace DSP.View.Dialogs
             switch (_chanType)
             {
                 case 0:
-                    // float.Parse throws on empty or non-numeric text, leaving MaxGain possibly
-                    // set while MinGain is not.
-                    _chanInput.MaxGain = float.Parse(tbox_maxgain.Text);
-                    _chanInput.MinGain = float.Parse(tbox_mingain.Text);
+                    // Both values are parsed before either is set; on empty or non-numeric text
+                    // nothing changes and the dialog stays open.
+                    if (!float.TryParse(tbox_maxgain.Text, out float maxGain) || !float.TryParse(tbox_mingain.Text, out float minGain))
+                        break;
+                    _chanInput.MaxGain = maxGain;
+                    _chanInput.MinGain = minGain;
                     this.DialogResult = true;
                     break;
                 // For output channels OK does nothing and the dialog stays open.
