@@ -24,6 +24,10 @@ namespace DSP.View.Dialogs
     {
         private LabelPropertyViewModel mViewModel = new LabelPropertyViewModel();
         /// <summary>
+        /// True while list_SelectionChanged pushes the item's colour into the picker.
+        /// </summary>
+        private bool mUpdatingPicker = false;
+        /// <summary>
         /// The label being edited; every control writes to it directly, so edits show live before
         /// OK.
         /// </summary>
@@ -115,6 +119,7 @@ namespace DSP.View.Dialogs
 
         private void colorPicker_SelectedColorChanged(object sender, RoutedPropertyChangedEventArgs<Color> e)
         {
+            if (mUpdatingPicker) return;
             ColorItem item = this.list.SelectedItem as ColorItem;
             if(item != null)
             {
@@ -149,10 +154,18 @@ namespace DSP.View.Dialogs
             ColorItem item = this.list.SelectedItem as ColorItem;
             if(item != null)
             {
-                if(item.SelectedColor == null)
-                    this.colorPicker.SelectedColor = Colors.Transparent;
-                else
-                    this.colorPicker.SelectedColor = ((SolidColorBrush)item.SelectedColor).Color;
+                mUpdatingPicker = true;
+                try
+                {
+                    if(item.SelectedColor == null)
+                        this.colorPicker.SelectedColor = Colors.Transparent;
+                    else
+                        this.colorPicker.SelectedColor = ((SolidColorBrush)item.SelectedColor).Color;
+                }
+                finally
+                {
+                    mUpdatingPicker = false;
+                }
             }
         }
 
