@@ -99,8 +99,9 @@ namespace DSP.View.Dialogs
 			if (originalItem != null)
 			{
 				originalItem.SubHeader = ip.ToString();
-				((dus_pannel)originalItem)._pannel.IPAddr = ip;
-				((dus_pannel)originalItem)._pannel.InitUDP();
+				PannelBase pannelBase = originalItem is dus_ncp1 ? ((dus_ncp1)originalItem)._pannel : ((dus_pannel)originalItem)._pannel;
+				pannelBase.IPAddr = ip;
+				pannelBase.InitUDP();
 				var linelist = (this.listEditElementLine.FindAll(c => ((dus_line)c).StartId == sourceAddress.Address));
 				if (linelist != null)
 				{
@@ -473,6 +474,10 @@ namespace DSP.View.Dialogs
 
 					pannel.Header = tt.Name;
 					pannel.SubHeader = tt.IPAddr.ToString();
+					foreach (dus_line line in this.listEditElementLine.FindAll(c => ((dus_line)c).StartId == pannel.ID))
+					{
+						line.StartId = (uint)tt.IPAddr.Address;
+					}
 					pannel.ID = (uint)tt.IPAddr.Address;
 				}
 				CommonData._pannelMainViewModel.IsParamChaged = true;
@@ -507,6 +512,10 @@ namespace DSP.View.Dialogs
 
 					pannel.Header = tt.Name;
 					pannel.SubHeader = tt.IPAddr.ToString();
+					foreach (dus_line line in this.listEditElementLine.FindAll(c => ((dus_line)c).StartId == pannel.ID))
+					{
+						line.StartId = (uint)tt.IPAddr.Address;
+					}
 					pannel.ID = (uint)tt.IPAddr.Address;
 				}
 				CommonData._pannelMainViewModel.IsParamChaged = true;
@@ -633,6 +642,10 @@ namespace DSP.View.Dialogs
 				if (add.ShowDialog().Value)
 				{
 					device.SubHeader = add.IP.ToString();
+					foreach (dus_line line in this.listEditElementLine.FindAll(c => ((dus_line)c).EndId == device.ID))
+					{
+						line.EndId = (uint)add.IP.Address;
+					}
 					device.ID = (uint)add.IP.Address;
 				}
 
@@ -1349,6 +1362,8 @@ namespace DSP.View.Dialogs
 											break;
 										}
 									}
+									byte[] arry = kk.ToBytes();
+									Array.ConstrainedCopy(arry, 0, info.menu[i].data, 0, arry.Length);
 								}
 								break;
 						}
@@ -1524,7 +1539,7 @@ namespace DSP.View.Dialogs
 				open.Filter = "panj file|*.panj";
 				if (open.ShowDialog() == System.Windows.Forms.DialogResult.OK)
 				{
-					using (FileStream load_fs = new FileStream(open.FileName, FileMode.Open))
+					using (FileStream load_fs = new FileStream(open.FileName, FileMode.Open, FileAccess.Read))
 					{
 						byte[] data = new byte[load_fs.Length];
 						load_fs.Read(data, 0, data.Length);
