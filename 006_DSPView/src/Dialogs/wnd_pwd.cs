@@ -87,7 +87,7 @@ namespace DSP.View.Dialogs
         private bool CheckOldPWDIsRight()
         {
             bool result = false;
-            if(tBox_key_old.Password == m_PWD || tBox_key_old.Password == m_SuperPWD)
+            if(tBox_key_old.Password == m_PWD)
             {
                 result = true;
             }
