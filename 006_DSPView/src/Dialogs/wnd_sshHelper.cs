@@ -48,12 +48,13 @@ namespace DSP.View.Dialogs
         {
             try
             {
-                // The helper is built once from the fields as they are on the first click; later
-                // edits to host, port, user or password are ignored by both buttons. A non-numeric
-                // port makes int.Parse throw, which the outer catch reports.
-                if (_sshHelper == null)
-                    _sshHelper = new SshHelper(txt_host.Text, int.Parse(txt_port.Text), txt_userName.Text,
-                        txt_password.Password);
+                // The helper is rebuilt from the fields as they are on each click, by both
+                // buttons, and the previous one is then closed. A non-numeric port makes
+                // int.Parse throw, which the outer catch reports.
+                SshHelper previousHelper = _sshHelper;
+                _sshHelper = new SshHelper(txt_host.Text, int.Parse(txt_port.Text), txt_userName.Text,
+                    txt_password.Password);
+                previousHelper?.Close();
                 using (var fileDialog = new OpenFileDialog())
                 {
                     var result = fileDialog.ShowDialog();
@@ -75,13 +76,17 @@ namespace DSP.View.Dialogs
                                 {
                                     stream.Dispose();
                                     // Continuations run off the UI thread, so the overlay and
-                                    // popup must be reached through the Dispatcher. The success
-                                    // message shows even when the task faulted, because the task's
-                                    // outcome is never inspected.
+                                    // popup must be reached through the Dispatcher. A faulted
+                                    // task shows the error instead of the success message.
                                     Dispatcher.Invoke(new Action(() =>
                                     {
                                         gridMask.Visibility = Visibility.Collapsed;
                                         IsIndeterminatePB.IsIndeterminate = false;
+                                        if (task.IsFaulted)
+                                        {
+                                            ShowErrorMsg(TryFindResource("tip_uploadfaile").ToString() + "£º" + task.Exception.GetBaseException().Message);
+                                            return;
+                                        }
                                         IsShowMask = true;
                                         var popupWindow = new PopupWindow { Owner = this };
                                         popupWindow.ShowMessage(TryFindResource("tip_sshduncesucceeded").ToString(),
@@ -123,9 +128,10 @@ namespace DSP.View.Dialogs
         {
             try
             {
-                if (_sshHelper == null)
-                    _sshHelper = new SshHelper(txt_host.Text, int.Parse(txt_port.Text), txt_userName.Text,
-                        txt_password.Password);
+                SshHelper previousHelper = _sshHelper;
+                _sshHelper = new SshHelper(txt_host.Text, int.Parse(txt_port.Text), txt_userName.Text,
+                    txt_password.Password);
+                previousHelper?.Close();
                 using (var fileDialog = new OpenFileDialog())
                 {
                     var result = fileDialog.ShowDialog();
@@ -149,6 +155,11 @@ namespace DSP.View.Dialogs
                                     {
                                         gridMask.Visibility = Visibility.Collapsed;
                                         IsIndeterminatePB.IsIndeterminate = false;
+                                        if (task.IsFaulted)
+                                        {
+                                            ShowErrorMsg(TryFindResource("tip_sshduncefailed").ToString() + "£º" + task.Exception.GetBaseException().Message);
+                                            return;
+                                        }
                                         IsShowMask = true;
                                         var popupWindow = new PopupWindow { Owner = this };
                                         popupWindow.ShowMessage(TryFindResource("tip_sshdownsucceeded").ToString(),
