@@ -171,7 +171,7 @@ namespace DSP.View.Dialogs
                 if (openFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
                     tab_pages.Items.Clear();
-                    using (FileStream fs = new FileStream(openFileDialog.FileName, FileMode.Open))
+                    using (FileStream fs = new FileStream(openFileDialog.FileName, FileMode.Open, FileAccess.Read))
                     {
                         byte[] buffer = new byte[fs.Length];
                         fs.Read(buffer, 0, buffer.Length);
@@ -197,6 +197,7 @@ namespace DSP.View.Dialogs
                             }
                         }
                     }
+                    curOpenFileName = openFileDialog.FileName;
                 }
             }
             catch (Exception)
