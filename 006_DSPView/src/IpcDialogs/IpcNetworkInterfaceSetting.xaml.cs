@@ -48,9 +48,7 @@ namespace DSP.View.IpcDialogs
 
         private void okButton_Click(object sender, RoutedEventArgs e)
         {
-            // The result is set to true before validation, so a rejected static address still
-            // leaves true here; the caller cannot tell from it alone whether Manual was filled.
-            DialogResult = true;
+            // The result is set to true only once the settings are accepted.
             if (NetworkInterfaceConfiguration.IPv4 == null)
             {
                 NetworkInterfaceConfiguration.IPv4 = new IPv4NetworkInterfaceSetConfiguration();
@@ -92,8 +90,13 @@ namespace DSP.View.IpcDialogs
                     }
                     NetworkInterfaceConfiguration.IPv4.Manual[0].Address = ipAddressBox.Text;
                     NetworkInterfaceConfiguration.IPv4.Manual[0].PrefixLength = MyConvert.SubnetMaskToPrefixLength(subnetMaskBox.Text);
-                    NetworkGateway.IPv4Address = gatewayBox.Text.Split('.');
+                    NetworkGateway.IPv4Address = new string[] { gatewayBox.Text.Trim() };
+                    DialogResult = true;
                 }
+            }
+            else
+            {
+                DialogResult = true;
             }
         }
 
