@@ -60,7 +60,7 @@ namespace DSP.View.POE60W
             }
             // CurrentMoveParam is cleared on channel switch and unload, so a late tick after
             // either sends nothing.
-            if(eqDiagram.CurrentMoveParam!=null)
+            if(POEDevManager.CurrentDevice != null && eqDiagram.CurrentMoveParam!=null)
             {
                 // The diagram's point index is used as the position in EQSections, so both must
                 // keep the same band order.
