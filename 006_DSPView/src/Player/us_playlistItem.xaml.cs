@@ -32,9 +32,15 @@ namespace DSP.View.Player
 
         private void PlayItem_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            var old_player = e.OldValue as PlayItem;
+            if (old_player != null)
+            {
+                HelperCollection.DicMsgManager[old_player.DevIP].SongPlaying -= PlayerViewModel_SongPlaying;
+            }
             var new_player = this.DataContext as PlayItem;
             if (new_player != null)
             {
+                HelperCollection.DicMsgManager[new_player.DevIP].SongPlaying -= PlayerViewModel_SongPlaying;
                 HelperCollection.DicMsgManager[new_player.DevIP].SongPlaying += PlayerViewModel_SongPlaying;
             }
         }
