@@ -95,9 +95,9 @@ namespace DSP.View.SSH
             if (isCommandRunning)
             {
                 commandOutput += stringData;
-                // The marker can be split across two chunks, in which case this check misses it
-                // and the wait continues until a later chunk carries a full marker.
-                if (stringData.Contains("[funnylog}"))//检测是否接受完成
+                // The whole output so far is searched, so a marker split across two chunks is
+                // still found.
+                if (Regex.IsMatch(commandOutput, @"(?<!"")\[funnylog\}"))//检测是否接受完成
                 {
                     isCommandRunning = false;
                     _resetEvent?.Set();
@@ -134,8 +134,7 @@ namespace DSP.View.SSH
         /// <returns></returns>
         public Task UploadFile(Stream stream, string remotePath)
         {
-            // Returns at once; failures are written to the console and never fault the task, so
-            // awaiting callers always see success.
+            // Returns at once; failures are written to the console and then fault the task.
             return Task.Factory.StartNew(() =>
             {
                 try
@@ -169,6 +168,7 @@ namespace DSP.View.SSH
                 catch (Exception ex)
                 {
                     Console.WriteLine("UploadFile Exception" + ex.Message);
+                    throw;
                 }
             });
         }
@@ -225,6 +225,7 @@ namespace DSP.View.SSH
                 catch (Exception ex)
                 {
                     Console.WriteLine("UploadFile Exception" + ex.Message);
+                    throw;
                 }
             });
         }
@@ -247,11 +248,10 @@ namespace DSP.View.SSH
                         {
                             Console.WriteLine("Exception=" + e.Exception.Message);
                         };
-                        // Returning here skips folders too, so a download with only folders and no
-                        // file list does nothing.
+                        // A missing file list starts empty, so folders alone are still downloaded.
                         if (jsonModel.download.file == null)
                         {
-                            return;
+                            jsonModel.download.file = new List<List<string>>();
                         }
                         // Folder contents are added to the same file list before the copy loop
                         // runs, so the list passed in is changed for the caller. The copy loop
@@ -300,6 +300,8 @@ namespace DSP.View.SSH
                             {
                                 if (e is Renci.SshNet.Common.ScpException) {
                                     Console.WriteLine("远程文件不存在，忽略");
+                                } else {
+                                    throw;
                                 }
                             }
                         }
@@ -309,6 +311,7 @@ namespace DSP.View.SSH
                 catch (Exception ex)
                 {
                     Console.WriteLine("UploadFile Exception" + ex.Message);
+                    throw;
                 }
             });
         }
@@ -328,12 +331,8 @@ namespace DSP.View.SSH
                 _resetEvent = new ManualResetEvent(false);
                 // The -p flag adds a trailing slash to folder names, so subfolders appear in the
                 // list with that slash.
-                _shellStream.WriteLine("ls -1p " + QuoteShellArgument(path) + ";echo \"[funnylog}\"");
-                System.Threading.Thread.Sleep(100);
-                // The second marker echo gives a fallback if the first marker arrives before
-                // isCommandRunning is set.
-                _shellStream.WriteLine("echo \"[funnylog}\"");
                 isCommandRunning = true;
+                _shellStream.WriteLine("ls -1p " + QuoteShellArgument(path) + ";echo \"[funnylog}\"");
                 // Waits with no timeout: if no marker line ever arrives, the download task blocks
                 // indefinitely.
                 _resetEvent.WaitOne();
