@@ -93,11 +93,21 @@ namespace DSP.View.SimpleView
             // Removal needs an equal delegate; a new delegate to the same method and target
             // compares equal.
             CommonMsgManager.LanguageChanged -= new EventHandler<NetEventArgs>(CommonMsgManager_LanguageChanged);
+
+            for (int i = 0; i < AECSelectorViewModel.AECSlectorModel(DevIP, aecSelectorDspIndex).CompileFiledList.Count; i++)
+            {
+                if (AECSelectorViewModel.AECSlectorModel(DevIP, aecSelectorDspIndex).CompileFiledList[i].FieldInfo.FieldName == "REFMIXERPARAAECINPUTCONFIG")
+                {
+                    AECSelectorViewModel.AECSlectorModel(DevIP, aecSelectorDspIndex).CompileFiledList[i].Value.PropertyChanged -= new PropertyChangedEventHandler(AEC_PropertyChanged);
+                }
+            }
+            HelperCollection.DicMsgManager[DevIP].TopParamSetted -= new EventHandler<NetEventArgs>(For_TopParam_ChangeView);
         }
 
         void AEC_Loaded(object sender, RoutedEventArgs e)
         {
             CommonMsgManager.LanguageChanged += new EventHandler<NetEventArgs>(CommonMsgManager_LanguageChanged);
+            SetBind();
         }
 
         private void SetModel()
@@ -203,7 +213,6 @@ namespace DSP.View.SimpleView
             // keep one handler per button, including the reused ones.
             foreach (CornerToogleButton btn in onMix)
             {
-                btn.IsChecked = false;
                 btn.Checked -= new RoutedEventHandler(
                     btn_near_Checked);
                 btn.Checked += new RoutedEventHandler(
@@ -217,7 +226,6 @@ namespace DSP.View.SimpleView
 
             foreach (CornerToogleButton btn in farMix)
             {
-                btn.IsChecked = false;
                 btn.Checked -= new RoutedEventHandler(
                     btn_far_Checked);
                 btn.Checked += new RoutedEventHandler(
@@ -261,7 +269,10 @@ namespace DSP.View.SimpleView
                 }
                 else if (groupIndex == aecIndex * 2 + 1)
                 {
-                    farMix[rest].IsChecked = (bool)iValue.Value;
+                    if (farMix.Count > rest)
+                    {
+                        farMix[rest].IsChecked = (bool)iValue.Value;
+                    }
                 }
             }
 
