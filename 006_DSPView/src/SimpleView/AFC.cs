@@ -223,8 +223,8 @@ namespace DSP.View.SimpleView
             if (_data1 != null)
             {
                 _data1.IsFilterChanging = true;
-                // The lock is taken on the value NoNotify holds when this line runs.
-                lock (AFCViewModel.AFCModel(base.DevIP, base.DspIndex).NoNotify)
+                // The lock is taken on the channel's AFC model instance.
+                lock (AFCViewModel.AFCModel(base.DevIP, base.DspIndex))
                 {
                     AFCViewModel.AFCModel(base.DevIP, base.DspIndex).NoNotify = true;
                     AFCViewModel.AFCModel(base.DevIP, base.DspIndex).ChanAFCList[_data1.CurrentMoveParam.index].Gain = (float)_data1.CurrentMoveParam.gain;
