@@ -721,7 +721,7 @@ namespace DSP.View.SimpleView
             CmdManager.UploadVoiceTarckData(DevIP, DevManager.GetDevIP(DevIP), serialNum, buf, pageCount);
             // Progress is serial / (pageCount - 1) * 100. With 3 packets, serial 0, 1 and 2 give
             // 0, 50 and 100. It only reaches 100 on the last packet.
-            ProcParamUploadingProgress = (int)(((double)serialNum / ((double)pageCount - 1) * 100));
+            ProcParamUploadingProgress = pageCount > 1 ? (int)(((double)serialNum / ((double)pageCount - 1) * 100)) : 100;
             // Records the serial just sent. MyTimer_Elapsed compares this with the serial it
             // expects next to decide whether a resend is due.
             subContolSerial = serialNum;
@@ -731,7 +731,7 @@ namespace DSP.View.SimpleView
             {
                 IsUploading = false;
                 myTimer.Stop();
-                gridMask.Visibility = Visibility.Collapsed;
+                Dispatcher.BeginInvoke(new Action(() => gridMask.Visibility = Visibility.Collapsed));
                 ProcParamUploadingProgress = 0;
             }
         }
@@ -763,13 +763,14 @@ namespace DSP.View.SimpleView
                 return;
             }
             gridMask.Visibility = Visibility.Visible;
+            prevSubContolSerial = 0;
+            IsUploading = true;
+            // The timer is started before the first send, so a single-packet upload that ends
+            // at once leaves it stopped. It covers the wait for each acknowledgement.
+            myTimer.Start();
             // Packet 0 is sent immediately. Each later packet is sent only when the device
             // acknowledges the one before it (Camera_VoiceTrackSetRES).
             UploadVoiceTrackData(0);
-            IsUploading = true;
-            // The timer is started after the first send. It covers the wait for each
-            // acknowledgement.
-            myTimer.Start();
         }
 
 
@@ -869,12 +870,8 @@ namespace DSP.View.SimpleView
         {
             try
             {
-                // An existing context is kept, so this uses whichever camera's context was fetched
-                // last, which is not always ipcCamera.
-                if (this.onvifContex is null)
-                {
-                    this.onvifContex = IPCManager.IpCameraContextsDic[IPAddress.Parse(ipcCamera.IP)];
-                }
+                // The context of ipcCamera itself is used, whichever camera was fetched last.
+                var ipcContext = IPCManager.IpCameraContextsDic[IPAddress.Parse(ipcCamera.IP)];
                 DSP.View.IpcDialogs.IpcNetworkInterfaceSetting wnd_networkSetting
                     = new DSP.View.IpcDialogs.IpcNetworkInterfaceSetting(ipcCamera);
                 wnd_networkSetting.WindowStartupLocation = WindowStartupLocation.CenterScreen;
@@ -882,7 +879,7 @@ namespace DSP.View.SimpleView
                 if (wnd_networkSetting.DialogResult == true)
                 {
                     var networkInterfaceSetConfiguration = wnd_networkSetting.NetworkInterfaceConfiguration;
-                    var deviceClient = this.onvifContex.DeviceClient;
+                    var deviceClient = ipcContext.DeviceClient;
                     // The generated ONVIF types leave a value out of the request unless its
                     // matching *Specified flag is true. These flags make the device receive
                     // Enabled, DHCP and IPv4 Enabled.
@@ -892,7 +889,7 @@ namespace DSP.View.SimpleView
                     networkInterfaceSetConfiguration.IPv4.EnabledSpecified = true;
                     var isSaved
                         = await deviceClient.SetNetworkInterfacesAsync(
-                            this.onvifContex.InterFaceToken,
+                            ipcContext.InterFaceToken,
                             networkInterfaceSetConfiguration);
 
                     // The camera list is refreshed after a change and also after a timeout, so the
@@ -930,13 +927,14 @@ namespace DSP.View.SimpleView
                 this.selectedIpc = null;
                 this.onvifContex = null;
                 await IPCManager.DiscoverOnvifDevices();
-                // The search mask is hidden only after discovery completes. If discovery throws,
-                // it stays visible.
+                // The search mask is hidden once discovery completes or throws.
                 this.progressRing.IsIndeterminate = false;
                 this.searchGridMask.Visibility = Visibility.Collapsed;
             }
             catch (Exception ex)
             {
+                this.progressRing.IsIndeterminate = false;
+                this.searchGridMask.Visibility = Visibility.Collapsed;
             }
         }
 
