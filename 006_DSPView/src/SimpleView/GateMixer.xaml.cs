@@ -51,6 +51,8 @@ namespace DSP.View.SimpleView
         }
       }
       DataBind();
+      Loaded += GateMixer_Loaded;
+      Unloaded += GateMixer_Unloaded;
     }
 
     private void DataBind()
@@ -71,6 +73,35 @@ namespace DSP.View.SimpleView
         foreach (var item in inputChannels.ChanInputList)
         {
           item.ChanNameChanged += Item_ChanNameChanged;
+        }
+      }
+    }
+
+    private void GateMixer_Loaded(object sender, RoutedEventArgs e)
+    {
+      HelperCollection.DicMsgManager[_ip].TopParamSetted -= GateMixer_TopParamSetted;
+      HelperCollection.DicMsgManager[_ip].TopParamSetted += GateMixer_TopParamSetted;
+      HelperCollection.DicMsgManager[_ip].AutoMixerPageDataSetted -= GateMixer_AutoMixerPageDataSetted;
+      HelperCollection.DicMsgManager[_ip].AutoMixerPageDataSetted += GateMixer_AutoMixerPageDataSetted;
+      if (inputChannels != null)
+      {
+        foreach (var item in inputChannels.ChanInputList)
+        {
+          item.ChanNameChanged -= Item_ChanNameChanged;
+          item.ChanNameChanged += Item_ChanNameChanged;
+        }
+      }
+    }
+
+    private void GateMixer_Unloaded(object sender, RoutedEventArgs e)
+    {
+      HelperCollection.DicMsgManager[_ip].TopParamSetted -= GateMixer_TopParamSetted;
+      HelperCollection.DicMsgManager[_ip].AutoMixerPageDataSetted -= GateMixer_AutoMixerPageDataSetted;
+      if (inputChannels != null)
+      {
+        foreach (var item in inputChannels.ChanInputList)
+        {
+          item.ChanNameChanged -= Item_ChanNameChanged;
         }
       }
     }
