@@ -54,7 +54,7 @@ namespace DSP.View.SimpleView
                 DicParamManager[DevIP].ClipboardChanList.Clear();
                 // Holds a reference to the live channel model rather than a snapshot, so later
                 // edits to the source channel show up on paste.
-                DicParamManager[DevIP].ClipboardChanList.Add(InputViewModel.InputModel(DevIP).ChanInputList[DicParamManager[DevIP].CurrentInputChanIndex]);
+                DicParamManager[DevIP].ClipboardChanList.Add(InputViewModel.InputModel(DevIP).ChanInputList[DicParamManager[DevIP].CurrentInputChanIndex > 0 ? DicParamManager[DevIP].CurrentInputChanIndex : 0]);
             };
 
             Pasted += (s, e) =>
@@ -62,7 +62,7 @@ namespace DSP.View.SimpleView
                 IsCanPaste = DicParamManager[DevIP].ClipboardChanList.Count > 0 && DicParamManager[DevIP].ClipboardChanList[0] != null;
                 if (IsCanPaste)
                 {
-                    InputViewModel.InputModel(DevIP).ChanInputList[DicParamManager[DevIP].CurrentInputChanIndex]
+                    InputViewModel.InputModel(DevIP).ChanInputList[DicParamManager[DevIP].CurrentInputChanIndex > 0 ? DicParamManager[DevIP].CurrentInputChanIndex : 0]
                                  .Paste(DicParamManager[DevIP].ClipboardChanList[0]);
                 }
             };
@@ -165,8 +165,7 @@ namespace DSP.View.SimpleView
         }
         void RefreshView()
         {
-            // Runs before the DataContext swap; it reads the current channel index directly,
-            // without the fallback to 0.
+            // Runs before the DataContext swap; it applies the same fallback to channel 0.
             RefreshTriangleButton();
 
             // A negative current index falls back to channel 0 so the binding always has a
@@ -178,7 +177,7 @@ namespace DSP.View.SimpleView
         {
             // Channels numbered at or above the local input count are labelled as analog input;
             // lower ones are labelled as microphone.
-            if (InputViewModel.InputModel(DevIP).ChanInputList[DicParamManager[DevIP].CurrentInputChanIndex].ChanIndex >= DicDSPParamConfig[DevIP].LOCALINPUTNUM)
+            if (InputViewModel.InputModel(DevIP).ChanInputList[DicParamManager[DevIP].CurrentInputChanIndex > 0 ? DicParamManager[DevIP].CurrentInputChanIndex : 0].ChanIndex >= DicDSPParamConfig[DevIP].LOCALINPUTNUM)
             {
                 btn_analog.Content = this.TryFindResource("ANALOGINPUT").ToString();
             }
