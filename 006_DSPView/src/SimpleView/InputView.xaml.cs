@@ -167,6 +167,16 @@ namespace DSP.View.SimpleView
 
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            ChanInput oldInput = e.OldValue as ChanInput;
+            if (oldInput != null)
+            {
+                for (int i = this.InputBindings.Count - 1; i >= 0; i--)
+                {
+                    KeyBinding kb = this.InputBindings[i] as KeyBinding;
+                    if (kb != null && (kb.Command == oldInput.CopyChanelCmd || kb.Command == oldInput.PasteChanelCmd))
+                        this.InputBindings.RemoveAt(i);
+                }
+            }
             this.mInput = this.DataContext as ChanInput;
             if (this.mInput != null)
             {
