@@ -71,6 +71,8 @@ namespace DSP.View.SimpleView
             Copyed += OutXOver_Copyed;
             Pasted += OutXOver_Pasted;
             this.IsVisibleChanged += OutXOver_IsVisibleChanged;
+            combobox_highFilterType.DropDownClosed += (s, e) => flag_highFilterType = false;
+            combobox_lowFilterType.DropDownClosed += (s, e) => flag_lowFilterType = false;
         }
 
         private void OutXOver_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
@@ -127,6 +129,7 @@ namespace DSP.View.SimpleView
                 XOver cur = OutXOverViewModel.XOverModel(DevIP, DspIndex);
                 if (cur == null) { return; }
                 xOverDiagram.XOverModel = OutXOverViewModel.XOverModel(DevIP, DspIndex);
+                this.DataContext = cur;
                 HeaderPrefix = CommonData.GetHeaderPrefix(ChanType.OUTPUT, DevIP, cur);
             }
         }
