@@ -58,7 +58,7 @@ namespace DSP.View.SimpleView
             {
                 // Pastes into the channel current at paste time, not the one shown when the menu
                 // opened.
-                OutputViewModel.OutputModel(DevIP).ChanOutputList[ParamManagerCollection.DicParamManager[DevIP].CurrentOutputChanIndex].Paste(ParamManagerCollection.DicParamManager[DevIP].ClipboardChanList[0]);
+                OutputViewModel.OutputModel(DevIP).ChanOutputList[ParamManagerCollection.DicParamManager[DevIP].CurrentOutputChanIndex > 0 ? ParamManagerCollection.DicParamManager[DevIP].CurrentOutputChanIndex : 0].Paste(ParamManagerCollection.DicParamManager[DevIP].ClipboardChanList[0]);
             }
         }
 
@@ -67,7 +67,7 @@ namespace DSP.View.SimpleView
             // The clipboard holds at most one output channel; a copy replaces any earlier entry.
             ParamManagerCollection.DicParamManager[DevIP].ClipboardChanList.Clear();
             // Stores the channel object itself rather than a copy, unlike the crossover view.
-            ParamManagerCollection.DicParamManager[DevIP].ClipboardChanList.Add(OutputViewModel.OutputModel(DevIP).ChanOutputList[ParamManagerCollection.DicParamManager[DevIP].CurrentOutputChanIndex]);
+            ParamManagerCollection.DicParamManager[DevIP].ClipboardChanList.Add(OutputViewModel.OutputModel(DevIP).ChanOutputList[ParamManagerCollection.DicParamManager[DevIP].CurrentOutputChanIndex > 0 ? ParamManagerCollection.DicParamManager[DevIP].CurrentOutputChanIndex : 0]);
         }
 
         private void OutputSetting_Showed(object sender, RoutedEventArgs e)
