@@ -589,6 +589,7 @@ namespace DSP.View.SimpleView {
             label.Name = "lb_input_" + i.ToString();
             Grid.SetRow(label, 0);
             Grid.SetColumn(label, i);
+            gridMain.Children.Add(label);
         }
 
         void CreateOutputLabel(int i) {
@@ -599,6 +600,7 @@ namespace DSP.View.SimpleView {
             label.Padding = new Thickness(0);
             Grid.SetRow(label, i);
             Grid.SetColumn(label, 0);
+            gridMain.Children.Add(label);
 
             // The last output rows are fixed, counted back from totalOutput. The other rows bind
             // to the output channel names.
