@@ -142,7 +142,7 @@ namespace DSP.View.UserControls
             // equals 325, the line sits on the centre.
             DrawLine(dc, pen,
                 new Point((325 - AGCModel.Gr / AGCModel.Vos * 100) * _CoefX + _CenterX, _CenterY),
-                new Point((325 - AGCModel.Gr / AGCModel.Vos * 100) * _CoefX + _CenterX, _CenterY - PP.Point.Y * _CoefY));
+                new Point((325 - AGCModel.Gr / AGCModel.Vos * 100) * _CoefX + _CenterX, _CenterY - (PP.Point.Y + 4.2) * _CoefY));
 
             DrawLegend(dc);
 
