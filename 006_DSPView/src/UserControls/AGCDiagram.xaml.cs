@@ -321,9 +321,13 @@ namespace DSP.View.UserControls
                             {
                                 // Ratio is the horizontal run from the slope point to the target
                                 // point divided by the vertical drop from the target point to the
-                                // cursor. A cursor level with the target gives a zero divisor and
-                                // an infinite ratio.
-                                AGCModel.Ratio = (targetPoint.point.X - slopePoint.point.X) / (e.GetPosition(this).Y - targetPoint.point.Y);
+                                // cursor. Only a positive, finite ratio is applied, so a cursor
+                                // level with the target or on the wrong side changes nothing.
+                                double ratio = (targetPoint.point.X - slopePoint.point.X) / (e.GetPosition(this).Y - targetPoint.point.Y);
+                                if (ratio > 0 && !double.IsInfinity(ratio))
+                                {
+                                    AGCModel.Ratio = ratio;
+                                }
                             }
                             else if (selectPointParam.Equals(thresPoint))
                             {
