@@ -255,6 +255,7 @@ public partial class CompressDiagram : DiagramBase
 		streamGeometryContext.LineTo(ratioPoint.point, isStroked: false, isSmoothJoin: true);
 		streamGeometryContext.LineTo(new Point(base.CoordinateRect.Right, base.CoordinateRect.Bottom), isStroked: false, isSmoothJoin: true);
 		streamGeometryContext.LineTo(new Point(base.CoordinateRect.Left, base.CoordinateRect.Bottom), isStroked: false, isSmoothJoin: true);
+		streamGeometryContext.Close();
 		SolidColorBrush brush = new SolidColorBrush(Color.FromArgb(fillAlpha, (byte)6, (byte)190, (byte)250));
 		if (!CompressModel.Bypass)
 		{
