@@ -38,6 +38,8 @@ namespace DSP.View.UserControls.Dante {
             this.InitializeComponent();
             _statusButtonStyle = ((System.Windows.Style)(this.TryFindResource("StatusButtonStyle")));
             initMsg();
+            this.Loaded += (s, args) => initMsg();
+            this.Unloaded += (s, args) => releaseMsg();
             _TxChannels = danteTx.ListChanTx.Count;
             _RxChannels = danteRx.ListChanRx.Count;
             _danteRx = danteRx;
@@ -61,12 +63,22 @@ namespace DSP.View.UserControls.Dante {
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void initMsg() {
+            releaseMsg();
             DSP.Protocol.MsgManager.DanteRouteMouseMoved += this.OnDanteRouteMouseMoved;
             DSP.Protocol.MsgManager.DanteRxchannelChanged += this.OnDanteRxchannelChanged;
             DSP.Protocol.MsgManager.DanteExpanderButtonCheckChanged += this.OnDanteExpanderButtonCheckChanged;
             DSP.Protocol.MsgManager.CancelDanteRoute += this.OnToolsCancelDanteRoute;
             DSP.Protocol.MsgManager.DanteExpanderAll += this.OnToolsDanteExpanderAll;
             DSP.Protocol.MsgManager.DanteLockRes += this.OnDanteLockRes;
+        }
+        
+        private void releaseMsg() {
+            DSP.Protocol.MsgManager.DanteRouteMouseMoved -= this.OnDanteRouteMouseMoved;
+            DSP.Protocol.MsgManager.DanteRxchannelChanged -= this.OnDanteRxchannelChanged;
+            DSP.Protocol.MsgManager.DanteExpanderButtonCheckChanged -= this.OnDanteExpanderButtonCheckChanged;
+            DSP.Protocol.MsgManager.CancelDanteRoute -= this.OnToolsCancelDanteRoute;
+            DSP.Protocol.MsgManager.DanteExpanderAll -= this.OnToolsDanteExpanderAll;
+            DSP.Protocol.MsgManager.DanteLockRes -= this.OnDanteLockRes;
         }
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
