@@ -35,9 +35,25 @@ namespace DSP.View.UserControls.Dante
         private void Initialize()
         {
             this.DataContextChanged += new DependencyPropertyChangedEventHandler(OnDataContextChanged);
+            // Static events hold this control, so the handlers are detached while the panel is
+            // unloaded and attached again when it is loaded.
+            SubscribeMsg();
+            this.Loaded += delegate { UnsubscribeMsg(); SubscribeMsg(); };
+            this.Unloaded += delegate { UnsubscribeMsg(); };
+        }
+
+        private void SubscribeMsg()
+        {
             MsgManager.DanteRouteMouseMoved += new EventHandler<NetEventArgs>(OnDanteRouteMouseMoved);
             MsgManager.DanteExpanderButtonCheckChanged += new EventHandler<NetEventArgs>(OnDanteExpanderButtonCheckChanged);
             MsgManager.DanteExpanderAll += new EventHandler<NetEventArgs>(MsgManager_DanteExpanderAll);
+        }
+
+        private void UnsubscribeMsg()
+        {
+            MsgManager.DanteRouteMouseMoved -= new EventHandler<NetEventArgs>(OnDanteRouteMouseMoved);
+            MsgManager.DanteExpanderButtonCheckChanged -= new EventHandler<NetEventArgs>(OnDanteExpanderButtonCheckChanged);
+            MsgManager.DanteExpanderAll -= new EventHandler<NetEventArgs>(MsgManager_DanteExpanderAll);
         }
 
         void MsgManager_DanteExpanderAll(object sender, NetEventArgs e)
@@ -136,7 +152,7 @@ namespace DSP.View.UserControls.Dante
             Dispatcher.BeginInvoke((Action)delegate
             {
                 // Only the panel for the same device reacts; tag is the transmit device name.
-                if (e.tag.ToString() == vm_dante.DevName)
+                if (vm_dante != null && e.tag.ToString() == vm_dante.DevName)
                 {
                     _b = false;
                     list.Visibility = ((Boolean)e.obj) ? Visibility.Visible : Visibility.Collapsed;
