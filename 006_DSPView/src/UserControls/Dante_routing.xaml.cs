@@ -82,13 +82,22 @@ namespace DSP.View.UserControls {
                 dante_offline offline = (dante_offline)e.obj;
                 DSP.Models.Dante dante = CommonData._danteMainViewModel.ListDanteRx.FirstOrDefault(c => c.DevName == offline.device_name);
                 if (dante != null) {
-                    // The index is read before Remove because the row panel at the same position
-                    // is removed next, and row i of the grid always belongs to ListDanteRx[i].
-                    int index = CommonData._danteMainViewModel.ListDanteRx.IndexOf(dante);
+                    // The row panel and the cells are found by their tags, because a device with
+                    // no receive channels has no row, so grid positions can differ from the lists.
                     CommonData._danteMainViewModel.ListDanteRx.Remove(dante);
-                    stackpannel_route.Children.RemoveAt(index);
+                    WrapPanel rxRow = FindRowPanel(dante.DevName);
+                    if (rxRow != null) {
+                        stackpannel_route.Children.Remove(rxRow);
+                    }
+                    DSP.Models.Dante danteTx = CommonData._danteMainViewModel.ListDanteTx.FirstOrDefault(c => c.DevName == dante.DevName);
+                    if (danteTx != null) {
+                        CommonData._danteMainViewModel.ListDanteTx.Remove(danteTx);
+                    }
                     foreach (WrapPanel row in stackpannel_route.Children) {
-                        row.Children.RemoveAt(index);
+                        us_route route = FindRoute(row.Tag + "->" + dante.DevName, row);
+                        if (route != null) {
+                            row.Children.Remove(route);
+                        }
                     }
                 }
             } catch (Exception) {
@@ -213,7 +222,13 @@ namespace DSP.View.UserControls {
             if (row == null) {
                 row = new WrapPanel();
                 row.Tag = rxName;
-                stackpannel_route.Children.Insert(rxIndex, row);
+                int position = 0;
+                for (int i = 0; i < rxIndex; i++) {
+                    if (FindRowPanel(CommonData._danteMainViewModel.ListDanteRx[i].DevName) != null) {
+                        position++;
+                    }
+                }
+                stackpannel_route.Children.Insert(position, row);
             }
             for (int txIndex = 0; txIndex < CommonData._danteMainViewModel.ListDanteTx.Count; txIndex++) {
                 // The key is "rx name->tx name", for example "A->B". FindRoute uses it to check
@@ -234,7 +249,10 @@ namespace DSP.View.UserControls {
         void AddTxColumn(int txIndex) {
             for (int i = 0; i < CommonData._danteMainViewModel.ListDanteRx.Count; i++) {
                 string key = CommonData._danteMainViewModel.ListDanteRx[i].DevName + "->" + CommonData._danteMainViewModel.ListDanteTx[txIndex].DevName;
-                WrapPanel row = (WrapPanel)stackpannel_route.Children[i];
+                WrapPanel row = FindRowPanel(CommonData._danteMainViewModel.ListDanteRx[i].DevName);
+                if (row == null) {
+                    continue;
+                }
                 us_route route = FindRoute(key, row);
                 if (route == null) {
                     route = new us_route(CommonData._danteMainViewModel.ListDanteRx[i], CommonData._danteMainViewModel.ListDanteTx[txIndex]);
@@ -322,11 +340,11 @@ namespace DSP.View.UserControls {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         void TxScrollViewer_ScrollChanged(object sender, ScrollChangedEventArgs e) {
-            // Each header list drives only its own axis of the route grid. The other axis is
-            // pinned so the grid stays lined up with the headers.
+            // Each header list drives only its own axis of the route grid. The header list's other
+            // axis is pinned so it stays lined up with the grid.
             if (!sender.Equals(scrollViewer_route)) {
                 scrollViewer_route.ScrollToHorizontalOffset(e.HorizontalOffset);
-                scrollViewer_route.ScrollToTop();
+                _txScrollViewer.ScrollToTop();
             }
         }
 
@@ -334,7 +352,7 @@ namespace DSP.View.UserControls {
         void RxScrollViewer_ScrollChanged(object sender, ScrollChangedEventArgs e) {
             if (!sender.Equals(scrollViewer_route)) {
                 scrollViewer_route.ScrollToVerticalOffset(e.VerticalOffset);
-                scrollViewer_route.ScrollToLeftEnd();
+                _rxScrollViewer.ScrollToLeftEnd();
             }
         }
 
