@@ -23,8 +23,8 @@ namespace DSP.View.UserControls
         #region
         private DSP.Models.Expander _expanderModel = null;
         /// <summary>
-        /// Setting a non-null model detaches and reattaches the handlers, then redraws. Removal
-        /// runs against the new model, so a previous model keeps its PropertyChanged handler.
+        /// Setting a non-null model detaches the handlers from the previous model, attaches them
+        /// to the new one, then redraws.
         /// Assigning null stores it and leaves the old subscriptions in place.
         /// </summary>
         public DSP.Models.Expander ExpanderModel
@@ -32,6 +32,10 @@ namespace DSP.View.UserControls
             get { return _expanderModel; }
             set
             {
+                if (value != null && _expanderModel != null)
+                {
+                    EventRemove();
+                }
                 _expanderModel = value;
 
                 if (value != null)
