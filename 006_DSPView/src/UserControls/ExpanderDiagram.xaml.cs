@@ -350,10 +350,10 @@ namespace DSP.View.UserControls
         {
             // The width is truncated to whole pixels and leaves 104 px free on the right. For
             // example, an ActualWidth of 600.7 gives 496. An ActualWidth under 104 makes the width
-            // negative, and Rect rejects that with an ArgumentException.
+            // negative, so it is clamped to zero.
             drawingContext.DrawRectangle(
                 new SolidColorBrush(Color.FromArgb(0x63, 0x5A, 0x63, 0x6A)), null,
-                new Rect(0, 0, (int)this.ActualWidth - 104, 50));
+                new Rect(0, 0, Math.Max(0, (int)this.ActualWidth - 104), 50));
             drawingContext.DrawRectangle(
                 new SolidColorBrush(Color.FromArgb(0x63, 0x5A, 0x63, 0x6A)), null,
                 new Rect(this.ActualWidth - 5, 50, 5, 50));
@@ -361,7 +361,7 @@ namespace DSP.View.UserControls
             // beyond the control's bottom edge.
             drawingContext.DrawRectangle(
                 new SolidColorBrush(Color.FromArgb(0x63, 0x5A, 0x63, 0x6A)), null,
-                new Rect(0, this.ActualHeight - 5, (int)this.ActualWidth - 104, 55));
+                new Rect(0, this.ActualHeight - 5, Math.Max(0, (int)this.ActualWidth - 104), 55));
             drawingContext.DrawRectangle(
                 new SolidColorBrush(Color.FromArgb(0x63, 0x5A, 0x63, 0x6A)), null,
                 new Rect(0, 0, 5, this.ActualHeight));
