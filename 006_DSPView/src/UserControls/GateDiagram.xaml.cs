@@ -43,12 +43,13 @@ namespace DSP.View.UserControls
             get { return _GateModel; }
             set
             {
+                // Unsubscribing first means that assigning the same model again does not
+                // attach the handlers twice. A null assignment skips wiring and the redraw.
+                if (_GateModel != null)
+                    UnRegisterModelEvents();
                 _GateModel = value;
                 if (_GateModel != null)
                 {
-                    // Unsubscribing first means that assigning the same model again does not
-                    // attach the handlers twice. A null assignment skips wiring and the redraw.
-                    UnRegisterModelEvents();
                     RegisterModelEvents();
                     this.InvalidateVisual();
                 }
