@@ -665,9 +665,9 @@ namespace DSP.View.UserControls
             #region Xover
             highPassGains = new double[curveFreqs.Length];
             lowPassGains = new double[curveFreqs.Length];
-            // Returning here or on an unsupported slope leaves the pixel slots unfilled. DrawCurve
-            // still draws whatever curvePoints hold.
-            if (EQModel.XOverParam == null) return;
+            // A missing crossover or an unsupported slope skips only that crossover part; the
+            // pixel slots are still filled below.
+            if (EQModel.XOverParam == null) goto xoverDone;
             // A crossover response is added to the sum only when its bypass flag is true.
             if (EQModel.XOverParam.HighBypass)
             {
@@ -676,7 +676,7 @@ namespace DSP.View.UserControls
                 {
                     case 12:
                     case 24: break;
-                    default: return;
+                    default: goto lowXover;
                 }
                 var param = new Filters2.filter_t { q = (double)(EQModel.XOverParam.HighLevel / 6), filter_type = (Filters2.FilterType)EQModel.XOverParam.HighFilterType, freq = EQModel.XOverParam.HighFreq, fs = 48000, gain = EQModel.XOverParam.HighGain, bandType = Filters2.TBQType.bqHighPass };
                 Filters2.filters_freqz(ref param, curveFreqs, highPassGains, true);
@@ -684,6 +684,7 @@ namespace DSP.View.UserControls
                 this.eqCache.Add(new Point[2]);
                 this.dicPCache.Add(new Dictionary<float, float>());
             }
+            lowXover:
             if (EQModel.XOverParam.LowBypass)
             {
                 if (EQModel.XOverParam.LowFilterType == 0 || EQModel.XOverParam.LowFilterType == 2)
@@ -691,7 +692,7 @@ namespace DSP.View.UserControls
                 {
                     case 12:
                     case 24: break;
-                    default: return;
+                    default: goto xoverDone;
                 }
                 var param = new Filters2.filter_t { q = (double)(EQModel.XOverParam.LowLevel / 6), filter_type = (Filters2.FilterType)EQModel.XOverParam.LowFilterType, freq = EQModel.XOverParam.LowFreq, fs = 48000, gain = EQModel.XOverParam.LowGain, bandType = Filters2.TBQType.bqLowPass };
                 Filters2.filters_freqz(ref param, curveFreqs, lowPassGains, true);
@@ -700,6 +701,7 @@ namespace DSP.View.UserControls
                 this.dicPCache.Add(new Dictionary<float, float>());
             }
             #endregion
+            xoverDone:
             // j continues from bandParams.Length, so the pixel frequencies fill the slots after
             // the band centres. Pixels past the right edge repeat the right edge.
             for (i = (long)this.CoordinateRect.Left; j < count; i += step, j++)
