@@ -306,13 +306,14 @@ namespace DSP.View.UserControls
                     else if (mouseX < graphLeft)
                         mouseX = graphLeft;
                     // The drag step is measured in frequency, not pixels. xDelta holds the x of
-                    // the previous step, so each step adds only the change since the last one.
+                    // the last step that moved the frequencies, so each step adds only the change since then.
                     var deltaX = GetF(mouseX) - GetF(xDelta);
                     // Frequencies are shifted by the same Hz amount, truncated to a whole number,
                     // so the spacing between the two crossover points stays fixed while dragging.
                     XOverModel.HighFreq += (short)deltaX;
                     XOverModel.LowFreq += (short)deltaX;
-                    xDelta = mouseX;
+                    if ((short)deltaX != 0)
+                        xDelta = mouseX;
                     this.Cursor = System.Windows.Input.Cursors.SizeAll;
                 }
                 else
