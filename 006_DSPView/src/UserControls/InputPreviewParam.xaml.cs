@@ -328,10 +328,10 @@ namespace DSP.View.UserControls
                 if (i < (DSPParamConfigCollection.DicDSPParamConfig[devIP].TOTALINPUTNUM))
                 {
                     // ContainerFromIndex returns null for a container not yet generated or
-                    // virtualized away, and the next access to item would then throw.
+                    // virtualized away, and such an item is not rebound here.
                     ListBoxItem item = list.ItemContainerGenerator.ContainerFromIndex(i) as ListBoxItem;
 
-                    if (isupdateSource)// 强制刷新数据 源
+                    if (isupdateSource && item != null)// 强制刷新数据 源
                     {
                         // Clearing DataContext first forces the bindings to re-evaluate even when
                         // the same object is set again.
@@ -375,6 +375,7 @@ namespace DSP.View.UserControls
         public void Dispose()
         {
             list_RemoveEventHandler();
+            ((MetroWindow)System.Windows.Application.Current.MainWindow).InputChanelsMoved -= MainWindow_InputChanelsMoved;
         }
     }
 }
