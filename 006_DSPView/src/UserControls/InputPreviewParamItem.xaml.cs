@@ -1152,6 +1152,7 @@ namespace DSP.View.UserControls
 
                             // InitParam runs on every swap, including when the existing GEQ object
                             // is reused. The section count just set therefore takes effect.
+                            newValue.Nsection = (short)setRowIndex;
                             newValue.InitParam(deviceType, devIP);
                             int indexO = listControl.IndexOf(newctl);
                             listControl.Move(indexO, index - 1);
@@ -1211,6 +1212,11 @@ namespace DSP.View.UserControls
                         {
                             newctl = tempo as us_preview_afc;
                             AFC newValue = newctl.TDataContext as AFC;
+                            if (newValue == null)
+                            {
+                                newValue = new AFC();
+                                newctl.TDataContext = newValue;
+                            }
                             switch (type)
                             {
                                 case EnumDspType.AFC_8:
@@ -1429,7 +1435,7 @@ namespace DSP.View.UserControls
             }
 
             //增益不允许
-            for (int i = 1; i < 6; i++)
+            for (int i = 1; i < 6 && i <= listControl.Count; i++)
             {
                 RemoveDspModule(i, EnumDspType.NONE);
             }
