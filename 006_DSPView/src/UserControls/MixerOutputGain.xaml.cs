@@ -20,8 +20,9 @@ namespace DSP.View.UserControls
         private void list_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // Splits the width evenly, with a 4 px margin each. Example: 400 px and 4 items give
-            // 96. An empty list divides by zero, giving a non-finite width while no item is set.
-            itemWidth = list.ActualWidth / list.Items.Count - 4;
+            // 96. An empty list keeps the previous width, as there is no item to set.
+            if (list.Items.Count > 0)
+                itemWidth = list.ActualWidth / list.Items.Count - 4;
             for (int i = 0; i < list.Items.Count; i++)
             {
                 ((ChanMixer)list.Items[i]).Width = itemWidth;
