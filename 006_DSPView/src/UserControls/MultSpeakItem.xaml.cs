@@ -152,13 +152,15 @@ namespace DSP.View.UserControls
         }
     
         /// <summary>
-        /// Each text chunk must start with 1-9 followed by digits; a chunk that is only "0" or
-        /// starts with 0 is rejected. Marking the event handled stops the chunk from reaching the
-        /// port box.
+        /// The box text with the chunk put in place must start with 1-9 followed by digits; text
+        /// that is only "0" or starts with 0 is rejected. Marking the event handled stops the chunk
+        /// from reaching the port box.
         /// </summary>
         private void num_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            e.Handled = !System.Text.RegularExpressions.Regex.IsMatch(e.Text, "^[1-9]\\d*$");
+            var textBox = e.OriginalSource as TextBox;
+            var newText = textBox == null ? e.Text : textBox.Text.Remove(textBox.SelectionStart, textBox.SelectionLength).Insert(textBox.SelectionStart, e.Text);
+            e.Handled = !System.Text.RegularExpressions.Regex.IsMatch(newText, "^[1-9]\\d*$");
         }
     }
 }
