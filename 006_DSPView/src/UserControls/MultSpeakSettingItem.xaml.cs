@@ -189,12 +189,14 @@ namespace DSP.View.UserControls
         }
 
         /// <summary>
-        /// Each text chunk must be 1-9 followed by digits, so a lone "0" or a leading zero is
-        /// refused; handling the event drops the chunk before it reaches the port box.
+        /// The text the chunk would produce must be 1-9 followed by digits, so a lone "0" or a
+        /// leading zero is refused; handling the event drops the chunk before it reaches the port box.
         /// </summary>
         private void num_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            e.Handled = !System.Text.RegularExpressions.Regex.IsMatch(e.Text, "^[1-9]\\d*$");
+            var tb = e.OriginalSource as TextBox;
+            var proposed = tb == null ? e.Text : tb.Text.Remove(tb.SelectionStart, tb.SelectionLength).Insert(tb.SelectionStart, e.Text);
+            e.Handled = !System.Text.RegularExpressions.Regex.IsMatch(proposed, "^[1-9]\\d*$");
         }
     }
 }
