@@ -73,6 +73,7 @@ namespace DSP.View.UserControls
         public OutXOverDiagram()
         {
             InitializeComponent();
+            AddHandler(MouseRightButtonUpEvent, new MouseButtonEventHandler(pan_MouseLeftButtonUp), true);
         }
         #endregion
         #region Rnd
