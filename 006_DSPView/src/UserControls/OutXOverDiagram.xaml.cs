@@ -120,7 +120,13 @@ namespace DSP.View.UserControls
                 CoordinateRect);
 
             CalculateCurves();
+            if (arrLstHigh.Count == 0 || arrLstLow.Count == 0)
+            {
+                return;
+            }
+
             DrawCurves(drawingContext);
+            DrawPoints(drawingContext);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
