@@ -285,7 +285,7 @@ namespace DSP.View.UserControls
                 if (i < DSPParamConfigCollection.DicDSPParamConfig[_devIP].TOTALOUTPUTNUM)
                 {
                     ListBoxItem item = list.ItemContainerGenerator.ContainerFromIndex(i) as ListBoxItem;
-                    if (isChangeItemsSource)
+                    if (isChangeItemsSource && item != null)
                     {
                         // Clearing the context before assigning it again forces the bindings to
                         // refresh even when the same model object is assigned.
@@ -326,6 +326,7 @@ namespace DSP.View.UserControls
         public void Dispose()
         {
             RemoveScollEvent();
+            (Application.Current.MainWindow as MetroWindow).OutputChanelsMoved -= MainWindow_ChanelsMoved;
         }
     }
 }
