@@ -111,6 +111,7 @@ namespace DSP.View.UserControls
 				if(this.EQModel != null)
 				{
                     // DrawCurve skips all curve work while _isUpdate is false.
+                    this.biquadParams = null;
                     this._isUpdate = false;
                     this.InvalidateVisual();
                     this._isUpdate = true;
@@ -180,7 +181,7 @@ namespace DSP.View.UserControls
 
 			// Cached sizes come from InitBiquadParams; a change in Width or Height rebuilds every
 			// BiquadMatrix from the current model.
-			if(this.biquadParams == null || this.Width != this.width || this.Height != this.height)
+			if(this.EQModel != null && (this.biquadParams == null || this.Width != this.width || this.Height != this.height))
 			{
 				InitBiquadParams();
 			}
