@@ -491,6 +491,8 @@ namespace DSP.View.UserControls
         {
             _mouseDownPoint.X = e.GetPosition(this).X;
             _mouseDownPoint.Y = e.GetPosition(this).Y;
+            if (EQModel == null)
+                return;
             if (CurrentMoveParam != null)
             {
                 lock (CurrentMoveParam)
