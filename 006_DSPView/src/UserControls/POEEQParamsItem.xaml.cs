@@ -607,6 +607,13 @@ namespace DSP.View.UserControls
             }
             // While isfirst_freq is false, every tick sends the current bound value, so a drag or
             // held arrow key reaches the device at most every 300 ms.
+            if (NMCDevManager.CurrentDevice == null)
+            {
+                timer_freq.Stop();
+                isfirst_freq = false;
+                count_afterfirst_freq = 1;
+                return;
+            }
             POEEQSection c = base.DataContext as POEEQSection;
             SetParameter(c);
         }
@@ -630,6 +637,13 @@ namespace DSP.View.UserControls
                     count_afterfirst_gain = 1;
                 }
             }
+            if (NMCDevManager.CurrentDevice == null)
+            {
+                timer_gain.Stop();
+                isfirst_gain = false;
+                count_afterfirst_gain = 1;
+                return;
+            }
             POEEQSection c = base.DataContext as POEEQSection;
             SetParameter2(c);
         }
@@ -652,6 +666,13 @@ namespace DSP.View.UserControls
                     isfirst_qs = false;
                     count_afterfirst_qs = 1;
                 }
+            }
+            if (NMCDevManager.CurrentDevice == null)
+            {
+                timer_qs.Stop();
+                isfirst_qs = false;
+                count_afterfirst_qs = 1;
+                return;
             }
             POEEQSection c = base.DataContext as POEEQSection;
             SetParameter3(c);
