@@ -25,13 +25,20 @@ namespace DSP.View.UserControls
             this.SizeChanged += (a, b) => { RenderDiagram(); };
 
             if(!DesignerProperties.GetIsInDesignMode(this))
+            {
                 Loaded += (a, b) =>
                 {
                     // A model that is null at load time gets no subscription, and one assigned
                     // later is not watched from here.
+                    UnsubscribeModel();
                     if (SPLModel != null)
-                        SPLModel.PropertyChanged += (c, d) => { RenderDiagram(); };
+                    {
+                        subscribedModel = SPLModel;
+                        subscribedModel.PropertyChanged += SPLModel_PropertyChanged;
+                    }
                 };
+                Unloaded += (a, b) => { UnsubscribeModel(); };
+            }
 
             this.MouseLeftButtonDown += SPLDiagram_MouseLeftButtonDown;
             this.MouseMove += SPLDiagram_MouseMove;
@@ -41,6 +48,22 @@ namespace DSP.View.UserControls
             this.MinHeight = 37;
 
             InitializeComponent();
+        }
+
+        private SPL subscribedModel;
+
+        private void SPLModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            RenderDiagram();
+        }
+
+        private void UnsubscribeModel()
+        {
+            if (subscribedModel != null)
+            {
+                subscribedModel.PropertyChanged -= SPLModel_PropertyChanged;
+                subscribedModel = null;
+            }
         }
 
         #region DependencyProperties
