@@ -157,39 +157,39 @@ namespace DSP.View.UserControls
                         this.Cursor = Cursors.SizeNWSE;
                         // Dragging a top or left handle subtracts the delta: moving up or left
                         // makes the control bigger.
-                        this.Height -=  diffY;
-                        this.Width -= diffX;
+                        this.Height = Math.Max(0, this.Height - diffY);
+                        this.Width = Math.Max(0, this.Width - diffX);
                         break;
                     case Enum_SizeType.TOPCENTER:
                         this.Cursor = Cursors.SizeNS;
-                        this.Height -= diffY;
+                        this.Height = Math.Max(0, this.Height - diffY);
                         break;
                     case Enum_SizeType.TOPRIGHT:
                         this.Cursor = Cursors.SizeNESW;
-                        this.Height -= diffY;
-                        this.Width += diffX;
+                        this.Height = Math.Max(0, this.Height - diffY);
+                        this.Width = Math.Max(0, this.Width + diffX);
                         break;
                     case Enum_SizeType.MIDDLELEFT:
                         this.Cursor = Cursors.SizeWE;
-                        this.Width -= diffX;
+                        this.Width = Math.Max(0, this.Width - diffX);
                         break;
                     case Enum_SizeType.MIDDRIGHT:
                         this.Cursor = Cursors.SizeWE;
-                        this.Width += diffX;
+                        this.Width = Math.Max(0, this.Width + diffX);
                         break;
                     case Enum_SizeType.BOTTOMLEFT:
                         this.Cursor = Cursors.SizeNESW;
-                        this.Width -= diffX;
-                        this.Height += diffY;
+                        this.Width = Math.Max(0, this.Width - diffX);
+                        this.Height = Math.Max(0, this.Height + diffY);
                         break;
                     case Enum_SizeType.BOTTOMCENTER:
                         this.Cursor = Cursors.SizeNS;
-                        this.Height += diffY;
+                        this.Height = Math.Max(0, this.Height + diffY);
                         break;
                     case Enum_SizeType.BOTTOMRIGHT:
                         this.Cursor = Cursors.SizeNWSE;
-                        this.Width += diffX;
-                        this.Height += diffY;
+                        this.Width = Math.Max(0, this.Width + diffX);
+                        this.Height = Math.Max(0, this.Height + diffY);
                         break;
                 }
                 // Storing the point after every move stops a delta being applied twice.
