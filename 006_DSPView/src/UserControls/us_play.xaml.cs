@@ -102,6 +102,8 @@ namespace DSP.View.UserControls
             this.InitializeComponent();
             playerInit();
             registEvents();
+            // Unloaded drops every subscription, so each load registers them again.
+            this.Loaded += (s, e) => { unregistEvents(); registEvents(); };
             setDataContext();
             loadPlayerInfo();
         }
@@ -372,7 +374,7 @@ namespace DSP.View.UserControls
                 // The playing item itself was deleted. The index drops by one before stopping, so
                 // the AUTO advance in OnPlaybackStopped adds one back and plays whatever is now at
                 // the deleted position.
-                if (GetCurrentPlayList().Key != null && GetPlayingIndex() == deletedItem.Index)
+                else if (GetCurrentPlayList().Key != null && GetPlayingIndex() == deletedItem.Index)
                 {
                     lock (playingIndex)
                     {
