@@ -69,8 +69,17 @@ namespace DSP.View.UserControls
 
 		private void BindControlEvent()
 		{
+			this.Loaded -= Window_Loaded;
+			this.Loaded += Window_Loaded;
+			this.Unloaded -= Window_Unloaded;
 			this.Unloaded += Window_Unloaded;
+			CommonMsgManager.PlayerMsgRecived -= OnPlayerMsgRecived;
 			CommonMsgManager.PlayerMsgRecived += OnPlayerMsgRecived;
+		}
+
+		private void Window_Loaded(object sender, RoutedEventArgs e)
+		{
+			this.BindControlEvent();
 		}
 
 		private void Window_Unloaded(object sender, RoutedEventArgs e)
@@ -184,10 +193,11 @@ namespace DSP.View.UserControls
 
 		private void UpdateAudioMeter()
 		{
-			// Reads peak values at index 0 and 1, so the device is expected to report at least two
-			// channels.
-			this.recorder.LevelLeft = this.recorder.SelectedDevice.AudioMeterInformation.PeakValues[0];
-			this.recorder.LevelRight = this.recorder.SelectedDevice.AudioMeterInformation.PeakValues[1];
+			// Reads peak values at index 0 and 1; a single-channel device feeds both levels from
+			// index 0.
+			var peaks = this.recorder.SelectedDevice.AudioMeterInformation.PeakValues;
+			this.recorder.LevelLeft = peaks[0];
+			this.recorder.LevelRight = peaks.Count > 1 ? peaks[1] : peaks[0];
 		}
 
 		private void OnRecordingStopped(object sender, StoppedEventArgs e)
