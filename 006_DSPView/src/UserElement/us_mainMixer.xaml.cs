@@ -392,7 +392,7 @@ namespace DSP.View.UserElement
                 {
                     // Columns that fail this test are collapsed to zero width and their header is
                     // hidden, not removed. Their buttons stay in the array.
-                    if (i < DSPParamConfig.TOTALINPUTNUM || i >= (2 - DSPParamConfig.DISCOUNT_MIXER_INPUT))
+                    if (i < DSPParamConfig.TOTALINPUTNUM || i >= (this._muteButtons.GetLength(0) - DSPParamConfig.DISCOUNT_MIXER_INPUT))
                     {
                         gridTop.ColumnDefinitions[i].Width = new GridLength(widthPercent, GridUnitType.Star);
                         TreeHelper.FindChild<UIElement>(gridTop, "us_translabel_" + i.ToString()).Visibility = Visibility.Visible;
