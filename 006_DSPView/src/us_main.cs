@@ -154,7 +154,10 @@ namespace DSP.View
 
            // This runs on every Loaded, while the collection view itself is created only once in
            // InitControls.
-           multSpeakPannel.Children.Add(this.mult_SpeakerCollectionView);
+           if (!multSpeakPannel.Children.Contains(this.mult_SpeakerCollectionView))
+           {
+               multSpeakPannel.Children.Add(this.mult_SpeakerCollectionView);
+           }
         }
 
         private void us_main_FirstLoaded(object sender, RoutedEventArgs e)
@@ -1177,9 +1180,12 @@ namespace DSP.View
                 this.matrixView = new MainMixer(_demoip, matrixModule.DspIndex, automixIndex, _deviceType);
             }
 
-            int previewAutomixIndex = this.automixerView == null ? 0 : this.automixerView.DspIndex;
-            Preview_MainMixer previewMixer = new Preview_MainMixer(_demoip, matrixModule.DspIndex, previewAutomixIndex, _deviceType);
-            this.previewPage.mMatrixGrid.Children.Add(previewMixer);
+            if (matrixModule != null)
+            {
+                int previewAutomixIndex = this.automixerView == null ? 0 : this.automixerView.DspIndex;
+                Preview_MainMixer previewMixer = new Preview_MainMixer(_demoip, matrixModule.DspIndex, previewAutomixIndex, _deviceType);
+                this.previewPage.mMatrixGrid.Children.Add(previewMixer);
+            }
 
             this.metersView = new MetersCollection(_demoip);
 
@@ -1187,11 +1193,20 @@ namespace DSP.View
             // InitData.
             if (_deviceType != EnumDeviceType._64D)
             {
-                this.grid_workcenter.Children.Add(this.automixerView);
+                if (this.automixerView != null)
+                {
+                    this.grid_workcenter.Children.Add(this.automixerView);
+                }
                 this.grid_workcenter.Children.Add(this.aecView);
-                this.grid_workcenter.Children.Add(this.ansView);
+                if (this.ansView != null)
+                {
+                    this.grid_workcenter.Children.Add(this.ansView);
+                }
             }
-            this.grid_workcenter.Children.Add(this.matrixView);
+            if (this.matrixView != null)
+            {
+                this.grid_workcenter.Children.Add(this.matrixView);
+            }
             this.grid_workcenter.Children.Add(this.metersView);
 
             this.cameraView = new Camera(_demoip, _deviceType);
@@ -1218,7 +1233,7 @@ namespace DSP.View
                     {
                         DSP.Models.AEC aecModel = AECViewModel.AECModel(_demoip, aecModules[i].DspIndex);
                         this.btn_aec.DataContext = aecModel;
-                        BindingOperations.SetBinding(this.btn_aec, MyRadioButton.IsSwitchOnProperty, new Binding() { XPath = "IsSwitchOn", Mode = BindingMode.TwoWay });
+                        BindingOperations.SetBinding(this.btn_aec, MyRadioButton.IsSwitchOnProperty, new Binding("IsSwitchOn") { Mode = BindingMode.TwoWay });
                     }
                 }
             }
