@@ -595,13 +595,16 @@ namespace DSP.View
                 if (dlong.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
 
-                    using (FileStream fs = new FileStream(dlong.FileName, FileMode.Open))
+                    using (FileStream fs = new FileStream(dlong.FileName, FileMode.Open, FileAccess.Read))
                     {
                         byte[] data = new byte[fs.Length];
                         fs.Read(data, 0, data.Length);
 
                         config = Lib.DeserializeWithBinary<UserUIConfig>(data);
-                        CommonData.GlobalConfigData = config.GlobalConfigData.Clone();
+                        if (config != null && config.GlobalConfigData != null)
+                        {
+                            CommonData.GlobalConfigData = config.GlobalConfigData.Clone();
+                        }
                         if (config != null)
                         {
                             string contentStr = this.TryFindResource("string_openFilecontent").ToString();
@@ -613,6 +616,7 @@ namespace DSP.View
                             {
                                 case MessageBoxResult.Yes:
                                     tab_pages.Items.Clear();
+                                    SavedPath = dlong.FileName;
                                     break;
 
                                 case MessageBoxResult.No:
@@ -685,7 +689,12 @@ namespace DSP.View
             }
             catch (Exception ex)
             {
-
+                CommonMsgManager.MsgNotify(new MessageEventArgs()
+                {
+                    messageType = EnumMessageType.ERROR,
+                    buttonStyle = EnumButtonStyle.OK,
+                    msg = ex.Message
+                });
 
             }
 
