@@ -219,6 +219,7 @@ namespace DSP.ViewModels
                                         {
                                             if (value % 2 == 0)
                                             {
+                                                ParamManagerCollection.DicParamManager[this._demoip].NotifyValueDic[ParamManagerCollection.DicParamManager[this._demoip].IndexDspParamDic[DSPIndex].Value].FieldInfo.NotSendToDevice = false;
                                                 DSPIndex = (Convert.ToInt32(DSPIndex) + 1).ToString();
                                             }
                                             ParamManagerCollection.DicParamManager[this._demoip].IndexDspParamDic[DSPIndex].Value.Value = addData;
@@ -516,7 +517,7 @@ namespace DSP.ViewModels
             this._lastSence = this.Sence;
 
             //关闭加载
-            lock (this._isLoadingParam)
+            lock (this._loadingParamLock)
             {
                 this._isLoadingParam = false;
             }
@@ -658,7 +659,7 @@ namespace DSP.ViewModels
         private void MsgManager_ProcParamExporting(object sender, NetEventArgs e)
         {
             //禁用界面时间的发生
-            lock (this._isLoadingParam)
+            lock (this._loadingParamLock)
             {
                 this._isLoadingParam = true;
             }
@@ -686,7 +687,7 @@ namespace DSP.ViewModels
         private void MsgManager_ProcParamLoading(object sender, NetEventArgs e)
         {
             //禁用界面时间的发生
-            lock (this._isLoadingParam)
+            lock (this._loadingParamLock)
             {
                 // Sets the loading flag, so meter packets are dropped until the table arrives.
                 this._isLoadingParam = true;
