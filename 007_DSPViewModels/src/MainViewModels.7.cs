@@ -63,6 +63,12 @@ namespace DSP.ViewModels
             // A remainder of 0 means the preset fills its last packet exactly, so every packet is
             // full size.
             int lastSize = _bRead.Length % dataSizePerPacket;
+            // Once the last packet has been acknowledged, the next index is past the end and
+            // nothing more is sent.
+            if (packIndex >= totalPacket)
+            {
+                return;
+            }
             byte[] packetData = null;
             if (lastSize > 0 && packIndex == (totalPacket - 1))
             {
@@ -385,7 +391,7 @@ namespace DSP.ViewModels
                 }
                 else
                 {
-                    lock (_isLoadingParam)
+                    lock (_loadingParamLock)
                     {
                         _isLoadingParam = false;
                     }
@@ -448,7 +454,7 @@ namespace DSP.ViewModels
         {
             try
             {
-                using (FileStream src = new FileStream(filePath, FileMode.Open))
+                using (FileStream src = new FileStream(filePath, FileMode.Open, FileAccess.Read))
                 {
                     byte[] data = new byte[src.Length];
                     src.Read(data, 0, data.Length);
