@@ -225,7 +225,7 @@ namespace DSP.ViewModels
                     {
                         // Going offline forces the scene to 0. _isChangedBySelf keeps the Sence
                         // setter from sending a LoadSence to a device that is no longer reachable.
-                        lock (_isChangedBySelf)
+                        lock (_changedBySelfLock)
                         {
                             _isChangedBySelf = true;
                             Sence = 0;
@@ -261,7 +261,7 @@ namespace DSP.ViewModels
                     {
                         // Same reset as in IsAdminOnline: the scene drops to 0 without a load
                         // command being sent.
-                        lock (_isChangedBySelf)
+                        lock (_changedBySelfLock)
                         {
                             _isChangedBySelf = true;
                             Sence = 0;
@@ -415,6 +415,7 @@ namespace DSP.ViewModels
         private bool isCanChangeSence = true;
         private bool muteAll = false;
         public object _isChangedBySelf = false;
+        private readonly object _changedBySelfLock = new object();
         //Log写入
         int mLogFileNum = 0;
         List<string> mLogFileName;
@@ -423,6 +424,7 @@ namespace DSP.ViewModels
         public object _isLogWritingParam = false;
 
         public object _isLoadingParam = false;
+        private readonly object _loadingParamLock = new object();
 
         Int64 _tickCount = 0;
         int _tickUploadCount = 4;
@@ -791,7 +793,7 @@ namespace DSP.ViewModels
         /// </summary>
         private void MsgManager_NotifyGetSence(object sender, NetEventArgs e)
         {
-                lock (_isLoadingParam)
+                lock (_loadingParamLock)
                 {
                     _isLoadingParam = true;
                     Sence = int.Parse(e.obj.ToString());
