@@ -728,7 +728,7 @@ namespace DSP.Config
                 try
                 {
                     XmlSerializer xmlSerializer = new XmlSerializer(typeof(T));
-                    using (FileStream fs = new FileStream(filePath, FileMode.Open))
+                    using (FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read))
                     {
                         return xmlSerializer.Deserialize(fs) as T;
                     }
@@ -762,7 +762,7 @@ namespace DSP.Config
             // Returns null for a missing file; a read error on an existing file still throws.
             if (File.Exists(fileName))
             {
-                using (FileStream fs = new FileStream(fileName, FileMode.Open))
+                using (FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read))
                 {
                     byte[] data = new byte[fs.Length];
                     // A single Read call is assumed to fill the whole buffer; its return count is
