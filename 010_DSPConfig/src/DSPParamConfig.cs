@@ -199,9 +199,9 @@ namespace DSP.Config
         {
             get
             {
-                // Example: Mem_Input 0 gives 497 + 467 + 100 = 1064. The gate AM memory constant
-                // is not used here, whatever the mode.
-                return Mem_Input + mem_automixer + mem_input + mem_meter;
+                // Example: Mem_Input 0 in sharing mode gives 497 + 467 + 100 = 1064. Gate mode
+                // uses the gate AM memory constant instead.
+                return Mem_Input + (IsSharingAm ? mem_automixer : mem_automixer_gate) + mem_input + mem_meter;
             }
         }
         public int MEM2
