@@ -26,8 +26,8 @@ namespace DSP.Config
     }
 
     /// <summary>
-    /// XmlSerializer does not accept XmlAttribute on a list, so serializing this type as declared
-    /// fails when the serializer is built.
+    /// XmlSerializer does not accept XmlAttribute on a list, so Icons is serialized as an element
+    /// array.
     /// </summary>
     public class AppInfoConfig
     {
@@ -47,7 +47,7 @@ namespace DSP.Config
         [XmlAttribute]
         public string Website { get; set; }
 
-        [XmlAttribute]
+        [XmlArray]
         public List<IconInfo> Icons { get; set; }
     }
     /// <summary>
