@@ -139,7 +139,7 @@ namespace DSP.Models
         public float Gain
         {
             get { return N_Gain.Value / 100f; }
-            set { N_Gain.Value = (short)(value * 100); NotifyPropertyChanged("Gain"); }
+            set { N_Gain.Value = (short)Math.Round(value * 100); NotifyPropertyChanged("Gain"); }
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
