@@ -137,5 +137,32 @@ namespace DSP.Models.Tests
             Assert.False(afc.ChanAFCList[0].IsNotManu);
             Assert.Equal(feedback.ToBytes(), afc.FillAudioStruct().ToBytes());
         }
+
+        [Fact]
+        public void XOver_of_the_NMC_device_reads_its_gains_and_compiles_them_back()
+        {
+            tag_crossover read = new tag_crossover(0);
+            read.highpass = new tapspass { bypass = 1, type = 1, taps = 24, freq = 120, gain = 29 };
+            read.lowpass = new tapspass { bypass = 1, type = 0, taps = 12, freq = 8000, gain = -29 };
+            XOver xOver = new XOver();
+            xOver.InitParam(EnumDeviceType.TYPE_nmc, IPAddress.Loopback);
+
+            xOver.FillParams(read);
+
+            Assert.Equal(29, xOver.N_HighGain.Value);
+            Assert.Equal(read.ToBytes(), xOver.FillAudioStruct().ToBytes());
+        }
+
+        [Fact]
+        public void Limiter_of_a_64D_device_copied_after_a_read_sends_the_same_settings()
+        {
+            DataStructs_64D.tag_limit read = new DataStructs_64D.tag_limit(0) { bypass = 1, soft = 1, threshold = -1229, ratio = 4, attack = 500, release = 800 };
+            Limiter limiter = new Limiter();
+            limiter.InitParam(EnumDeviceType.DSP_64D, IPAddress.Loopback);
+
+            limiter.FillParams(read);
+
+            Assert.Equal(read.ToBytes(), limiter.Copy().FillAudioStruct().ToBytes());
+        }
     }
 }
