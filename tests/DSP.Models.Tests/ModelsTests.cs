@@ -79,6 +79,55 @@ namespace DSP.Models.Tests
         }
 
         [Fact]
+        public void AEC_in_FS_feedback_mode_sends_a_negative_gain_and_reads_it_back()
+        {
+            AEC aec = new AEC();
+            aec.InitParam(EnumDeviceType.ADMT101, IPAddress.Loopback);
+            aec.CurrentType = eproc_type.PROC_FSAFC;
+            aec.Gain = -6;
+
+            tag_3a wrapped = (tag_3a)aec.FillAudioStruct();
+            tag_fsfeedback inner = (tag_fsfeedback)DataPack.ToStruct(wrapped.proc_ins, typeof(tag_fsfeedback));
+            Assert.Equal(unchecked((ushort)-600), inner.gain);
+
+            AEC back = new AEC();
+            back.InitParam(EnumDeviceType.ADMT101, IPAddress.Loopback);
+            back.FillParams(wrapped);
+            Assert.Equal(-6f, back.Gain);
+        }
+
+        [Fact]
+        public void InDelay_sends_the_fraction_of_a_millisecond_and_reads_it_back()
+        {
+            InDelay delay = new InDelay();
+            delay.InitParam();
+            delay.DelayTime_dis = 12.25;
+
+            tag_delay sent = (tag_delay)delay.FillAudioStruct();
+            Assert.Equal(12, sent.ms);
+            Assert.Equal(250, sent.us);
+
+            InDelay back = new InDelay();
+            back.InitParam();
+            back.FillParams(sent);
+            Assert.Equal(12.25, back.DelayTime_dis, 3);
+        }
+
+        [Fact]
+        public void AECSelector_keeps_to_its_matrix_when_the_device_reports_more_outputs()
+        {
+            IPAddress ip = IPAddress.Parse("127.0.0.3");
+            DSPParamConfigCollection.DicDSPParamConfig[ip] = new DSPParamConfig(4, 2, 0, 0, 0, 0, EnumDeviceType.DSP17);
+            AECSelector selector = new AECSelector();
+            selector.InitParam(EnumDeviceType.DSP17, ip);
+
+            selector.FillParams(new tag_aec_selector(0) { input_num = 4, output_num = 4 });
+            Assert.Equal(2, selector.OutputNum);
+            selector.ResetParam();
+            Assert.True(selector.MixMatrix[1, 1].Value);
+        }
+
+        [Fact]
         public void InCompress_ResetParam_restores_the_defaults_of_both_bands()
         {
             InCompress compress = new InCompress();
