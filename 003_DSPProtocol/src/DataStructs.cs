@@ -138,13 +138,13 @@ namespace DSP.Protocol
         public class dev_switch
         {
             [FieldOffset(0)]
-            public UInt16 dev_lock;
+            public byte dev_lock;
 
             [FieldOffset(1)]
-            public UInt16 dev_dsp_rb;
+            public byte dev_dsp_rb;
 
             [FieldOffset(2)]
-            public UInt16 dev_dm_enable;
+            public byte dev_dm_enable;
         }
 
         /// <summary>
