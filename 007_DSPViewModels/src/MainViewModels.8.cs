@@ -81,7 +81,7 @@ namespace DSP.ViewModels
         {
             try
             {
-                using (FileStream fsRead = new FileStream(filePath.ToString(), FileMode.Open))
+                using (FileStream fsRead = new FileStream(filePath.ToString(), FileMode.Open, FileAccess.Read))
                 {
                     byte[] fileData = new byte[fsRead.Length];
                     fsRead.Read(fileData, 0, fileData.Length);
@@ -307,7 +307,7 @@ namespace DSP.ViewModels
         {
             try
             {
-                using (FileStream fsRead = new FileStream(filePath.ToString(), FileMode.Open))
+                using (FileStream fsRead = new FileStream(filePath.ToString(), FileMode.Open, FileAccess.Read))
                 {
                     _bRead_devUpgrade = new byte[fsRead.Length];
                     fsRead.Read(_bRead_devUpgrade, 0, _bRead_devUpgrade.Length);
