@@ -550,7 +550,7 @@ namespace DSP.ViewModels
                 openFileDialog.Filter = Application.Current.TryFindResource("tip_dspFile").ToString() + ConfigHelper.PresetFileExt;
                 if (openFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
-                    using (FileStream stream = new FileStream(openFileDialog.FileName, FileMode.Open))
+                    using (FileStream stream = new FileStream(openFileDialog.FileName, FileMode.Open, FileAccess.Read))
                     {
                         byte[] _bRead = new byte[stream.Length];
 
