@@ -67,6 +67,13 @@ namespace DSP.Config.Tests
         }
 
         [Fact]
+        public void Gate_automixer_mode_counts_the_gate_memory()
+        {
+            DSPParamConfig config = new DSPParamConfig(16, 16, 16, 16, 4, 1, EnumDeviceType.TYPE_NORMAL) { IsSharingAm = false };
+            Assert.Equal(872 + 467 + 100, config.MEM1);
+        }
+
+        [Fact]
         public void The_clock_that_throttles_curve_drags_runs_from_the_start()
         {
             // The EQ and crossover diagrams accept a drag step only when this clock has moved on.

@@ -193,6 +193,13 @@ namespace DSP.Protocol.Tests
             Assert.Null(Unpack(new byte[] { 0xF4 }));
         }
 
+        [Fact]
+        public void A_preset_frame_cut_in_the_feedback_filters_is_dropped()
+        {
+            byte[] payload = Aes67NetComm.MicParamToBytes(new DataStructs_NMC.tag_setup(0)).ToArray();
+            Assert.Null(Unpack(Aes67NetComm.DataPacket(payload, 229, 0x90, 0x01)));   // one byte less than a preset
+        }
+
         /// <summary>
         /// The preset (NMCDeviceSetted) or discovery (Aes67DeviceSearch) notice the frame gave, or null.
         /// </summary>
