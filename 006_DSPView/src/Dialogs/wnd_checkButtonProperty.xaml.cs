@@ -24,6 +24,7 @@ namespace DSP.View.Dialogs
         private UserCheckButton _backupButton = null;
         private UserCheckButton _userbtn      = null;
         private LabelPropertyViewModel _vm    = new LabelPropertyViewModel();
+        private bool _updatingPicker = false;
       
         public wnd_checkButtonProperty()
         {
@@ -165,6 +166,7 @@ namespace DSP.View.Dialogs
 
         private void colorPicker_SelectedColorChanged(object sender, RoutedPropertyChangedEventArgs<Color> e)
         {
+            if (_updatingPicker) return;
             ColorItem item = this.list.SelectedItem as ColorItem;
             if (item != null)
             {
@@ -197,6 +199,7 @@ namespace DSP.View.Dialogs
             ColorItem item = this.list.SelectedItem as ColorItem;
             if (item != null)
             {
+                _updatingPicker = true;
                 if (item.SelectedColor == null)
                 {
                     this.colorPicker.SelectedColor = Colors.Transparent;
@@ -207,6 +210,7 @@ namespace DSP.View.Dialogs
                     // creates.
                     this.colorPicker.SelectedColor = ((SolidColorBrush)item.SelectedColor).Color;
                 }
+                _updatingPicker = false;
 
                 // Checking the button while row 1 is selected previews the checked colour on the
                 // control.
