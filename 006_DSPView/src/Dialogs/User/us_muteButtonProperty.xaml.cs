@@ -27,6 +27,7 @@ namespace DSP.View.Dialogs.User
         
         private UserMuteButton mData;
         bool bLoaded = false;
+        bool bUpdatingPicker = false;
         #endregion
 
         #region 私有方法
@@ -185,6 +186,7 @@ namespace DSP.View.Dialogs.User
             if (item != null)
             {
                 // An item with no brush yet shows as transparent in the picker.
+                bUpdatingPicker = true;
                 if (item.SelectedColor == null)
                 {
                     colorPicker.SelectedColor = Colors.Transparent;
@@ -193,6 +195,7 @@ namespace DSP.View.Dialogs.User
                 {
                     colorPicker.SelectedColor = (item.SelectedColor as SolidColorBrush).Color;
                 }
+                bUpdatingPicker = false;
 
                 // Picking the pressed-text colour puts the button in its checked state so the
                 // preview shows that colour; any other entry shows the normal state.
@@ -210,6 +213,7 @@ namespace DSP.View.Dialogs.User
 
         private void SelectedColorChangeAction(RoutedPropertyChangedEventArgs<Color> e, bool isLastSelectedColorChanged)
         {
+            if (bUpdatingPicker) return;
             ColorItem item = list.SelectedItem as ColorItem;
             if (item != null)
             {
