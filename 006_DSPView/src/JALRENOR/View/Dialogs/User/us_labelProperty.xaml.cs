@@ -36,6 +36,7 @@ namespace JALRENOR.View.Dialogs.User
         private List<PropertyInfo[]> _prop=new List<PropertyInfo[]>();
         private PropertyInfo[] _PlaceHolder_;
         private bool _Loaded = false;
+        private bool _UpdatingPicker = false;
         /// <summary>
         /// The list must hold at least one label, because BindColorList reads _list[0].
         /// InitializeComponent has to run before BindFont and BindColorList, since both fill named
@@ -76,8 +77,8 @@ namespace JALRENOR.View.Dialogs.User
                 _vm.ColorList[2].SelectedColor = _binddata.Background;
 
                 // On the first call the handler is attached only after these steps. Checking a
-                // radio button and setting the picker already write to the clone, and those writes
-                // are not copied to the labels.
+                // radio button already writes to the clone, and that write is not copied to the
+                // labels.
                 BindHAlign();
                 BindVAlign();
                 BindPicker();
@@ -201,6 +202,7 @@ namespace JALRENOR.View.Dialogs.User
         /// </summary>
         private void ColorChange(RoutedPropertyChangedEventArgs<System.Windows.Media.Color> e, bool IsEnd)
         {
+            if (_UpdatingPicker) return;
             ColorItem item = list.SelectedItem as ColorItem;
             if (item != null)
             {
@@ -252,12 +254,14 @@ namespace JALRENOR.View.Dialogs.User
             ColorItem item = list.SelectedItem as ColorItem;
             if (item != null)
             {
+                _UpdatingPicker = true;
                 if (item.SelectedColor == null)
                 {
                     colorPicker.SelectedColor = (System.Windows.Media.Color)ColorConverter.ConvertFromString("#ffffffff");
                 }
                 else
                     colorPicker.SelectedColor = (item.SelectedColor as SolidColorBrush).Color;
+                _UpdatingPicker = false;
             }
         }
 
