@@ -39,6 +39,8 @@ namespace DSP.View.Dialogs.User
         /// </summary>
         UserChan userchan = new UserChan();
 
+        bool _updatingPicker = false;
+
         /// <summary>
         /// Keeps the Loaded setup from running twice when the control is loaded again.
         /// </summary>
@@ -145,6 +147,9 @@ namespace DSP.View.Dialogs.User
         /// </summary>
         private void OperateColor(RoutedPropertyChangedEventArgs<Color> e, bool isEnd)
         {
+            if (_updatingPicker)
+                return;
+
             ColorItem ci = this.list.SelectedItem as ColorItem;
 
             if (ci == null)
@@ -202,10 +207,12 @@ namespace DSP.View.Dialogs.User
             if (ci != null)
             {
                 // A null colour, mixed across labels, shows as opaque black.
+                _updatingPicker = true;
                 if (ci.SelectedColor == null)
                     this.colorPicker.SelectedColor = (Color)ColorConverter.ConvertFromString("#ff000000");
                 else
                     this.colorPicker.SelectedColor = ((SolidColorBrush)ci.SelectedColor).Color;
+                _updatingPicker = false;
             }
         }
 
