@@ -237,8 +237,9 @@ namespace DSP.View.CollectionView
                     }
                     // The page index doubles as the menu index. This holds only while pages were
                     // inserted or moved to the same row as their menu item in
-                    // ChannelMessageRefresh.
-                    _menuList[index].IsChecked = true;
+                    // ChannelMessageRefresh. A page never created gives -1 and checks nothing.
+                    if (index >= 0)
+                        _menuList[index].IsChecked = true;
                     _isSet = false;
                 }
             }
