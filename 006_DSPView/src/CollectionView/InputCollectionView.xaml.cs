@@ -581,12 +581,13 @@ namespace DSP.View.CollectionView
         }
 
         /// <summary>
-        /// Detaches from the per-device message manager and the channel models. Without this call,
-        /// those objects keep this view alive and keep updating it.
+        /// Detaches from the per-device message manager, the channel models and the main window.
+        /// Without this call, those objects keep this view alive and keep updating it.
         /// </summary>
         public void Dispose()
         {
             RemoveEvent();
+            ((MetroWindow)Application.Current.MainWindow).InputChanelsMoved -= Movechanel_EventHandler;
         }
     }
 }
