@@ -58,6 +58,18 @@ namespace DSP.View.Tests
         }
 
         [Fact]
+        public void Listening_goes_on_after_an_announcement_whose_address_cannot_be_read()
+        {
+            using (var device = Mic.Aes67("127.0.0.37", "AES-AFTER"))
+            {
+                byte[] announcement = Encoding.UTF8.GetBytes("{\"ops\":\"RecvDevicesAllInfo\",\"name\":\"AES-AFTER\",\"ip\":\"AES-AFTER\"}");
+                UDPHelper.UdpSend(Mic.Card, ref announcement, announcement.Length, 9996);
+
+                Assert.Equal("V1.0.3", Mic.Detect(device).Version);
+            }
+        }
+
+        [Fact]
         public void Ping_goes_to_the_device_address()
         {
             using (var device = Mic.Aes67("127.0.0.22", "AES-PING"))
