@@ -1,6 +1,6 @@
 /* The device table shared by the two vendor-library stand-ins (nmc100api.c, poeapi.c): a stand-in
    knows only the devices a test tells it about (the exported *_stub_add_device) and reports them
-   to the registered listener in the layout of DataStructs.nmc_devInfo (003_DSPProtocol). */
+   to the registered listener in the layout of DataStructs.nmc_devInfo (DSP.Protocol). */
 #include <string.h>
 #include <arpa/inet.h>
 
