@@ -1,5 +1,5 @@
 // Stands in for the ColorPicker library's ColorPicker control (the library is not served here).
-// Written from the callers (the property dialogs in 006_DSPView): SelectedColor is set from code and
+// Written from the callers (the property dialogs in DSP.View): SelectedColor is set from code and
 // read back through SelectedColorChanged; LastSelectedColorChanged tells when the user ends a pick;
 // ThemeApplied tells when the control is shown. The colour is chosen with four sliders (A, R, G, B).
 using System;

@@ -1,5 +1,5 @@
 // Stands in for the SharpOnvifClient ONVIF camera client (the library is not served here). Written
-// from the callers (DSP.Models/src/IPC/*, 006_DSPView Camera.xaml.cs and IpcDialogs/*). The camera
+// from the callers (DSP.Models/src/IPC/*, DSP.View Camera.xaml.cs and IpcDialogs/*). The camera
 // is a device: discovery finds nothing on this machine, and each camera call first connects to the
 // endpoint's host:port, so an unreachable camera fails as a network call would. This stand-in speaks
 // no ONVIF, so a reachable endpoint fails too instead of getting invented answers.

@@ -1,5 +1,5 @@
 /* Stands in for the NMC100 (Dante microphone) vendor control library "nmc100api" behind
-   NMCApiHelper (006_DSPView/src/NMC100/NMCApiHelper.cs). Plain: every call succeeds for a device
+   NMCApiHelper (DSP.View/src/NMC100/NMCApiHelper.cs). Plain: every call succeeds for a device
    it knows (nmc_stub_add_device, for tests) and answers through the listeners the way
    Main.NmcDanteMsgCbFunc / RefreshDeviceList read it: the device list on registration, refresh and
    rename; the parameter block (PRESET) on connect and on a preset recall, as last set or saved;

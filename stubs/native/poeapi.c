@@ -1,5 +1,5 @@
 /* Stands in for the POE (ConMon) vendor library "poeapi" behind POEApiHelper
-   (006_DSPView/src/POE60W/POEApiHelper.cs). Plain: it reports the devices it was told about
+   (DSP.View/src/POE60W/POEApiHelper.cs). Plain: it reports the devices it was told about
    (poe_stub_add_device, for tests) to the listener given to conmon_tt_process_open, takes the EQ /
    high-pass / low-pass settings, and runs the MCU firmware upgrade the way Main.UpgradeProc expects:
    after the start and after each packet kept it acks the last packet kept (0 after the start), from
