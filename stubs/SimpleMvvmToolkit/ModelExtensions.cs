@@ -1,5 +1,5 @@
 // Stands in for the SimpleMvvmToolkit.ModelExtensions and SimpleMvvmToolkit.ModelGen namespaces
-// (MainViewModels.3.cs, AEC.cs and ChanAFC.cs import them). Only the property-name helper that
+// (MainViewModels.SaveFile.cs, AEC.cs and ChanAFC.cs import them). Only the property-name helper that
 // ModelBase uses is here; ModelGen holds nothing the callers use.
 using System.Linq.Expressions;
 
