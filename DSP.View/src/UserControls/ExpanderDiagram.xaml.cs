@@ -12,7 +12,7 @@ using DSP.Common;
 using DSP.Theme.Controls;
 using DSP.ViewModels;
 using System.Media;
-using DSP.Audio;
+using NAudio;
 using Microsoft.Win32;
 
 namespace DSP.View.UserControls

@@ -7,7 +7,7 @@ using System.ComponentModel;
 using DSP.Theme.Controls;
 using System.Windows.Media.Effects;
 using DSP.Common;
-using DSP.Audio;
+using NAudio;
 using SimpleMvvmToolkit;
 using DSP.Protocol;
 using DSP.Models;
