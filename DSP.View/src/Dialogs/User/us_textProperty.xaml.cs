@@ -14,7 +14,7 @@ using DSP.Models;
 using DSP.Protocol;
 using DSP.User.Models;
 using DSP.ViewModels;
-using Colors = System.Windows.Media.Color;
+using Color = System.Windows.Media.Color;
 using Point = System.Windows.Point;
 using JALRENOR.View.Dialogs.User;
 
@@ -112,17 +112,17 @@ namespace DSP.View.Dialogs.User
 
 
         #region ColorPicker PropChange
-        void UCColorPicker_SelectedColorChanged(object sender, RoutedPropertyChangedEventArgs<Colors> e)
+        void UCColorPicker_SelectedColorChanged(object sender, RoutedPropertyChangedEventArgs<Color> e)
         {
             PickerPropChange(e, false);
         }
 
-        void UCColorPicker_LastSelectedColorChanged(object sender, RoutedPropertyChangedEventArgs<Colors> e)
+        void UCColorPicker_LastSelectedColorChanged(object sender, RoutedPropertyChangedEventArgs<Color> e)
         {
             PickerPropChange(e, true);
         }
 
-        private void PickerPropChange(RoutedPropertyChangedEventArgs<Colors> e, bool isEndOrStart)
+        private void PickerPropChange(RoutedPropertyChangedEventArgs<Color> e, bool isEndOrStart)
         {
             var colorItem = list.SelectedItem as ColorItem;
             if (colorItem != null)
@@ -134,8 +134,8 @@ namespace DSP.View.Dialogs.User
                 // this only happens on the first pick.
                 if (colorItem.SelectedColor == null)
                 {
-                    color = new SolidColorBrush(Colors.FromArgb(255, e.NewValue.R, e.NewValue.G, e.NewValue.B));
-                    colorPicker.SelectedColor = Colors.FromArgb(255, e.NewValue.R, e.NewValue.G, e.NewValue.B);
+                    color = new SolidColorBrush(Color.FromArgb(255, e.NewValue.R, e.NewValue.G, e.NewValue.B));
+                    colorPicker.SelectedColor = Color.FromArgb(255, e.NewValue.R, e.NewValue.G, e.NewValue.B);
                 }
 
 	            colorItem.SelectedColor = color;
@@ -178,7 +178,7 @@ namespace DSP.View.Dialogs.User
                 {
                     // A fixed placeholder colour is shown while the selected item has no common
                     // colour.
-                    colorPicker.SelectedColor = (Colors) ColorConverter.ConvertFromString("#FFE2DD02");
+                    colorPicker.SelectedColor = (Color) ColorConverter.ConvertFromString("#FFE2DD02");
                     return;
                 }
 
