@@ -6,7 +6,7 @@ using Xunit;
 namespace DSP.View.Tests
 {
     /// <summary>
-    /// About (job 17): AboutUs.CurrentVersion parses the program's product version as a Version.
+    /// About: AboutUs.CurrentVersion parses the program's product version as a Version.
     /// </summary>
     public class AboutTests
     {

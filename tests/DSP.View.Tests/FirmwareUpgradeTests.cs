@@ -8,7 +8,7 @@ using Xunit.Sdk;
 namespace DSP.View.Tests
 {
     /// <summary>
-    /// The firmware upgrade (job 15) as Main.UpgradeProc runs it: a start with the packet count and
+    /// The firmware upgrade as Main.UpgradeProc runs it: a start with the packet count and
     /// the byte sum, then on each device ack the next 254-byte packet (Main.SendUpgradePack). Dante
     /// devices through POEApiHelper and its ack listener, AES67 devices through CommUDP, whose acks
     /// come back as MsgManager.Aes67UpgradeDeviceSetted. The loop itself, with its one-second resend,

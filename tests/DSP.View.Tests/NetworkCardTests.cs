@@ -5,7 +5,7 @@ using Xunit;
 namespace DSP.View.Tests
 {
     /// <summary>
-    /// Choosing the network card (job 1): Main.SelectNetWorkCard / ChangeNetWorkCard open the vendor
+    /// Choosing the network card: Main.SelectNetWorkCard / ChangeNetWorkCard open the vendor
     /// library on the card (Mic does so for 127.0.0.1) and CommUDP on card:9996, where the devices answer.
     /// </summary>
     public class NetworkCardTests
