@@ -398,7 +398,6 @@ namespace DSP.Protocol
                         }
                         byte[] cusTomPack = new byte[tatalLen];
                         int currIndex = 0;
-                        string cusPackStr = string.Empty;
                         // Pieces are joined in index order 0..count-1, not dictionary order, e.g.
                         // pieces of 4, 4 and 2 bytes give a 10-byte buffer.
                         for (int i = 0; i < _listParamData.Values.Count; i++)
@@ -407,12 +406,6 @@ namespace DSP.Protocol
                             {
                                 Array.ConstrainedCopy(_listParamData[i], 0, cusTomPack, currIndex, _listParamData[i].Length);
                                 currIndex += _listParamData[i].Length;
-                                if (type == typeof(string))
-                                {
-                                    // Each piece is also decoded separately here; the string
-                                    // result is decoded from the joined buffer instead.
-                                    cusPackStr += DataConvert.BytesToGB2312(_listParamData[i]);
-                                }
                             }
                             else
                             {

@@ -148,7 +148,6 @@ namespace DSP.Models.IPC
             try
             {
                 var presetsResp = await ptzClient.GetPresetsAsync(token);
-                int index = 0;
                 // The camera reports no presets, so the list is padded to sixteen placeholders
                 // "preset0".."preset15". Index and Token advance together, so Token equals Index as text.
                 if (presetsResp.Preset == null)
