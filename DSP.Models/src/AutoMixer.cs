@@ -92,7 +92,11 @@ namespace DSP.Models
                                 tag_gainsharing_mixer_4aec gainsharing_mixer = (tag_gainsharing_mixer_4aec)DataPack.ToStruct(am, typeof(tag_gainsharing_mixer_4aec));
                                 if (AmData != null)
                                 {
-                                    SharingMixer sd = GetSharingMixer();
+                                    if (!(AmData is SharingMixer))
+                                    {
+                                        CreateAmData(amType);
+                                    }
+                                    SharingMixer sd = AmData as SharingMixer;
                                     sd.DspIndex = DspIndex;
                                     sd.FillParams(gainsharing_mixer);
                                 }
@@ -104,7 +108,11 @@ namespace DSP.Models
                                 tag_gating_mixer_4aec gating_mixer = (tag_gating_mixer_4aec)DataPack.ToStruct(am2, typeof(tag_gating_mixer_4aec));
                                 if (AmData != null)
                                 {
-                                    GateMixer gm = GetGateMixer();
+                                    if (!(AmData is GateMixer))
+                                    {
+                                        CreateAmData(amType);
+                                    }
+                                    GateMixer gm = AmData as GateMixer;
                                     gm.DspIndex = DspIndex;
                                     // Channels that report priority 0 are loaded as 5. Every other
                                     // priority passes through unchanged.
@@ -138,7 +146,11 @@ namespace DSP.Models
                                 tag_gainsharing_mixer gainsharing_mixer = (tag_gainsharing_mixer)DataPack.ToStruct(am, typeof(tag_gainsharing_mixer));
                                 if (AmData != null)
                                 {
-                                    SharingMixer sd = GetSharingMixer();
+                                    if (!(AmData is SharingMixer))
+                                    {
+                                        CreateAmData(amType);
+                                    }
+                                    SharingMixer sd = AmData as SharingMixer;
                                     sd.DspIndex = DspIndex;
                                     sd.FillParams(gainsharing_mixer);
                                 }
@@ -150,7 +162,11 @@ namespace DSP.Models
                                 tag_gating_mixer gating_mixer = (tag_gating_mixer)DataPack.ToStruct(am2, typeof(tag_gating_mixer));
                                 if (AmData != null)
                                 {
-                                    GateMixer gm = GetGateMixer();
+                                    if (!(AmData is GateMixer))
+                                    {
+                                        CreateAmData(amType);
+                                    }
+                                    GateMixer gm = AmData as GateMixer;
                                     gm.DspIndex = DspIndex;
                                     for (int i = 0; i < gating_mixer.chanels.Length; i++)
                                     {
@@ -182,36 +198,6 @@ namespace DSP.Models
             }
         }
 
-        private SharingMixer GetSharingMixer()
-        {
-            SharingMixer sm = amData as SharingMixer;
-            if (sm == null)
-            {
-                sm = new SharingMixer();
-                sm.DspType = Config.EnumDspType.DSP_CONF_AM;
-                sm.DevIP = DevIP;
-                sm.DspIndex = DspIndex;
-                sm.InitParam(DeviceType, DevIP);
-                amData = sm;
-            }
-            return sm;
-        }
-
-        private GateMixer GetGateMixer()
-        {
-            GateMixer gm = amData as GateMixer;
-            if (gm == null)
-            {
-                gm = new GateMixer();
-                gm.DspType = Config.EnumDspType.DSP_GATING_AUTOMIXER;
-                gm.DevIP = DevIP;
-                gm.DspIndex = DspIndex;
-                gm.InitParam(DeviceType, DevIP);
-                amData = gm;
-            }
-            return gm;
-        }
-
         /// <summary>
         /// The mixer kind comes from the device's parameter manager, keyed by devIp. DspIndex must
         /// be set before this call because it is copied into the new mixer. Any other type leaves
@@ -222,14 +208,22 @@ namespace DSP.Models
             this.DeviceType = (Config.EnumDeviceType)param;
             this.DevIP = (System.Net.IPAddress)devIp;
             AMType = ParamManagerCollection.DicParamManager[(System.Net.IPAddress)devIp].CurrentAutoMixerType;
-            switch (AMType)
+            CreateAmData(AMType);
+        }
+
+        /// <summary>
+        /// Builds AmData as the mixer of the given kind. Any other kind leaves it as it is.
+        /// </summary>
+        private void CreateAmData(eproc_type type)
+        {
+            switch (type)
             {
                 case eproc_type.PROC_AUTOMIXER:
                     SharingMixer sm = new SharingMixer();
                     sm.DspType = Config.EnumDspType.DSP_CONF_AM;
                     sm.DevIP = DevIP;
                     sm.DspIndex = DspIndex;
-                    sm.InitParam(param, devIp);
+                    sm.InitParam(DeviceType, DevIP);
                     amData = sm;
                     break;
                 case eproc_type.PROC_GATING_AUTOMIXER:
@@ -237,7 +231,7 @@ namespace DSP.Models
                     gm.DspType = Config.EnumDspType.DSP_GATING_AUTOMIXER;
                     gm.DevIP = DevIP;
                     gm.DspIndex = DspIndex;
-                    gm.InitParam(param, devIp);
+                    gm.InitParam(DeviceType, DevIP);
                     amData = gm;
                     break;
                 default:
