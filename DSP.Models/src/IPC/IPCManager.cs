@@ -181,36 +181,17 @@ namespace DSP.Models.IPC
                             };
                             camera.PtzPresets.Add(ptzPreset);
                         }
-
-                        foreach (var preset in presetsResp.Preset)
-                        {
-                            if (camera.PtzPresets.FirstOrDefault(item => item.Token == preset.token) != null)
-                            {
-                                var ptzNode = camera.PtzPresets.FirstOrDefault(item => item.Token == preset.token);
-                                ptzNode.Name = preset.Name;
-                            }
-                            else
-                            {
-                                PtzPresetNode ptzPreset = new PtzPresetNode()
-                                {
-                                    Name = preset.Name,
-                                    Index = camera.PtzPresets.Count(),
-                                    Token = preset.token
-                                };
-                                camera.PtzPresets.Add(ptzPreset);
-                            }
-                        }
                     }
-                    else
+
+                    foreach (var preset in presetsResp.Preset)
                     {
-                        foreach (var preset in presetsResp.Preset)
+                        if (camera.PtzPresets.FirstOrDefault(item => item.Token == preset.token) != null)
                         {
-                            var existingNode = camera.PtzPresets.FirstOrDefault(item => item.Token == preset.token);
-                            if (existingNode != null)
-                            {
-                                existingNode.Name = preset.Name;
-                                continue;
-                            }
+                            var ptzNode = camera.PtzPresets.FirstOrDefault(item => item.Token == preset.token);
+                            ptzNode.Name = preset.Name;
+                        }
+                        else
+                        {
                             PtzPresetNode ptzPreset = new PtzPresetNode()
                             {
                                 Name = preset.Name,
