@@ -456,15 +456,6 @@ namespace JALRENOR.Protocol
                 {
                     // 策略2：如果没有找到版本号模式，不生成通配模式，跳过清理
                     // 例如: app.sw.tgz -> null
-                    int lastDotIndex = fileName.LastIndexOf('.');
-                    // Greater than zero so a dot-file like ".profile" falls through to the
-                    // final case.
-                    if (lastDotIndex > 0)
-                    {
-                        return null;
-                    }
-                    
-                    // 策略3：最后的备选方案：同样跳过清理
                     return null;
                 }
             }
