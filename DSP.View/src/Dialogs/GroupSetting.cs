@@ -37,7 +37,7 @@ namespace DSP.View.Dialogs
 
         private void Register()
         {
-            HelperCollection.DicMsgManager[this.devIpAddress].GroupSetRes -= new EventHandler<NetEventArgs>(this.GroupSetResHandle);
+            this.Unregister();
             HelperCollection.DicMsgManager[this.devIpAddress].GroupSetRes += new EventHandler<NetEventArgs>(this.GroupSetResHandle);
         }
 
