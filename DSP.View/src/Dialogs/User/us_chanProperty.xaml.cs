@@ -176,9 +176,9 @@ namespace DSP.View.Dialogs.User
                 {
                     case Enum_BrushType.FOREGROUND:
                         if (isEnd)
-                            chan.Foreground = ci.SelectedColor;
-                        else
                             chan.End_Foreground = ci.SelectedColor;
+                        else
+                            chan.Foreground = ci.SelectedColor;
                         break;
                     case Enum_BrushType.BORDERBRUSH:
                         if (isEnd)
