@@ -146,9 +146,9 @@ namespace DSP.View.Dialogs.User
                     {
                         case Enum_BrushType.FOREGROUND:
                             if (isEndOrStart)
-                                item.Foreground = colorItem.SelectedColor;
-                            else
                                 item.End_Foreground = colorItem.SelectedColor;
+                            else
+                                item.Foreground = colorItem.SelectedColor;
                             break;
                         case Enum_BrushType.BACKGROUND:
                             if (isEndOrStart)
