@@ -30,6 +30,7 @@ namespace DSP.View.Dialogs.User
         private readonly List<UserTextBox> _lstUserText;
         private UserTextBox _propListViewToCompare = new UserTextBox();
         private bool _isLoaded;
+        private bool _updatingPicker;
         private bool _isHeightVaried; //Height,Width가 다르면 true
         private bool _isWidthVaried;
         public us_textProperty(List<UserTextBox> listus)
@@ -124,6 +125,8 @@ namespace DSP.View.Dialogs.User
 
         private void PickerPropChange(RoutedPropertyChangedEventArgs<Color> e, bool isEndOrStart)
         {
+            if (_updatingPicker)
+                return;
             var colorItem = list.SelectedItem as ColorItem;
             if (colorItem != null)
             {
@@ -178,7 +181,9 @@ namespace DSP.View.Dialogs.User
                 {
                     // A fixed placeholder colour is shown while the selected item has no common
                     // colour.
+                    _updatingPicker = true;
                     colorPicker.SelectedColor = (Color) ColorConverter.ConvertFromString("#FFE2DD02");
+                    _updatingPicker = false;
                     return;
                 }
 
