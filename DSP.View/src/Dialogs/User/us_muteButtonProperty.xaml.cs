@@ -234,21 +234,21 @@ namespace DSP.View.Dialogs.User
                     case Enum_BrushType.FOREGROUND:
                         if (isLastSelectedColorChanged)
                         {
-                            mData.Foreground = item.SelectedColor;
+                            mData.End_Foreground = item.SelectedColor;
                         }
                         else
                         {
-                            mData.End_Foreground = item.SelectedColor;
+                            mData.Foreground = item.SelectedColor;
                         }
                         break;
                     case Enum_BrushType.CHECKEDFOREGROUND:
                         if (isLastSelectedColorChanged)
                         {
-                            mData.CheckedForeground = item.SelectedColor;
+                            mData.End_CheckedForeground = item.SelectedColor;
                         }
                         else
                         {
-                            mData.End_CheckedForeground = item.SelectedColor;
+                            mData.CheckedForeground = item.SelectedColor;
                         }
                         break;
                     case Enum_BrushType.BORDERBRUSH:
