@@ -54,6 +54,7 @@ namespace DSP.View.Dialogs
                 this.ForeWndMode1
             };
             this.selectedWindowMode = this.camFollowModel.WindowMode;
+            this.selectedPathData = this.camFollowModel.PathData;
             this.InitWindowModeSelection();
             this.RegisterRadioButtonEvents();
         }
