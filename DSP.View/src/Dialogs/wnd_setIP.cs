@@ -58,9 +58,9 @@ namespace DSP.View.Dialogs
         {
             try
             {
-                this.unregistEvent();
                 if (((tag_ip)c.obj).cpuid == this.device.Ssid)
                 {
+                    this.unregistEvent();
                     base.Dispatcher.BeginInvoke(new Action(delegate()
                     {
                         PopupWindow popupWindow = new PopupWindow();
