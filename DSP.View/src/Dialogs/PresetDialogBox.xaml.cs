@@ -119,7 +119,7 @@ public partial class PresetDialogBox : ChildWindow
 	{
 		PopupWindow popupWindow = new PopupWindow();
 		popupWindow.Owner = this;
-		// Any result other than E_OK reports failure and leaves the live device unchanged.
+		// Any result other than Complete reports failure and leaves the live device unchanged.
 		switch (e.result)
 		{
 		default:
