@@ -198,11 +198,6 @@ namespace DSP.View.SimpleView
             Panel_output();
             foreach (CornerToogleButton _bt in _mBlist)
             {
-                // Clearing every button here raises Unchecked only on buttons whose handlers were
-                // attached earlier, and that writes false into their matrix columns. The state is
-                // then restored only through the cur_in2out_val change notifications.
-                _bt.IsChecked = false;
-
                 // Detaching before attaching keeps exactly one handler per button across the
                 // repeated calls made after each TopParamSetted.
                 _bt.Checked -= new RoutedEventHandler(_mBt_Checked);
