@@ -420,9 +420,15 @@ namespace DSP.View.UserControls
                     {
                         newOut = (us_preview_outPeq)mfirst;
                         // The reused PEQ preview's parameters are resized to the chosen section
-                        // count. The code assumes TDataContext already holds a PEQ; if it does
-                        // not, eq is null and setting Nsection throws.
+                        // count. If the preview has no PEQ parameters yet (the channel had no PEQ
+                        // module), a new PEQ is built and bound first, as for GEQ below.
                         Models.PEQ eq = newOut.TDataContext as Models.PEQ;
+                        if (eq == null)
+                        {
+                            eq = new Models.PEQ();
+                            eq.InitParam(mDeviceType, mDevIP);
+                            newOut.TDataContext = eq;
+                        }
                         switch (enumType)
                         {
                             case EnumDspType.PEQ_5:
