@@ -56,11 +56,15 @@ namespace DSP.View.SimpleView
             }
             set
             {
+                // RemoveEvent runs before base.DspIndex changes, so it unhooks the MixMatrix
+                // handlers from the previous model. On the constructor's first call the old
+                // index may hold no Ducker, and nothing is hooked yet.
+                if (DuckerViewModel.DuckerModel(this.DevIP, base.DspIndex) != null)
+                {
+                    RemoveEvent();
+                }
                 base.DspIndex = value;
                 RefreshState();
-                // RemoveEvent runs after base.DspIndex has changed, so it unhooks MixMatrix
-                // handlers from the new model, not the previous one.
-                RemoveEvent();
                 AddEvent();
             }
         }
