@@ -352,6 +352,9 @@ namespace DSP.ViewModels
         public void NotifyDevUpgrade()
         {
             ProcParamUpgradeVisibility = Visibility.Visible;
+            // A new upgrade starts from packet 0, so the acknowledged index left by an earlier
+            // upgrade is cleared for the timer to resend a lost packet 0.
+            _currentRevPacketIndex_devUpagrade = 0;
             uploadUpgradeFilePacket(0);
         }
         #endregion
