@@ -53,7 +53,7 @@ namespace DSP.ViewModels
         private void saveFile()
         {
             // The flag stays raised while the setup is compiled and written, and is lowered again
-            // after the write attempt.
+            // on the way out: after the write attempt, a refused extension or a cancelled dialog.
             MyConvert.Module = true;
             var dlg = new System.Windows.Forms.SaveFileDialog()
             {
@@ -145,9 +145,9 @@ namespace DSP.ViewModels
                                                          msg = err.Message
                                                      });
                     }
-                    MyConvert.Module = false;
                 }
             }
+            MyConvert.Module = false;
         }
 
 

@@ -243,9 +243,6 @@ namespace DSP.ViewModels
             // one.
             if (DevManager.Demos[_demoip].Device != null)
             {
-                // MyConvert.Module stays true for the whole export and is set back to false in
-                // LeadingOut.
-                MyConvert.Module = true;
                 SaveFileDialog dialog = new SaveFileDialog();
                 dialog.Filter = Application.Current.TryFindResource("tip_dspFile").ToString() + ConfigHelper.PresetFileExt;
                 if (dialog.ShowDialog() == DialogResult.OK)
@@ -263,6 +260,9 @@ namespace DSP.ViewModels
 
                         return;
                     }
+                    // MyConvert.Module stays true for the whole export and is set back to false in
+                    // LeadingOut; a cancelled dialog or a refused extension leaves it down.
+                    MyConvert.Module = true;
                     fileName = dialog.FileName;
                     try
                     {
