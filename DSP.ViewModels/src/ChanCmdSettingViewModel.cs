@@ -90,6 +90,9 @@ namespace DSP.ViewModels
             this.ChanIndex = chanIndex;
             this.demoip = DevManager.CurrentDemo.DemoIP;
             AutoMixerCamFollowModel ft = ParamManagerCollection.DicParamManager[demoip].automixerFollowModel;
+            // The normal channels come first in ChannelCamList; the index after them is the USB
+            // channel and the one after that the far-end channel, as the model lays them out.
+            this.chanCmdInfo = chanIndex < ft.ChannelCamList.Count ? ft.ChannelCamList[chanIndex] : (chanIndex == ft.ChannelCamList.Count ? ft.UsbChannel : ft.FarChannel);
             this.Cmd = this.chanCmdInfo.Cmd;
             this.Port = this.chanCmdInfo.Port.ToString();
             this.IpAddress = this.chanCmdInfo.Ipaddr;
