@@ -374,6 +374,16 @@ namespace DSP.ViewModels
                         packet = new byte[PackCount];
                         Array.ConstrainedCopy(this._bRead, packIndex * PackCount, packet, 0, PackCount);
                     }
+                    // The packet goes to the panel port as a configuration set request; the panel's
+                    // answer (NCP_DEVICE_CONFIG_SET_RES) comes back as MsgManager_ReUploadPannelInfo.
+                    MsgData msgData = new MsgData();
+                    msgData.messageType = MsgType.MSG_NCP_PANNEL_REQ;
+                    msgData.subtype = (byte)NCPSubMSgType.NCP_DEVICE_CONFIG_SET_REQ;
+                    msgData.totalNum = totalPackN;
+                    msgData.packIndex = packIndex;
+                    msgData.data = packet;
+                    byte[] sendBytes = msgData.ToBytes();
+                    UDPHelper.UdpSend(ip, ref sendBytes, sendBytes.Length, UDPHelper.PannelPortDes);
 
                     _uploadTimer.Start();//启动计时器
            
