@@ -21,10 +21,6 @@ namespace DSP.User.Models
         private System.Windows.Media.Brush end_checkedForeground;
 
         private string checkedForgroundStr;
-        /// <summary>
-        /// Also not serialized, so the end checked colour is not kept as a string either.
-        /// </summary>
-        [NonSerialized]
         private string end_checkedForgroundStr;
 
         public System.Windows.Media.Brush CheckedForeground
