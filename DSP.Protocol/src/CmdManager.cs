@@ -401,7 +401,7 @@ namespace DSP.Protocol
         {
             // The final true directs the packet to the backup UDP socket when one exists. It takes
             // effect only when the tag is empty.
-            sendDataToDevice(demoip, MsgType.MSG_UPLOADSENCE, 0, ip, datas, totalNum, packIndex, senceIndex, tag, true);
+            sendDataToDevice(demoip, MsgType.MSG_UPLOADSENCE, 0, ip, datas, totalNum, packIndex, senceIndex, tag, isTargetBackUp: true);
         }
 
         /// <summary>

@@ -122,6 +122,20 @@ namespace DSP.Protocol.Tests
             Reply(MsgType.MSG_UPLOADSENCE_RES, (byte)upload_t.UPLOAD_SENCE, 3, 0, null);
             Assert.Equal(0, scene.obj);
         }
+
+        [Fact]
+        public void A_scene_upload_to_the_backup_device_carries_the_scene_index_as_UploadSence_does()
+        {
+            IPEndPoint from = null;
+
+            CmdManager.UploadSence(ip, ip, new byte[] { 1, 2, 3, 4 }, 2, 0, 5, string.Empty);
+            byte[] scene = device.Receive(ref from);
+            CmdManager.UploadSenceToBackUpDevice(ip, ip, new byte[] { 1, 2, 3, 4 }, 2, 0, 5, string.Empty);
+            byte[] backup = device.Receive(ref from);
+
+            Assert.Equal(5, scene[10]);   // the scene index rides in the first reserved header byte
+            Assert.Equal(scene, backup);
+        }
     }
 
     /// <summary>
