@@ -32,8 +32,8 @@ namespace DSP.Protocol
             initSockets();
             if (mListenThread == null)
                 mListenThread = new Thread(starListener);
-            mListenThread.Start();
             flag = true;
+            mListenThread.Start();
         }
         /// <summary>
         /// 启动监听传声卡
