@@ -149,9 +149,9 @@ namespace DSP.User.Models
             uct.ChanIndex = this.ChanIndex;
             uct.ChanName = this.ChanName;
 
-            // Only the checked brush is copied, and its setter also fills the string form. The end
-            // checked brush keeps its default.
+            // The checked brushes are copied through their setters, which also fill the string forms.
             uct.CheckedForeground = this.CheckedForeground;
+            uct.End_CheckedForeground = this.End_CheckedForeground;
             uct.IsChecked = this.IsChecked;
             return uct;
         }
