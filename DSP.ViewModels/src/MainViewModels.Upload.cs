@@ -352,9 +352,11 @@ namespace DSP.ViewModels
         public void NotifyDevUpgrade()
         {
             ProcParamUpgradeVisibility = Visibility.Visible;
-            // A new upgrade starts from packet 0, so the acknowledged index left by an earlier
-            // upgrade is cleared for the timer to resend a lost packet 0.
+            // A new upgrade starts from packet 0 with four resends, so the acknowledged index and
+            // the resend count left by an earlier upgrade are reset for the timer to resend a lost
+            // packet 0.
             _currentRevPacketIndex_devUpagrade = 0;
+            _tickUploadCount_devUpgrade = 4;
             uploadUpgradeFilePacket(0);
         }
         #endregion
