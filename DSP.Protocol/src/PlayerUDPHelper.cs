@@ -27,11 +27,10 @@ namespace DSP.Protocol
         /// </summary>
         public static void Start()
         {
-            // Rebinds port 14043 on every call; a second Start without Stop fails to bind, and a
-            // finished thread object cannot be started again.
+            // Rebinds port 14043 on every call, so a second Start without Stop fails to bind. A
+            // finished thread cannot be started again, so each Start makes a new one.
             initSockets();
-            if (mListenThread == null)
-                mListenThread = new Thread(starListener);
+            mListenThread = new Thread(starListener);
             flag = true;
             mListenThread.Start();
         }
@@ -44,14 +43,20 @@ namespace DSP.Protocol
             {
                 while (flag)
                 {
-                    // Fresh 1 KB buffer per datagram; longer datagrams fail the receive and the
-                    // exception ends the loop.
-                    byte[] data = new byte[1024];
-                    EndPoint ep = mEndPoint;
-                    int length = mServer.ReceiveFrom(data, ref ep);
-                    NetEventArgs arg = new NetEventArgs();
-                    arg.obj = data;
-                    process(arg);
+                    // Fresh 1 KB buffer per datagram. A longer datagram, a network error or a
+                    // failing handler loses only that datagram; Stop clears flag, and a socket
+                    // left unbound by a failed second Start ends the loop.
+                    try
+                    {
+                        byte[] data = new byte[1024];
+                        EndPoint ep = mEndPoint;
+                        int length = mServer.ReceiveFrom(data, ref ep);
+                        NetEventArgs arg = new NetEventArgs();
+                        arg.obj = data;
+                        process(arg);
+                    }
+                    catch (Exception ex) when (mServer.IsBound)
+                    { }
                 }
             }
             catch (Exception ex)
@@ -91,8 +96,8 @@ namespace DSP.Protocol
         /// </summary>
         public static void Stop()
         {
-            // Closing the socket unblocks ReceiveFrom with an exception, which ends the listener
-            // loop.
+            // Closing the socket unblocks ReceiveFrom with an exception; with flag cleared, the
+            // listener loop then ends.
             flag = false;
             try
             {

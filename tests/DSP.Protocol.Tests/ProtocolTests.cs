@@ -138,6 +138,38 @@ namespace DSP.Protocol.Tests
         }
     }
 
+    public class PlayerUDPHelperTests
+    {
+        [Fact]
+        public void The_player_listener_starts_again_after_Stop_and_outlives_a_failing_handler()
+        {
+            int got = 0;
+            EventHandler<NetEventArgs> handler = (s, e) => { if (++got == 1) throw new InvalidOperationException(); };
+            CommonMsgManager.PlayerMsgRecived += handler;
+            try
+            {
+                PlayerUDPHelper.Start();
+                PlayerUDPHelper.Stop();
+                PlayerUDPHelper.Start();
+                using (UdpClient player = new UdpClient())
+                {
+                    byte[] msg = Encoding.ASCII.GetBytes("player|next|127.0.0.1");
+                    for (int k = 0; k < 2; k++)
+                    {
+                        player.Send(msg, msg.Length, new IPEndPoint(IPAddress.Loopback, 14043));
+                        System.Threading.SpinWait.SpinUntil(() => got > k, 3000);
+                    }
+                }
+                Assert.Equal(2, got);
+            }
+            finally
+            {
+                PlayerUDPHelper.Stop();
+                CommonMsgManager.PlayerMsgRecived -= handler;
+            }
+        }
+    }
+
     /// <summary>
     /// Frames of the AES67 (Digisyn) microphones, as CommUDP hands them to DataUnPacket.
     /// </summary>
