@@ -1808,7 +1808,7 @@ namespace DSP.Protocol
                 output = new tag_output(0);
                 systemSetting = new tag_systemSetting(0);
 
-                group = new tag_group();
+                group = new tag_group(0);
             }
         };
 

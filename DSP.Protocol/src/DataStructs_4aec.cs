@@ -1187,10 +1187,9 @@ namespace DSP.Protocol
                 }
                 output = new tag_output(0);
                 systemSetting = new tag_systemSetting(0);
-                // The default constructor leaves both group arrays null. They must be assigned
-                // with MAX_INPUT_NUM / 2 and MAX_OUTPUT_NUM / 2 elements before this struct is
-                // marshaled.
-                group = new tag_group();
+                // Both group arrays get the MAX_INPUT_NUM / 2 and MAX_OUTPUT_NUM / 2 elements they
+                // marshal as.
+                group = new tag_group { input_group = new UInt32[MAX_INPUT_NUM / 2], output_group = new UInt32[MAX_OUTPUT_NUM / 2] };
             }
         }
 

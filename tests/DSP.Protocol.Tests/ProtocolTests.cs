@@ -138,6 +138,16 @@ namespace DSP.Protocol.Tests
         }
     }
 
+    public class DataStructsTests
+    {
+        [Fact]
+        public void A_setup_built_with_the_int_constructor_has_its_group_masks()
+        {
+            Assert.Equal(0u, new DataStructs.tag_setup(0).group.output_group[16].mask[1]);
+            Assert.Equal(0u, new DataStructs_4aec.tag_setup(0).group.output_group[DataStructs_4aec.MAX_OUTPUT_NUM / 2 - 1]);
+        }
+    }
+
     public class PlayerUDPHelperTests
     {
         [Fact]
