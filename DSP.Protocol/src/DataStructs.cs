@@ -1106,8 +1106,8 @@ namespace DSP.Protocol
         };
 
         /// <summary>
-        /// Lock request. pin and confirm_pin are 4-byte ANSI buffers, which hold at most three
-        /// characters before the terminator.
+        /// Lock request. pin and confirm_pin are 4-byte ANSI buffers holding the four PIN
+        /// characters with no terminator.
         /// </summary>
         [StructLayout(LayoutKind.Sequential, Pack = 4)]
         public struct dante_lock
@@ -1117,18 +1117,18 @@ namespace DSP.Protocol
             public byte locked;
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
             public byte[] pad;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 4)]
-            public string pin;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 4)]
-            public string confirm_pin;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
+            public char[] pin;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
+            public char[] confirm_pin;
 
             public dante_lock(int flag)
             {
                 device_name = String.Empty;
                 locked = 0;
                 pad = new byte[3];
-                pin = String.Empty;
-                confirm_pin = String.Empty;
+                pin = new char[4];
+                confirm_pin = new char[4];
             }
         };
 

@@ -339,20 +339,19 @@ namespace DSP.Protocol
             [MarshalAs(UnmanagedType.ByValArray, SizeConst=3)]
             public byte[] pad;
             /// <summary>
-            /// Four characters each; ByValTStr keeps one of the four bytes for the terminator, so
-            /// at most three characters are sent.
+            /// Four characters each, sent without a terminator.
             /// </summary>
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst=4)]
-            public string pin;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst=4)]
-            public string confirm_pin;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst=4)]
+            public char[] pin;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst=4)]
+            public char[] confirm_pin;
             public dante_lock(int flag)
             {
                 this.device_name = string.Empty;
                 this.locked = 0;
                 this.pad = new byte[3];
-                this.pin = string.Empty;
-                this.confirm_pin = string.Empty;
+                this.pin = new char[4];
+                this.confirm_pin = new char[4];
             }
         }
 

@@ -733,20 +733,19 @@ namespace DSP.Protocol
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
             public byte[] pad;
             /// <summary>
-            /// pin and confirm_pin use ByValTStr of size 4, so at most 3 characters survive
-            /// marshaling.
+            /// pin and confirm_pin are four characters each, marshaled without a terminator.
             /// </summary>
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 4)]
-            public string pin;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 4)]
-            public string confirm_pin;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
+            public char[] pin;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
+            public char[] confirm_pin;
             public dante_lock(int flag)
             {
                 device_name = string.Empty;
                 locked = 0;
                 pad = new byte[3];
-                pin = string.Empty;
-                confirm_pin = string.Empty;
+                pin = new char[4];
+                confirm_pin = new char[4];
             }
         }
 

@@ -1085,19 +1085,19 @@ namespace DSP.Protocol
 			/// <summary>
 			/// 锁定密码
 			/// </summary>
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 4)]
-            public string pin;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
+            public char[] pin;
 
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 4)]
-            public string confirm_pin;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
+            public char[] confirm_pin;
 
             public dante_lock(int flag)
             {
                 device_name = string.Empty;
                 locked = 0;
                 pad = new byte[3];
-                pin = string.Empty;
-                confirm_pin = string.Empty;
+                pin = new char[4];
+                confirm_pin = new char[4];
             }
         };
 

@@ -577,8 +577,8 @@ namespace DSP.Protocol
             }
         }
         /// <summary>
-        /// pin and confirm_pin are 4-char ByValTStr fields, so only 3 characters plus a null
-        /// terminator are marshalled.
+        /// pin and confirm_pin are 4-char arrays, so all four PIN characters are marshalled,
+        /// with no terminator.
         /// </summary>
         [StructLayout(LayoutKind.Sequential, Pack = 4)]
         public struct dante_lock
@@ -588,17 +588,17 @@ namespace DSP.Protocol
             public byte locked;
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
             public byte[] pad;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 4)]
-            public string pin;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 4)]
-            public string confirm_pin;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
+            public char[] pin;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
+            public char[] confirm_pin;
             public dante_lock(int flag)
             {
                 device_name = string.Empty;
                 locked = 0;
                 pad = new byte[3];
-                pin = String.Empty;
-                confirm_pin = String.Empty;
+                pin = new char[4];
+                confirm_pin = new char[4];
             }
         }
 

@@ -146,6 +146,13 @@ namespace DSP.Protocol.Tests
             Assert.Equal(0u, new DataStructs.tag_setup(0).group.output_group[16].mask[1]);
             Assert.Equal(0u, new DataStructs_4aec.tag_setup(0).group.output_group[DataStructs_4aec.MAX_OUTPUT_NUM / 2 - 1]);
         }
+
+        [Fact]
+        public void A_lock_request_carries_all_four_PIN_characters()
+        {
+            var request = new DataStructs.dante_lock(0) { pin = "1234".ToCharArray(), confirm_pin = "1234".ToCharArray() };
+            Assert.Equal("12341234", Encoding.ASCII.GetString(request.ToBytes().Skip(DataStructs.MAX_DANTE_NAME + 4).ToArray()));
+        }
     }
 
     public class PlayerUDPHelperTests

@@ -38,8 +38,8 @@ namespace DSP.View.Dialogs
                 // locked = 1 marks this as a lock request; both the PIN and its confirmation are
                 // carried with the device name.
                 dante_lock lockSetting = new dante_lock(0);
-                lockSetting.pin = pwd_pin.Password;
-                lockSetting.confirm_pin = this.pwd_pinConfirm.Password;
+                lockSetting.pin = pwd_pin.Password.ToCharArray();
+                lockSetting.confirm_pin = this.pwd_pinConfirm.Password.ToCharArray();
                 lockSetting.device_name =  this._dante.DevName;
                 lockSetting.locked = 1;
 

@@ -29,8 +29,8 @@ namespace DSP.View.Dialogs
                 // locked = 0 marks an unlock request. Unlocking asks for the PIN once, so the
                 // confirm field repeats it.
                 dante_lock danteUnlock = new dante_lock(0);
-                danteUnlock.pin = pwd_pin.Password;
-                danteUnlock.confirm_pin = pwd_pin.Password;
+                danteUnlock.pin = pwd_pin.Password.ToCharArray();
+                danteUnlock.confirm_pin = pwd_pin.Password.ToCharArray();
                 danteUnlock.locked = 0;
                 danteUnlock.device_name = this._dante.DevName;
             }
