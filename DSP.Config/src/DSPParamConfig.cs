@@ -208,9 +208,8 @@ namespace DSP.Config
         {
             get
             {
-                // Example: Mem_Output 0 gives 7395 + 6440 + 134 + 171 = 14140. mem_output is not
-                // included.
-                return Mem_Output + mem_aec + mem_ans + mem_sys + mem_selector;
+                // Example: Mem_Output 0 gives 7395 + 6440 + 134 + 259 + 171 = 14399.
+                return Mem_Output + mem_aec + mem_ans + mem_sys + mem_output + mem_selector;
             }
         }
         #endregion

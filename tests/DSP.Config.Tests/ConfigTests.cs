@@ -74,6 +74,13 @@ namespace DSP.Config.Tests
         }
 
         [Fact]
+        public void Output_memory_counts_the_output_module()
+        {
+            DSPParamConfig config = new DSPParamConfig(16, 16, 16, 16, 4, 1, EnumDeviceType.TYPE_NORMAL);
+            Assert.Equal(7395 + 6440 + 134 + 259 + 171, config.MEM2);
+        }
+
+        [Fact]
         public void The_clock_that_throttles_curve_drags_runs_from_the_start()
         {
             // The EQ and crossover diagrams accept a drag step only when this clock has moved on.
