@@ -89,15 +89,15 @@ namespace DSP.Models
                         case EnumQType.OCT:
                             foreach (var section in EQSections)
                             {
-                                section.QVisible = System.Windows.Visibility.Visible;
-                                section.OCTVisible = System.Windows.Visibility.Hidden;
+                                section.QVisible = System.Windows.Visibility.Hidden;
+                                section.OCTVisible = System.Windows.Visibility.Visible;
                             }
                             break;
                         case EnumQType.Q:
                             foreach (var section in EQSections)
                             {
-                                section.QVisible = System.Windows.Visibility.Hidden;
-                                section.OCTVisible = System.Windows.Visibility.Visible;
+                                section.QVisible = System.Windows.Visibility.Visible;
+                                section.OCTVisible = System.Windows.Visibility.Hidden;
                             }
                             break;
                     }
