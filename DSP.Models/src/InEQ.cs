@@ -238,9 +238,10 @@ namespace DSP.Models
         }
         public override BaseParam Copy()
         {
-            // Writes by index into the new instance's bands, so the new instance must already hold
-            // at least as many bands as this one.
+            // Writes by index into the new instance's bands, so the new instance is first given
+            // this one's section count.
             InEQ tmp = new InEQ();
+            tmp.Nsection = this.Nsection;
             int i = 0;
             foreach (var s in EQSections)
             {
