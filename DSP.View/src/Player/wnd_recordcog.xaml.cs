@@ -60,11 +60,11 @@ namespace DSP.View.Player
 		{
 			try
 			{
-				// This writes the recorder alone to the same Config.dsp that the player window
-				// writes the player to. The last save replaces the whole file.
+				// The recorder has a file of its own, so it does not replace the player that the
+				// player window writes to Config.dsp.
 				string fileName = Process.GetCurrentProcess().MainModule.FileName;
 				string directoryName = System.IO.Path.GetDirectoryName(fileName);
-				string path = System.IO.Path.Combine(directoryName, "Config.dsp");
+				string path = System.IO.Path.Combine(directoryName, "Recorder.dsp");
 				string jsonString = JsonHelper.GetJsonString(recoder);
 				System.IO.File.WriteAllText(path, jsonString);
 			}
