@@ -257,15 +257,17 @@ namespace DSP.View.UserControls.Dante
         {
             // The mask goes up first so input is blocked while the values are gathered.
             gridMask.Visibility = Visibility.Visible;
-            IPAddress ip = IPAddress.Parse(ipTextBox_ip.Text);
-            IPAddress dns = IPAddress.Parse(ipTextBox_dns.Text);
-            IPAddress nmaks = IPAddress.Parse(ipTextBox_netmask.Text);
-            IPAddress gw = IPAddress.Parse(ipTextBox_gateway.Text);
+            // Only manual ports are parsed. An automatic port's boxes are cleared, and its
+            // addresses are not put into the request.
+            IPAddress ip = CommonData.CurrentDante.IsManuIP1 ? IPAddress.Parse(ipTextBox_ip.Text) : null;
+            IPAddress dns = CommonData.CurrentDante.IsManuIP1 ? IPAddress.Parse(ipTextBox_dns.Text) : null;
+            IPAddress nmaks = CommonData.CurrentDante.IsManuIP1 ? IPAddress.Parse(ipTextBox_netmask.Text) : null;
+            IPAddress gw = CommonData.CurrentDante.IsManuIP1 ? IPAddress.Parse(ipTextBox_gateway.Text) : null;
             //////////////////////////////////////////////////////
-            IPAddress ip2 = IPAddress.Parse(ipTextBox_ip2.Text);
-            IPAddress dns2 = IPAddress.Parse(ipTextBox_dns2.Text);
-            IPAddress nmaks2 = IPAddress.Parse(ipTextBox_netmask2.Text);
-            IPAddress gw2 = IPAddress.Parse(ipTextBox_gateway2.Text);
+            IPAddress ip2 = CommonData.CurrentDante.IsManuIP2 ? IPAddress.Parse(ipTextBox_ip2.Text) : null;
+            IPAddress dns2 = CommonData.CurrentDante.IsManuIP2 ? IPAddress.Parse(ipTextBox_dns2.Text) : null;
+            IPAddress nmaks2 = CommonData.CurrentDante.IsManuIP2 ? IPAddress.Parse(ipTextBox_netmask2.Text) : null;
+            IPAddress gw2 = CommonData.CurrentDante.IsManuIP2 ? IPAddress.Parse(ipTextBox_gateway2.Text) : null;
             dante_ip dante = new dante_ip(1);
             // Per-port flag: 2 means manual, 0 means automatic. Index 0 is port 1 and index 1 is
             // port 2.
