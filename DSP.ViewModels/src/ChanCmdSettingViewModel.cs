@@ -109,8 +109,9 @@ namespace DSP.ViewModels
         }
         #region 保存数据
         /// <summary>
-        /// Packs the edited fields into the device struct. Any conversion error is shown in a
-        /// message box, and ats_data keeps its previous value.
+        /// Packs the edited fields into the device struct, then writes them back into the follow
+        /// model's channel item and sends the follow record. Any conversion error is shown in a
+        /// message box, and nothing is written back or sent.
         /// </summary>
         public void SaveAtsData()
         {
@@ -151,6 +152,16 @@ namespace DSP.ViewModels
                 }
                 byte[] data = DataPack.ToBytes(atsCmdCache);
                 ats_data = data;
+                // The command is sent as part of the whole camera-follow record, the same way the
+                // follow panel's send button does.
+                chanCmdInfo.CmdType = Type;
+                chanCmdInfo.Port = atsCmdCache.port;
+                chanCmdInfo.Cmd = Cmd;
+                if (atsCmdCache.ipAdress != null)
+                {
+                    chanCmdInfo.Ipaddr = new IPAddress(atsCmdCache.ipAdress).ToString();
+                }
+                ParamManagerCollection.DicParamManager[view_demoIPAddress].automixerFollowModel.SendData();
             }
             catch (Exception ex)
             {
