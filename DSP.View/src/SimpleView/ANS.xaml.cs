@@ -53,13 +53,24 @@ namespace DSP.View.SimpleView
         private void ANS_Unloaded(object sender, RoutedEventArgs e)
         {
             CommonMsgManager.LanguageChanged -= CommonMsgManager_LanguageChanged;
+
+            for (int i = 0; i < ANSSelectorViewModel.ANSSlectorModel(DevIP, _mSlectorDspModule).CompileFiledList.Count; i++)
+            {
+                if (ANSSelectorViewModel.ANSSlectorModel(DevIP, _mSlectorDspModule).CompileFiledList[i].FieldInfo.FieldName == "cur_in2out_val")
+                {
+                    ANSSelectorViewModel.ANSSlectorModel(DevIP, _mSlectorDspModule).CompileFiledList[i].Value.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(singleBtchanged);
+                }
+            }
+            HelperCollection.DicMsgManager[DevIP].TopParamSetted -= new EventHandler<NetEventArgs>(CppInterface_TopParamSetted);
+            HelperCollection.DicMsgManager[DevIP].CurrentANSTypeChanged -= Canes_CurrentANSTypeChanged;
         }
 
         private void ANS_Loaded(object sender, RoutedEventArgs e)
         {
-            // Subscribing on Loaded and unsubscribing on Unloaded ties the static event to the
-            // view's visible lifetime.
+            // Subscribing on Loaded and unsubscribing on Unloaded ties the static event and the
+            // per-device handlers to the view's visible lifetime.
             CommonMsgManager.LanguageChanged += CommonMsgManager_LanguageChanged;
+            Initial_Binding();
         }
 
         private void Read_Message()
