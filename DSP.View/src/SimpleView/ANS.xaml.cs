@@ -238,12 +238,11 @@ namespace DSP.View.SimpleView
                 int n = (int)Math.Floor((Double)DSP.Models.ParamManagerCollection.DicParamManager[DevIP].NotifyValueDic[_mExpression].FieldInfo.ItemIndexs[0] / (Double)36);
 
                 //ANS掩码
-                if (n == 0)
+                if (n == 0 && m < _mBlist.Count)
                 {
 
                     // Setting IsChecked raises Checked or Unchecked, which writes the same value
-                    // back into MixMatrix[0, m]. If m is at or beyond the number of buttons in
-                    // _mBlist, this throws.
+                    // back into MixMatrix[0, m]. Columns past the buttons shown are skipped.
                     _mBlist[m].IsChecked = (Boolean)_mExpression.Value;
 
                 }
