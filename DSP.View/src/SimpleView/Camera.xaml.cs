@@ -83,7 +83,7 @@ namespace DSP.View.SimpleView
         private string _ipAddress;
         #endregion
 
-        private const string AllowedInputChars = "";
+        private const string AllowedInputChars = "0123456789ABCDEF";
 
 
         public Camera(IPAddress ipaddr, EnumDeviceType deviceType = EnumDeviceType.DESKTOP)
