@@ -1556,8 +1556,7 @@ namespace DSP.View
                             }
                             else
                             {
-                                // Only the DSP index is updated on reuse here; the band count
-                                // given at first creation is kept.
+                                this.oUTEq.NSection = eqSection;
                                 this.oUTEq.DspIndex = previewParam.dspIndex;
                             }
                             this.current_outputoptions.Content = this.oUTEq;
@@ -1605,6 +1604,7 @@ namespace DSP.View
                             }
                             else
                             {
+                                this.outputGeq.NSection = outGeqSection;
                                 this.outputGeq.DspIndex = previewParam.dspIndex;
                             }
                             this.current_outputoptions.Content = this.outputGeq;
