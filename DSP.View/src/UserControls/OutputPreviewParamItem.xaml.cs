@@ -70,6 +70,13 @@ namespace DSP.View.UserControls
         /// </summary>
         private void Initial()
         {
+            // A later type change builds the blocks again, so those of the earlier type are taken
+            // out of the grid first.
+            foreach (BaseView view in mControlList)
+            {
+                grid_main.Children.Remove(view);
+            }
+            mControlList.Clear();
             us_preview_xover1.Tag = EnumDspType.MIXER;
             us_preview_xover1.mSplit.Visibility = Visibility.Collapsed;                
             grid_main.Children.Add(us_preview_xover1);
