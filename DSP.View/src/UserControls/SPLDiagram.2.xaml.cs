@@ -230,15 +230,15 @@ namespace DSP.View.UserControls
                             formattedText = new FormattedText("+8.4", System.Globalization.CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface("Mincho"), 12, grayBrush);
                             ctx.DrawText(formattedText, new Point(SPLModel.LabelPosition, verticalGrid - formattedText.Height));
                             formattedText = new FormattedText("+5.6", System.Globalization.CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface("Mincho"), 12, grayBrush);
-                            ctx.DrawText(formattedText, new Point(SPLModel.LabelPosition, verticalGrid - 9 * formattedText.Height));
+                            ctx.DrawText(formattedText, new Point(SPLModel.LabelPosition, verticalGrid - 2 * formattedText.Height));
                             formattedText = new FormattedText("+2.8", System.Globalization.CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface("Mincho"), 12, grayBrush);
-                            ctx.DrawText(formattedText, new Point(SPLModel.LabelPosition, verticalGrid - 2.5 * formattedText.Height));
+                            ctx.DrawText(formattedText, new Point(SPLModel.LabelPosition, verticalGrid - 3 * formattedText.Height));
                             formattedText = new FormattedText("✮0", System.Globalization.CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface("Mincho"), 12, grayBrush);
                             ctx.DrawText(formattedText, new Point(SPLModel.LabelPosition, verticalGrid - 4 * formattedText.Height));
                             formattedText = new FormattedText("-2.8", System.Globalization.CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface("Mincho"), 12, grayBrush);
                             ctx.DrawText(formattedText, new Point(SPLModel.LabelPosition, verticalGrid - 5 * formattedText.Height));
                             formattedText = new FormattedText("-5.6", System.Globalization.CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface("Mincho"), 12, grayBrush);
-                            ctx.DrawText(formattedText, new Point(SPLModel.LabelPosition, verticalGrid - 7 * formattedText.Height));
+                            ctx.DrawText(formattedText, new Point(SPLModel.LabelPosition, verticalGrid - 6 * formattedText.Height));
                             formattedText = new FormattedText("-8.4", System.Globalization.CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface("Mincho"), 12, grayBrush);
                             ctx.DrawText(formattedText, new Point(SPLModel.LabelPosition, verticalGrid - 7 * formattedText.Height));
                             break;
