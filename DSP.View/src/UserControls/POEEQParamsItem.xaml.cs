@@ -474,7 +474,8 @@ namespace DSP.View.UserControls
             }
             MicrophoneTrans.SetEqIfBypass(NMCDevManager.CurrentIntPtr, NMCDevManager.CurrentDevice.Name,
                                           c.Band, c.Bypass ? 0 : 1, NMCDevManager.CurrentDevice.DeviceCoreType);
-            // The gain is truncated toward zero, so -3.7 is sent as -3.
+            // N_Gain holds the gain in hundredths, so -3.7 is sent as -370; the cast drops any
+            // fraction of a hundredth.
             MicrophoneTrans.SetEqGain(NMCDevManager.CurrentIntPtr, NMCDevManager.CurrentDevice.Name,
                                       c.Band, (int)c.N_Gain.Value, NMCDevManager.CurrentDevice.DeviceCoreType);
         }
@@ -488,7 +489,7 @@ namespace DSP.View.UserControls
             }
             MicrophoneTrans.SetEqIfBypass(NMCDevManager.CurrentIntPtr, NMCDevManager.CurrentDevice.Name,
                                           c.Band, c.Bypass ? 0 : 1, NMCDevManager.CurrentDevice.DeviceCoreType);
-            // Q is truncated to an int before sending, so 0.5 is sent as 0 and 1.9 as 1.
+            // N_Q holds Q in hundredths, already rounded by the Q setter, so 0.5 is sent as 50.
             MicrophoneTrans.SetEqQ(NMCDevManager.CurrentIntPtr, NMCDevManager.CurrentDevice.Name,
                                    c.Band, (int)c.N_Q.Value, NMCDevManager.CurrentDevice.DeviceCoreType);
         }
