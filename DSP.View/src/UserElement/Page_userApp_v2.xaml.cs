@@ -1458,11 +1458,8 @@ namespace DSP.View.UserElement
                         newEl.MouseDoubleClick += newEl_MouseDoubleClick4;
                         newEl.PTChanged += new RoutedEventHandler(el_PTChanged);
                         newEl.PT = new Point(info.pt.X, info.pt.Y);
+                        Canvas.SetZIndex(newEl, info.zIndex);
                         _listEl.Add(newEl);
-                        // Loaded check buttons and routes are also added to the selection, and no
-                        // z-index is applied to them.
-                        newEl.IsSelected = true;
-                        selectedElements.Add(newEl);
                     }
                     break;
                 case Enum_ElementType.ROUTE:
@@ -1484,9 +1481,8 @@ namespace DSP.View.UserElement
                         newEl.MouseDoubleClick += newEl_MouseDoubleClick5;
                         newEl.PTChanged += new RoutedEventHandler(el_PTChanged);
                         newEl.PT = new Point(info.pt.X, info.pt.Y);
+                        Canvas.SetZIndex(newEl, info.zIndex);
                         _listEl.Add(newEl);
-                        newEl.IsSelected = true;
-                        selectedElements.Add(newEl);
                     }
                     break;
                 case Enum_ElementType.LEVEL:
